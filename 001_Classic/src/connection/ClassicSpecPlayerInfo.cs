@@ -1,0 +1,25 @@
+using Classic.pages;
+
+using TalreLia.connection.clientserver;
+using TalreLia.connection.clientserver.ranks;
+using TalreLia.pages;
+
+using static TalreLia.pages.BasePage;
+
+namespace Classic.connection
+{
+    /// <summary>
+    /// Spectator view of one player for classic mode; holds nothing beyond the base class.
+    /// </summary>
+    public class ClassicSpecPlayerInfo : BaseSpecPlayerInfo
+    {
+        /// <summary>
+        /// The cast throws if the current page is not a ClassicPage.
+        /// </summary>
+        private static ClassicPage ClassicPage => (ClassicPage) PlatformDependant.CurrentPage;
+		
+        public ClassicSpecPlayerInfo(string playerId) : base(playerId)
+        {
+        }
+    }
+}

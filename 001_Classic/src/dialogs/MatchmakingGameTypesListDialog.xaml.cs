@@ -1,0 +1,172 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Linq;
+using Classic.connection;
+using Classic.pages;
+using TalreLia.utils;
+using TalreLia.tools;
+using TalreLia.uiutils;
+using TalreLia.connection.clientserver;
+using TalreLia.dialogs;
+using TalreLia.pages;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Classic.dialogs
+{
+   [XamlCompilation(XamlCompilationOptions.Compile)]
+   public partial class MatchmakingGameTypesListDialog
+   {
+      public const string DIALOG_ID = "mm_game_types_list_dialog";
+
+      #region Properties
+
+      /// <summary>
+      /// The cast throws if the current page is not a ClassicMenuPage.
+      /// </summary>
+      private static ClassicMenuPage ClassicMenuPage => (ClassicMenuPage)BasePage.PlatformDependant.CurrentPage;
+      private IEnumerable<MatchmakingGameSettings> GamesSettings { get; }
+
+      #endregion
+
+
+      public MatchmakingGameTypesListDialog(IEnumerable<MatchmakingGameSettings> gamesSettings)
+         : base("Styles de partie disponibles", DIALOG_ID, true, LeftOrRight.Bottom, true)
+      {
+         InitializeComponent();
+         GamesSettings = gamesSettings;
+         SetCancelable(false);
+      }
+
+      protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.Small;
+
+      public static MatchmakingGameTypesListDialog NewInstance(IEnumerable<MatchmakingGameSettings> gamesSettings)
+      {
+         var instance = new MatchmakingGameTypesListDialog(gamesSettings);
+
+         // Rows are built in Init after construction, and AdjustSize runs last so the size
+         // accounts for every row and the create button.
+         instance.Init();
+         instance.AdjustSize();
+         return instance;
+      }
+
+      protected override void Init()
+      {
+         base.Init();
+
+         // Callers must pass at least one style; Init enumerates GamesSettings, so it must already
+         // be set by the constructor.
+         AssertTool.AssertIsTrue(GamesSettings.Any());
+
+         foreach (var gameSettings in GamesSettings)
+         {
+            // && binds tighter than ||, so the edition suffix shows for any OdsNum other than 9,
+            // and for every edition only while today is past Constants.LastOdsVersionAdditionDate
+            // and before the year cutoff.
+            var showODSMention = DateTime.Now.Date.Year < 2024 && DateTime.Now.Date > Constants.LastOdsVersionAdditionDate ||
+                                 gameSettings.OdsNum != 9;
+
+            var gameTypeLabel = TrainingPage.GetGameModeCompleteDisplayText(gameSettings.GameSettings, gameSettings.IsJokerGame, false, true) + (showODSMention ? " - ODS " + gameSettings.OdsNum : "");
+
+            // The default bonus values are compared against this game's MaxPlayedLettersNumber, so
+            // the "Primes" line only appears when the bonuses differ from the default.
+            if (!gameSettings.GameSettings.ScrabbleBonusValues.Equals(ScrabbleBonusValues.DefaultAllBonusValue, gameSettings.GameSettings.MaxPlayedLettersNumber))
+               gameTypeLabel += "\nPrimes : " + gameSettings.GameSettings.ScrabbleBonusValues.ToDisplayableString(gameSettings.GameSettings.MaxPlayedLettersNumber);
+
+            var gameTypeLabelView = new CustomSpannableLabel
+            {
+               HorizontalOptions = LayoutOptions.FillAndExpand,
+               FontSize = GetMessageFontSize(),
+               SecureFormattedString = TextTool.MakeBold(TextTool.DefaultPlainTextFontType, gameTypeLabel, GetMessageFontSize()),
+               VerticalOptions = LayoutOptions.Center,
+            };
+
+            var selectButton = CreateSelectButton(gameSettings);
+
+            var gameSettingsLayout = new CustomStackLayout
+            {
+               Orientation = StackOrientation.Horizontal,
+               HorizontalOptions = LayoutOptions.FillAndExpand,
+               HeightRequest = 60,
+               Margin = new Thickness(10, 5, 0, 0),
+               Children = { gameTypeLabelView, selectButton }
+            };
+
+            GamesLayoutVar.Children.Add(gameSettingsLayout);
+         }
+
+         var createNewGameButton = CreateNewGameButton();
+         CreateNewGameButtonLayoutVar.Children.Add(createNewGameButton);
+      }
+
+      protected override Grid MainDialogLayout => MatchmakingGameTypesListDialogMainLayoutVar;
+
+      protected override Label DialogTitleLabel => MatchmakingGameTypesListDialogTitleLabelVar;
+
+      protected override StackLayout CrossToQuitLayout => MatchmakingGameTypesListDialogTitleLayoutVar;
+
+      #region Actions
+
+      private static View CreateSelectButton(MatchmakingGameSettings gameSettings)
+      {
+         ISimpleLabelButton selectButton = PlatformTool.IsWpf
+            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton()
+            : new SimpleLabelButton();
+         selectButton.Text = "Choisir";
+
+         selectButton.HorizontalOptions = LayoutOptions.End;
+         selectButton.WidthRequest = BasePage.ScreenTool.IsTinyScreen() ? 80 : 100;
+         selectButton.TextColor = Colors.defaultTextColor;
+         selectButton.Margin = new Thickness(2, 0);
+
+         selectButton.FontSize = GetMessageFontSize();
+         selectButton.HorizontalTextAlignment = Alignment.Center;
+         // The foreach variable is fresh per iteration, so each button starts matchmaking with its
+         // own row's settings.
+         selectButton.Clicked += (sender, args) => SelectButton_OnClicked(gameSettings);
+
+         return (View)selectButton;
+      }
+
+      private View CreateNewGameButton()
+      {
+         ISimpleLabelButton newGameButton = PlatformTool.IsWpf
+            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton()
+            : new SimpleLabelButton();
+
+         newGameButton.Text = "Créer une nouvelle partie";
+
+         newGameButton.HorizontalOptions = LayoutOptions.FillAndExpand;
+         newGameButton.VerticalOptions = LayoutOptions.FillAndExpand;
+         newGameButton.TextColor = Colors.defaultTextColor;
+
+         newGameButton.FontSize = GetMessageFontSize();
+         newGameButton.HorizontalTextAlignment = Alignment.Center;
+         newGameButton.Clicked += (sender, args) => NewGameButton_OnClicked();
+
+         return (View)newGameButton;
+      }
+
+      /// <summary>
+      /// Choosing a style leaves this dialog open.
+      /// </summary>
+      private static void SelectButton_OnClicked(MatchmakingGameSettings gameSettings)
+      {
+         ClassicMatchmakingStartDialog.TryFindMatchmakingGame(MatchmakingGameType.FIND_GAME, gameSettings);
+      }
+
+      private void NewGameButton_OnClicked()
+      {
+         // Any open start dialog is closed first so only one dialog with that id is shown; ?.
+         // covers the case where none is open.
+         ClassicMenuPage.FindDialogById("classic_matchmaking_start_dialog")?.Dismiss();
+         ClassicMenuPage.ShowDialog(ClassicMatchmakingStartDialog.NewInstance(BasePage.CurrentClient, MatchmakingGameType.FIND_GAME));
+
+         Dismiss();
+      }
+
+      #endregion
+   }
+}

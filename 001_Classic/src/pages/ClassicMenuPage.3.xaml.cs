@@ -1,0 +1,496 @@
+using TalreLia.dialogs;
+using TalreLia.pages;
+using TalreLia.tools;
+using TalreLia.uiutils;
+using TalreLia.utils;
+using Classic.tools;
+using Classic.uiutils;
+using Classic.uiutils.delayedgames;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Classic.pages
+{
+[XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ClassicMenuPage : MenuPage, IConnectedMenuPage, IGameStartDialogPage
+    {
+        /// <summary>
+        /// Builds the page in code; the overlay and 240-wide side panel are added last so they draw
+        /// above the menu.
+        /// </summary>
+        private void InitializeComponent() {
+            MainAbsoluteLayoutVar = new AbsoluteLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            MainGridVar = new MainGridLayout();
+            AbsoluteLayout.SetLayoutBounds(MainGridVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(MainGridVar, AbsoluteLayoutFlags.All);
+
+            MainLayoutVar = new MainLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            // Top bar: logos on the left, buttons on the right
+            var topBarGrid = new Grid
+            {
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                ColumnSpacing = 0
+            };
+            topBarGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            topBarGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+
+            LogosLayoutVar = new Grid
+            {
+                ColumnSpacing = 0,
+                RowSpacing = 3,
+                Margin = new Thickness(10)
+            };
+            Grid.SetColumn(LogosLayoutVar, 0);
+            LogosLayoutVar.RowDefinitions.Add(new RowDefinition { Height = RENNETO_LOGO_WIDTH });
+            LogosLayoutVar.RowDefinitions.Add(new RowDefinition { Height = OBVORA_LOGO_WIDTH });
+            LogosLayoutVar.ColumnDefinitions.Add(new ColumnDefinition { Width = LOGOS_COL_WIDTH });
+
+            var rennetoLogo = new CustomImage
+            {
+                ImageSourceName = "renneto_logo",
+                Aspect = Aspect.AspectFill
+            };
+            Grid.SetRow(rennetoLogo, 0);
+            Grid.SetColumn(rennetoLogo, 0);
+            LogosLayoutVar.Children.Add(rennetoLogo);
+
+            var obvoraLogo = new CustomImage
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                ImageSourceName = "obvora_logo",
+                Aspect = Aspect.AspectFit
+            };
+            Grid.SetRow(obvoraLogo, 1);
+            Grid.SetColumn(obvoraLogo, 0);
+            LogosLayoutVar.Children.Add(obvoraLogo);
+
+            topBarGrid.Children.Add(LogosLayoutVar);
+
+            TopRightButtonsBarVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Orientation = StackOrientation.Horizontal,
+                Margin = new Thickness(10)
+            };
+            Grid.SetColumn(TopRightButtonsBarVar, 1);
+
+            MobileTopBarFillerVar = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand };
+            TopRightButtonsBarVar.Children.Add(MobileTopBarFillerVar);
+
+            HotlineButtonVar = new CustomImageButton
+            {
+                ImageSourceName = "team_viewer_icon",
+                WidthRequest = 40,
+                HeightRequest = 40,
+                Padding = new Thickness(8)
+            };
+            HotlineButtonVar.Clicked += HotlineButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(HotlineButtonVar);
+
+            DisableActivationKeyButtonVar = new CustomImageButton
+            {
+                ImageSourceName = "disconnect_icon",
+                WidthRequest = 40,
+                HeightRequest = 40,
+                Padding = new Thickness(8)
+            };
+            DisableActivationKeyButtonVar.Clicked += DisconnectKeyButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(DisableActivationKeyButtonVar);
+
+            MobileRankingButtonVar = new CustomImageButton
+            {
+                WidthRequest = 38,
+                HeightRequest = 38,
+                ImageSourceName = "mobile_ranking_icon",
+                Padding = new Thickness(9)
+            };
+            MobileRankingButtonVar.Clicked += RankingButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(MobileRankingButtonVar);
+
+            MobileConnectedPlayersButtonVar = new CustomImageButton
+            {
+                WidthRequest = 38,
+                HeightRequest = 38,
+                ImageSourceName = "connected_players_menu_icon",
+                Padding = new Thickness(9)
+            };
+            MobileConnectedPlayersButtonVar.Clicked += ConnectedPlayersButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(MobileConnectedPlayersButtonVar);
+
+            SettingsButtonVar = new CustomImageButton
+            {
+                WidthRequest = 38,
+                HeightRequest = 38,
+                ImageSourceName = "settings_icon",
+                Padding = new Thickness(9)
+            };
+            SettingsButtonVar.Clicked += SettingsButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(SettingsButtonVar);
+
+            AboutButtonVar = new CustomImageButton
+            {
+                ImageSourceName = "about_icon",
+                WidthRequest = 40,
+                HeightRequest = 40,
+                Padding = new Thickness(8)
+            };
+            AboutButtonVar.Clicked += AboutButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(AboutButtonVar);
+
+            QuitAppButtonVar = new CustomImageButton
+            {
+                WidthRequest = 40,
+                HeightRequest = 40,
+                ImageSourceName = "close_button_background",
+                Padding = new Thickness(12)
+            };
+            QuitAppButtonVar.Clicked += QuitAppButton_OnClicked;
+            TopRightButtonsBarVar.Children.Add(QuitAppButtonVar);
+
+            topBarGrid.Children.Add(TopRightButtonsBarVar);
+            MainLayoutVar.Children.Add(topBarGrid);
+
+            DesktopMainMenuContainerVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            MainLayoutVar.Children.Add(DesktopMainMenuContainerVar);
+
+            FreeGamesStillLabelVar = new CustomFancyBoldLabel
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.EndAndExpand,
+                HeightRequest = 50,
+                TextColor = Color.White,
+                FontSize = 18,
+                MaxLines = 1,
+                Text = "Parties gratuites restantes : 10"
+            };
+            MainLayoutVar.Children.Add(FreeGamesStillLabelVar);
+
+            // Main menu content
+            MobileMainMenuContainerVar = new ScrollView
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            MainMenuContentLayoutVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal
+            };
+
+            ButtonsLayoutVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Orientation = StackOrientation.Vertical
+            };
+            MainMenuContentLayoutVar.Children.Add(ButtonsLayoutVar);
+
+            NewDesignButtonsLayoutVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Orientation = StackOrientation.Vertical
+            };
+
+            NotIdentifiedNewDesignButtonsGridVar = new Grid
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Padding = LayoutTool.mainMenuNotConnectedLayoutPadding,
+                RowSpacing = 20
+            };
+            NotIdentifiedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 140 });
+            NotIdentifiedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 140 });
+            NotIdentifiedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 140 });
+            NewDesignButtonsLayoutVar.Children.Add(NotIdentifiedNewDesignButtonsGridVar);
+
+            NotConnectedNewDesignButtonsGridVar = new Grid
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Padding = LayoutTool.mainMenuNotConnectedLayoutPadding,
+                RowSpacing = 20
+            };
+            NotConnectedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 120 });
+            NotConnectedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 120 });
+            NewDesignButtonsLayoutVar.Children.Add(NotConnectedNewDesignButtonsGridVar);
+
+            ConnectedNewDesignButtonsGridVar = new Grid
+            {
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Padding = LayoutTool.mainMenuLayoutPadding,
+                ColumnSpacing = 20,
+                RowSpacing = 20
+            };
+            NewDesignButtonsLayoutVar.Children.Add(ConnectedNewDesignButtonsGridVar);
+
+            MainMenuContentLayoutVar.Children.Add(NewDesignButtonsLayoutVar);
+
+            // Delayed games panel
+            DesktopDelayedGamesMainGridLayoutVar = new Grid
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.End,
+                WidthRequest = 400,
+                Margin = new Thickness(10)
+            };
+
+            DelayedGamesMainLayoutScrollViewVar = new ScrollView { Margin = new Thickness(1) };
+
+            DelayedGamesMainLayoutVar = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Padding = new Thickness(10, 5, 25, 5)
+            };
+
+            // Games in progress
+            var delayedGamesInProgressSection = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            DelayedGamesInProgressTitleButtonLayoutVar = new SimpleGridButton
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent,
+                HeightRequest = 30
+            };
+
+            var delayedGamesInProgressTitleLayout = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            delayedGamesInProgressTitleLayout.Children.Add(new CustomImage
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 20,
+                HeightRequest = 20,
+                Margin = new Thickness(0, 0, 5, 0),
+                ImageSourceName = "dgs_icon"
+            });
+            delayedGamesInProgressTitleLayout.Children.Add(new CustomFancyBoldLabel
+            {
+                VerticalOptions = LayoutOptions.End,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                TextColor = Colors.defaultTextColor,
+                FontSize = 22,
+                MaxLines = 1,
+                Margin = new Thickness(10, 5),
+                Text = "Parties en différé"
+            });
+            delayedGamesInProgressTitleLayout.Children.Add(new CustomImage
+            {
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 20,
+                HeightRequest = 20,
+                ImageSourceName = "dg_expand_icon"
+            });
+            DelayedGamesInProgressTitleButtonLayoutVar.Children.Add(delayedGamesInProgressTitleLayout);
+            delayedGamesInProgressSection.Children.Add(DelayedGamesInProgressTitleButtonLayoutVar);
+
+            NoDelayedGamesInProgressLabelVar = new CustomRegularLabel
+            {
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                TextColor = Colors.defaultTextColor,
+                FontSize = 19,
+                Margin = new Thickness(10, 5),
+                Text = "Connectez-vous au serveur pour voir vos parties en différé"
+            };
+            delayedGamesInProgressSection.Children.Add(NoDelayedGamesInProgressLabelVar);
+
+            DelayedGamesInProgressLayoutVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.StartAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                Margin = DelayedGamesListManager.DelayedGamesLayoutMargin
+            };
+            delayedGamesInProgressSection.Children.Add(DelayedGamesInProgressLayoutVar);
+
+            DelayedGamesMainLayoutVar.Children.Add(delayedGamesInProgressSection);
+
+            // Ended games
+            var delayedGamesEndedSection = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Margin = DelayedGamesListManager.DelayedGamesEndedLayoutMargin
+            };
+
+            DelayedGamesEndedTitleButtonLayoutVar = new SimpleGridButton
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent,
+                HeightRequest = 30
+            };
+
+            var delayedGamesEndedTitleLayout = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            delayedGamesEndedTitleLayout.Children.Add(new CustomImage
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 20,
+                HeightRequest = 20,
+                Margin = new Thickness(0, 0, 5, 0),
+                ImageSourceName = "dgs_icon"
+            });
+            delayedGamesEndedTitleLayout.Children.Add(new CustomFancyBoldLabel
+            {
+                VerticalOptions = LayoutOptions.End,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                TextColor = Colors.defaultTextColor,
+                FontSize = 22,
+                MaxLines = 1,
+                Margin = new Thickness(10, 5),
+                Text = "Parties en différé"
+            });
+            delayedGamesEndedTitleLayout.Children.Add(new CustomImage
+            {
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 20,
+                HeightRequest = 20,
+                ImageSourceName = "dg_expand_icon"
+            });
+            DelayedGamesEndedTitleButtonLayoutVar.Children.Add(delayedGamesEndedTitleLayout);
+            delayedGamesEndedSection.Children.Add(DelayedGamesEndedTitleButtonLayoutVar);
+
+            NoDelayedGamesEndedLabelVar = new CustomRegularLabel
+            {
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                TextColor = Colors.defaultTextColor,
+                FontSize = 19,
+                Margin = new Thickness(10, 5),
+                Text = "Connectez-vous au serveur pour voir vos parties en différé"
+            };
+            delayedGamesEndedSection.Children.Add(NoDelayedGamesEndedLabelVar);
+
+            DelayedGamesEndedLayoutVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.StartAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                Margin = DelayedGamesListManager.DelayedGamesLayoutMargin
+            };
+            delayedGamesEndedSection.Children.Add(DelayedGamesEndedLayoutVar);
+
+            DelayedGamesMainLayoutVar.Children.Add(delayedGamesEndedSection);
+
+            DelayedGamesMainLayoutScrollViewVar.Content = DelayedGamesMainLayoutVar;
+            DesktopDelayedGamesMainGridLayoutVar.Children.Add(DelayedGamesMainLayoutScrollViewVar);
+            MainMenuContentLayoutVar.Children.Add(DesktopDelayedGamesMainGridLayoutVar);
+
+            MobileMainMenuContainerVar.Content = MainMenuContentLayoutVar;
+            MainLayoutVar.Children.Add(MobileMainMenuContainerVar);
+
+            // Bottom bar
+            BottomBarVar = new CustomStackLayout
+            {
+                VerticalOptions = LayoutOptions.End,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Horizontal
+            };
+
+            CheckWordButtonVar = new CustomImageButton
+            {
+                ImageSourceName = "last_ods_dictionary_button_background",
+                WidthRequest = 60,
+                HeightRequest = 88,
+                Margin = new Thickness(5)
+            };
+            CheckWordButtonVar.Clicked += CheckWordButton_OnClicked;
+            BottomBarVar.Children.Add(CheckWordButtonVar);
+
+            KeyExpirationExtensionMessageLabelVar = new CustomRegularLabel
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.End,
+                TextColor = Color.Black,
+                Margin = new Thickness(5)
+            };
+            BottomBarVar.Children.Add(KeyExpirationExtensionMessageLabelVar);
+
+            WordVerifButtonVar = new CustomImageButton
+            {
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.End,
+                ImageSourceName = "word_verif_button_background",
+                WidthRequest = 60,
+                HeightRequest = 88,
+                Margin = new Thickness(5)
+            };
+            WordVerifButtonVar.Clicked += WordVerifButton_OnClicked;
+            BottomBarVar.Children.Add(WordVerifButtonVar);
+
+            MainLayoutVar.Children.Add(BottomBarVar);
+
+            MainGridVar.Children.Add(MainLayoutVar);
+            MainAbsoluteLayoutVar.Children.Add(MainGridVar);
+
+            // Side menu overlay
+            MenuBackgroundOpacityViewVar = new BoxView { BackgroundColor = Colors.opacityFilterColor };
+            AbsoluteLayout.SetLayoutBounds(MenuBackgroundOpacityViewVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(MenuBackgroundOpacityViewVar, AbsoluteLayoutFlags.All);
+            MainAbsoluteLayoutVar.Children.Add(MenuBackgroundOpacityViewVar);
+
+            RightMenuPanelOverallGridVar = new Grid
+            {
+                RowSpacing = 0,
+                ColumnSpacing = 0
+            };
+            AbsoluteLayout.SetLayoutBounds(RightMenuPanelOverallGridVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(RightMenuPanelOverallGridVar, AbsoluteLayoutFlags.All);
+            RightMenuPanelOverallGridVar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            RightMenuPanelOverallGridVar.ColumnDefinitions.Add(new ColumnDefinition { Width = 240 });
+
+            RightMenuPanelGridVar = new Grid { BackgroundColor = Color.White };
+            Grid.SetRow(RightMenuPanelGridVar, 0);
+            Grid.SetColumn(RightMenuPanelGridVar, 1);
+            RightMenuPanelOverallGridVar.Children.Add(RightMenuPanelGridVar);
+
+            var outsideMenuButton = new GridButton { BackgroundColor = Color.Transparent };
+            Grid.SetRow(outsideMenuButton, 0);
+            Grid.SetColumn(outsideMenuButton, 0);
+            outsideMenuButton.Clicked += ClickOutsideMenu;
+            RightMenuPanelOverallGridVar.Children.Add(outsideMenuButton);
+
+            MainAbsoluteLayoutVar.Children.Add(RightMenuPanelOverallGridVar);
+
+            Content = MainAbsoluteLayoutVar;
+        }
+    }
+}

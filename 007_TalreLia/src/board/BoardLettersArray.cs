@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+
+namespace TalreLia.board
+{
+    [Serializable]
+    public class BoardLettersArray
+    {
+        public BoardLettersArray()
+        {
+            // Squares start as null; the grid must be filled before any read, or IsEmpty and
+            // similar calls fail.
+            BoardLettersRows = new BoardLetter[BoardScoresHolder.BOARD_SIZE];
+        }
+
+        [JsonProperty("letters_row")]
+        public BoardLetter[] BoardLettersRows { get; set; }
+
+        [JsonIgnore]
+        public BoardLetter this[int colIndex]
+        {
+            get { return BoardLettersRows[colIndex]; }
+            set { BoardLettersRows[colIndex] = value; }
+        }
+    }
+}

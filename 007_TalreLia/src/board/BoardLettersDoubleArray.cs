@@ -1,0 +1,29 @@
+using Newtonsoft.Json;
+
+namespace TalreLia.board
+{
+    /// <summary>
+    /// Outer array of 15 lines; every line is created up front, but its squares start as null until
+    /// set.
+    /// </summary>
+    [Serializable]
+    public class BoardLettersDoubleArray
+    {
+        public BoardLettersDoubleArray()
+        {
+            BoardLettersLines = new BoardLettersArray[BoardScoresHolder.BOARD_SIZE];
+            for (int i = 0; i < BoardLettersLines.Length; i++)
+                BoardLettersLines[i] = new BoardLettersArray();
+        }
+
+        [JsonProperty("letters_lines")]
+        public BoardLettersArray[] BoardLettersLines { get; set; }
+
+        [JsonIgnore]
+        public BoardLetter this[int lineIndex, int colIndex]
+        {
+            get { return BoardLettersLines[lineIndex][colIndex]; }
+            set { BoardLettersLines[lineIndex][colIndex] = value; }
+        }
+    }
+}

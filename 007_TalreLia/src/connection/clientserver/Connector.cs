@@ -1,0 +1,93 @@
+namespace TalreLia.connection.clientserver;
+
+/// <summary>
+/// Holds the current client and server and the mode's settings; concrete subclasses give each mode
+/// its values.
+/// </summary>
+public abstract class Connector
+{
+    public IServer? Server { get; set; }
+    public IClient? Client { get; set; }
+    /// <summary>
+    /// The client is disconnected first and then dropped. After this call IsInOnlineMode is false
+    /// even if the disconnect did nothing.
+    /// </summary>
+    public void DisconnectFromServer()
+    {
+        Client?.DisconnectFromServer();
+        ResetClient();
+    }
+
+    public void DestroyServer()
+    {
+        Server?.Destroy();
+        ResetServer();
+    }
+
+    public void ResetServer()
+    {
+        Server = null;
+    }
+
+    public void ResetClient()
+    {
+        Client = null;
+    }
+
+    /// <summary>
+    /// The null check comes first, so the null-forgiving access to Client only runs when a client
+    /// exists.
+    /// </summary>
+    public bool IsClientConnected => !IsClientNull && Client!.IsConnectedAsPlayer;
+    public bool IsServerConnected => !IsServerNull && Server!.IsOnline;
+    public bool IsInOnlineMode => !IsClientNull;
+    public bool IsServerNullOrOnline => IsServerNull || Server!.IsOnline;
+    public bool IsClientNullOrConnected => IsClientNull || !Client!.IsConnectedAsPlayer;
+    public bool IsClientNull => Client == null;
+    public bool IsServerNull => Server == null;
+    public bool IsConnectedAsClient => !IsClientNull && Client!.IsConnectedAsClient;
+    /// <summary>
+    /// Debug builds wait 10 seconds before reconnecting, others 60.
+    /// </summary>
+    public int TimeToReconnectSeconds => IsDebug ? 10 : 60;
+    /// <summary>
+    /// Room capacity counts spectators too. For example, 4 players and 2 spectators give 6.
+    /// </summary>
+    public int MaxRoomPlayersAndSpecsNumber => MaxPlayersNumber + MaxSpecsNumber;
+
+    public abstract string IpAddress { get; }
+    public abstract int Port { get; }
+    public abstract bool IsDebug { get; }
+    public abstract bool UseDebugLicenseNumber { get; }
+    public abstract int MinPlayersNumber { get; }
+    public abstract int MaxPlayersNumber { get; }
+    public abstract int MaxSpecsNumber { get; }
+    public abstract int MaxTeamsNumber { get; }
+    public abstract bool SendKeepAliveMessages { get; }
+    public abstract string ModeName { get; }
+    public abstract string DefaultServerIpAddr { get; }
+    public abstract int DefaultServerPort { get; }
+    public abstract bool ShouldCheckProtection { get; }
+    public abstract bool IsServer { get; }
+    public abstract bool IsClient { get; }
+    public abstract int GameStartAfterSec { get; }
+    public abstract bool IsRoomNameArena { get; }
+    public abstract string TheRoomString { get; }
+    public abstract string ARoomString { get; }
+    public abstract bool UseWhitelist { get; }
+    public abstract bool CanLog { get; }
+    public abstract bool IsClassic { get; }
+    public abstract string AppOnlineVersionKey { get; }
+    public abstract string AppStoredVersionKey { get; }
+
+    public abstract void InitServer(int port);
+
+    /// <summary>
+    /// The base version connects nothing; it only reports the current client state. Overrides are
+    /// expected to do the connecting.
+    /// </summary>
+    public virtual bool InitClient(string ipAddress, int port, string playerId)
+    {
+        return IsConnectedAsClient;
+    }
+}

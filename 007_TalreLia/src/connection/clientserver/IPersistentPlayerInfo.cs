@@ -1,0 +1,13 @@
+using TalreLia.utils;
+using Xamarin.Forms;
+
+namespace TalreLia.connection.clientserver
+{
+    /// <summary>
+    /// Anything stored per player that can be looked up by id.
+    /// </summary>
+    public interface IPersistentPlayerInfo
+    {
+        string Id { get; }
+    }
+}

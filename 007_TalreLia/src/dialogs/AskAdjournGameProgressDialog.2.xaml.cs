@@ -1,0 +1,5 @@
+namespace TalreLia.dialogs;
+
+public partial class AskAdjournGameProgressDialog
+{
+}

@@ -1,0 +1,32 @@
+using Microsoft.Maui.Controls;
+
+namespace TalreLia.dialogs
+{
+    public partial class AskCancelGameProgressDialog : ProgressDialog
+    {
+        /// <summary>
+        /// Public id passed to the base, so other code can name this dialog without an instance.
+        /// </summary>
+        public const string DIALOG_ID = "ask_cancel_game_progress_dialog";
+        
+        public AskCancelGameProgressDialog() : base(
+            "Demande d'annulation",
+            "La proposition d'annulation a été envoyée, en attente de la réponse de l'adversaire...",
+            DIALOG_ID
+        ) {
+            InitializeComponent();
+        }
+        
+        /// <summary>
+        /// Use this rather than the constructor alone: only this also runs Init and then
+        /// AdjustSize.
+        /// </summary>
+        public static AskCancelGameProgressDialog NewInstance()
+        {
+            var dialog = new AskCancelGameProgressDialog();
+            dialog.Init();
+            dialog.AdjustSize();
+            return dialog;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using CommunityToolkit.Maui.Alerts;
+using TalreLia.connection.browsing;
+using TalreLia.pages;
+
+namespace TalreLia.dialogs;
+
+public partial class DeactivateKeyProgressDialog : ProgressDialog
+{
+}

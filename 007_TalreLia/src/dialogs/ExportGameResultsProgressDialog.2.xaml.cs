@@ -1,0 +1,6 @@
+namespace TalreLia.dialogs;
+
+public partial class ExportGameResultsProgressDialog
+{
+    
+}

@@ -1,0 +1,35 @@
+using Xamarin.Forms;
+using TalreLia.utils;
+
+namespace TalreLia.uiutils
+{
+    public class LinkButton : SimpleLabelButton
+    {
+        /// <summary>
+        /// Plain link: not bold, default text colour.
+        /// </summary>
+        public LinkButton() : this(false, Colors.defaultTextColor)
+        { }
+
+        /// <summary>
+        /// Underlined text with no background colour and no border.
+        /// </summary>
+        public LinkButton(bool isBold, Color? defaultTextColor) : base(
+            isUnderlined: true,
+            isBold: isBold,
+            isRounded: true,
+            pressedBackgroundColor: null,
+            defaultBackgroundColor: null,
+            hasBorder: false,
+            borderPixels: 0,
+            defaultTextColor: defaultTextColor)
+        { }
+
+        /// <summary>
+        /// Left-aligned, unlike the base button's label placement.
+        /// </summary>
+        protected override LayoutOptions LabelHorizontalOptions => LayoutOptions.Start;
+        protected override bool Underline => true;
+        protected override bool IsFancyOnMobile => false;
+    }
+}

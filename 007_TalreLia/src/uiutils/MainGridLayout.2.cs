@@ -1,0 +1,8 @@
+using TalreLia.pages;
+using TalreLia.uiutils.skiaviews;
+using Microsoft.Maui.Controls;
+
+namespace TalreLia.uiutils;
+
+public class MainGridLayout : Grid {
+}

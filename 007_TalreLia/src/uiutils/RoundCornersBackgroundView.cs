@@ -1,0 +1,14 @@
+using TalreLia.uiutils.drawing;
+using Xamarin.Forms;
+
+namespace TalreLia.uiutils
+{
+    public class RoundCornersBackgroundView : SKBaseCanvasView<RoundCornersBackgroundViewDrawing>
+    {
+        /// <summary>
+        /// The System.Drawing colour is cast to a Xamarin.Forms Color for the drawing.
+        /// </summary>
+        public RoundCornersBackgroundView(System.Drawing.Color backgroundColor, int radius, bool outlineOnly = false) : base(new RoundCornersBackgroundViewDrawing((Color)backgroundColor, radius, outlineOnly))
+        { }
+    }
+}

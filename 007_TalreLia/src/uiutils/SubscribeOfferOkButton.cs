@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using TalreLia.utils;
+
+namespace TalreLia.uiutils
+{
+    public class SubscribeOfferOkButton : SimpleLabelButton
+    {
+        /// <summary>
+        /// Underlined, bold and rounded, with a fixed pressed colour, no default background and no
+        /// border.
+        /// </summary>
+        public SubscribeOfferOkButton() : base(true, true, true, Color.FromHex("#F1AAA8"), null, false, 4, Colors.defaultTextColor)
+        { }
+    }
+}

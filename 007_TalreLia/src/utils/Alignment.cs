@@ -1,0 +1,12 @@
+namespace TalreLia.utils
+{
+    /// <summary>
+    /// Alignment of a view along one axis.
+    /// </summary>
+    public enum Alignment
+    {
+        START,
+        CENTER,
+        END
+    }
+}
