@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using CALVINEX.Gestures.Common;
 using Point = Microsoft.Maui.Graphics.Point;
 
 namespace CALVINEX.Gestures;

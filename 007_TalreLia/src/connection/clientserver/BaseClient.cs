@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Maui.Graphics;
+using Colors = Microsoft.Maui.Graphics.Colors;
 using TalreLia.battle;
 using TalreLia.board;
 using TalreLia.dialogs;
@@ -1125,8 +1126,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 						PlayerJustForfeited(forfeitedPlayerId);
 					}
 					
-					// A switch from LEFT_ROOM to PLAYING counts as a reconnection.
-					if (PersistentGamePlayersInfos[info.Id].PlayerGameState == PlayerGameState.LEFT_ROOM && info.PlayerGameState == PlayerGameState.PLAYING)
+					// A switch from LEFT_ROOM to STARTED_GAME counts as a reconnection.
+					if (PersistentGamePlayersInfos[info.Id].PlayerGameState == PlayerGameState.LEFT_ROOM && info.PlayerGameState == PlayerGameState.STARTED_GAME)
 					{
 						isSomePlayerJustReconnected = true;
 					}
@@ -1705,7 +1706,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		// The flag selects between the two connection message types. The online mode version is
 		// sent so the server can compare versions.
 		var message = new Message(
-			forceConnection ? MessageType.TRY_CONNECT_AS_PLAYER : MessageType.TRY_CONNECT_AS_PLAYER_NO_FORCE, playerId,
+			forceConnection ? MessageType.FORCE_CONNECT_AS_PLAYER : MessageType.TRY_CONNECT_AS_PLAYER, playerId,
 			OnlineModeVersionPayload.Build(BasePage.PlatformDependant.OnlineModeVersion));
 		AddMessageToQueue(message);
 	}
@@ -2071,7 +2072,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	{
 		void Action()
 		{
-			var message = new Message(IsSpectating ? MessageType.SWITCH_SPECTATE_TO_PLAYER : MessageType.SWITCH_PLAYER_TO_SPECTATE,
+			var message = new Message(IsSpectating ? MessageType.STOP_SPECTATE : MessageType.START_SPECTATE,
 				PlayerId, GameRoomIdPayload.Build(GameRoomId));
 			AddMessageToQueue(message);
 		}

@@ -127,7 +127,7 @@ namespace TalreLia.connection.clientserver
                     roomNames.Remove(room.RoomName);
                 if (!roomNames.Any())
                     return null;
-                return roomNames[ThreadSafeRandom.GetInt(minInc: 0, maxExc: roomNames.Count - 1)];
+                return roomNames[ThreadSafeRandom.GetInt(minValue: 0, maxValue: roomNames.Count - 1)];
             }
         }
 
@@ -648,7 +648,7 @@ namespace TalreLia.connection.clientserver
                         {
                             var srcPlayerInfo = ServerConnectedPlayers[playerId];
                             var joiningRoomPlayerState =
-                                asSpectator ? JoiningRoomPlayerState.SPEC : JoiningRoomPlayerState.DEFAULT;
+                                asSpectator ? JoiningRoomPlayerState.SPECTATOR : JoiningRoomPlayerState.DEFAULT;
                             errorMessage = gameRoom.TryAddPlayer(this, srcPlayerInfo.Player, 
                                 joiningRoomPlayerState);
 
@@ -1151,7 +1151,7 @@ namespace TalreLia.connection.clientserver
             try
             {
                 var connection =
-                    new SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLiteOpenFlags.ReadOnly);
+                    new SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLiteOpenFlags.ReadOnly, storeDateTimeAsTicks: true);
                 var licensedPlayers = DatabaseTool.LoadCurrentlyLicensedPlayers(connection);
                 DatabaseTool.CloseReadOnlyDatabase(connection);
                 var retrievedTournamentPlayer =

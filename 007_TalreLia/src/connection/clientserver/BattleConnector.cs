@@ -1,3 +1,4 @@
+using TalreLia.battle;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
@@ -9,7 +10,8 @@ namespace TalreLia.connection.clientserver;
 /// teams, and rooms are shown as arenas.
 /// </summary>
 public class BattleConnector : Connector {
-    public override string IpAddress => "203.0.113.10";
+    // TALRELIA_SERVER_IP points the client at another server (e.g. 127.0.0.1 on a test machine).
+    public override string IpAddress => Environment.GetEnvironmentVariable("TALRELIA_SERVER_IP") ?? "203.0.113.10";
 
     public override int Port => 1235;
 

@@ -1,8 +1,8 @@
 using TalreLia.board;
-using TalreLia.connection.clientserver.shared_classes;
 using TalreLia.utils;
 using TalreLia.game;
 using Microsoft.Maui.Graphics;
+using Colors = Microsoft.Maui.Graphics.Colors;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using TalreLia.pages;
@@ -115,7 +115,7 @@ public abstract class GameRoom<Ogs, Ts, Rpi, Rr, Spi, Bwup, Gsp>
     protected void BroadcastPlayersState(IServer server, bool teamsUpdated = false)
     {
         var roomPlayersPayload = new RoomPlayersPayload(RoomId, Players.Values.ToList());
-        var message = new Message(teamsUpdated ? MessageType.USE_TEAMS : MessageType.ROOM_PLAYERS, server.Id, roomPlayersPayload);
+        var message = new Message(teamsUpdated ? MessageType.TEAMS_UPDATED : MessageType.PLAYERS_STATE, server.Id, roomPlayersPayload);
 
         server.TrySendMessage(message, RoomPlayerIds);
     }

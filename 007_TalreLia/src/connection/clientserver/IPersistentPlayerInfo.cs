@@ -1,5 +1,4 @@
 using TalreLia.utils;
-using Xamarin.Forms;
 
 namespace TalreLia.connection.clientserver
 {

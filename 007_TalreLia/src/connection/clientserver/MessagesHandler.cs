@@ -55,7 +55,7 @@ public abstract class MessagesHandler
         }
     }
 
-    protected void CancelMessageSending(string dstId)
+    protected void CancelMessageSending(string dstId = null)
     {
         if (dstId != null) //< Сancel for a specific player
         {

@@ -47,6 +47,12 @@ public class OnlinePlayer
     [JsonIgnore]
     public string TruncatedName => FirstName[0] + ". " + LastName;
 
+    /// <summary>
+    /// A seat holder standing for a player still to come (Classic's matchmaking), not a person.
+    /// </summary>
+    [JsonIgnore]
+    public virtual bool IsVirtualPlayer => false;
+
     public override bool Equals(object o)
     {
         if (this == o)

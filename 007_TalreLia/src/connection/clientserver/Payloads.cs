@@ -381,7 +381,7 @@ namespace TalreLia.connection.clientserver
         private const string PLAYER_ID_KEY = "player_id";
 
         public TryAbandonGamePayload(string gameRoomId, int roundNum, string playerId, int timeMs)
-            : base(gameRoomId, roundNum, timeMs)
+            : base(gameRoomId, roundNum, playerId, timeMs)
         {
             PlayerId = playerId;
         }

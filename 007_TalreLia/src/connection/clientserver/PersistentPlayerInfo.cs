@@ -1,6 +1,5 @@
 using TalreLia.utils;
 using Newtonsoft.Json;
-using Xamarin.Forms;
 
 namespace TalreLia.connection.clientserver
 {
@@ -18,7 +17,7 @@ namespace TalreLia.connection.clientserver
             TeamId = teamId;
             // A null colour stays null. This keeps the round-trip through the Color property below
             // exact.
-            HexaColor = color == null ? null : Colors.GetHexString(color.Value);
+            HexaColor = color == null ? null : utils.Colors.GetHexString(color);
             TimeMsSpentInCurrentRound = timeMsSpentInCurrentRound;
         }
         
@@ -51,13 +50,13 @@ namespace TalreLia.connection.clientserver
         public bool IsVirtualPlayer => Player.IsVirtualPlayer;
 
         [JsonIgnore]
-        public Color? Color => HexaColor == null ? (Color?)null : Xamarin.Forms.Color.FromHex(HexaColor);
+        public Color? Color => HexaColor == null ? (Color?)null : Color.FromArgb(HexaColor);
 
         /// <summary>
         /// Forfeit players are not counted here, nor are players who left the room.
         /// </summary>
         [JsonIgnore]
-        public bool IsStillInGame => PlayerGameState == PlayerGameState.PLAYING_GAME || PlayerGameState == PlayerGameState.ENDED_GAME;
+        public bool IsStillInGame => PlayerGameState == PlayerGameState.STARTED_GAME || PlayerGameState == PlayerGameState.ENDED_GAME;
 
         [JsonIgnore]
         public bool HasLeftRoom => PlayerGameState == PlayerGameState.LEFT_ROOM;

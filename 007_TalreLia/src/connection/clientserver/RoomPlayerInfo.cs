@@ -62,7 +62,7 @@ public class PersistentPlayerInfo
 }
 
 [Serializable]
-public class RoomPlayerInfo
+public class RoomPlayerInfo : IRoomPlayerInfo
 {
     /// <summary>
     /// The disconnected ids are stored as given; CanReconnect reads them lazily each call.
@@ -83,6 +83,12 @@ public class RoomPlayerInfo
 
     [JsonProperty("player")]
     public OnlinePlayer Player { get; }
+
+    /// <summary>
+    /// The cast assumes the player implements IOnlinePlayer. Otherwise this throws at access time.
+    /// </summary>
+    [JsonIgnore]
+    public IOnlinePlayer GetPlayer => (IOnlinePlayer)Player;
     
     [JsonProperty("room_id")]
     public string RoomId { get; }
@@ -110,6 +116,12 @@ public class RoomPlayerInfo
 
     [JsonIgnore]
     public bool IsRoomFull => IsRoomFullOfPlayers && IsRoomFullOfSpecs;
+
+    /// <summary>
+    /// Rooms with no name cannot be joined or invited to.
+    /// </summary>
+    [JsonIgnore]
+    public bool IsJoinableOrInvitable => RoomName != null;
 
     [JsonProperty("disconnected_players")]
     public IEnumerable<string> DisconnectedPlayerIds { get; }

@@ -1,0 +1,14 @@
+namespace TalreLia.utils
+{
+    /// <summary>
+    /// What a player identifies for. DUPLI_IMP, the default, is the licensed player's own login.
+    /// </summary>
+    public enum IdentificationType
+    {
+        DUPLI_IMP,
+        BATTLE,
+        CLASSIC,
+        ONLINE_GAME,
+        TOURNAMENT
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalreLia.utils
+{
+    public enum TrainingMode
+    {
+        FREE_TRAINING,
+        TOPPING,
+        CLASSIC
+    }
+}
