@@ -14,6 +14,7 @@ namespace TalreLia.board
         public BoardLetters BoardLetters { get; } = new();
         public CrossChecks CrossChecks { get; } = new();
         public WordsHistory WordsHistory { get; set; } = new();
+        public const char FirstLineLetter = 'A';
 
         // Constructors
         public Board(Board board)
@@ -90,9 +91,9 @@ namespace TalreLia.board
         /// </summary>
         public bool IsBoardEmpty(bool checkIfAbsolutelyEmpty = true)
         {
-            for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+            for (int i = 0; i < Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
-                for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                for (int j = 0; j < Constants.BOARD_SIDE_TILES_NUMBER; j++)
                 {
                     if (!GetBoardLetter(i, j).IsEmpty)
                     {
@@ -114,9 +115,9 @@ namespace TalreLia.board
             {
                 string str = "";
 
-                for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+                for (int i = 0; i < Constants.BOARD_SIDE_TILES_NUMBER; i++)
                 {
-                    for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                    for (int j = 0; j < Constants.BOARD_SIDE_TILES_NUMBER; j++)
                     {
                         if (CrossChecks.IsAnchor(i, j))
                         {
@@ -158,9 +159,9 @@ namespace TalreLia.board
         /// </summary>
         public void ResetLettersFlags(ISet<Square>? outUpdatedSquares, List<Square>? excludedSquares = null)
         {
-            for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+            for (int i = 0; i < Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
-                for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                for (int j = 0; j < Constants.BOARD_SIDE_TILES_NUMBER; j++)
                 {
                     if (GetBoardLetter(i, j).IsUserAdded)
                     {
@@ -307,7 +308,7 @@ namespace TalreLia.board
             // Bounds checks keep a run touching the edge from reaching outside the grid.
             if (missingLetterLine1 >= 0 && missingLetterCol1 >= 0 && GetBoardLetter(missingLetterLine1, missingLetterCol1).IsEmpty)
                 squaresToUpdateCrossCheck.Add(new(missingLetterLine1, missingLetterCol1, direction));
-            if (missingLetterLine2 < BoardScoresHolder.BOARD_SIZE && missingLetterCol2 < BoardScoresHolder.BOARD_SIZE && GetBoardLetter(missingLetterLine2, missingLetterCol2).IsEmpty)
+            if (missingLetterLine2 < Constants.BOARD_SIDE_TILES_NUMBER && missingLetterCol2 < Constants.BOARD_SIDE_TILES_NUMBER && GetBoardLetter(missingLetterLine2, missingLetterCol2).IsEmpty)
                 squaresToUpdateCrossCheck.Add(new(missingLetterLine2, missingLetterCol2, direction));
         }
 
@@ -326,7 +327,7 @@ namespace TalreLia.board
 
             if (missingLetterLine1 >= 0 && missingLetterCol1 >= 0 && GetBoardLetter(missingLetterLine1, missingLetterCol1).IsEmpty)
                 squaresToUpdateCrossCheck.Add(new(missingLetterLine1, missingLetterCol1, GetOrthogDirection(direction)));
-            if (missingLetterLine2 < BoardScoresHolder.BOARD_SIZE && missingLetterCol2 < BoardScoresHolder.BOARD_SIZE && GetBoardLetter(missingLetterLine2, missingLetterCol2).IsEmpty)
+            if (missingLetterLine2 < Constants.BOARD_SIDE_TILES_NUMBER && missingLetterCol2 < Constants.BOARD_SIDE_TILES_NUMBER && GetBoardLetter(missingLetterLine2, missingLetterCol2).IsEmpty)
                 squaresToUpdateCrossCheck.Add(new(missingLetterLine2, missingLetterCol2, GetOrthogDirection(direction)));
         }
 
@@ -462,22 +463,22 @@ namespace TalreLia.board
             int wordEnd = direction == DirectionHelper.Direction.VERTICAL ? lineIndex : colIndex;
 
             //already on last index?
-            if (wordEnd + enteredWordLength == BoardScoresHolder.BOARD_SIZE)
-                wordEnd = BoardScoresHolder.BOARD_SIZE - 1;
+            if (wordEnd + enteredWordLength == Constants.BOARD_SIDE_TILES_NUMBER)
+                wordEnd = Constants.BOARD_SIDE_TILES_NUMBER - 1;
             else
             {
                 // Scanning begins after the entered word; the end is the square before the first
                 // gap, or the board edge.
-                for (int i = wordEnd + enteredWordLength; i < BoardScoresHolder.BOARD_SIZE; i++)
+                for (int i = wordEnd + enteredWordLength; i < Constants.BOARD_SIDE_TILES_NUMBER; i++)
                 {
                     if (GetBoardLetter(direction == DirectionHelper.Direction.VERTICAL ? i : lineIndex, direction == DirectionHelper.Direction.HORIZONTAL ? i : colIndex).IsEmpty)
                     {
                         wordEnd = i - 1;
                         break;
                     }
-                    else if (i == BoardScoresHolder.BOARD_SIZE - 1)
+                    else if (i == Constants.BOARD_SIDE_TILES_NUMBER - 1)
                     {
-                        wordEnd = BoardScoresHolder.BOARD_SIZE - 1;
+                        wordEnd = Constants.BOARD_SIDE_TILES_NUMBER - 1;
                     }
                 }
             }
@@ -500,7 +501,7 @@ namespace TalreLia.board
                 res += letterOnBoard.Letter;
                 int newLine = fromLineIndex + (direction == DirectionHelper.Direction.VERTICAL ? incr : 0);
                 int newCol = fromColIndex + (direction == DirectionHelper.Direction.HORIZONTAL ? incr : 0);
-                if (newLine > BoardScoresHolder.BOARD_SIZE - 1 || newCol > BoardScoresHolder.BOARD_SIZE - 1)
+                if (newLine > Constants.BOARD_SIDE_TILES_NUMBER - 1 || newCol > Constants.BOARD_SIDE_TILES_NUMBER - 1)
                     break;
                 letterOnBoard = GetBoardLetter(newLine, newCol);
                 incr++;
@@ -529,9 +530,9 @@ namespace TalreLia.board
             var directions = new DirectionHelper.Direction[] { DirectionHelper.Direction.HORIZONTAL, DirectionHelper.Direction.VERTICAL };
             foreach (var direction in directions)
             {
-                for (int line = 0; line < BoardScoresHolder.BOARD_SIZE; line++)
+                for (int line = 0; line < Constants.BOARD_SIDE_TILES_NUMBER; line++)
                 {
-                    for (int col = 0; col < BoardScoresHolder.BOARD_SIZE; col++)
+                    for (int col = 0; col < Constants.BOARD_SIDE_TILES_NUMBER; col++)
                     {
                         if (IsFree(line, col))
                             UpdateCrossCheck(line, col, direction, odsNum, vocLevel);
@@ -605,7 +606,7 @@ namespace TalreLia.board
         private string GetSuffix(int startingOffset, int lineIndex, int colIndex, DirectionHelper.Direction direction, List<int> jokerIndices)
         {
             string suffix = "";
-            if ((direction == DirectionHelper.Direction.VERTICAL && lineIndex < BoardScoresHolder.BOARD_SIZE - 1) || (direction == DirectionHelper.Direction.HORIZONTAL && colIndex < BoardScoresHolder.BOARD_SIZE - 1))
+            if ((direction == DirectionHelper.Direction.VERTICAL && lineIndex < Constants.BOARD_SIDE_TILES_NUMBER - 1) || (direction == DirectionHelper.Direction.HORIZONTAL && colIndex < Constants.BOARD_SIDE_TILES_NUMBER - 1))
             {
                 int lineToStart = direction == DirectionHelper.Direction.VERTICAL ? lineIndex + 1 : lineIndex;
                 int colToStart = direction == DirectionHelper.Direction.HORIZONTAL ? colIndex + 1 : colIndex;

@@ -17,9 +17,9 @@ namespace TalreLia.board
         public BoardLetters(BoardLetters boardLetters, bool removeUserAddedLetters = false)
             : this()
         {
-            for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+            for (int i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
-                for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                for (int j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
                 {
                     BoardLetter letter = boardLetters.BoardLettersDoubleArray[i, j];
                     // When asked, user-added letters are replaced by empty squares; every other
@@ -37,9 +37,9 @@ namespace TalreLia.board
         {
             get
             {
-                for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+                for (int i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
                 {
-                    for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                    for (int j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
                     {
                         if (BoardLettersDoubleArray[i, j] == null)
                             return false;
@@ -51,9 +51,9 @@ namespace TalreLia.board
 
         public void InitBoardLetters(List<string> lines)
         {
-            for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+            for (int i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
-                for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                for (int j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
                 {
                     // Each line must hold at least 15 characters. A lowercase letter becomes an
                     // uppercase joker.
@@ -72,9 +72,9 @@ namespace TalreLia.board
 
         public void CleanTemporaryLetters()
         {
-            for (int i = 0; i < BoardScoresHolder.BOARD_SIZE; i++)
+            for (int i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
-                for (int j = 0; j < BoardScoresHolder.BOARD_SIZE; j++)
+                for (int j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
                 {
                     var letter = BoardLettersDoubleArray[i, j];
                     // Empties every square that is user-added, from the selected word or

@@ -9,7 +9,7 @@ namespace TalreLia.board
         {
             // Squares start as null; the grid must be filled before any read, or IsEmpty and
             // similar calls fail.
-            BoardLettersRows = new BoardLetter[BoardScoresHolder.BOARD_SIZE];
+            BoardLettersRows = new BoardLetter[utils.Constants.BOARD_SIDE_TILES_NUMBER];
         }
 
         [JsonProperty("letters_row")]

@@ -11,7 +11,7 @@ namespace TalreLia.board
     {
         public BoardLettersDoubleArray()
         {
-            BoardLettersLines = new BoardLettersArray[BoardScoresHolder.BOARD_SIZE];
+            BoardLettersLines = new BoardLettersArray[utils.Constants.BOARD_SIDE_TILES_NUMBER];
             for (int i = 0; i < BoardLettersLines.Length; i++)
                 BoardLettersLines[i] = new BoardLettersArray();
         }

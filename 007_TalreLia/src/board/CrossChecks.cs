@@ -10,7 +10,7 @@ public sealed class CrossChecks
 {
     private object CrossChecksLock { get; } = new();
     /// <summary>
-    /// Fixed at 15 entries; every loop runs to Constants.BOARD_SIZE, so the two must agree or
+    /// Fixed at 15 entries; every loop runs to utils.Constants.BOARD_SIDE_TILES_NUMBER, so the two must agree or
     /// indexing throws.
     /// </summary>
     private Dictionary<int, Dictionary<char, int>>[] HorizontalCrossChecks { get; } = new Dictionary<int, Dictionary<char, int>>[15];
@@ -30,7 +30,7 @@ public sealed class CrossChecks
         // Locks only the source; the new instance is not yet visible to other threads.
         lock (crossChecks.CrossChecksLock)
         {
-            for (var i = 0; i < Constants.BOARD_SIZE; i++)
+            for (var i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
                 this.HorizontalCrossChecks[i] =
                     crossChecks.HorizontalCrossChecks[i]
@@ -51,8 +51,8 @@ public sealed class CrossChecks
         get
         {
             var totalAnchors = 0;
-            for (var i = 0; i < Constants.BOARD_SIZE; i++)
-                for (var j = 0; j < Constants.BOARD_SIZE; j++)
+            for (var i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
+                for (var j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
                     if (this.IsAnchor(i, j))
                         totalAnchors += 1;
             return totalAnchors;
@@ -63,7 +63,7 @@ public sealed class CrossChecks
     {
         lock (this.CrossChecksLock)
         {
-            for (var i = 0; i < Constants.BOARD_SIZE; i++)
+            for (var i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             {
                 // Every slot must be non-null before use, which the constructor guarantees by
                 // calling Clear.
@@ -173,7 +173,7 @@ public sealed class CrossChecks
     {
         var anchors = new List<int>();
 
-        for (var i = 0; i < Constants.BOARD_SIZE; i++)
+        for (var i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
             if (this.IsAnchor(direction == DirectionHelper.Direction.HORIZONTAL ? lineColIndex : i,
                     direction == DirectionHelper.Direction.VERTICAL ? lineColIndex : i))
                 anchors.Add(i);

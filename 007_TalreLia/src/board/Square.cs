@@ -31,10 +31,10 @@ public class Square : IComparable<Square>
     public int ColIndex { get; set; }
 
     [JsonIgnore]
-    public bool IsValid => LineIndex is >= 0 and < Board.BoardSize && ColIndex is >= 0 and < Board.BoardSize;
+    public bool IsValid => LineIndex is >= 0 and < Constants.BOARD_SIDE_TILES_NUMBER && ColIndex is >= 0 and < Constants.BOARD_SIDE_TILES_NUMBER;
 
     [JsonIgnore]
-    public bool IsBoardCenter => LineIndex == Board.BoardSize / 2 && ColIndex == Board.BoardSize / 2;
+    public bool IsBoardCenter => LineIndex == Constants.BOARD_SIDE_TILES_NUMBER / 2 && ColIndex == Constants.BOARD_SIDE_TILES_NUMBER / 2;
 
     public virtual int CompareTo(Square? other)
     {

@@ -4,6 +4,7 @@ using TalreLia.utils;
 using Microsoft.Maui.Controls.Xaml;
 using System;
 using System.Linq;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils;
 

@@ -4,6 +4,7 @@ using TalreLia.board;
 using TalreLia.tools;
 using SkiaSharp.Views.Maui;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
 {

@@ -2,6 +2,7 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
 using Xamarin.Forms;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
 {

@@ -1,6 +1,7 @@
 using TalreLia.tools;
 using TalreLia.utils;
 using Xamarin.Forms;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
 {

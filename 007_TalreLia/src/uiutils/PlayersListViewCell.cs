@@ -1,5 +1,6 @@
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils;
 

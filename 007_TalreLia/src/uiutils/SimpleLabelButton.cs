@@ -1,6 +1,7 @@
 using TalreLia.utils;
 using Color = Microsoft.Maui.Graphics.Color;
 using View = Microsoft.Maui.Controls.View;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils;
 

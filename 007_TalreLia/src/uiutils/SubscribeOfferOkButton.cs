@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
 {

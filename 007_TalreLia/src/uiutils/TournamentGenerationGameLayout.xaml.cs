@@ -7,6 +7,7 @@ using TalreLia.tools;
 using TalreLia.ToppingTournament;
 using TalreLia.utils;
 using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils;
 

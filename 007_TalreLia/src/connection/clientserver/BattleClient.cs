@@ -474,7 +474,7 @@ public class BattleClient : BaseClient<BattleSettings, BattleSettingsPayload, Jo
         this.HandleRetrievedGame(gameDataPayload);
 
         PlatformDependant.RunOnUiThread(() =>
-            this.MessagesHandler.BasePage.GameRetrieved(new[] {"dismissable_online_game_progress_dialog", "wait_for_server_game_generation_dialog"}));
+            MessagesHandler.BasePage.GameRetrieved(new[] {"dismissable_online_game_progress_dialog", "wait_for_server_game_generation_dialog"}));
     }
 
     private void HandleRetrievedGame(GameDataPayload gameDataPayload) {
@@ -587,7 +587,7 @@ public class BattleClient : BaseClient<BattleSettings, BattleSettingsPayload, Jo
         base.ResetPlayerTime();
 
         PlatformDependant.RunOnUiThread(() =>
-            this.MessagesHandler.BasePage.PlayerCountdownUpdated(this.PlayerId));
+            MessagesHandler.BasePage.PlayerCountdownUpdated(this.PlayerId));
     }
 
     protected override bool IsPlayerTimeRunning(string playerId) {
@@ -615,7 +615,7 @@ public class BattleClient : BaseClient<BattleSettings, BattleSettingsPayload, Jo
         // triggers a penalty.
         if (this.HasNoPenaltyLeft) {
             this.StartPlayerCountdown(this.PlayerId);
-            this.MessagesHandler.BasePage.ShowToast(this.Settings!.InvalidWordSecPenaltyAmount + " secondes de pénalité", PlatformTool.IsDesktop, true, false);
+            MessagesHandler.BasePage.ShowToast(this.Settings!.InvalidWordSecPenaltyAmount + " secondes de pénalité", PlatformTool.IsDesktop, true, false);
         } else
             this.PenaltiesNumber++;
     }
@@ -653,7 +653,7 @@ public class BattleClient : BaseClient<BattleSettings, BattleSettingsPayload, Jo
     }
 
     protected virtual void GameIsOutdatedMessageReceivedUiUpdate() {
-        PlatformDependant.RunOnUiThread(() => this.MessagesHandler.BasePage.BattleGameIsOutdatedRetrieved());
+        PlatformDependant.RunOnUiThread(() => MessagesHandler.BasePage.BattleGameIsOutdatedRetrieved());
     }
 
     public override Dictionary<string, float>? GetRoundPoints(int roundNum) {

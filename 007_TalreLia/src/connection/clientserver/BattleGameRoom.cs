@@ -99,7 +99,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
         bool isGameEnded = IsGameInProgress && IsGameEnded;
         JoinBattleRoomPayload payload = new(RoomId, RoomName, Players.Values.ToList(), isGameEnded, GameSettings, IsJokerGame, OdsNum, VocLevel, TimeSettings, ChronoOptions, Settings, CurrentPlayedRoundNum, RoundLeftTimeMs, hasBeenGenerated, PersistentGamePlayersInfos.Values.ToList(), roundsResults, roundsPoints, specPlayerInfoTransfers);
         Message message = new(MessageType.JOIN_ROOM_SUCCESS, server.Id, payload);
-        server.TrySendMessage(message, playerId);
+        server.TrySendMessage(message, [playerId]);
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
     {
         Dictionary<string, SpecPlayerInfoTransfer?> specPlayerInfoTransfers = SpecPlayersInfo.ToDictionary(kvp => kvp.Key, kvp => kvp.Value.SpecPlayerInfoTransfer(Settings.InvalidWordSecPenaltyAmount));
         Message message = new(MessageType.ACCEPT_SPECTATE, server.Id, new BattleSpecPlayersInfoPayload(RoomId, new(specPlayerInfoTransfers)));
-        server.TrySendMessage(message, playerId);
+        server.TrySendMessage(message, [playerId]);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using TalreLia.utils;
-using jalvivex_and_friends_kotlin_library.game;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -79,6 +79,11 @@ public abstract class Connector
     public abstract bool IsClassic { get; }
     public abstract string AppOnlineVersionKey { get; }
     public abstract string AppStoredVersionKey { get; }
+    /// <summary>
+    /// Highest bot level offered locally / online; modes without bots keep 0.
+    /// </summary>
+    public virtual int MaxLocalBotLevel => 0;
+    public virtual int MaxOnlineBotLevel => 0;
 
     public abstract void InitServer(int port);
 

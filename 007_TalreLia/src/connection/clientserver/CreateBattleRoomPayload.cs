@@ -1,3 +1,4 @@
+using TalreLia.battle;
 using TalreLia.game;
 using TalreLia.utils;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using jalvivex_and_friends_kotlin_library.connection.clientserver;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

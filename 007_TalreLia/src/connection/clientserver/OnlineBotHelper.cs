@@ -4,7 +4,6 @@ using TalreLia.utils;
 using TalreLia.tools;
 using System;
 using System.Collections.Generic;
-using Xamarin.Forms;
 
 namespace TalreLia.connection.clientserver
 {
@@ -338,9 +337,9 @@ namespace TalreLia.connection.clientserver
                 case 2:
                     return playerColors[1];
                 case 3:
-                    return Color.FromHex("#B53D19");
+                    return Color.FromArgb("#B53D19");
                 case 4:
-                    return Color.FromHex("#000000");
+                    return Color.FromArgb("#000000");
                 default:
                     AssertTool.NotImplemented();
                     return null;
@@ -358,13 +357,13 @@ namespace TalreLia.connection.clientserver
                 case 2:
                     return playerColors[1];
                 case 3:
-                    return Color.FromHex("#FF6A00");
+                    return Color.FromArgb("#FF6A00");
                 case 5:
-                    return Color.FromHex("#B53D19");
+                    return Color.FromArgb("#B53D19");
                 case 4:
-                    return Color.FromHex("#8E6941");
+                    return Color.FromArgb("#8E6941");
                 case 6:
-                    return Color.FromHex("#000000");
+                    return Color.FromArgb("#000000");
                 default:
                     AssertTool.NotImplemented();
                     return null;

@@ -4,6 +4,7 @@ namespace TalreLia.uiutils.drawing;
 
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
+using Colors = TalreLia.utils.Colors;
 
 public class AnagramsLayoutBackgroundDrawing : ViewDrawing
 {

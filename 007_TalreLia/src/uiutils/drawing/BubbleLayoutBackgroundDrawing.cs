@@ -5,6 +5,7 @@ using TalreLia.utils.bubble;
 namespace TalreLia.uiutils.drawing;
 
 using SkiaSharp.Views.Maui;
+using Colors = TalreLia.utils.Colors;
 
 /**
  * Draws the background of a bubble layout

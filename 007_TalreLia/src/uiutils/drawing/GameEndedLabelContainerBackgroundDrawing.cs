@@ -2,6 +2,7 @@ using TalreLia.pages;
 using TalreLia.utils;
 
 using SkiaSharp.Views.Maui;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing
 {

@@ -1,6 +1,7 @@
 using TalreLia.dialogs;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing
 {

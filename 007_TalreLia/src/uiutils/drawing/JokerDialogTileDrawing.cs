@@ -2,6 +2,7 @@ using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing
 {

@@ -2,6 +2,7 @@ using TalreLia.uiutils.GameStartDialog;
 using TalreLia.utils;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing;
 

@@ -5,6 +5,7 @@ using TalreLia.utils;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using Color = Microsoft.Maui.Graphics.Color;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing;
 

@@ -1,6 +1,7 @@
 using TalreLia.dialogs;
 using TalreLia.utils;
 using Color = Microsoft.Maui.Graphics.Color;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.drawing;
 

@@ -1,6 +1,7 @@
 using TalreLia.connection.clientserver;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.spectate;
 // Ligne d'historique en bas de l'écran en mode visualisation.

@@ -2,6 +2,7 @@ using TalreLia.utils;
 using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.tools;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.spectate;
 

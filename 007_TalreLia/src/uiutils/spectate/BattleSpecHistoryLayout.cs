@@ -2,6 +2,7 @@ using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.spectate;
 

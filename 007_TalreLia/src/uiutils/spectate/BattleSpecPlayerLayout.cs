@@ -4,6 +4,7 @@ using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils.spectate;
 
