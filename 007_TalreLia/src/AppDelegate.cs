@@ -24,8 +24,32 @@ public class AppDelegate : MauiUIApplicationDelegate
         DependencyService.Register<MacOsFileTool>();
         DependencyService.Register<MacOsScreenTool>();
         DependencyService.Register<MacOsSecurityTool>();
+        DependencyService.Register<MacOsTextTool>();
 
         return mauiApp;
+    }
+
+    public override bool FinishedLaunching(UIApplication application, NSDictionary launchOptions) {
+        Sentry.SentrySdk.Init(configureOptions);
+
+        bool isFinishedLaunching = base.FinishedLaunching(application, launchOptions);
+
+        if (!isFinishedLaunching) {
+            return false;
+        }
+
+        return true;
+    }
+
+    private static void configureOptions(Sentry.SentryOptions options) {
+        #if DEBUG
+            options.Dsn = "https://00000000000000000000000000000000@o0.ingest.us.sentry.io/0";
+        #elif RELEASE
+            options.AutoSessionTracking = true;
+            options.IsGlobalModeEnabled = false;
+            options.EnableWatchdogTerminationTracking = false;
+            options.Dsn = "https://00000000000000000000000000000000@o0.ingest.us.sentry.io/0";
+        #endif
     }
 
     /// <summary>

@@ -7,9 +7,11 @@ using Microsoft.Extensions.Logging;
 using Plugin.Maui.Audio;
 using CALVINEX.Gestures;
 using Microsoft.Maui.LifecycleEvents;
+#if WINDOWS
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Input;
 using Microsoft.UI.Xaml.Input;
+#endif
 using Encoding = System.Text.Encoding;
 using CodePagesEncodingProvider = System.Text.CodePagesEncodingProvider;
 using SkiaSharp;
@@ -20,7 +22,9 @@ namespace TalreLia;
 
 public static class MauiProgram
 {
+#if WINDOWS
   public static Microsoft.Maui.MauiWinUIWindow MainWindow { get; set; } = null!;
+#endif
 
   public static MauiApp CreateMauiApp()
   {
@@ -37,6 +41,7 @@ public static class MauiProgram
           fonts.AddFont("Roboto-Regular.ttf", "RobotoRegular");
         });
 
+#if WINDOWS
     builder.ConfigureLifecycleEvents(events =>
     {
       events.AddWindows(windows =>
@@ -47,6 +52,7 @@ public static class MauiProgram
         });
       });
     });
+#endif
 
     builder.Services.AddSingleton(AudioManager.Current);
 
@@ -56,6 +62,7 @@ public static class MauiProgram
 
     builder.ConfigureMRGestures();
 
+#if WINDOWS
     // Handle Windows key events at the platform level for better performance
     builder.ConfigureLifecycleEvents(events =>
     {
@@ -107,6 +114,7 @@ public static class MauiProgram
         });
       });
     });
+#endif
 
     // Register encoding provider for iso-8859-1 (and other encodings)
     // https://learn.microsoft.com/en-us/dotnet/api/system.text.codepagesencodingprovider
@@ -154,6 +162,7 @@ public static class MauiProgram
     Logger.LogCrash("TaskScheduler.UnobservedTaskException", e.Exception);
   }
 
+#if WINDOWS
   /// <summary>
   /// Handle Windows-specific key events for better performance
   /// These events fire on the Windows window, on the UI thread, with minimal latency
@@ -234,4 +243,5 @@ public static class MauiProgram
       _ => null
     };
   }
+#endif
 }

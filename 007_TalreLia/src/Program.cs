@@ -1,7 +1,6 @@
 using System;
 using Foundation;
 using UIKit;
-using UserNotifications;
 using Microsoft.Maui.ApplicationModel;
 
 namespace TalreLia

@@ -1,6 +1,7 @@
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
+using Size = TalreLia.utils.Size;
 
 namespace TalreLia.Code;
 

@@ -49,7 +49,7 @@ public sealed class RetrievePreviousTournamentSessionTask
 
     private static void Run(out string previousSessionInternalId, ref string startTime)
     {
-        previousSessionInternalId = PreferencesHelper.GetStringFromPrefs("current_tournament_session_internal_id_key");
+        previousSessionInternalId = PreferencesHelper.GetStringFromPrefs("current_tournament_session_internal_id_key", null);
         var databaseConnection = previousSessionInternalId != null
             ? TournamentDataHandler.GetDatabaseConnection(previousSessionInternalId, false, false).first
             : null;

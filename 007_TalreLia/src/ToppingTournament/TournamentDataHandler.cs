@@ -362,7 +362,7 @@ public class TournamentDataHandler {
         var tournamentGames = DatabaseTool.LoadGames(TournamentSessionDatabase, true);
         if (tournamentGames == null)
             return null;
-        Dictionary<int, DivisionConfig> divisionConfigs = DatabaseTool.LoadDivisionConfigs(TournamentSessionDatabase!);
+        List<DivisionConfig> divisionConfigs = DatabaseTool.LoadDivisionConfigs(TournamentSessionDatabase!);
         if (isOnlineGame) {
             BaseTournamentInfo tournamentInfo = DatabaseTool.LoadBaseTournamentInfo(TournamentSessionDatabase!, true);
             tournamentConfig = new BaseTournamentConfig(divisionConfigs, tournamentGames, tournamentInfo);

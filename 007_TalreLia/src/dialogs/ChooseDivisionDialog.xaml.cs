@@ -1,5 +1,5 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using System.Collections.Generic;
 using TalreLia.pages;
 using TalreLia.tools;

@@ -1,7 +1,7 @@
 using TalreLia.templates;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs
 {

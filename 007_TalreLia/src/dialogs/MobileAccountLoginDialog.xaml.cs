@@ -1,6 +1,6 @@
 using System;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.connection;
 using TalreLia.connection.serverbackup;
 using TalreLia.notlicencie;

@@ -2,8 +2,8 @@ using System;
 using TalreLia.connection.serverbackup;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs {
 

@@ -4,9 +4,8 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
 using System;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs
 {

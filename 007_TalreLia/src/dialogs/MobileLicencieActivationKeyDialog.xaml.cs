@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs
 {

@@ -5,8 +5,8 @@ using TalreLia.uiutils;
 using TalreLia.utils;
 using TalreLia.pages;
 using TalreLia.tools;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using static TalreLia.pages.BasePage;
 
 namespace TalreLia.dialogs

@@ -1,7 +1,7 @@
 using TalreLia.utils;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 using static TalreLia.pages.BasePage;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TalreLia.dialogs
 {

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using TalreLia.pages;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs {
   [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -3,8 +3,8 @@ using TalreLia.tools;
 using TalreLia.templates;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using System;
 using System.Linq;
 

@@ -3,8 +3,8 @@ using System.Linq;
 using TalreLia.dawg;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs
 {

@@ -1,4 +1,4 @@
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace TalreLia.dialogs {
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using TalreLia.connection;
 using TalreLia.connection.clientserver;
 using TalreLia.connection.serverbackup;
@@ -38,8 +39,10 @@ public abstract class BasePage : ContentPage
     public static IServer? Server => Connector.Server;
     public static bool IsInOnlineMode => Connector.IsInOnlineMode;
     public static bool IsClientConnected => Connector.IsClientConnected;
+    public static bool IsServerConnected => Connector.IsServerConnected;
     public static void ResetClient() => Connector.ResetClient();
     public static void DestroyServer() => Connector.DestroyServer();
+    public static void DisconnectFromServer() => Connector.DisconnectFromServer();
 
     /// <summary>
     /// Set while a tournament is open, null otherwise.
@@ -50,6 +53,14 @@ public abstract class BasePage : ContentPage
     /// A tournament shows its own time info instead of the normal chrono.
     /// </summary>
     public static bool ShowNormalChrono => !IsTournamentSession;
+
+    /// <summary>
+    /// An explanation dialog shows until the player ticks "don't show again".
+    /// </summary>
+    public static bool CanExplanationDialogBeShowed(ExplanationDialogType dialogType)
+    {
+        return !PreferencesHelper.GetBooleanFromPrefs(ExplanationDialogHelper.GetKey(dialogType), false);
+    }
 
     public static IToast? CurrentToast { get; set; }
     public static OverlayMessage? OverlayMessage { get; set; }
@@ -62,6 +73,13 @@ public abstract class BasePage : ContentPage
     /// </summary>
     protected abstract Grid MainGrid { get; }
     protected virtual Grid MainGridLayout => MainGrid;
+    protected virtual Color? MainLayoutBackgroundColor => null;
+    /// <summary>
+    /// Darkens the page behind an open menu; null on pages without menus.
+    /// </summary>
+    protected virtual BoxView? MenuBackgroundOpacityView => null;
+    public virtual bool IsSomeMenuDisplayed => false;
+    public virtual bool IsRightPanelDisplayed => false;
 
     protected virtual string GetWindowTitle => PlatformDependant.AppName;
 
@@ -70,9 +88,35 @@ public abstract class BasePage : ContentPage
         PlatformDependant.UpdateWindowTitle(GetWindowTitle);
     }
 
+    private bool IsInitDone { get; set; }
+
     public virtual void Init(bool isFirstInit)
     {
+        IsInitDone = true;
+        InitAudioPlayers();
+        InitMainLayout();
+        InitMenusLayout();
         UpdateWindowTitle();
+    }
+
+    protected virtual void InitAudioPlayers()
+    {
+    }
+
+    protected virtual void InitMainLayout()
+    {
+        if (MainLayoutBackgroundColor != null)
+        {
+            MainLayout.BackgroundColor = MainLayoutBackgroundColor;
+        }
+    }
+
+    protected virtual void InitMenusLayout()
+    {
+        if (MenuBackgroundOpacityView != null)
+        {
+            MenuBackgroundOpacityView.IsVisible = false;
+        }
     }
 
     public virtual void PageIsLoaded()
@@ -87,10 +131,19 @@ public abstract class BasePage : ContentPage
     {
     }
 
+    /// <summary>
+    /// A pushed page is initialised by the page that loads it; the first page of the app
+    /// initialises itself when it first appears.
+    /// </summary>
     protected override void OnAppearing()
     {
         base.OnAppearing();
         PlatformDependant.UpdateCurrentPage(this);
+        if (!IsInitDone && Navigation.NavigationStack.Count <= 1)
+        {
+            Init(true);
+            PageIsLoaded();
+        }
         UpdateWindowTitle();
     }
 
@@ -106,13 +159,114 @@ public abstract class BasePage : ContentPage
         SizeChanged -= OnPageSizeChanged;
     }
 
+    /// <summary>
+    /// Pages that lay out again on a size change wait a little, so a window being dragged is not
+    /// laid out at every step.
+    /// </summary>
+    protected virtual bool NeedToDelaySizeChange => true;
+
+    private CancellationTokenSource? SizeChangeCancellationToken { get; set; }
+
     private void OnPageSizeChanged(object? sender, EventArgs e)
     {
-        PageSizeChanged();
+        SizeChangeCancellationToken?.Cancel();
+        if (NeedToDelaySizeChange)
+        {
+            SizeChangeCancellationToken = new CancellationTokenSource();
+            DelayTool.DelayUiThreadAction(300, OnConfigurationChanged, SizeChangeCancellationToken);
+        }
+        else
+        {
+            OnConfigurationChanged();
+        }
     }
 
-    protected virtual void PageSizeChanged()
+    protected virtual void OnConfigurationChanged()
     {
+        foreach (var dialog in DisplayedDialogs)
+        {
+            dialog.OnConfigurationChanged();
+        }
+    }
+
+    // RIGHT PANEL ////
+
+    public virtual void ResizeRightPanel(double xPosition)
+    {
+    }
+
+    public virtual void StopResizeRightPanel(double xPosition)
+    {
+    }
+
+    public virtual void CloseRightMenuPanel()
+    {
+    }
+
+    // MOUSE ////
+
+    public virtual void OnLeftClickDown(double x, double y)
+    {
+    }
+
+    public virtual void OnLeftClickUp(double x, double y)
+    {
+    }
+
+    public virtual void OnRightClickDown(double x, double y)
+    {
+    }
+
+    public virtual void OnMouseMove(double x, double y)
+    {
+    }
+
+    public virtual void OnMouseLeave(double x, double y)
+    {
+    }
+
+    public virtual bool IsOutsideTchatEntry(double x, double y) => true;
+
+    // KEYS ////
+
+    /// <summary>
+    /// Enter and Escape go first to the dialog on top; returns whether the key was handled.
+    /// </summary>
+    public virtual bool KeyPressed(KeyPressedType key, bool isShiftKeyPressed, bool isCtrlKeyPressed)
+    {
+        switch (key)
+        {
+            case KeyPressedType.ENTER:
+                return EnterKeyPressed(isCtrlKeyPressed);
+            case KeyPressedType.ESCAPE:
+                EscapeKeyPressed();
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    public virtual void KeyPressed(char letter, bool isShiftKeyPressed)
+    {
+    }
+
+    protected virtual bool EnterKeyPressed(bool isCtrlKeyPressed)
+    {
+        if (!IsDialogDisplayed) return false;
+        DisplayedDialogs.Peek().EnterKeyPressed();
+        return true;
+    }
+
+    protected virtual void EscapeKeyPressed()
+    {
+        if (IsDialogDisplayed)
+        {
+            DisplayedDialogs.Peek().EscapeKeyPressed();
+        }
+        else
+        {
+            TryToQuit();
+        }
     }
 
     // DIALOGS ////
@@ -165,8 +319,21 @@ public abstract class BasePage : ContentPage
 
     // NAVIGATION ////
 
+    protected virtual void TryToQuit(bool forceCloseApp = false)
+    {
+        ShowSureToQuitDialog("Voulez-vous vraiment quitter " + PlatformDependant.AppName + " ?", CloseApp);
+    }
+
+    /// <summary>
+    /// Runs before the page closes, or before the app closes when closeApp is set.
+    /// </summary>
+    protected virtual void DoBeforeFinish(bool closeApp = false)
+    {
+    }
+
     public virtual void ClosePage()
     {
+        DoBeforeFinish();
         PopPageAsync();
     }
 
@@ -178,7 +345,18 @@ public abstract class BasePage : ContentPage
 
     public virtual void CloseApp()
     {
+        DoBeforeFinish(true);
         PlatformDependant.CloseApp();
+    }
+
+    public void ShowAboutDialog(bool isDebug = false)
+    {
+        ShowDialog(AboutDialog.NewInstance(this, isDebug));
+    }
+
+    public void ShowCheckWordDialog()
+    {
+        ShowDialog(CheckWordDialog.NewInstance(this, "", ""));
     }
 
     // APP ////
@@ -193,6 +371,16 @@ public abstract class BasePage : ContentPage
     }
 
     public virtual void ProblemWhileUpdateCheck(string errorMessage)
+    {
+        DisplayOkDialog(errorMessage, "problem_while_update_check_dialog");
+    }
+
+    public void CheckForNewLicenciesFileVersion(bool isManualCheck, bool isDebug, Action? successCallback = null)
+    {
+        new RetrieveLicencieFilesOnlineVersionTask(isDebug, successCallback).DoInBackgroundAsync();
+    }
+
+    public virtual void LicenciesDatabaseQuietlyUpdated(string errorMessage)
     {
     }
 
@@ -254,12 +442,37 @@ public abstract class BasePage : ContentPage
     public virtual void BackupGameProblemMessageReceived(string errorMessage) { }
     public virtual void LatencyUpdated(int latencyMs) { }
     public virtual void NewGameStartingReceived() { }
-    public virtual void ClientErrorWhileListeningMessages() { }
+    /// <summary>
+    /// The connection to the server is lost: the player is told, then the page acts.
+    /// </summary>
+    public virtual void ClientErrorWhileListeningMessages()
+    {
+        DisconnectFromServer();
+        var dialog = BaseOkDialog.NewInstance(this, DisconnectedFromServerMessage, "client_error_while_listening_messages_dialog", false);
+        dialog.SetOkRunnable(() =>
+        {
+            dialog.Dismiss();
+            ClientErrorWhileListeningMessagesOkAction();
+        }, "OK");
+        ShowDialog(dialog);
+    }
+
+    protected virtual string DisconnectedFromServerMessage => "La connexion avec le serveur a été perdue.";
+
+    protected virtual void ClientErrorWhileListeningMessagesOkAction()
+    {
+        ClosePage();
+    }
+
+    /// <summary>
+    /// The client now waits for the next game.
+    /// </summary>
+    protected virtual void SwitchedToWaitingForNewGame() { }
     public virtual void RoundEndedMessageReceived(int endedRoundNum) { }
     public virtual void PlayerCountdownUpdated(string playerId) { }
     public virtual void GameRetrieved(params string[] progressDialogsToDismissId) { }
     public virtual void BattleGameIsOutdatedRetrieved() { }
     public virtual void ServerErrorWhileListeningIncomingConnections() { }
-    public virtual void AccountServerTaskFailed(string errorMessage, string identifier, AccountTaskType taskType, bool forceDisconnection) { }
-    public virtual void AccountServerTaskSucceeded(AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber) { }
+    public virtual void AccountServerTaskFailed(string errorMessage, string identifier, AccountServerTask.AccountTaskType taskType, bool forceDisconnection) { }
+    public virtual void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber) { }
 }

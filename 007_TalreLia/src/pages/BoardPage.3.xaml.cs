@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 
 using TalreLia.board;
-using TalreLia.client;
-using TalreLia.config;
-using TalreLia.data.events;
 using TalreLia.dialogs;
-using TalreLia.drawables;
 using TalreLia.game;
 using TalreLia.tools;
 using TalreLia.uiutils;

@@ -4,7 +4,6 @@ using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.drivengame;
 using TalreLia.game;
-using TalreLia.graphics;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
@@ -17,9 +16,7 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Platform;
 using Rect = Microsoft.Maui.Graphics.Rect;
 using ContentView = Microsoft.Maui.Controls.ContentView;
-using TalreLia.net;
 using TalreLia.save;
-using TalreLia.toast;
 
 namespace TalreLia.pages;
 

@@ -7,21 +7,13 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Dispatching;
 using TalreLia.board;
 using TalreLia.dialogs;
-using TalreLia.dupliclient;
-using TalreLia.dupliclient.impl;
-using TalreLia.dupliclient.impl.data;
 using TalreLia.game;
 using TalreLia.drivengame;
 using TalreLia.save;
-using TalreLia.uiaction;
 using TalreLia.uiutils;
-using TalreLia.uiutils.menu;
-using TalreLia.uiutils.menu.buttons.impl;
 using TalreLia.utils;
 using TalreLia.utils.bubble;
-using TalreLia.utils.connector;
 using TalreLia.tools;
-using static TalreLia.pages.GamePage;
 
 namespace TalreLia.pages;
 

@@ -4,12 +4,10 @@ using Microsoft.Maui.Graphics ;
 using Microsoft.Maui.Storage ;
 using TalreLia.ToppingTournament ;
 using TalreLia.ToppingTournament.GameGeneration ;
-using TalreLia.ToppingTournament.Teams ;
 using TalreLia.dawg ;
 using TalreLia.definitions ;
 using TalreLia.definitions.builder ;
 using TalreLia.dialogs ;
-using TalreLia.listeners ;
 using TalreLia.save ;
 using TalreLia.security ;
 using TalreLia.tools ;
@@ -856,7 +854,7 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     public void GamesListRetrieved ( List<DownloadedGameInfo> gamesList, TournamentPlayer player, string password, DateTime? gamesDayDateTime = null )
     {
         PlayerPasswordDialog.TryStorePlayerLogin( player, password ) ;
-        BaseAskDialog gamesListDialog = OnlineGamesListDialog.NewInstance( gamesList, player, password, gamesDayDateTime ) ;
+        var gamesListDialog = OnlineGamesListDialog.NewInstance( gamesList, player, password, gamesDayDateTime ) ;
         ShowDialog( gamesListDialog ) ;
     }
 
@@ -977,6 +975,20 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
             UpdateServerButton();
         }
         IdentifyPlayer( OnlineIdentificationType ) ;
+    }
+
+    /// <summary>
+    /// Connects the client of the mode to the server of the connector; returns an error message, or
+    /// null once connected.
+    /// </summary>
+    public string TryConnectToServer ( string playerId )
+    {
+        return Connector.InitClient( Connector.IpAddress, Connector.Port, playerId ) ? null : "La connexion au serveur a échoué." ;
+    }
+
+    private void TryDismissConnectToServerProgressDialog ()
+    {
+        FindDialogById( ConnectToServerProgressDialog.DIALOG_ID )?.Dismiss() ;
     }
 
     public override void ConnectionToServerOkUiUpdate ()

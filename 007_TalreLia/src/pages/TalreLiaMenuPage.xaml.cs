@@ -1,15 +1,13 @@
 using CommunityToolkit.Maui.Core;
 using TalreLia.dialogs;
 using TalreLia.game;
-using TalreLia.json.tasks.online;
 using TalreLia.save;
-using TalreLia.network;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;
-using TalreLia.tools.networks;
-using TalreLia.tools.request;
+using TalreLia.connection.clientserver;
+using TalreLia.security;
+using TalreLia.uiutils;
 using TalreLia.utils;
-using TalreLia.words;
 using Exception = System.Exception;
 using TapGestureRecognizer = Microsoft.Maui.Controls.TapGestureRecognizer;
 
@@ -29,7 +27,7 @@ public partial class TalreLiaMenuPage : MenuPage
 	public TalreLiaMenuPage()
 	{
 		InitializeComponent();
-		// Init() called by base()
+		// Init() called by BasePage when the page first appears
 	}
 
 	public override void Init(bool isFirstInit)
@@ -37,18 +35,24 @@ public partial class TalreLiaMenuPage : MenuPage
 		IsServerLogEnabled = false;
         IsWhitelistEnabled = false;
 
-        BaseInit();
+        // MenuPage.Init ends with BaseInit()
+        base.Init(isFirstInit);
 
+#if ANDROID
 		TryUninstallOldDjVersion();
+#endif
 	}
 
 	protected override void OnAppearing()
 	{
-        TournamentsManagement.RetrieveOnlineTournaments();
+        base.OnAppearing();
     }
 
 	protected override void BaseInit()
 	{
+		base.BaseInit();
+		ServerButton = HandleBattleServerButtonLayout;
+		ConnectionButton = HandleBattleButtonLayout;
 		InitBattleButtons();
 		InitTrainingButton();
 		InitToppingButton();
@@ -64,6 +68,7 @@ public partial class TalreLiaMenuPage : MenuPage
     {
 	}
 
+#if ANDROID
 	private void TryUninstallOldDjVersion()
 	{
 		if(DjConstants.SETTINGS_CONST.UNINSTALL_AFTER_OLD_DJ_VERSION.STARTS_WITH.Any(prefix => Environment.ProcessPath?.StartsWith(prefix) == true))
@@ -74,6 +79,7 @@ public partial class TalreLiaMenuPage : MenuPage
 				AndroidTools.RunAction("remove_dj_old_version_package");
 		}
 	}
+#endif
 
     protected override void PageLoadedAction(BasePage page, BasePage loadedPage)
     {
@@ -82,19 +88,17 @@ public partial class TalreLiaMenuPage : MenuPage
 
     private void QuitAppButton_OnClicked(object? sender, EventArgs e)
     {
-        QuitOrToGrandMenu();
+        ClickOnQuitAppButton();
     }
 
     protected override void InitLayout()
 	{
 		// Overridden to keep consistent across pages
+		base.InitLayout();
 	}
 
 	private void InitBattleButtons()
 	{
-		HandleBattleButton.IsVisible = false;
-		HandleBattleServerButton.IsVisible = false;
-
 		// L10N NO NEED
 		BattleInfoLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { HandleBattleInfoButton_OnClicked(null!, EventArgs.Empty); }) });
 		HandleBattleButton.Clicked += HandleBattleButton_OnClicked;
@@ -113,7 +117,7 @@ public partial class TalreLiaMenuPage : MenuPage
 
     private void HandleBattleInfoButton_OnClicked(object sender, EventArgs e)
 	{
-		MainPage!.ShowInfoDialog(Loc.Get("BATTLE_INFO"), Loc.Get("BATTLE_RULES"), BATTLE_INFO_DIALOG_CODE);
+		ShowInfoDialog("Battle", "Affrontez d'autres joueurs en ligne : à chaque tour, trouvez le meilleur mot avant les autres. Rejoignez ou créez une arène sur le serveur Battle.", BATTLE_INFO_DIALOG_CODE);
 	}
 
 	private void InitTrainingButton()
@@ -131,18 +135,16 @@ public partial class TalreLiaMenuPage : MenuPage
 
 	private void PlayInfoButton_OnClicked(object? sender, EventArgs e)
 	{
-		MainPage!.ShowInfoDialog(Loc.Get("PLAY_INFO"), Loc.Get("PLAY_RULES"), PLAY_INFO_DIALOG_CODE);
+		ShowInfoDialog("Entraînement", "Jouez une partie de duplicate contre la montre : à chaque tour, placez le meilleur mot possible avec le tirage, puis comparez-le au top.", PLAY_INFO_DIALOG_CODE);
 	}
 
 	private void ToppingInfoButton_OnClicked(object? sender, EventArgs e)
 	{
-		MainPage!.ShowInfoDialog(Loc.Get("TOPPING_INFO"), Loc.Get("TOPPING_RULES"), TOPPING_RULES_DIALOG_CODE);
+		ShowInfoDialog("Topping", "Trouvez le top le plus vite possible : le temps mis à trouver le meilleur mot de chaque tour fait votre score.", TOPPING_RULES_DIALOG_CODE);
 	}
 
 	private void InitOnlineGameButton()
 	{
-		OnlineGameButton.IsEnabled = false;
-		OnlineGameButton.Text = Loc.Get("NO_GAME_TODAY");
 
 		// L10N NO NEED
 		OnlineGamesInfoLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { OnlineGamesInfoButton_OnClicked(null!, EventArgs.Empty); }) });
@@ -151,79 +153,77 @@ public partial class TalreLiaMenuPage : MenuPage
 
 	private void InitToppingTournamentButton()
 	{
-		ToppingTournamentButton.IsEnabled = false;
-		ToppingTournamentButton.Text = Loc.Get("NO_TOURNAMENT");
 
 		ToppingTournamentInfoLabel.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { ToppingTournamentInfoButton_OnClicked(null!, EventArgs.Empty); }) });
         ToppingTournamentButton.Clicked += ToppingTournamentButton_OnClicked;
-        ToppingTournamentButton.ButtonAlternativeAction = ToppingTournamentButton_OnAlternativeClicked;
+        ToppingTournamentButton.AlternativeClicked += ToppingTournamentButton_OnAlternativeClicked;
 
         TournamentResultsButton.Clicked += TournamentResults_OnClicked;
     }
 
 	private void OnlineGameButton_OnClicked(object? sender, EventArgs e)
     {
-		if(CurrentPlayer is null)
-		{
-			MainPage!.ShowInfoDialog(Loc.Get("ERROR"), Loc.Get("TO_USE_ONLINE_PLAY_REGISTER_ONLINE_GAME"));
-			return;
-		}
-
-		MainPage!.ShowTopLoadingBar(Loc.Get("RETRIEVING_INFO"));
-
-		new CallApiTask().Make<OnlineGameResultJson>(new GetOnlineGameIdRequest(DateTime.UtcNow, CurrentPlayer.Id!.Value), null!, result =>
-		{
-			MainPage!.HideTopLoadingBar();
-			if(result is not null && result.errorCode == 0)
-				RetrieveOnlineGame(result.GameId, CurrentPlayer!, CurrentPlayer!.Pwd!);
-			else MainPage!.PutGlobalMessage(Loc.Get("CANT_CONNECT_TO_GET_GAMES_OF_DAY"));
-		}
-		, result =>
-        {
-            new MuDialog("NETWORK_ERROR", result.message, "NetworkErrorDialog", mode: MuDialog.DisplayMode.NotifyError)
-                .WithButton("OK")
-                .ShowModal(this);
-        }
-        );
+		// The games of the day are for licensed players: the player is identified first
+		IdentifyPlayer(IdentificationType.ONLINE_GAME);
 	}
 
     private static void ToppingTournamentButton_OnClicked(object? sender, EventArgs e)
 	{
-		if(CurrentPlayer is null) return;
-
-		RetrieveOnlineTournament(CurrentPlayer.TodayTournamentsList.IdOfTournamentToPlay, CurrentPlayer, CurrentPlayer.Pwd!);
+		// A session already started is offered first, see PreviousTournamentSessionRetrieved
+		new RetrievePreviousTournamentSessionTask().DoInBackgroundAsync();
     }
 
     private void ToppingTournamentButton_OnAlternativeClicked(object? sender, EventArgs args)
     {
-        if(CurrentPlayer is null) return;
-
-        LoadTournamentSession(CurrentPlayer);
+        IdentifyPlayer(IdentificationType.TOURNAMENT);
     }
 
     private void PlayButton_OnClicked(object? sender, EventArgs e)
     {
-		PlayFreely();
+		if (TryOfferKeyOrTrial()) return;
+		LoadFreeGames();
 	}
 
 	private void ToppingButton_OnClicked(object? sender, EventArgs e)
 	{
-        if(CurrentPlayer is null)
-		{
-			MainPage!.ShowInfoDialog(Loc.Get("ERROR"), Loc.Get("TO_USE_TOPPING_REGISTER_TOPPING"));
-			return;
-		}
-        LoadTournamentSession(CurrentPlayer);
+		if (TryOfferKeyOrTrial()) return;
+        new LoadNormalToppingGameTask(this).DoInBackgroundAsync();
     }
+
+	/// <summary>
+	/// Without a valid key, a player who has not chosen the trial games gets the key dialog, which
+	/// offers them. Returns whether the dialog was shown.
+	/// </summary>
+	private bool TryOfferKeyOrTrial()
+	{
+		if (!Connector.ShouldCheckProtection || SecurityTool.IsUnsubscribedPlayer) return false;
+		string activationKey = null;
+		string licenseNumber = null;
+		string visitorLicenseNumber = null;
+		int expirationDate = -1;
+		if (BasePage.SecurityTool.CheckProtection(ref licenseNumber, ref visitorLicenseNumber, ref activationKey, ref expirationDate) == null) return false;
+		TryHandleProtectionStuff();
+		return true;
+	}
+
+	private void TournamentResults_OnClicked(object? sender, EventArgs e)
+	{
+		PlatformDependant.OpenWebPage(ConnectionTool.RennetoServerBaseUrl + "tournois.php");
+	}
+
+	private void ShowInfoDialog(string title, string message, int dialogCode)
+	{
+		ShowDialog(BaseOkDialog.NewInstance(this, title, message, "menu_info_dialog_" + dialogCode));
+	}
 
 	private void ToppingTournamentInfoButton_OnClicked(object? sender, EventArgs e)
 	{
-		MainPage!.ShowInfoDialog(Loc.Get("TOPPING_TOURNAMENT_INFO"), Loc.Get("TOPPING_TOURNAMENT_RULES"), TOPPING_TOURNAMENT_RULES_DIALOG_CODE);
+		ShowInfoDialog("E-tournoi", "Jouez les tournois en ligne de la RenneTo depuis chez vous, avec votre licence : les résultats sont envoyés au serveur à la fin de chaque partie.", TOPPING_TOURNAMENT_RULES_DIALOG_CODE);
 	}
 
 	private void OnlineGamesInfoButton_OnClicked(object? sender, EventArgs e)
 	{
-		MainPage!.ShowInfoDialog(Loc.Get("ONLINE_GAME_TITLE"), Loc.Get("ONLINE_GAMES_RULES"), ONLINE_GAMES_RULES_DIALOG_CODE);
+		ShowInfoDialog("Partie en ligne", "Chaque jour, jouez les parties du jour proposées en ligne et comparez votre score à celui des autres licenciés.", ONLINE_GAMES_RULES_DIALOG_CODE);
 	}
 
 	private void GenerateGameButton_OnClicked(object? sender, EventArgs e)
@@ -231,311 +231,159 @@ public partial class TalreLiaMenuPage : MenuPage
 		// No button currently
     }
 
+	/// <summary>
+	/// The player chose the trial games: the free training plays them (free_P1...).
+	/// </summary>
 	public override void PlayFreely()
 	{
+		SecurityTool.IsUnsubscribedPlayer = true;
+		UpdateButtons();
 		LoadFreeGames();
-		DwdFilesManagement.PlayOnlineFreele();
 	}
 
-	private static void LoadFreeGames()
+	private void LoadFreeGames()
 	{
-		StorageAccess.CreateDirIfNotExist(DjDirectory.FREE_DWD_DIR);
-		DownloadedFilesManagement.MoveFiles(StorageAccess.GetFilesList(DjDirectory.FREE_DOWNLOADED_DWD_DIR, new[] { DjConstants.FILES.DWD_EXTENSION }), DjDirectory.FREE_DOWNLOADED_DWD_DIR, DjDirectory.FREE_DWD_DIR);
+		new LoadNormalFreeTrainingGameTask(this).DoInBackgroundAsync();
     }
 
     private void AboutButton_OnClicked(object? sender, EventArgs e)
     {
-		CurrentPage = new AboutPage(this);
-		Navigation.PushModalAsync(CurrentPage);
+		ClickOnAboutButton();
     }
 
     private void HotlineButton_OnClicked(object? sender, EventArgs e)
     {
-        // Check connection
-        if(!MainPage!.GetConnection(Loc.Get("HOTLINE_REQUIRES_ONLINE_MESSAGE"))) return;
-
-        // Ask information
-        CurrentPage = new HotlinePage(MainPage);
-        Navigation.PushModalAsync(CurrentPage);
+        ClickOnHotlineButton();
     }
 
     private void DisconnectKeyButton_OnClicked(object? sender, EventArgs e)
     {
-        MainPage!.ShowConfirmationDialog(Loc.Get("DISCONNECT_KEY_BUTTON"), Loc.Get("DISCONNECT_KEY_MESSAGE"), (_, _) =>
-        {
-            DisconnectedPlayer!.DisconnectKey();
-
-            CurrentPage!.MainPage!.PutGlobalMessage(Loc.Get("DISCONNECTED_KEY_MESSAGE"), TimeSpan.FromSeconds(10));
-
-            Navigation.PopModalAsync();
-        });
+        ClickOnDisconnectKeyMenuButton();
     }
 
 	// GAME FUNCTIONS
 
     public override void GameLoaded(IGameStorage gameStorage, TrainingMode mode)
     {
-        CurrentPlayer!.Mode = mode; // To display correct mode in game page
+        base.GameLoaded(gameStorage, mode);
 
 		try
 		{
-            DisplayFreePlayGamePage(gameStorage, this, gameStorage.GameStatus, gameStorage.WhoStart, mode);
+            switch (mode)
+            {
+                case TrainingMode.FREE_TRAINING:
+                    LoadPage(new FreeTrainingPage { BindingContext = gameStorage });
+                    break;
+                case TrainingMode.TOPPING:
+                    LoadPage(new ToppingPage { BindingContext = gameStorage });
+                    break;
+            }
 		}
 		catch { } // May happen when going to fast between pages, ignore it
 	}
 
     public void OnlineTournamentOrGameFileRetrieved(string tournamentOrGameInternalId, bool isOnlineGame)
     {
-		(CurrentPage as TalreLiaPage)!.ContinueButton.IsolatedText = Loc.Get("CONTINUE_OR_SELECT_ANOTHER_GAME"); // Can be game or tournament
-
-		if(!isOnlineGame) // No system for now
-		{
-            CurrentPage!.MainPage!.ShowConfirmationDialog(Loc.Get("CONTINUE_SESSION_BUTTON"), Loc.Get("CONTINUE_SESSION_DIALOG_MESSAGE"), (_, _) => { ContinueSession(tournamentOrGameInternalId, isOnlineGame); });
-        }
+		ContinueSession(tournamentOrGameInternalId, isOnlineGame);
 	}
 
 	public override void PasswordRetrieved(PlayerPasswordDialog dialog, TournamentPlayer player, string password, IdentificationType identificationType, TournamentsListDialog? tournamentsListDialog = null, DownloadedTournamentInfo? tournamentToOpenInfo = null)
 	{
-		// Don't use the login/pwd provided for the game, but use the credentials of the currently connected player:
-		// For Toppers: must connect manually,
-		// For Simple players and admins they are already connected
-        base.PasswordRetrieved(dialog, player, password, identificationType, tournamentsListDialog, tournamentToOpenInfo);
-        new GameLoadManager(this, tournamentToOpenInfo!) // tournamentInfo not null for tournaments but null for freeplay
-            .LoadPlayOnline(dialog, CurrentPlayer!, CurrentPlayer!.Pwd!, identificationType, tournamentToOpenInfo != null); // Force continue session if we load a tournament (loads from the preloaded tournament level)
+		// What the player identified for says what comes next
+		switch (identificationType)
+		{
+			case IdentificationType.BATTLE:
+				TryLoginIn(dialog, player, password);
+				break;
+			case IdentificationType.ONLINE_GAME:
+				RetrieveGamesOfTheDay(this, dialog, player, password);
+				break;
+			default:
+				if (tournamentToOpenInfo != null)
+					RetrieveOnlineTournament(tournamentToOpenInfo.PublicId, player, password);
+				else
+					RetrieveTournamentsList(dialog, player, password, tournamentsListDialog, null);
+				break;
+		}
     }
 
-    public void ContinueSession(string tournamentOrGameInternalId, bool isOnlineGame)
+    /// <summary>
+    /// Opens the stored session of a tournament or an online game in the tournament menu.
+    /// </summary>
+    public void ContinueSession(string tournamentOrGameInternalId, bool isOnlineGame = false)
     {
-		if(CurrentPage is not null)
+		string errorMessage = TournamentDataHandler.InitDatabaseConnection(tournamentOrGameInternalId, true, isOnlineGame);
+		TournamentDataHandler? tournamentDataHandler = errorMessage == null
+			? TournamentDataHandler.LoadFromDatabase(TournamentDataHandler.TournamentSessionDatabase!.Table<SessionInfoDb>().FirstOrDefault(), isOnlineGame)
+			: null;
+		if (tournamentDataHandler == null)
 		{
-            ((TalreLiaPage)CurrentPage!).MainPage!.ShowMainLoadingBar(Loc.Get("XML_VALIDATION_PENDING"));
-
-            ((TalreLiaPage)CurrentPage!).LoadPreviousDwdFile(tournamentOrGameInternalId, isOnlineGame);
-        }
+			DisplayOkDialog("La session n'a pas pu être ouverte.\n" + errorMessage, "continue_session_error_dialog");
+			return;
+		}
+		TournamentDataHandler = tournamentDataHandler;
+		LoadPage(new ToppingTournamentMenuPage());
     }
 
     public void PreviousTournamentSessionRetrieved(string previousSessionInternalId, string startTime)
     {
-		bool sessionAlreadyPlayed = Directory.Exists(DjDirectory.TOURNAMENT_STORAGE_PATH(previousSessionInternalId));
-        if(sessionAlreadyPlayed || !this.CurrentPage!.CheckConnectionBeforeNextActionDependingOnInternalId(previousSessionInternalId, null,
-			Loc.Get("CONNEXION_TO_RETRIEVE_TOURNAMENT_STATUS")))
+		// No session stored: a new one starts with the player's identification
+		if (startTime == null)
 		{
-			ShowTournamentSessionStartedYetDialog(previousSessionInternalId, startTime);
-        }
+			IdentifyPlayer(IdentificationType.TOURNAMENT);
+			return;
+		}
+		ShowTournamentSessionStartedYetDialog(previousSessionInternalId, startTime);
     }
 
 	private void ShowTournamentSessionStartedYetDialog(string previousSessionInternalId, string startTime)
 	{
-        TryCreateNewSession(true);
-    }
-
-	private void TryCreateNewSession(bool askConfirmation)
-	{
-        MainPage!.PlayChimeIfNeeded(IChimeablePage.ChimeType.SessionStart, this);
-
-        new CreateSessionManager(this)
-			.StartChecking(CurrentPlayer!, askConfirmation);
+        BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Un tournoi commencé le " + startTime + " n'est pas terminé. Voulez-vous le continuer ?", "tournament_session_started_yet_dialog");
+        dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Nouveau tournoi", () => IdentifyPlayer(IdentificationType.TOURNAMENT));
+        dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Continuer", () => ContinueSession(previousSessionInternalId));
+        ShowDialog(dialog);
     }
 
     public static void RetrieveOnlineTournament(int tournamentId, TournamentPlayer player, string password)
     {
-        // Tournament info
-
-        // Check connection
-        if(!player.SilentLoginFromCredentialsIfPossibleSync(out var connectionError))
-        {
-            player.ShowConnectionErrorDialog(connectionError);
-            return;
-        }
-
-        new CallApiTask().Make<OnlineTournament>
-            (
-                new GetTournamentInfoRequest(tournamentId),
-                connectionError =>
-                {
-                    player.ShowConnectionErrorDialog(connectionError);
-                },
-                result =>
-                {
-
-                    if(result is null)
-                    {
-                        new MuDialog("NETWORK_ERROR", "CANT_CONNECT_TO_TOURNAMENT_SESSION", "NetworkErrorDialog", mode: MuDialog.DisplayMode.NotifyError)
-                            .WithButton("OK")
-                            .ShowModal(player);
-                        return;
-                    }
-
-                    List<DownloadedGameInfo> list = [];
-                    list.Add(DownloadedTournamentInfo.FromOnlineTournament(result));
-
-                    RetrieveGamesOfTheDay(player, null, player, password, null, list);
-                }
-            );
+        new RetrieveTournamentTask(tournamentId, player, password).DoInBackgroundAsync();
     }
 
     public static void RetrieveGamesOfTheDay(MenuPage? page, PlayerPasswordDialog? playerPasswordDialog, TournamentPlayer? player, string? password, DateTime? dateTime = null, List<DownloadedGameInfo>? gamesInfo = null)
     {
-		if(player?.Id is not null)
-			new UpdateTournamentInfoManager(page!)
-				.StartChecking(player.Id.Value, player, password!, null, false, null, null, true, null, playerPasswordDialog);
+		if(player is not null)
+			new RetrieveGameListTask(page!, playerPasswordDialog, player, password!, dateTime, gamesInfo)
+				.DoInBackgroundAsync(page!);
     }
 
-    public static void RetrieveOnlineGame(int gameId, TournamentPlayer player, string password)
+    public static void RetrieveOnlineGame(int gameId, TournamentPlayer player, string password, SynchronizedGameRole synchronizedGameRole)
     {
-        // Game info
-
-        // Check connection
-        if(!player.SilentLoginFromCredentialsIfPossibleSync(out var connectionError))
-        {
-            player.ShowConnectionErrorDialog(connectionError);
-            return;
-        }
-
-		if(gameId != (player.TodayGamesList.NoGamePlayedYet ? 1 : player.Level))
-		{
-			MainPage!.ShowInfoDialog(Loc.Get("ERROR"), Loc.Get("TOPPING_GAMES_NOT_CONSECUTIVE_WARNING"));
-            return;
-		}
-
-        new CallApiTask().Make<List<OnlineGame>>
-        (
-            new GetOnlineGamesListRequest(player.LastLevelUpdateDateTime, null, gameId, gameId),
-            connectionError =>
-            {
-                    player.ShowConnectionErrorDialog(connectionError);
-            },
-            result =>
-            {
-                if(result is null)
-                {
-                    new MuDialog("NETWORK_ERROR", "CANT_CONNECT_TO_ONLINE_GAME", "NetworkErrorDialog", mode: MuDialog.DisplayMode.NotifyError)
-						.WithButton("OK")
-						.ShowModal(player);
-				}
-                else
-                {
-                    foreach(var game in result)
-					{
-                        player.TodayGamesList.AddNewGame(game);
-					}
-
-					player.PlayOnlineGame();
-				}
-            }
-        );
+        new RetrieveGameTask(gameId, player, password, synchronizedGameRole).DoInBackgroundAsync();
     }
 
     public void TournamentsListRetrieved(List<DownloadedTournamentInfo> tournamentsList, TournamentPlayer? player, string? password, TournamentsListDialog? tournamentsListDialog, DownloadedTournamentInfo? tournamentToOpenInfo)
     {
 		if(player is null) return;
 
-		if(player.TodayTournamentsList.GotTournament) // Tournament to play in init dialog only, else, the middle of a list isn't the same thing "Item2"
-        {
-            tournamentToOpenInfo = tournamentsList.Where(x => x.Id == player.TodayTournamentsList.IdOfTournamentToPlay).First();
-		}
-
         // Show needed dialog
         if(tournamentToOpenInfo is not null)
         {
-            int playerId = player?.Id ?? 0;
-			string playerPwd = player?.Pwd ?? string.Empty;
-            var type = (tournamentToOpenInfo!.LoginSecurityType == LoginSecurityType.NONE || playerId == TournamentPlayer.DEMO_ID ? IdentificationType.LICENCE : IdentificationType.ONLINE);
-            string login = type == IdentificationType.ONLINE ? playerId.ToString() : player!.Login;
-
-            new PlayerPasswordDialog(this, tournamentToOpenInfo?.Title ?? Loc.Get("REGISTER_TOURNAMENT_PWD_TITLE"), login, playerPwd, type, player, password, tournamentsListDialog, tournamentToOpenInfo)
-				.ShowModal(player ?? this);
+            RetrieveOnlineTournament(tournamentToOpenInfo.PublicId, player, password!);
         }
-        else // No tournament to play
+        else
         {
-            new MuDialog("INFORMATION", "NO_TOURNAMENT_TODAY_MESSAGE", "NoTournamentTodayDialog")
-				.WithButton("OK")
-				.ShowModal(player ?? this);
+            tournamentsListDialog?.Dismiss();
+            ShowDialog(TournamentsListDialog.NewInstance(this, tournamentsList, player, password!));
         }
     }
 
+    /// <summary>
+    /// A new session starts from the tournaments of the player.
+    /// </summary>
     public void CreateNewTournamentSession(BaseDialog parentDialog, TournamentPlayer player)
     {
-        if(player.SilentLoginFromCredentialsIfPossibleSync(out var connectionError))
-        {
-            LoadTournamentSession(player);
-        }
-        else
-        {
-			player.ShowConnectionErrorDialog(connectionError);
-            return;
-        }
-    }
-
-    private void LoadTournamentSession(TournamentPlayer player)
-    {
-        if(DjApp.PLATFORM.DOES_SUPPORT_UPDATE_KEY(DjApp.Current!.PackageName))
-        {
-            if(player.WebsiteRole != WebsiteRole.ADMIN && player.CompactVersion < OnlineTournament.MIN_VERSION)
-            {
-                string message = Loc.Get("MIN_DJ_VERSION_TO_PLAY");
-                (string updateAction, string updateButtonText) = DjApp.IsDroid ? ("OPEN_GOOGLE_PLAY", QuickLoc.Instance.OPEN_GOOGLE_PLAY_BUTTON) : ("DOWNLOAD_NEW_VERSION", QuickLoc.Instance.DOWNLOAD_BUTTON);
-                ShowUpdateTalreLiaDialog(message, updateAction);
-                return;
-            }
-        }
-
-        // New Tournament
-        if(player.TodayTournamentsList.NoTournamentPlayedYet)
-        {
-            var tournament = player.TodayTournamentsList.TournamentOrGameToPlay!;
-            if(tournament.TournamentConfig !=  null && player.HasToDownloadTournamentConfig(tournament.TournamentConfig!))
-            {
-                new TournamentConfigDownloadManager(this).Start(player, tournament.InternalId!, tournament.TournamentConfig!);
-                return;
-            }
-
-            this.PrepareAndPlayNewTournament(player.TodayTournamentsList.TournamentOrGameToPlay!.NameOfDirInStorage(), player.TodayTournamentsList.TournamentConfig!, player);
-        }
-        else
-        {
-            var previousSessionInfo = player.TodayTournamentsList.TournamentsInfo![player.TodayTournamentsList.CurrentTournamentSessionPosition];
-            AskContinueSession(previousSessionInfo.InternalId!);
-        }
-    }
-
-    private void ShowUpdateTalreLiaDialog(string message, string dialogId)
-    {
-        new MuDialog("APPLICATION_UPDATE", message, "NewDjVersionDialog", (button) =>
-            {
-                if(button == "OK")
-                {
-                    // Go to market
-#if ANDROID
-                    ((DjAndroidImplementation)Platform.CurrentActivity!).GoToDjFinalApk(true);
-#endif
-                }
-                // Leave as it is, will not ask for updating
-            })
-            .WithButton("CANCEL", 1)
-            .WithButton("OK")
-            .ShowModal(this);
-    }
-
-    private void AskContinueSession(string tournamentInternalId)
-    {
-        new MuDialog("CONTINUE_SESSION_BUTTON", "CONTINUE_SESSION_DIALOG_MESSAGE", "ContinueSessionDialog", (button) =>
-            {
-                if(button == "OK")
-                {
-                    ContinueSession(tournamentInternalId, false); // Always False
-                }
-            })
-            .WithButton("CANCEL", 1)
-            .WithButton("OK")
-            .ShowModal(this);
-    }
-
-    private void PrepareAndPlayNewTournament(string tournamentInternalId, BaseTournamentConfig tournamentConfig, TournamentPlayer player)
-    {
-        MainPage!.PlayChimeIfNeeded(IChimeablePage.ChimeType.SessionStart, this);
-
-        new TournamentConfigPrepareManager(this).Start(tournamentInternalId, tournamentConfig, player); // Continue with prepare file then with loadPlayOnline file which can start timer.
+        parentDialog.Dismiss();
+        IdentifyPlayer(IdentificationType.TOURNAMENT);
     }
 
     private static void ExtractAndCompileResults()
@@ -544,12 +392,12 @@ public partial class TalreLiaMenuPage : MenuPage
 
     private void HandleBattleServerButton_OnClicked(object? sender, EventArgs e)
     {
-        HandleBattle(true);
+        ClickOnServerButton();
     }
 
     private void HandleBattleButton_OnClicked(object? sender, EventArgs e)
     {
-        HandleBattle(false);
+        ClickOnClientButton();
     }
 
     private void TryCreateFakeClients(string ipAddress, int port)
@@ -558,16 +406,28 @@ public partial class TalreLiaMenuPage : MenuPage
 
     public override void ConnectionToServerOkUiUpdate()
     {
-        MainPage!.PutGlobalMessage(Loc.Get("CONNECTION_TO_BATTLE_SERVER_SUCCEEDED", HandleBattlePage.DEFAULT_BATTLE_SERVER_PORT));
-        if (CurrentPage is HandleBattlePage battlePage)
-			battlePage.CreatePublicGameButton.IsEnabled = true;
+        base.ConnectionToServerOkUiUpdate();
+        LoadPage(new BattleMenuPage(new BattleConnectedMenu()));
     }
 
     protected override void ClientErrorWhileListeningMessagesOkAction()
     {
-        ClientOnlineBattles = null; // If null, will go back to login page
-        _ = StopClientConnection();
-		CurrentPage = this; // Back to main page, else will go back to loginPage
-        PopAllModalPages(showAds: true);
+        UpdateServerButton();
+        // Back to the menu
+        Navigation.PopToRootAsync();
     }
+
+    protected override MainLayout MainLayout => MainLayoutVar;
+    protected override Grid MainGrid => MainGridVar;
+    protected override Grid MainGridLayout => MainGridLayoutVar;
+    protected override VerticalStackLayout ButtonsLayout => ButtonsLayoutVar;
+    protected override HorizontalStackLayout TopRightButtonsBar => TopRightButtonsBarVar;
+    protected override CustomImageGridButton DisableActivationKeyButton => DisableActivationKeyButtonVar;
+    protected override CustomImageGridButton AboutButton => AboutButtonVar;
+    protected override CustomImageGridButton QuitAppButton => QuitAppButtonVar;
+    protected override CustomImageGridButton HotlineButton => HotlineButtonVar;
+    protected override CustomLabel KeyExpirationExtensionMessageLabel => KeyExpirationExtensionMessageLabelVar;
+    protected override CustomImageGridButton CheckWordButton => CheckWordButtonVar;
+    protected override IdentificationType OnlineIdentificationType => IdentificationType.BATTLE;
+    protected override bool ShouldCheckForNewAppVersion => true;
 }

@@ -31,7 +31,6 @@ using Frame = Microsoft.Maui.Controls.Frame;
 using View = Microsoft.Maui.Controls.View;
 using ProgressBar = Microsoft.Maui.Controls.ProgressBar;
 using Timer = System.Timers.Timer;
-using TalreLia.templates.popups;
 using System.Net.Sockets;
 
 namespace TalreLia.pages;

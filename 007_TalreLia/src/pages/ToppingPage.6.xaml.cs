@@ -1,7 +1,6 @@
 using TalreLia.dialogs;
 using TalreLia.save;
 using TalreLia.tools;
-using TalreLia.uiutils.view;
 using TalreLia.utils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;

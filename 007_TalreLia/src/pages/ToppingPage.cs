@@ -10,16 +10,8 @@ using TalreLia.uiutils;
 using TalreLia.uiutils.spectate;
 using TalreLia.utils;
 using TalreLia.utils.bubble;
-using TalreLia.utils.colors;
-using TalreLia.utils.timer;
 using SkiaSharp;
-using static TalreLia.database.DataBaseTools;
-using static TalreLia.save.SaveTool;
 using static TalreLia.tools.LayoutTool;
-using static TalreLia.tools.SoundTool;
-using static TalreLia.tools.TrainingTool;
-using static TalreLia.utils.colors.ColorTool;
-using static TalreLia.utils.ToppingUtils;
 using Button = Microsoft.Maui.Controls.Button;
 using Label = Microsoft.Maui.Controls.Label;
 using View = Microsoft.Maui.Controls.View;
@@ -27,14 +19,7 @@ using Microsoft.Maui.Controls;
 using TalreLia.pages;
 using Microsoft.Maui.Controls.Xaml;
 using TalreLia.save;
-using TalreLia.utils.dialogs;
-using TalreLia.utils.limits;
-using TalreLia.uiutils.roadmap;
-using TalreLia.ToppingTournament.dialog;
 using System.Net.Http.Headers;
-using TalreLia.utils.info;
-using TalreLia.utils.fonts;
-using TalreLia.utils.dialogs.enums;
 
 namespace TalreLia.pages
 {

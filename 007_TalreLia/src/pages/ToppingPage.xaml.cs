@@ -10,7 +10,6 @@ using Color = Microsoft.Maui.Graphics.Color;
 using Colors = Microsoft.Maui.Graphics.Colors;
 using TalreLia.game;
 using TalreLia.ToppingTournament;
-using TalreLia.tools.asynctask;
 using static TalreLia.board.TrainingManager;
 using static TalreLia.pages.BoardPage;
 using TalreLia.pagesimpl;

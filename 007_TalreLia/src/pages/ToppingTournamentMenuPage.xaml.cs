@@ -4,7 +4,6 @@ using TalreLia.save;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;
 using TalreLia.uiutils;
-using TalreLia.uiutils.view;
 using TalreLia.utils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;

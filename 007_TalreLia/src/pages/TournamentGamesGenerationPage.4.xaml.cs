@@ -1,12 +1,7 @@
 using CommunityToolkit.Maui.Alerts;
-using TalreLia.data.dao;
-using TalreLia.data.entity;
 using TalreLia.utils;
-using TalreLia.resources.strings;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using TalreLia.uiutils.md;
-using TalreLia.userData.tournament;
 using Microsoft.Maui.Controls;
 
 namespace TalreLia.pages;

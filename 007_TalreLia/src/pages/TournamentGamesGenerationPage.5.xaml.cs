@@ -1,12 +1,7 @@
-using TalreLia.CommonComponent;
-using TalreLia.database;
 using TalreLia.game;
-using TalreLia.game.score;
-using TalreLia.pages.component.common;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;
 using TalreLia.utils;
-using TalreLia.webSite;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace TalreLia.pages;

@@ -1,13 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using System.Text.RegularExpressions;
-using TalreLia.clubspecificCode.spanish.ToppingTournament;
-using TalreLia.clubspecificCode.spanish.ToppingTournament.SignInPage;
 using TalreLia.dialogs;
 using TalreLia.game;
-using TalreLia.language;
-using TalreLia.play.view;
-using TalreLia.resources;
 using TalreLia.ToppingTournament;
 using TalreLia.tools;
 using TalreLia.uiutils;

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using TalreLia.game;
-using TalreLia.string_id;
-using TalreLia.toolBar;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;

@@ -10,7 +10,6 @@ using TalreLia.dialogs;
 using TalreLia.drivengame;
 using TalreLia.game;
 using TalreLia.Code.board;
-using TalreLia.tools.annotation;
 using TalreLia.ToppingTournament;
 using TalreLia.utils;
 using TalreLia.utils.bubble;
@@ -18,7 +17,6 @@ using Colors = TalreLia.utils.Colors;
 using TalreLia.uiutils.spectate;
 using CALVINEX.Gestures;
 using Newtonsoft.Json;
-using ProDotNetZip.dotnet6.ZipExtensions;
 
 namespace TalreLia.pages;
 

@@ -17,7 +17,7 @@ namespace TalreLia.save
         protected override void FillNewContainer(FreeTrainingGameStorage newContainer, FreeTrainingGameStorage storedContainer, pages.FreeTrainingPage boardPage, ISet<WhatToStoreFlag> whatToStore, int userWordIndex) {
             base.FillNewContainer(newContainer, storedContainer, boardPage, whatToStore, userWordIndex);
             newContainer.FreeTrainingMovesHistory = whatToStore.Contains(WhatToStoreFlag.MOVES_HISTORY) ? 
-                boardPage.StoredMovesHistory : storedContainer.FreeTrainingMovesHistory;
+                (FreeTrainingMovesHistory)boardPage.StoredMovesHistory : storedContainer.FreeTrainingMovesHistory;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using TalreLia.board;
-using TalreLia.data;
 using TalreLia.pages;
 using TalreLia.utils;
 using Microsoft.Maui.Controls.PlatformConfiguration;

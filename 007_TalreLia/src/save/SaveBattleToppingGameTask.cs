@@ -4,8 +4,8 @@ using TalreLia.utils;
 namespace TalreLia.save;
 
 /// <summary>
-/// Battle topping saves go through the plain topping storer, so they share its file with normal
-/// topping games.
+/// Battle topping saves go through the battle storer, whose file LoadBattleToppingGameTask reads
+/// back, apart from normal topping games.
 /// </summary>
 public class SaveBattleToppingGameTask(
     ToppingPage toppingPage,
@@ -15,5 +15,5 @@ public class SaveBattleToppingGameTask(
 {
     // Override
     protected override GameStorer<ToppingPage, ToppingMovesHistory, ToppingStoredMoveResult, ToppingGameStorage>
-        CreateGameStorer() => new ToppingGameStorer();
+        CreateGameStorer() => new BattleGameStorer();
 }

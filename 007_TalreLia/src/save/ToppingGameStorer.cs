@@ -22,7 +22,7 @@ public class ToppingGameStorer : TrainingGameStorer<ToppingPage, ToppingMovesHis
         base.FillNewContainer(newContainer, storedContainer, toppingPage, whatToStore, userWordIndex);
         // Without the history flag the previously stored history is carried over unchanged.
         newContainer.ToppingMovesHistory = whatToStore.Contains(WhatToStoreFlag.MOVES_HISTORY)
-            ? toppingPage.StoredMovesHistory
+            ? toppingPage.ToppingStoredMovesHistory
             : storedContainer.ToppingMovesHistory;
         // The topping score is always taken from the page, whatever the flags say.
         newContainer.ToppingScore = toppingPage.ToppingScore;

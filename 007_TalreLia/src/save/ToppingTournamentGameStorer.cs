@@ -33,7 +33,7 @@ public class ToppingTournamentGameStorer : TrainingGameStorer<ToppingPage, Toppi
         SolutionsList? solutionsList = null;
         var lastHistoryMove = board.LastHistoryMove;
         if (lastHistoryMove != null)
-            solutionsList = lastHistoryMove.MoveResult.SolutionsList.GetTruncatedList();
+            solutionsList = lastHistoryMove.MoveResult.SolutionsList.GetTruncatedList(Constants.MAX_STORED_WORDS_NUMBER);
         CurrentGameBackupDb backup = new(
             board.BoardLetters,
             board.LastHistoryMove?.HandLetters,

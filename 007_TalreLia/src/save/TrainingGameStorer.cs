@@ -31,7 +31,7 @@ public abstract class TrainingGameStorer<Tp, Mh, Gs, Smr> : GameStorer<Tp, Mh, S
             SolutionsList? lastHistoryMoveWordsList = null;
             var lastHistoryMove = boardPage.Board.LastHistoryMove;
             if (lastHistoryMove != null)
-                lastHistoryMoveWordsList = lastHistoryMove.MoveResult.SolutionsList.GetTruncatedList();
+                lastHistoryMoveWordsList = lastHistoryMove.MoveResult.SolutionsList.GetTruncatedList(Constants.MAX_STORED_WORDS_NUMBER);
             newContainer.LastHistoryMoveWordsList = lastHistoryMoveWordsList;
         }
         else

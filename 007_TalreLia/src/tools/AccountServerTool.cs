@@ -130,8 +130,8 @@ namespace TalreLia.tools
                 { "pays", CountryHelper.GetCountryIsoCode(country) }
             };
 
-            // OTHER and UNKNOWN are not sent; the server receives no civility for them.
-            if (civility != Civility.OTHER && civility != Civility.UNKNOWN)
+            // OTHER and EMPTY are not sent; the server receives no civility for them.
+            if (civility != Civility.OTHER && civility != Civility.EMPTY)
                 urlParams.Add("civilite", CivilityHelper.GetServerValueFromCivility(civility));
 
             Pair<string, JObject> requestResult = await SendAndHandlePostRequest(urlParams);

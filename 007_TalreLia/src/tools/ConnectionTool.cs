@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static TalreLia.pages.BasePage;
 using File = System.IO.File;
+using NetworkAccess = Microsoft.Maui.Networking.NetworkAccess;
 
 namespace TalreLia.tools;
 
@@ -204,8 +205,8 @@ public static class ConnectionTool
 
     public static Dictionary<string, string> GetGlobalApiParamsDict => new()
         {
-            { "pt", PlatformDependant.OsType },
-            { "v" + PlatformDependant.ContractedAppName, MainAppVersion }
+            { "pt", BasePage.PlatformDependant.OsType },
+            { "v" + BasePage.PlatformDependant.ContractedAppName, MainAppVersion }
         };
 
     /// <summary>

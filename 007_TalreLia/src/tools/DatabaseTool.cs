@@ -145,7 +145,7 @@ namespace TalreLia.tools
 
         public static TournamentInfo LoadTournamentInfo(SQLiteConnection sqLiteConnection)
         {
-            return sqLiteConnection.Table<TournamentInfoDb>().First().TournamentInfo() as TournamentInfo;
+            return sqLiteConnection.Table<TournamentInfoDb>().First().TournamentInfo(true) as TournamentInfo;
         }
 
         public static TournamentExportDatabaseMasterDb LoadTournamentDatabaseMaster(SQLiteConnection sqLiteConnection)

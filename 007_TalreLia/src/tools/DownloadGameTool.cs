@@ -324,7 +324,7 @@ namespace TalreLia.tools
                 // first and second are passed on as the started and ended flags of this game or
                 // tournament.
                 Pair<bool, bool> gameOrTournamentInfo = TournamentDataHandler.GetOnlineGameOrTournamentStartedEndedInfo(
-                    internalId, includeTournaments: true);
+                    internalId, null, isOnlineGame: true);
                 bool isJokerToBePlayed = (bool)jtoken["joker"];
                 // The integer is cast to VocLevel without a range check.
                 VocLevel vocLevel = (VocLevel)(int)jtoken["niveau_voc"];
@@ -475,7 +475,7 @@ namespace TalreLia.tools
                             // "peut_jouer" must be "bientot", "encours" or "termine".
                             CanPlayTournament canPlay = HandleCanPlayTournamentValue((string)jtoken["peut_jouer"]);
                             Pair<bool, bool> tournamentInfo = TournamentDataHandler.GetOnlineGameOrTournamentStartedEndedInfo(
-                                internalId, licenseNumber);
+                                internalId, licenseNumber, false);
                             // A null pair means no local session data for this tournament and
                             // license, so both the started and ended flags are false.
                             bool isNotPlayedYet = tournamentInfo == null;
@@ -566,7 +566,7 @@ namespace TalreLia.tools
             try
             {
                 errorMessage = await ConnectionTool.TryWriteFileFromPostRequest(SUB_URL_API_DOWNLOAD_GAMES,
-                    urlParams, tmpFilePath, jwt, forceUseTls12: false);
+                    urlParams, tmpFilePath, jwt, forceTls12: false);
             }
             catch (HttpRequestException httpEx)
             {
@@ -589,7 +589,7 @@ namespace TalreLia.tools
                     // The second attempt forces TLS 1.2. Its outcome, success or error, replaces
                     // the first one.
                     errorMessage = await ConnectionTool.TryWriteFileFromPostRequest(SUB_URL_API_DOWNLOAD_GAMES,
-                        urlParams, tmpFilePath, jwt, forceUseTls12: true);
+                        urlParams, tmpFilePath, jwt, forceTls12: true);
                 }
                 catch (Exception ex)
                 {
@@ -635,7 +635,7 @@ namespace TalreLia.tools
                         $" est plus récente (version {intVersion}).\nMettez TalreLia à jour pour continuer.", null);
                 }
 
-                BaseTournamentInfo tournamentInfo = DatabaseTool.LoadBaseTournamentInfo(database, loadExtendedTournamentInfo: true);
+                BaseTournamentInfo tournamentInfo = DatabaseTool.LoadBaseTournamentInfo(database, failIfNoDate: true);
                 string internalIdTemp = tournamentInfo.InternalId;
                 // Handle retrieved game or tournament
                 HandleRetrievedGameOrTournament(
@@ -703,7 +703,7 @@ namespace TalreLia.tools
             try
             {
                 errorMessage = await ConnectionTool.TryWriteFileFromPostRequest(SUB_URL_API_DOWNLOAD_GAMES,
-                    urlParams, tmpFilePath, jwt, forceUseTls12: false);
+                    urlParams, tmpFilePath, jwt, forceTls12: false);
             }
             catch (HttpRequestException httpEx)
             {
@@ -725,7 +725,7 @@ namespace TalreLia.tools
                 {
                     // Same single TLS 1.2 retry as in GetGame.
                     errorMessage = await ConnectionTool.TryWriteFileFromPostRequest(SUB_URL_API_DOWNLOAD_GAMES,
-                        urlParams, tmpFilePath, jwt, forceUseTls12: true);
+                        urlParams, tmpFilePath, jwt, forceTls12: true);
                 }
                 catch (Exception ex)
                 {
@@ -768,7 +768,7 @@ namespace TalreLia.tools
                         $" est plus récente (version {intVersion}).\nMettez TalreLia à jour pour continuer.", null);
                 }
 
-                BaseTournamentInfo tournamentInfo = DatabaseTool.LoadBaseTournamentInfo(database, loadExtendedTournamentInfo: true);
+                BaseTournamentInfo tournamentInfo = DatabaseTool.LoadBaseTournamentInfo(database, failIfNoDate: true);
                 string internalIdTemp = tournamentInfo.InternalId;
                 // Handle retrieved game or tournament
                 HandleRetrievedGameOrTournament(

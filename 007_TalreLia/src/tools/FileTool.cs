@@ -443,13 +443,95 @@ public abstract class FileTool
             var content = ReadFile(absolutePath);
             if (isCiphered)
                 content = CipheringTool.Decrypt(content);
-            return DrivenGameFileReader.Read(gameFilePath, isPathRelative, content);
+            return ReadDrivenGame(gameFilePath, isPathRelative, content);
         }
         catch (Exception e)
         {
             Logger.Log("LoadDrivenGame error: " + e);
             return new DrivenGame(gameFilePath, isPathRelative, DrivenGame.ErrorType.PARSING_ERROR);
         }
+    }
+
+    /// <summary>
+    /// Reads the text that GameFileExport writes: a two-line header (ODS version / vocabulary
+    /// level, then game mode / Normal or Joker / bonuses), the rounds (" 2.\tRACK\tWORD \tH 8   32":
+    /// each line gives its round's rack and the word of the round before), the total score, then
+    /// one line per game played on it ("dd/MM/yyyy HH:mm Entraînement Normal 812").
+    /// </summary>
+    private static DrivenGame ReadDrivenGame(string gameFilePath, bool isPathRelative, string content)
+    {
+        var lines = content.Replace("\r", "").Split('\n');
+        if (lines.Length < 2 || !GameFileHeader.IsFirstLineValid(lines[0]))
+            return new DrivenGame(gameFilePath, isPathRelative, DrivenGame.ErrorType.PARSING_ERROR);
+
+        var header = new GameFileHeader();
+        var firstLine = lines[0].Split(GameFileHeader.GAME_MODE_SEPARATOR);
+        header.SetOdsVersion(firstLine[0]);
+        if (firstLine.Length > 1)
+            header.SetVocLevel(VocLevelHelper.Parse(firstLine[1]) ?? VocLevel.ADULT);
+        var secondLine = lines[1].Split(GameFileHeader.GAME_MODE_SEPARATOR);
+        var gameSettings = GameSettings.Parse(secondLine[0], ScrabbleBonusValues.ParseAndFill(secondLine.Length > 2 ? secondLine[2] : ""));
+        if (gameSettings == null)
+            return new DrivenGame(gameFilePath, isPathRelative, DrivenGame.ErrorType.PARSING_ERROR);
+        header.SetGameSettings(gameSettings, secondLine.Length > 1 && secondLine[1] == GameFileHeader.GetIsJokerGameDisplayName(true));
+
+        var tirages = new List<string>();
+        var solutions = new List<Pair<string, string>>();
+        var scoresHistory = new List<GameFileHistoryItem>();
+        int? totalScore = null;
+        foreach (var line in lines.Skip(2))
+        {
+            var parts = line.Split('\t', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            if (parts.Length == 0)
+                continue;
+            if (totalScore != null)
+            {
+                var historyItem = ReadGameFileHistoryItem(line, gameSettings);
+                if (historyItem != null)
+                    scoresHistory.Add(historyItem);
+            }
+            else if (parts[0].EndsWith('.') && int.TryParse(parts[0].TrimEnd('.'), out _))
+            {
+                tirages.Add(parts[1]);
+                if (parts.Length >= 4)
+                    solutions.Add(ReadSolution(parts[2], parts[3]));
+            }
+            else if (parts.Length == 2)
+            {
+                solutions.Add(ReadSolution(parts[0], parts[1]));
+            }
+            else if (parts.Length == 1 && int.TryParse(parts[0], out int score))
+            {
+                totalScore = score;
+            }
+        }
+
+        if (totalScore == null || tirages.Count == 0 || tirages.Count != solutions.Count)
+            return new DrivenGame(gameFilePath, isPathRelative, DrivenGame.ErrorType.PARSING_ERROR);
+
+        return new DrivenGame(gameFilePath, isPathRelative, header, totalScore.Value, tirages, solutions, scoresHistory);
+    }
+
+    /// <summary>
+    /// "MAIS(O)N" and "H 8   32" give the word and its position "H8" (the points are not kept).
+    /// </summary>
+    private static Pair<string, string> ReadSolution(string word, string positionAndPoints)
+    {
+        var tokens = positionAndPoints.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        return new Pair<string, string>(word, string.Concat(tokens.Take(tokens.Length - 1)));
+    }
+
+    /// <summary>
+    /// A free-training line ("dd/MM/yyyy HH:mm Entraînement &lt;time settings&gt; &lt;score&gt;"); other
+    /// lines give null.
+    /// </summary>
+    private static GameFileHistoryItem ReadGameFileHistoryItem(string line, GameSettings gameSettings)
+    {
+        var tokens = line.Trim().Split(' ');
+        if (tokens.Length < 5 || tokens[2] != "Entraînement" || !int.TryParse(tokens[^1], out int playerScore))
+            return null;
+        var timeSettings = DuplicateTimeSettings.Parse(string.Join(" ", tokens[3..^1]));
+        return timeSettings == null ? null : new GameFileHistoryItemFreeTraining(tokens[0], tokens[1], gameSettings, timeSettings, playerScore);
     }
 
     // ---- Log ----

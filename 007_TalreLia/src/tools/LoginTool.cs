@@ -13,7 +13,7 @@ namespace TalreLia.tools
 		{
 			AssertTool.AssertIsTrue(!string.IsNullOrEmpty(password));
 
-			string jwtString = FileTool.GetStoredJwt();
+			string jwtString = BasePage.FileTool.GetStoredJwt();
 			if (jwtString == null)
 			{
 				// no Jwt stored

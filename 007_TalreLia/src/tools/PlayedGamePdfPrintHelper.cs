@@ -995,7 +995,7 @@ namespace TalreLia.tools
 			}
 
 			VocLevel wordLevel = YoungVoc.GetWordLevel(cleanedWord);
-			return wordLevel == VocLevel.ADO || wordLevel == VocLevel.ADULT;
+			return wordLevel == VocLevel.TEENAGER || wordLevel == VocLevel.ADULT;
 		}
 
 		private static async Task<bool> TryPrintPdfAsync(string pdfFilePath)

@@ -3,6 +3,7 @@ using TalreLia.utils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using System;
+using Size = TalreLia.utils.Size;
 
 
 namespace TalreLia.tools;

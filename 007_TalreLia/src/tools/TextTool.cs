@@ -189,7 +189,7 @@ public abstract class TextTool
         return index < 0 ? text : text.Substring(0, index) + replace + text.Substring(index + search.Length);
     }
 
-    public static string[] SplitString(string text, string separator, bool keepEmptyEntries)
+    public static string[] SplitString(string text, string separator, bool keepEmptyEntries = false)
     {
         return text.Split(separator, keepEmptyEntries ? StringSplitOptions.None : StringSplitOptions.RemoveEmptyEntries);
     }

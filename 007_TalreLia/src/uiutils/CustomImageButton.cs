@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
@@ -32,7 +31,7 @@ namespace TalreLia.uiutils
         /// Image loading and dialog state come from whichever page is current, not from the page
         /// holding the button.
         /// </summary>
-        private static BasePage BasePage => BasePage.PlatformDependant.CurrentPage;
+        private static BasePage BasePage => PlatformDependant.CurrentPage;
 
         public double GetWidth => Width;
 

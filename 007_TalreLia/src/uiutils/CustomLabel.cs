@@ -34,15 +34,22 @@ public abstract class CustomLabel : Label, ILabel, IFontView
         }
     }
 
-    protected void UpdateFontFamily(bool isBold, bool isItalic)
+    protected void UpdateFontFamily(bool isBold, bool isItalic = false)
     {
         FontFamily = TextTool.GetFont(isBold, isItalic);
     }
 
+    protected void UpdateFontFamily(TextTool.CustomFontWeight fontWeight, bool isItalic)
+    {
+        FontFamily = TextTool.GetFont(FontType, fontWeight, isItalic);
+    }
+
+    protected virtual TextTool.FontType FontType => TextTool.DefaultPlainTextFontType;
+
     double ILabel.FontSize { set => FontSize = value; }
-    string ILabel.Text { set => Text = value; }
+    string ILabel.Text { get => Text; set => Text = value; }
     Microsoft.Maui.Thickness ILabel.Padding { set => Padding = value; }
-    TextAlignment ILabel.HorizontalTextAlignment { set => HorizontalTextAlignment = value; }
-    TextAlignment ILabel.VerticalTextAlignment { set => VerticalTextAlignment = value; }
+    TextAlignment ILabel.HorizontalTextAlignment { get => HorizontalTextAlignment; set => HorizontalTextAlignment = value; }
+    TextAlignment ILabel.VerticalTextAlignment { get => VerticalTextAlignment; set => VerticalTextAlignment = value; }
     Color IFontView.TextColor { set => TextColor = value; }
 }

@@ -1,12 +1,21 @@
 namespace TalreLia.uiutils
 {
     /// <summary>
-    /// Has no members of its own, so it behaves exactly like CustomRegularLabel.
+    /// Regular label whose formatted text can also be set or bound through SecureFormattedString.
     /// </summary>
     public class CustomSpannableLabel : CustomRegularLabel
     {
+        public static readonly BindableProperty SecureFormattedStringProperty = BindableProperty.Create(nameof(SecureFormattedString), typeof(FormattedString), typeof(CustomSpannableLabel), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((CustomSpannableLabel)bindable).FormattedText = (FormattedString)newValue);
+
         public CustomSpannableLabel() : base()
         {
+        }
+
+        public FormattedString SecureFormattedString
+        {
+            get => (FormattedString)GetValue(SecureFormattedStringProperty);
+            set => SetValue(SecureFormattedStringProperty, value);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using TalreLia.uiutils.drawing;
 
 namespace TalreLia.uiutils
@@ -15,7 +14,7 @@ namespace TalreLia.uiutils
         {
         }
 
-        public void UpdateBackgroundColor(Xamarin.Forms.Color color)
+        public void UpdateBackgroundColor(Color color)
         {
             ViewDrawing.BackgroundColor = color;
             // Forces a redraw so the new color appears immediately.

@@ -1,7 +1,6 @@
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
@@ -25,7 +24,7 @@ namespace TalreLia.uiutils
             var roundNumLabel = new CustomBoldLabel
             {
                 VerticalOptions = LayoutOptions.Center,
-                VerticalTextAlignment = Alignment.CENTER,
+                VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.defaultTextColor,
                 FontSize = ItemFontSize,
                 WidthRequest = 30,
@@ -34,14 +33,14 @@ namespace TalreLia.uiutils
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                VerticalTextAlignment = Alignment.CENTER,
+                VerticalTextAlignment = TextAlignment.Center,
                 FontSize = ItemFontSize,
             };
             var wordLabel = new CustomSpannableLabel
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                VerticalTextAlignment = Alignment.CENTER,
+                VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.defaultTextColor,
                 FontSize = ItemFontSize,
                 Margin = new Thickness(5, 0, 0, 0),
@@ -50,7 +49,7 @@ namespace TalreLia.uiutils
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                VerticalTextAlignment = Alignment.CENTER,
+                VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.defaultTextColor,
                 FontSize = ItemFontSize,
                 Margin = new Thickness(2, 0, 0, 0),
@@ -83,10 +82,10 @@ namespace TalreLia.uiutils
                 },
             };
 
-            grid.Children.Add(roundNumLabel, 0, 0);
-            grid.Children.Add(playerAndPointsLabel, 1, 0);
-            grid.Children.Add(wordLabel, 2, 0);
-            grid.Children.Add(infoLabel, 3, 0);
+            grid.Add(roundNumLabel, 0, 0);
+            grid.Add(playerAndPointsLabel, 1, 0);
+            grid.Add(wordLabel, 2, 0);
+            grid.Add(infoLabel, 3, 0);
 
             View = grid;
         }

@@ -1,5 +1,3 @@
-using Xamarin.Forms;
-
 namespace TalreLia.uiutils
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using TalreLia.utils;
 using Colors = TalreLia.utils.Colors;
 
@@ -16,13 +15,8 @@ namespace TalreLia.uiutils
         /// Underlined text with no background colour and no border.
         /// </summary>
         public LinkButton(bool isBold, Color? defaultTextColor) : base(
-            isUnderlined: true,
+            hasWhiteBackground: false,
             isBold: isBold,
-            isRounded: true,
-            pressedBackgroundColor: null,
-            defaultBackgroundColor: null,
-            hasBorder: false,
-            borderPixels: 0,
             defaultTextColor: defaultTextColor)
         { }
 
@@ -31,6 +25,5 @@ namespace TalreLia.uiutils
         /// </summary>
         protected override LayoutOptions LabelHorizontalOptions => LayoutOptions.Start;
         protected override bool Underline => true;
-        protected override bool IsFancyOnMobile => false;
     }
 }

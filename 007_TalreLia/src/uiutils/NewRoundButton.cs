@@ -1,6 +1,5 @@
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
@@ -71,8 +70,8 @@ namespace TalreLia.uiutils
                     Margin = new Thickness(3, 0, 0, 0),
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
-                    HorizontalTextAlignment = Alignment.CENTER,
-                    VerticalTextAlignment = Alignment.CENTER,
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    VerticalTextAlignment = TextAlignment.Center,
                     TextColor = Colors.defaultTextColor,
                 };
                 stackLayout.Children.Add(Label);

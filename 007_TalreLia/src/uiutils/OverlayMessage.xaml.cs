@@ -3,8 +3,7 @@ using System.Threading;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Layouts;
 
 namespace TalreLia.uiutils
 {
@@ -40,7 +39,7 @@ namespace TalreLia.uiutils
         {
             // The proportional rectangle covers the whole parent. The box itself stays centred at
             // the top through its layout options.
-            ParentLayout.Children.Add(this, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All);
+            ParentLayout.Add(this, new Rect(0, 0, 1, 1), AbsoluteLayoutFlags.All);
             // Wpf case : do not display it if it is not fully loaded
             if (PlatformTool.IsWpf)
             {
@@ -56,7 +55,7 @@ namespace TalreLia.uiutils
             MessageCancellationToken.Cancel();
             try
             {
-                if (BasePage.PlatformDependant.CurrentPage != null)
+                if (PlatformDependant.CurrentPage != null)
                 {
                     BasePage.OverlayMessage = null;
                 }

@@ -1,5 +1,4 @@
 using TalreLia.uiutils.drawing;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils
 {
@@ -8,7 +7,7 @@ namespace TalreLia.uiutils
         /// <summary>
         /// The System.Drawing colour is cast to a Xamarin.Forms Color for the drawing.
         /// </summary>
-        public RoundCornersBackgroundView(System.Drawing.Color backgroundColor, int radius, bool outlineOnly = false) : base(new RoundCornersBackgroundViewDrawing((Color)backgroundColor, radius, outlineOnly))
+        public RoundCornersBackgroundView(Color backgroundColor, int radius, bool outlineOnly = false) : base(new RoundCornersBackgroundViewDrawing((Color)backgroundColor, radius, outlineOnly))
         { }
     }
 }

@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using TalreLia.utils;
 using Colors = TalreLia.utils.Colors;
 
@@ -10,7 +9,9 @@ namespace TalreLia.uiutils
         /// Underlined, bold and rounded, with a fixed pressed colour, no default background and no
         /// border.
         /// </summary>
-        public SubscribeOfferOkButton() : base(true, true, true, Color.FromHex("#F1AAA8"), null, false, 4, Colors.defaultTextColor)
+        public SubscribeOfferOkButton() : base(true, true, false, null, Color.FromArgb("#F1AAA8"), false, 4, Colors.defaultTextColor)
         { }
+
+        protected override bool Underline => true;
     }
 }

@@ -1,6 +1,5 @@
 using TalreLia.board;
 using TalreLia.tools;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils
 {

@@ -1,10 +1,9 @@
 using TalreLia.tools;
-using Xamarin.Forms;
 
 namespace TalreLia.utils
 {
     /// <summary>
-    /// Maps the shared Alignment enum onto Xamarin.Forms text alignment.
+    /// Maps the shared Alignment enum onto MAUI text alignment.
     /// </summary>
     public static class AlignmentHelper
     {

@@ -53,7 +53,7 @@ namespace TalreLia.utils
                             }
                             else
                             {
-                                trainingPage.WordsFound(bestWords);
+                                trainingPage.WordsFound(bestWords, 0);
                             }
                         });
                     }

@@ -154,7 +154,7 @@ namespace TalreLia.utils
                     for (int index = 0; index < 15 && (!breakWhenWordFound || !empty); index++)
                     {
                         int previous = -1;
-                        List<int> anchors = board.GetSortedAnchors(index, direction);
+                        List<int> anchors = board.GetSortedAnchors(index, direction).ToList();
                         Dictionary<int, Dictionary<char, int>> crossChecks = board.GetCrossChecks(index, direction);
                         foreach (int anchor in anchors)
                         {

@@ -124,7 +124,7 @@ namespace TalreLia.utils
         /// Returns defaultValue when the folder or file is missing, the file is blank, or
         /// decompressing or parsing fails; failures are only logged.
         /// </summary>
-        public static T GetGameResults<T>(TrainingMode trainingMode, T defaultValue)
+        public static T GetGameResults<T>(TrainingMode trainingMode, T defaultValue = default)
         {
             var res = defaultValue;
             if (FileTool.DoesFolderExist(FileTool.SaveFolder))

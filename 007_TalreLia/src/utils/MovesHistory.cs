@@ -1,4 +1,3 @@
-using DataAccessLayer;
 using TalreLia.pages;
 using Newtonsoft.Json;
 

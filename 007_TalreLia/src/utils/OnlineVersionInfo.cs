@@ -120,10 +120,10 @@ namespace TalreLia.utils
         {
             switch (fileType)
             {
-                case DownloadFileWithProgressTask.DownloadFileType.SOFTWARE_INSTALLER:
+                case DownloadFileWithProgressTask.DownloadFileType.TALRELIA:
                     // E.g. Version "1.2.3" gives "Installeur TalreLia v1_2_3" plus the extension.
                     return "Installeur TalreLia v" + Version.Replace(".", "_") + GetExeFileExtension(DownloadUrl);
-                case DownloadFileWithProgressTask.DownloadFileType.LICENCIES_TXT:
+                case DownloadFileWithProgressTask.DownloadFileType.LICENCIES_FILE:
                     return FileTool.LicensedPlayersFileName;
             }
 

@@ -34,7 +34,7 @@ namespace TalreLia.Code.board
         {
             get
             {
-                return PreferencesHelper.GetStringFromPrefs(STORED_LOCALE_NAME_KEY);
+                return PreferencesHelper.GetStringFromPrefs(STORED_LOCALE_NAME_KEY, null);
             }
             set
             {

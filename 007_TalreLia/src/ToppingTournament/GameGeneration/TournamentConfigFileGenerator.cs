@@ -182,23 +182,23 @@ public class TournamentConfigFileGenerator
         var penaltyTime = PenaltyTimeSec;
         var div1 = new DivisionConfig(1, 0, 0,
             penaltyTime, 0,
-            true, div1LeaderboardSetMaxSize: -1,
-            lastsSeconds: timePerRound);
+            true, missedTopsAuthorizedNumber: -1,
+            roundTime: timePerRound);
         var div2 = new DivisionConfig(2, 0, 0,
             penaltyTime, 0,
             true,
-            div1LeaderboardSetMaxSize: -1,
-            lastsSeconds: timePerRound);
+            missedTopsAuthorizedNumber: -1,
+            roundTime: timePerRound);
         var div3 = new DivisionConfig(3, 0, 0,
             penaltyTime, 0,
             true,
-            div1LeaderboardSetMaxSize: -1,
-            lastsSeconds: timePerRound);
+            missedTopsAuthorizedNumber: -1,
+            roundTime: timePerRound);
         var div4 = new DivisionConfig(4, 0, 0,
             penaltyTime, 0,
             true,
-            div1LeaderboardSetMaxSize: -1,
-            lastsSeconds: timePerRound);
+            missedTopsAuthorizedNumber: -1,
+            roundTime: timePerRound);
 
         databaseExport.CreateTable<DivisionConfig>();
         databaseExport.Insert(div1);
@@ -388,7 +388,7 @@ public class TournamentConfigFileGenerator
         for (var i = 0; i < roundsCount; i++)
         {
             var bestWord = BuildDebugTxtNewWord(solutions[i]);
-            rounds.Add(new GameGenerator.GameRound(draws[i], bestWord, secondBestWordPoints: -1));
+            rounds.Add(new GameGenerator.GameRound(draws[i], bestWord, isoTopsNumber: -1));
         }
 
         return new GameGenerator.Game(rounds, gameSettings, isJokerGame, odsNum, vocLevel, tournamentGameMode,

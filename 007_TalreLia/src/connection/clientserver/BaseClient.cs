@@ -2081,14 +2081,14 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		// sent.
 		if (IsSpectating && IsGameRoomFullOfPlayers)
 		{
-			var okDialog = BaseOkDialog.NewInstance(BasePage, "Vous ne pouvez pas passer joueur car il y a déjà le nombre maximum de joueurs dans la partie.", "too_many_players_in_game_dialog", shouldBlockOthers: true);
+			var okDialog = BaseOkDialog.NewInstance(BasePage, "Vous ne pouvez pas passer joueur car il y a déjà le nombre maximum de joueurs dans la partie.", "too_many_players_in_game_dialog");
 			BasePage.ShowDialog(okDialog);
 			return;
 		}
 
 		if (!IsSpectating && IsGameRoomFullOfSpecs)
 		{
-			var okDialog = BaseOkDialog.NewInstance(BasePage, "Vous ne pouvez pas passer spectateur car il y a déjà le nombre maximum de spectateurs dans la partie.", "too_many_specs_in_game_dialog", shouldBlockOthers: true);
+			var okDialog = BaseOkDialog.NewInstance(BasePage, "Vous ne pouvez pas passer spectateur car il y a déjà le nombre maximum de spectateurs dans la partie.", "too_many_specs_in_game_dialog");
 			BasePage.ShowDialog(okDialog);
 			return;
 		}
@@ -2101,8 +2101,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			var textMessage = isLastPlayer
 				? "Vous êtes le dernier joueur actif de la partie.\nSi vous passez spectateur, une nouvelle partie sera lancée.\nVoulez-vous continuer ?"
 				: "Voulez-vous passer spectateur ?";
-			var dialog = SimpleAskDialog.NewInstance(BasePage, textMessage, "ask_sure_to_switch_spectator_dialog",
-				shouldBlockOthers: true);
+			var dialog = SimpleAskDialog.NewInstance(BasePage, textMessage, "ask_sure_to_switch_spectator_dialog");
 			dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler", null, false);
 			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Continuer",
 				Action);

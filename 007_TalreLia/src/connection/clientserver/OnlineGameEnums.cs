@@ -24,3 +24,8 @@ public enum JoiningRoomPlayerState { DEFAULT, FIRST_PLAYER, SECOND_PLAYER, SPECT
 /// The two teams; the value as a string is the team id ("1" blue, "2" red).
 /// </summary>
 public enum TeamPosition { LEFT = 1, BOTTOM = 2 }
+
+/// <summary>
+/// Whether a played word can still be, or has been, contested (the backup's "conteste" field).
+/// </summary>
+public enum ContestState { CANT_BE_CONTESTED, CAN_BE_CONTESTED, CONTESTED, NOT_CONTESTED }

@@ -1,6 +1,5 @@
 using TalreLia.tools;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
+using SkiaSharp.Views.Maui;
 
 namespace TalreLia.uiutils.drawing
 {

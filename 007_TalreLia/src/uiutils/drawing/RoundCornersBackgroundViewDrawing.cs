@@ -1,5 +1,4 @@
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
+using SkiaSharp.Views.Maui;
 
 namespace TalreLia.uiutils.drawing
 {

@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using TalreLia.uiutils.drawing;
 
 namespace TalreLia.uiutils.mac

@@ -13,6 +13,66 @@ public interface IBaseTileLayout
 
 }
 
+/// <summary>
+/// A letter tile: filled with a letter (optionally coloured), empty, or showing the marker where a
+/// word insertion starts.
+/// </summary>
+public interface ITileLayout
+{
+
+    public void SetIsFilled(char letter);
+
+    public void SetIsFilled(char letter, Color textColor);
+
+    public void SetIsEmpty();
+
+    public void DisplayInsertionIndicator(bool display);
+
+}
+
+public interface IHandTileLayout : ITileLayout, IBaseTileLayout
+{
+}
+
+public interface IKeyboardTileLayout : IBaseTileLayout
+{
+}
+
+public interface IJokerTileLayout : IKeyboardTileLayout
+{
+}
+
+/// <summary>
+/// A keyboard letter showing how many of it are still in the bag.
+/// </summary>
+public interface IReliquateLetterTileLayout : IKeyboardTileLayout
+{
+
+    public int StillLettersNumber { set; }
+
+    public event EventHandler Clicked;
+
+}
+
+/// <summary>
+/// The keyboard tile showing how many letters are left in the bag.
+/// </summary>
+public interface IReliquateDialogOverallStillNumberTileLayout
+{
+
+    public int StillLettersNumberInBag { set; }
+
+}
+
+public interface IHandDialogHandTileLayout : IHandTileLayout
+{
+
+    public void SetIsLocked(char letter);
+
+    public event EventHandler Clicked;
+
+}
+
 public interface IBoardTileLayout : ITileLayout, IBaseTileLayout
 {
 

@@ -3,23 +3,18 @@ using System;
 namespace TalreLia.connection.clientserver.serverbackup;
 
 [Serializable]
-public class PlayerInfoBackupJson
+public abstract class PlayerInfoBackupJson
 {
-    [Newtonsoft.Json.JsonConstructor]
-    public PlayerInfoBackupJson(string playerId, string hexaColor, string handLetters)
+    /// <summary>
+    /// The id is kept by each subclass under its own key: "licence", "login" or "bot".
+    /// </summary>
+    protected PlayerInfoBackupJson(string hexaColor, string handLetters)
     {
-        PlayerId = playerId;
         HexaColor = hexaColor;
         HandLetters = handLetters;
     }
     
     #region Serialized fields
-    
-    /// <summary>
-    /// The player id is stored under "licence" in the backup.
-    /// </summary>
-    [Newtonsoft.Json.JsonProperty("licence")] 
-    public string PlayerId  { get; set; }
 
     [Newtonsoft.Json.JsonProperty("couleur")] 
     public string HexaColor { get; set; }
@@ -28,11 +23,16 @@ public class PlayerInfoBackupJson
     public string HandLetters { get; set; }
     
     #endregion
+
+    /// <summary>
+    /// The full record (names, state, team, forfeit round) for the same player.
+    /// </summary>
+    public abstract PlayerInfoInBackupJson BuildPlayerInfoIn(string firstName, string lastName, int playerStateInt, int teamId, int forfeitRoundNum);
 }
 
-public class PlayerInfoInBackupJson : PlayerInfoBackupJson
+public abstract class PlayerInfoInBackupJson : PlayerInfoBackupJson
 {
-    public PlayerInfoInBackupJson(string playerId, string hexaColor, string handLetters, string firstName, string lastName, int playerStateInt, int teamId, int forfeitRoundNum) : base(playerId, hexaColor, handLetters)
+    protected PlayerInfoInBackupJson(string hexaColor, string handLetters, string firstName, string lastName, int playerStateInt, int teamId, int forfeitRoundNum) : base(hexaColor, handLetters)
     {
         FirstName = firstName;
         LastName = lastName;
@@ -40,6 +40,15 @@ public class PlayerInfoInBackupJson : PlayerInfoBackupJson
         TeamId = teamId;
         ForfeitRoundNum = forfeitRoundNum;
     }
+
+    [Newtonsoft.Json.JsonIgnore]
+    public abstract string Id { get; }
+
+    [Newtonsoft.Json.JsonIgnore]
+    public virtual bool IsBot => false;
+
+    [Newtonsoft.Json.JsonIgnore]
+    public virtual bool IsLicencie => false;
 
     #region Serialized fields
 
