@@ -52,13 +52,34 @@ namespace UIKit
 			{
 				application.PageAppearing += (_, page) => Console.WriteLine("page: " + page.GetType().Name + " \"" + page.Title + "\"");
 				if (application.Handler == null)
-					application.Handler = new ApplicationHost(Loop);
+					application.Handler = new PlatformHost(Loop, mauiContext);
 			}
 
 			var window = mauiApplication.CreateWindow(new ActivationState(mauiContext));
+			if (window is Microsoft.Maui.Controls.Window controlsWindow && controlsWindow.Handler == null)
+				controlsWindow.Handler = new PlatformHost(Loop, mauiContext);
 			window.Created();
 			window.Activated();
+			if ((window as Microsoft.Maui.Controls.Window)?.Page is Shell shell)
+			{
+				CreateShellContent(shell);
+				shell.Navigated += (_, _) =>
+				{
+					CreateShellContent(shell);
+					shell.CurrentPage?.SendAppearing();
+				};
+			}
+
 			(window as Microsoft.Maui.Controls.Window)?.Page?.SendAppearing();
+		}
+
+		/// <summary>
+		/// A shell's pages are made when shown, as the platform's shell view does.
+		/// </summary>
+		private static void CreateShellContent(Shell shell)
+		{
+			if (shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content && content.Page == null)
+				content.GetOrCreateContent();
 		}
 
 		private static void InstallPlatformServices(MainLoop loop)
@@ -200,16 +221,17 @@ namespace UIKit
 	}
 
 	/// <summary>
-	/// The application's platform side: quitting stops the loop; windows are not native, so
-	/// opening, closing and activating them changes nothing more.
+	/// The platform side of the application and of its window: it gives them the app's services
+	/// (MauiContext) and quitting the application stops the loop; nothing is native, so the other
+	/// commands change nothing more.
 	/// </summary>
-	internal sealed class ApplicationHost(MainLoop loop) : IElementHandler
+	internal sealed class PlatformHost(MainLoop loop, IMauiContext mauiContext) : IElementHandler
 	{
 		public object PlatformView => null;
 
 		public IElement VirtualView { get; private set; }
 
-		public IMauiContext MauiContext { get; private set; }
+		public IMauiContext MauiContext { get; private set; } = mauiContext;
 
 		public void SetMauiContext(IMauiContext mauiContext) => MauiContext = mauiContext;
 

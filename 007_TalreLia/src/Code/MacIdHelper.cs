@@ -48,7 +48,16 @@ public static class MacIdHelper
 
     public static string GetMacId()
     {
-        var matchingDict = IOServiceMatching("IOPlatformExpertDevice");
+        nint matchingDict;
+        try
+        {
+            matchingDict = IOServiceMatching("IOPlatformExpertDevice");
+        }
+        catch (DllNotFoundException)
+        {
+            // No IOKit on this machine: no serial number either.
+            return string.Empty;
+        }
         if (matchingDict == IntPtr.Zero)
             return string.Empty;
 

@@ -81,8 +81,11 @@ public class MacOsFileTool : FileTool
         }
     }
 
+    /// <summary>
+    /// No other place than the base one (base_url.txt in the data folder) on Mac.
+    /// </summary>
     public override string GetStoredBaseUrl()
     {
-        return null;
+        return base.GetStoredBaseUrl();
     }
 }

@@ -3,13 +3,13 @@ using System;
 namespace TalreLia.ToppingTournament;
 using TalreLia.ToppingTournament;
 
-public class PenaltyTypeHelper
+public static class PenaltyTypeHelper
 {
     /// <summary>
     /// Maps a penalty type to its stored label; any other value throws rather than returning a
     /// default.
     /// </summary>
-    public static string GetLabel(PenaltyType penaltyType)
+    public static string GetLabel(this PenaltyType penaltyType)
     {
         switch (penaltyType)
         {

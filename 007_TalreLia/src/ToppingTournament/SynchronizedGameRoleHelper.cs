@@ -31,7 +31,7 @@ public static class SynchronizedGameRoleHelper
         };
     }
 
-    public static string GetRoleStr(SynchronizedGameRole role)
+    public static string GetRoleStr(this SynchronizedGameRole role)
     {
         return role switch
         {

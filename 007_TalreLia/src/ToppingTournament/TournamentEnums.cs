@@ -5,6 +5,6 @@ namespace TalreLia.ToppingTournament;
 /// </summary>
 public enum PenaltyType { ABANDON, OVERTIME, HELP, ZERO }
 
-public enum SynchronizedGameRole { PLAYER, ARBITER, SPECTATOR }
+public enum SynchronizedGameRole { PLAYER, ARBITER, SPECTATOR, NONE }
 
-public enum TournamentGameMode { TOPPING, DUPLICATE }
+public enum TournamentGameMode { TOPPING, DUPLICATE, NONE }

@@ -1,3 +1,5 @@
+using TalreLia.connection.clientserver;
+
 namespace TalreLia.battle
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalreLia.battle;
+using TalreLia.connection.clientserver;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using TalreLia.connection.clientserver;
 using TalreLia.tools;
 
 namespace TalreLia.battle
@@ -49,8 +50,8 @@ namespace TalreLia.battle
 				bool playInTeam = PreferencesHelper.GetBooleanFromPrefs("stored_play_in_team_key", false);
 				int authorizedInvalidWordsNumber = PreferencesHelper.GetIntFromPrefs("stored_battle_settings_authorized_invalid_words_number_key", 3);
 				int invalidWordPenaltyAmount = PreferencesHelper.GetIntFromPrefs("stored_battle_settings_invalid_word_sec_penalty_amount_key", 10);
-				BattlePointsAmountRule battlePointsAmountRule = (BattlePointsAmountRule)PreferencesHelper.GetIntFromPrefs("stored_battle_settings_points_amount_rule_key", (int)BattlePointsAmountRule.CONSTANT);
-				BattlePointAttributionRule battlePointAttributionRule = (BattlePointAttributionRule)PreferencesHelper.GetIntFromPrefs("stored_battle_settings_point_attribution_rule_key", (int)BattlePointAttributionRule.PROPORTIONAL);
+				BattlePointsAmountRule battlePointsAmountRule = (BattlePointsAmountRule)PreferencesHelper.GetIntFromPrefs("stored_battle_settings_points_amount_rule_key", (int)BattlePointsAmountRule._1_POINT);
+				BattlePointAttributionRule battlePointAttributionRule = (BattlePointAttributionRule)PreferencesHelper.GetIntFromPrefs("stored_battle_settings_point_attribution_rule_key", (int)BattlePointAttributionRule.ONLY_IF_TOP_FOUND);
 				return new BattleSettings(isRoomPublic, playInTeam, authorizedInvalidWordsNumber, invalidWordPenaltyAmount, battlePointsAmountRule, battlePointAttributionRule);
 			}
 		}

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using TalreLia.connection.clientserver;
 using TalreLia.tools;
 
 namespace TalreLia.battle

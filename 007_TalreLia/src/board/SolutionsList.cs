@@ -214,7 +214,7 @@ public sealed class SolutionsList : ICollection<WeightedSolution>
 	/// Linear search that stops at the first match. word must not be null, because Equals is called
 	/// on it.
 	/// </summary>
-	public int IndexOf(NewWord word, bool ignoreScoreAndPosition)
+	public int IndexOf(NewWord word, bool ignoreScoreAndPosition = false)
 	{
 		for (int i = 0; i < Count; i++)
 		{
@@ -227,7 +227,7 @@ public sealed class SolutionsList : ICollection<WeightedSolution>
 		return -1;
 	}
 
-	public void Sort(bool weightFirst)
+	public void Sort(bool weightFirst = true)
 	{
 		Solutions.Sort(new WeightSolutionComparer(weightFirst));
 	}

@@ -6,7 +6,6 @@ using TalreLia.utils;
 using TalreLia.pages;
 using TalreLia.dialogs;
 using static TalreLia.tools.AssertTool;
-using static TalreLia.preferences.Preferences;
 using Ionic.Zip;
 using System.Text;
 
@@ -344,7 +343,7 @@ public static class WordsDefinitions
             var prioritizeIfOnlyDefinition = true;
             foreach (var definition in definitions)
             {
-                var allDefinedWords = WordDefinition.BuildAllWords(definition.GetBaseWords(), definition.GetInvariables(), definition.GetTerminations(), definition.GetPluralsOrFeminines(), definition.GetWordTypes(), odsNum);
+                var allDefinedWords = WordDefinition.BuildAllWords(definition.GetBaseWords(), definition.GetInvariables(), definition.GetTerminations(), definition.GetPluralsOrFeminines(), definition.GetWordTypes(), odsNum, false);
                 defToDefinedWords.Add(definition, allDefinedWords);
             }
 
@@ -487,7 +486,7 @@ public static class WordsDefinitions
             if (WordsList.IsTerminal(child))
             {
                 Logger.Log("Analyzed word: " + newWord);
-                if (string.IsNullOrEmpty(await CheckWordDialog.GetDecoratedDefinition(true, newWord)))
+                if (string.IsNullOrEmpty(await CheckWordDialog.GetDecoratedDefinition(true, newWord, false)))
                 {
                     allIsOk = false;
                     Logger.Log("NO DEFINITION FOR WORD: " + newWord);

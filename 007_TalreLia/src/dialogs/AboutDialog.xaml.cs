@@ -7,6 +7,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
 using System.Diagnostics.CodeAnalysis;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs
 {

@@ -218,14 +218,10 @@ namespace TalreLia.dialogs
 
         public static ISimpleLabelButton CreateButton(EventHandler action, string text)
         {
-            const Color? strokeColor = null;
             var color = TalreLia.utils.Colors.defaultTextColor;
             var button = new SimpleWhiteBoldLabelButton(
-                borderWidth: null,
-                strokeColor: strokeColor,
-                backgroundColorIsRoundRectangle: true,
                 cornerRadius: 0,
-                textColor: color
+                defaultTextColor: color
             );
             // Fill makes the button cover its whole grid cell.
             button.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -238,7 +234,7 @@ namespace TalreLia.dialogs
             return button;
         }
         
-        public void SetButton(ButtonType buttonType, string text, Action action, bool preventClickAgain = false)
+        public void SetButton(ButtonType buttonType, string text, Action action = null, bool preventClickAgain = false)
         {
             // Replaces any earlier entry for the same type.
             buttonInfo[buttonType] = new ButtonInfo(action: action, text: text, preventClickAgain: preventClickAgain);

@@ -88,7 +88,7 @@ public abstract partial class BaseDialog : Grid, IResizableModal
         // Only the first child of the scroll view is inspected; any GridButton still shown as
         // pressed inside it is released, so scrolling cannot leave a button stuck in its touched
         // state.
-        if (DialogMainScrollView.Children[0] is View contentView)
+        if (DialogMainScrollView.Content is View contentView)
         {
             HandleScrolledView(contentView);
         }
@@ -113,7 +113,7 @@ public abstract partial class BaseDialog : Grid, IResizableModal
             case GridButton gridButton:
                 if (gridButton.IsClicked)
                 {
-                    GridButton.TouchExited(gridButton);
+                    GridButton.TouchExited(gridButton, null);
                 }
                 break;
             case StackLayout stackLayout:
@@ -158,7 +158,7 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 	        View closeDialogView;
             if (ShouldShowCrossToQuitButton)
             {
-	            var closeButton = new CustomImageGridButton(isFilled: false, isFilledWithOpacityInIos: false, backgroundCornerRadius: MenuBackgroundViewDrawing.DialogBackgroundCornerRadius)
+	            var closeButton = new CustomImageGridButton(hasWhiteBackground: false, alwaysWhite: false, radius: MenuBackgroundViewDrawing.DialogBackgroundCornerRadius)
 	            {
 		            HorizontalOptions = LayoutOptions.EndAndExpand,
 		            VerticalOptions = LayoutOptions.Start,

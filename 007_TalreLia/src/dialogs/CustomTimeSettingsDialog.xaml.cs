@@ -7,6 +7,7 @@ using TalreLia.uiutils;
 using TalreLia.utils;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs;
 

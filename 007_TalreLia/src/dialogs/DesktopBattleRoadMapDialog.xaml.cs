@@ -9,6 +9,7 @@ using Microsoft.Maui.Graphics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs
 {

@@ -8,6 +8,7 @@ using System;
 using Image = Microsoft.Maui.Controls.Image;
 using Label = Microsoft.Maui.Controls.Label;
 using Colors = TalreLia.utils.Colors;
+using ILabel = TalreLia.uiutils.ILabel;
 
 namespace TalreLia.dialogs;
 

@@ -1,4 +1,5 @@
 using TalreLia.tools;
+using TalreLia.pages;
 
 namespace TalreLia.dialogs;
 

@@ -7,7 +7,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using TalreLia.dialogs;
-using TalreLia.customui;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
@@ -18,7 +17,7 @@ using Label = Microsoft.Maui.Controls.Label;
 
 namespace TalreLia.dialogs
 {
-    [XamlCompilation(compilationMode: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExplainGenerateHandAndRejectLettersDialog : BaseAskDialog
     {
         /// <summary>

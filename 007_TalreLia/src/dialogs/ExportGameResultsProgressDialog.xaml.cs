@@ -10,7 +10,7 @@ using Label = Microsoft.Maui.Controls.Label;
 
 namespace TalreLia.dialogs
 {
-    [XamlCompilation(compilationMode: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExportGameResultsProgressDialog : ProgressDialog
     {
         public ExportGameResultsProgressDialog() : base("Export des résultats", "Veuillez patienter pendant que les résultats de la partie sont exportés...", "tournament_export_results_progress_dialog")

@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls.Compatibility;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
-using TalreLia.customui;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
@@ -18,7 +17,7 @@ using Label = Microsoft.Maui.Controls.Label;
 
 namespace TalreLia.dialogs
 {
-    [XamlCompilation(compilationMode: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FindWordsProgressDialog : ProgressDialog
     {
         public FindWordsProgressDialog(int jokersNumber) : base("Recherche de toutes les solutions", GetMessage(jokersNumber), "find_words_progress_dialog")

@@ -10,7 +10,7 @@ public class GameEndDialog : SimpleAskDialog
     /// The side is fixed at construction: Right in landscape, Left otherwise.
     /// </summary>
     public GameEndDialog(string title, string message) :
-        base(title, message, "game_end_dialog", true, true, true, null, TalreLia.pages.BasePage.ScreenTool.IsLandscape() ? LeftOrRight.Right : LeftOrRight.Left)
+        base(title, message, "game_end_dialog", true, true, true, null, TalreLia.pages.BasePage.ScreenTool.IsLandscape() ? LeftOrRight.RIGHT : LeftOrRight.LEFT)
     {
     }
 

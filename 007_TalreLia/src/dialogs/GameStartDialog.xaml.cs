@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static TalreLia.uiutils.GameStartDialog;
+using TalreLia.uiutils.GameStartDialog;
 using Double = System.Double;
 using Path = System.IO.Path;
 
@@ -25,7 +25,7 @@ using static TalreLia.pages.BasePage;
 using Color = Microsoft.Maui.Graphics.Color;
 using Font = Microsoft.Maui.Font;
 using SizeF = Microsoft.Maui.Graphics.SizeF;
-using static TalreLia.connection.clientserver.Constants;
+using static TalreLia.utils.Constants;
 using static TalreLia.game.GameSettings;
 using static TalreLia.utils.VocLevel;
 using View = Microsoft.Maui.Controls.View;

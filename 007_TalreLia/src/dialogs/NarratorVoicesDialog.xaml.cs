@@ -4,6 +4,7 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
 using Microsoft.Maui.Controls.Xaml;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs;
 

@@ -1,6 +1,4 @@
 using TalreLia.game;
-using TalreLia.gesture;
-using TalreLia.sound;
 using TalreLia.uiutils;
 using TalreLia.utils;
 using Microsoft.Maui.Controls;

@@ -8,6 +8,7 @@ using TalreLia.tools;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using static TalreLia.pages.BasePage;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs
 {

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Core.Extensions;
-using TalreLia.entry;
 using TalreLia.pages;
 using TalreLia.tools;
 using Microsoft.Maui.Controls.Xaml;

@@ -5,6 +5,7 @@ using TalreLia.uiutils;
 using TalreLia.utils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs {
   [XamlCompilation(XamlCompilationOptions.Compile)]

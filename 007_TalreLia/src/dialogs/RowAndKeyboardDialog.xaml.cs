@@ -1,4 +1,3 @@
-using TalreLia.gamemechanisms;
 using TalreLia.uiutils;
 using TalreLia.uiutils.tilelayout;
 

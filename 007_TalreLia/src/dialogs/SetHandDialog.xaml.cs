@@ -22,8 +22,8 @@ public partial class SetHandDialog : RowAndKeyboardDialog
 
     public SetHandDialog(HandLetters existingHandLetters) : base("set_hand_dialog",
         /* On left of screen except if landscape */ BasePage.ScreenTool.IsLandscape()
-            ? LeftOrRight.Right
-            : LeftOrRight.Left)
+            ? LeftOrRight.RIGHT
+            : LeftOrRight.LEFT)
     {
         InitializeComponent();
         // Both are copies. The old hand keeps the reliquat for locking and comparison, and only

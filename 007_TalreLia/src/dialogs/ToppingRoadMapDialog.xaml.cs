@@ -1,7 +1,6 @@
 using TalreLia.pages;
 using TalreLia.templates;
 using TalreLia.utils;
-using Plugin.SimpleAudioPlayer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using System;

@@ -1,4 +1,3 @@
-using TalreLia.Code.pages;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;

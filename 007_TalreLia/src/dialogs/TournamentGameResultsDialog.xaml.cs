@@ -10,6 +10,7 @@ using Microsoft.Maui.Layouts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ILabel = TalreLia.uiutils.ILabel;
 
 namespace TalreLia.dialogs;
 

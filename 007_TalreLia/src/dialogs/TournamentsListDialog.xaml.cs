@@ -7,6 +7,7 @@ using Microsoft.Maui.Controls;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.dialogs;
 

@@ -323,7 +323,7 @@ namespace TalreLia.drivengame
             JokerIndices = jokerIndices;
         }
 
-        public virtual string GetWord(bool withAccentuation)
+        public virtual string GetWord(bool withAccentuation = false)
         {
             return withAccentuation ? Word : tools.TextTool.NormalizeWord(Word, true);
         }

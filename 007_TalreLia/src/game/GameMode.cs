@@ -47,7 +47,7 @@ namespace TalreLia.game
         /// </summary>
         [JsonIgnore]
         public bool IsCustom =>
-            !GameStartDialog.GameSettingsPickerLayout.GetDisplayedGameSettingsValues().Contains(this);
+            !uiutils.GameStartDialog.GameSettingsPickerLayout.GetDisplayedGameSettingsValues().Contains(this);
 
         /// <summary>
         /// Used by Parse too, so changing the text breaks parsing of saved names. For 8 drawn and 8
@@ -128,10 +128,10 @@ namespace TalreLia.game
         {
             switch (baseGameMode)
             {
-                case BaseGameMode._7:
+                case BaseGameMode.Normal:
                     return 7;
                 // Eight letters drawn with seven played at most.
-                case BaseGameMode._7_And_7:
+                case BaseGameMode._7_On_8:
                     return 8;
                 case BaseGameMode._7_And_8:
                     return 8;
@@ -147,8 +147,8 @@ namespace TalreLia.game
         {
             switch (baseGameMode)
             {
-                case BaseGameMode._7:
-                case BaseGameMode._7_And_7:
+                case BaseGameMode.Normal:
+                case BaseGameMode._7_On_8:
                     return 7;
                 case BaseGameMode._7_And_8:
                     return 8;

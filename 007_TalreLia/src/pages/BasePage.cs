@@ -65,6 +65,16 @@ public abstract class BasePage : ContentPage
     public static IToast? CurrentToast { get; set; }
     public static OverlayMessage? OverlayMessage { get; set; }
 
+    /// <summary>
+    /// Set by a game page that closes to show the online games again from the menu.
+    /// </summary>
+    protected static bool DisplayOnlineGamesWhenAppearing { get; set; }
+
+    private static CustomAudioPlayer? newMessageAudioPlayer;
+    public static CustomAudioPlayer NewMessageAudioPlayer => newMessageAudioPlayer ??= CustomAudioPlayer.Create("invitation_notification.mp3");
+
+    public const string ASK_CHOOSE_TEAM_DIALOG_ID = "ask_choose_team_dialog";
+
     // LAYOUT ////
 
     protected abstract MainLayout MainLayout { get; }
@@ -145,6 +155,31 @@ public abstract class BasePage : ContentPage
             PageIsLoaded();
         }
         UpdateWindowTitle();
+    }
+
+    /// <summary>
+    /// Pages with an absolute layout over their content show overlay messages there.
+    /// </summary>
+    protected virtual AbsoluteLayout? MainAbsoluteLayout => null;
+    protected virtual bool CanDisplayOverlayMessage => true;
+
+    protected void SetMenuBackgroundOpacityViewVisible(bool visible)
+    {
+        if (MenuBackgroundOpacityView != null)
+        {
+            MenuBackgroundOpacityView.IsVisible = visible;
+        }
+    }
+
+    /// <summary>
+    /// The entry or view that has the keyboard focus loses it.
+    /// </summary>
+    public void RemoveFocus()
+    {
+        foreach (var element in this.GetVisualTreeDescendants().OfType<VisualElement>().Where(element => element.IsFocused))
+        {
+            element.Unfocus();
+        }
     }
 
     // SIZE ////
@@ -312,6 +347,24 @@ public abstract class BasePage : ContentPage
         CurrentToast.Show();
     }
 
+    public void HideToast()
+    {
+        CurrentToast?.Dismiss();
+    }
+
+    /// <summary>
+    /// Tells the players of a room where only spectators are left.
+    /// </summary>
+    protected void TryShowOnlySpectatorsMessage(bool show)
+    {
+        OverlayMessage?.Dismiss();
+        if (show && CanDisplayOverlayMessage && MainAbsoluteLayout != null && IsInOnlineMode && Client!.AreOnlySpectators)
+        {
+            OverlayMessage = new OverlayMessage(MainAbsoluteLayout, "Il n'y a plus que des spectateurs dans la salle.");
+            OverlayMessage.Show();
+        }
+    }
+
     protected virtual IToast CreateToast(string message, bool notInvasive, bool isImportant, bool isVeryLong)
     {
         return new Toast(MainGrid, message);
@@ -354,6 +407,22 @@ public abstract class BasePage : ContentPage
         ShowDialog(AboutDialog.NewInstance(this, isDebug));
     }
 
+    public void ShowTournamentGameResultsDialog()
+    {
+        ShowDialog(TournamentGameResultsDialog.NewInstance(this, TournamentDataHandler!.TournamentGameResults));
+    }
+
+    /// <summary>
+    /// In team play, the player picks the blue (1) or the red (2) team.
+    /// </summary>
+    public void AskChooseTeam()
+    {
+        BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Choisissez votre équipe.", ASK_CHOOSE_TEAM_DIALOG_ID);
+        dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Équipe bleue", () => Client!.TryJoinTeam("1"));
+        dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Équipe rouge", () => Client!.TryJoinTeam("2"));
+        ShowDialog(dialog);
+    }
+
     public void ShowCheckWordDialog()
     {
         ShowDialog(CheckWordDialog.NewInstance(this, "", ""));
@@ -382,6 +451,30 @@ public abstract class BasePage : ContentPage
 
     public virtual void LicenciesDatabaseQuietlyUpdated(string errorMessage)
     {
+    }
+
+    /// <summary>
+    /// Installs the licensed players list shipped with the app where the app edits it.
+    /// </summary>
+    public static async Task InitLicenciesDatabaseFile()
+    {
+        await using Stream inputStream = await FileSystem.OpenAppPackageFileAsync(tools.FileTool.LicensedPlayersFileName);
+        await using FileStream outputStream = File.Create(FileTool.LicensedPlayersEditableFilePath);
+        await inputStream.CopyToAsync(outputStream);
+    }
+
+    /// <summary>
+    /// Exports the results of the current tournament as a zip in the app folder; returns the
+    /// message to show.
+    /// </summary>
+    public string ExportTournamentGameResult()
+    {
+        string dbFilePath = Path.Combine(tools.FileTool.BaseAppDataSystemFolder, TournamentDataHandler!.ExportResultsDbFilename);
+        string zipFilePath = Path.Combine(BasePaths.AppDirectoryPath, TournamentDataHandler.ExportResultsZipFilename);
+        string? errorMessage = TournamentDataHandler.ExportGameResults(dbFilePath, zipFilePath);
+        return errorMessage == null
+            ? "Les résultats ont été exportés dans le fichier :\n" + zipFilePath
+            : "Un problème est survenu lors de l'export des résultats.\n" + errorMessage;
     }
 
     /// <summary>

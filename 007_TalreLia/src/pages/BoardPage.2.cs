@@ -538,7 +538,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     UpdateValidateButtonState();
   }
 
-  private void BoardCaseTapped(SquareMove clickedSquare, bool fromClick)
+  private void BoardCaseTapped(SquareMove clickedSquare, bool fromClick = false)
   {
     var startSquare = GetWordInsertionTile(clickedSquare);
 
@@ -857,7 +857,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
   /// "et". For example, ["A", "B", "C"] gives "Mots invalides : A, B et C". An empty list gives
   /// just the singular prefix.
   /// </summary>
-  protected static string GetInvalidWordsText(IReadOnlyList<string> invalidWords, bool bold)
+  protected static string GetInvalidWordsText(IReadOnlyList<string> invalidWords, bool bold = false)
   {
     var onlyOneWord = invalidWords.Count > 1;
     var invalidWordsText = $"Mot{(onlyOneWord ? "s" : "")} invalide{(onlyOneWord ? "s" : "")} : ";

@@ -166,7 +166,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 Text = OnlineModeScoresLayoutTitle,
                 FontSize = 23,
-                TextColor = Colors.defaultTextColor,
+                TextColor = TalreLia.utils.Colors.defaultTextColor,
                 Margin = new Thickness(0, 0, 0, 5)
             };
             OnlineModeScoresLayout.Children.Add(layout);
@@ -231,7 +231,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     {
         AssertTool.AssertIsTrue(player != null || CurrentTrainingMode == TrainingMode.TOPPING);
         var color = player == null ?
-            Colors.defaultTextColor :
+            TalreLia.utils.Colors.defaultTextColor :
             playerState is null or PlayerState.SPECTATING or PlayerState.WAITING_FOR_NEW_GAME ?
                 Microsoft.Maui.Graphics.Colors.Gray :
                 Client.GetPlayerColor(player.Id);

@@ -1,5 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using CALVINEX.Gestures;
+using Grid = Microsoft.Maui.Controls.Grid;
 using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.drivengame;
@@ -98,7 +99,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ControlsTopSeparatorView.IsVisible = TrainingPage.AreLettersAboveBoard;
     }
 
-    private void UpdateBoardLayout(bool updateTiles)
+    private void UpdateBoardLayout(bool updateTiles = false)
     {
         double boardSide = LayoutTool.GetBoardSide(false);
         BoardContainerGrid.WidthRequest = boardSide;
@@ -121,7 +122,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     public void UpdateBoardBackgroundColor()
     {
-        BoardContainerGrid.BackgroundColor = Colors.GetBoardBackgroundColor;
+        BoardContainerGrid.BackgroundColor = TalreLia.utils.Colors.GetBoardBackgroundColor;
     }
 
     private void UpdateMainLayoutOrientation()
@@ -260,7 +261,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         return BaseLettersPull.GetLettersPullSpecial(board, handLetters);
     }
 
-    protected void SaveGame(ISet<WhatToStoreFlag> whatToStore, bool executeSynchronously, int userWordIndex, bool isRoundEnd)
+    protected void SaveGame(ISet<WhatToStoreFlag> whatToStore, bool executeSynchronously, int userWordIndex, bool isRoundEnd = false)
     {
         ExecuteSaveGameTask(whatToStore, executeSynchronously, userWordIndex, isRoundEnd);
     }
@@ -282,7 +283,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     #region   Tournament methods
 
-    protected void SendTournamentRoundResult(bool displayProgressDialog)
+    protected void SendTournamentRoundResult(bool displayProgressDialog = false)
     {
         new SendTournamentRoundResultTask(StoredMovesHistory.Count, displayProgressDialog).DoInBackgroundAsync();
     }

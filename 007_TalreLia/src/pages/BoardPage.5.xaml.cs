@@ -21,7 +21,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 {
     // STARTING NEW GAME ////
 
-    protected virtual void TryStartNewGame(DrivenGame? drivenGame)
+    protected virtual void TryStartNewGame(DrivenGame? drivenGame = null)
     {
         string title = drivenGame != null ? "rejouer cette" : (IsInOnlineMode ? "proposer" : "commencer") + " une nouvelle";
         // The spectator notice is shown only online, while a game is still running and the user is

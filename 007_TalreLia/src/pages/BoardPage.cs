@@ -201,7 +201,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ChooseTeamLabel = new CustomRegularLabel
         {
             FontSize = 16.0f,
-            TextColor = Colors.defaultTextColor,
+            TextColor = TalreLia.utils.Colors.defaultTextColor,
             Text = ChooseTeamLabelText,
             Margin = new Thickness(5),
         };
@@ -228,7 +228,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             Margin = 2,
             FontSize = fontSize,
             Text = text,
-            TextColor = isOnDarkBackground ? Colors.buttonDarkTextColor : Colors.buttonLightTextColor,
+            TextColor = isOnDarkBackground ? TalreLia.utils.Colors.buttonDarkTextColor : TalreLia.utils.Colors.buttonLightTextColor,
             HorizontalTextAlignment = TextAlignment.Center
         };
         return teamButton;
@@ -584,7 +584,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
     
-    protected void CheckEndGame(string stackTrace, bool endedJustNow, bool forceEndGame)
+    protected void CheckEndGame(string stackTrace, bool endedJustNow = false, bool forceEndGame = false)
     {
         // The game ends when the manager says so, when the last move ended it, when a driven game
         // has played all its rounds, or when the end is forced.
@@ -650,7 +650,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             HeightRequest = HandReliquateLayoutHeight,
             FontSize = ReliquateLabelFontSize,
             LineBreakMode = ReliquateLineBreakMode,
-            TextColor = Colors.defaultTextColor
+            TextColor = TalreLia.utils.Colors.defaultTextColor
         };
         HandReliquateLayout = new GridButton
         {
@@ -699,7 +699,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             Margin = new Thickness(0, 0, 4, 0),
         };
         UpdateTimerLayout();
-        ResetTimerText(Colors.disabledTimerTextColor);
+        ResetTimerText(TalreLia.utils.Colors.disabledTimerTextColor);
         ScoreTimeLayout.Add((View)TimerView, 0, 0);
     }
     
@@ -732,7 +732,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     {
         ResetTopTimeBarView();
         ResetTopTimeViewLayout();
-        ResetTimerText(Colors.disabledTimerTextColor);
+        ResetTimerText(TalreLia.utils.Colors.disabledTimerTextColor);
     }
     
     protected void ResetTimerText(Color textColor)

@@ -34,7 +34,6 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         InitializeComponent();
     }
 
-    public virtual bool IsDuplicateTournamentMode { get; set; } = false;
 
     private const string MALFORMED_WORD_TOAST_MESSAGE = "Le mot entré est malformé";
     public const bool SHOULD_SHOW_RIGHT_BUTTONS_BAR = true;
@@ -45,6 +44,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         // can never stop the board from being built.
         try
         {
+#if WINDOWS
             // Before the handler is attached there is no native view yet, so the call does nothing
             // and has to be repeated once the grid is realized.
             if (boardGrid.Handler != null)
@@ -60,6 +60,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
                     grid.UseLayoutRounding = !IsOptionEnabled(OptionsMenuItem.INCREASE_TILES_SPACE);
                 }
             }
+#endif
         }
         catch (Exception ex)
         {
@@ -555,7 +556,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     protected abstract LineBreakMode ReliquateLineBreakMode { get; }
     protected abstract void InitOverallHandLayoutPosition();
     public abstract void UpdateOverallHandLayoutPosition(bool lettersAboveBoard);
-    protected abstract void ItemChangedSearchingWord(bool fromUser);
+    protected abstract void ItemChangedSearchingWord(bool fromUser = false);
     public abstract int GetTimeSecondsFromStoredTimeSettings();
     protected abstract string GetReplayTirageToCheck();
     public abstract void ClickOnRestartGameButton();
@@ -575,7 +576,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     protected abstract bool CanDisplayHandLettersTopControlButtons { get; }
     public abstract void RemoveStoredGame();
     protected abstract double GameEndedLabelFontSizeScale { get; }
-    protected abstract void FillHand(HandLetters userSelectedHandLetters, Action endAction = null, bool quietly = false, bool isRoundInProgress = false);
+    protected abstract void FillHand(HandLetters userSelectedHandLetters = null, Action endAction = null, bool quietly = false, bool isRoundInProgress = false);
     protected abstract void UpdateHideListButtonState();
     protected abstract void BeginGame();
     protected abstract bool StartUserPlayStart();

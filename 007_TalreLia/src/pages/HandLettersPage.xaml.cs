@@ -64,7 +64,7 @@ public abstract partial class HandLettersPage : BasePage
     /// <summary>
     /// Passing false lets a caller set the hand before the tiles exist and refresh it later.
     /// </summary>
-    public void SetHandLettersAndUpdateUi(HandLetters handLetters, bool updateUi)
+    public void SetHandLettersAndUpdateUi(HandLetters handLetters, bool updateUi = true)
     {
         HandLetters = handLetters;
         if (updateUi)

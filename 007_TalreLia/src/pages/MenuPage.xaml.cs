@@ -1006,6 +1006,11 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
 
     public static bool IsConnectorDebug => BasePage.Connector.IsDebug;
 
+    /// <summary>
+    /// Where a non-licensed player's subscription stands.
+    /// </summary>
+    public enum SubscriptionState { NONE, Subscribed }
+
     protected CustomStackLayout RetrieveMatchButton { get ; set ; }
     protected CustomStackLayout ServerButton { get ; set ; }
     protected CustomStackLayout ConnectionButton { get ; set ; }

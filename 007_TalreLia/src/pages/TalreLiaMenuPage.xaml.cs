@@ -46,6 +46,12 @@ public partial class TalreLiaMenuPage : MenuPage
 	protected override void OnAppearing()
 	{
         base.OnAppearing();
+        // A game page asked to show the online games again
+        if (DisplayOnlineGamesWhenAppearing)
+        {
+            DisplayOnlineGamesWhenAppearing = false;
+            IdentifyPlayer(IdentificationType.ONLINE_GAME);
+        }
     }
 
 	protected override void BaseInit()

@@ -32,6 +32,7 @@ using View = Microsoft.Maui.Controls.View;
 using ProgressBar = Microsoft.Maui.Controls.ProgressBar;
 using Timer = System.Timers.Timer;
 using System.Net.Sockets;
+using Colors = Microsoft.Maui.Graphics.Colors;
 
 namespace TalreLia.pages;
 

@@ -90,7 +90,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
         if (!ShowNormalChrono && StoredTimeSettings.IsChronoEnabled)
         {
             // Android labels use a font 2 points smaller than the score text.
-            double fontSize = GetUserScoreTextViewFontSize() - (PlatformTool.IsAndroid ? 2 : 0);
+            double fontSize = GetUserScoreTextViewFontSize(ScreenTool.IsTinyScreen()) - (PlatformTool.IsAndroid ? 2 : 0);
             TournamentToppingAverageTimeTitleLabelVar.FontSize = fontSize;
             TournamentToppingPenaltyTimeTitleLabelVar.FontSize = fontSize;
             TournamentToppingTotalTimeTitleLabelVar.FontSize = fontSize;

@@ -389,7 +389,7 @@ public partial class ToppingTournamentMenuPage : BaseMenuPage
 
     private void CheckWordButton_OnClicked(object sender, EventArgs e)
     {
-        ShowWordInDictionnary(CheckWordButtonVar, false);
+        ShowCheckWordDialog();
     }
 
     protected override TalreLia.uiutils.MainLayout MainLayout => MainLayoutVar;

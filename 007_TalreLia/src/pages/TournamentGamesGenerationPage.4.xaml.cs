@@ -221,7 +221,7 @@ public partial class TournamentGamesGenerationPage : BasePage
         if (string.IsNullOrWhiteSpace(tournamentName))
         {
             GenerateRandomPasswordImageButtonVar.IsEnabled = false;
-            GenerateRandomPasswordImageButtonVar.BackgroundColor = Colors.entryBackgroundColor;
+            GenerateRandomPasswordImageButtonVar.BackgroundColor = TalreLia.utils.Colors.entryBackgroundColor;
             GenerateRandomPasswordImageButtonVar.ImageSource = ImageTools.CreateImageSource("random_icon", Constants.IconsImagesFolder);
             // The icon height is a fraction of the button's current height: 0.9 in the disabled
             // state and 0.7 in the enabled state.
@@ -230,7 +230,7 @@ public partial class TournamentGamesGenerationPage : BasePage
         else
         {
             GenerateRandomPasswordImageButtonVar.IsEnabled = true;
-            GenerateRandomPasswordImageButtonVar.BackgroundColor = Colors.mainButtonBackgroundColor;
+            GenerateRandomPasswordImageButtonVar.BackgroundColor = TalreLia.utils.Colors.mainButtonBackgroundColor;
             GenerateRandomPasswordImageButtonVar.ImageSource = ImageTools.CreateImageSource("random_icon_overlay", Constants.IconsImagesFolder);
             GenerateRandomPasswordImageButtonVar.ImageHeightRequest = GenerateRandomPasswordImageButtonVar.Height * 0.7;
         }

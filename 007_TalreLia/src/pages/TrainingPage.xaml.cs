@@ -1230,7 +1230,7 @@ public abstract partial class TrainingPage : BoardPage
     /// <summary>
     /// A non-breaking space keeps the number and % on one line.
     /// </summary>
-    public static string FormatFloatToPercent(float value, int decimalNumbers)
+    public static string FormatFloatToPercent(float value, int decimalNumbers = 0)
     {
         return value.FloatToString(decimalNumbers) + "\u00A0%";
     }
@@ -2131,7 +2131,7 @@ public abstract partial class TrainingPage : BoardPage
 
     protected override void EnableMainActionButton(bool enable) => EnableMainButton(enable);
 
-    public void EnableMainButton(bool enable)
+    public void EnableMainButton(bool enable = true)
     {
         if (MainButton != null)
         {
@@ -2520,7 +2520,7 @@ public abstract partial class TrainingPage : BoardPage
     /// full hand. For example, with base ABCDEFG and CAB on the board, the shown hand DEFG becomes
     /// DEFGCAB again.
     /// </summary>
-    protected override void FillHand(HandLetters userSelectedHandLetters, Action endAction = null, bool quietly = false, bool isRoundInProgress = false)
+    protected override void FillHand(HandLetters userSelectedHandLetters = null, Action endAction = null, bool quietly = false, bool isRoundInProgress = false)
     {
         var currentHandLetters = new HandLetters(HandLetters);
         var onBoardLetters = currentHandLetters.GetNewlyAddedLetters(BaseHandLetters);
@@ -3435,7 +3435,7 @@ public abstract partial class TrainingPage : BoardPage
     /// replaced. The message shows either both jokers, or the ordinal of the joker last played. For
     /// example, with 2 of 2 jokers used, it reads "Le 2ème joker …".
     /// </summary>
-    protected void HandleLostJokerMessage(NewWord newWord, bool delayToast)
+    protected void HandleLostJokerMessage(NewWord newWord, bool delayToast = false)
     {
         if (!TrainingManager.IsGameEnded)
         {

@@ -3,6 +3,7 @@ using Microsoft.Maui.Controls.Xaml;
 using TalreLia.uiutils;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.templates;
 

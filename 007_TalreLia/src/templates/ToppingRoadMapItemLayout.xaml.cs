@@ -5,6 +5,7 @@ using TalreLia.tools;
 using TalreLia.utils;
 
 using Color = Microsoft.Maui.Graphics.Color;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.templates;
 

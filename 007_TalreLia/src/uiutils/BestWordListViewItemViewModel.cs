@@ -2,7 +2,6 @@ using TalreLia.board;
 using TalreLia.pages;
 using TalreLia.tools;
 using Color = Microsoft.Maui.Graphics.Color;
-using DashOptions = Microsoft.Maui.DashOptions;
 using ObservableProperty = TalreLia.uiutils.ObservableProperty;
 using Thickness = Microsoft.Maui.Thickness;
 

@@ -56,7 +56,7 @@ namespace TalreLia.uiutils
         {
             // Calls the extension method explicitly, because the class exposes its own FadeTo with
             // the same signature.
-            return ViewExtensions.FadeTo(this, opacity, timeMs);
+            return Microsoft.Maui.Controls.ViewExtensions.FadeTo(this, opacity, timeMs);
         }
 
         /// <summary>

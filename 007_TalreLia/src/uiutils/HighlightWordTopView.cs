@@ -27,7 +27,7 @@ public class HighlightWordTopView : BoardTopView<HighlightWordTopViewDrawing>, I
 
     public Task FadeTo(double opacity, uint timeMs)
     {
-        return ViewExtensions.FadeTo(this, opacity, timeMs);
+        return Microsoft.Maui.Controls.ViewExtensions.FadeTo(this, opacity, timeMs);
     }
 
     /// <summary>

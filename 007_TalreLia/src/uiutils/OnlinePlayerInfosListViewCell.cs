@@ -77,10 +77,10 @@ public class OnlinePlayerInfosListViewCell : TournamentListViewCell
 		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.4, GridUnitType.Star) });
 		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.7, GridUnitType.Star) });
 
-		grid.Children.Add(playerNameLabel, 0, 0);
-		grid.Children.Add(rankLabel, 1, 0);
-		grid.Children.Add(clubLabel, 2, 0);
-		grid.Children.Add(roomNameLabel, 3, 0);
+		grid.Add(playerNameLabel, 0, 0);
+		grid.Add(rankLabel, 1, 0);
+		grid.Add(clubLabel, 2, 0);
+		grid.Add(roomNameLabel, 3, 0);
 
 		return grid;
 	}

@@ -39,7 +39,9 @@ namespace TalreLia.uiutils
         {
             // The proportional rectangle covers the whole parent. The box itself stays centred at
             // the top through its layout options.
-            ParentLayout.Add(this, new Rect(0, 0, 1, 1), AbsoluteLayoutFlags.All);
+            ParentLayout.Add(this);
+            AbsoluteLayout.SetLayoutBounds(this, new Rect(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(this, AbsoluteLayoutFlags.All);
             // Wpf case : do not display it if it is not fully loaded
             if (PlatformTool.IsWpf)
             {
@@ -72,7 +74,7 @@ namespace TalreLia.uiutils
             HeightRequest = 60;
             // Capped at 400, and otherwise 20 less than the screen width in dp. For example, a 360
             // dp screen gives 340.
-            WidthRequest = Math.Min(400, BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 20);
+            WidthRequest = Math.Min(400, ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 20);
             TextLabelVar.Text = Message;
             TextLabelVar.FontSize = BasePage.ScreenTool.IsTinyScreen() ? 17 : 19;
             if (clickAction != null)

@@ -155,23 +155,23 @@ namespace TalreLia.uiutils
                             if (IsFingerPositionValid(lineIndex, colIndex, xOffset, yOffset))
                             {
                                 action = BoardTileFingerAction.VALID;
-                                // Whichever axis moved further wins; on a tie DOWN is chosen.
+                                // Whichever axis moved further wins; on a tie VERTICAL is chosen.
                                 DirectionHelper.Direction direction = xOffset > yOffset
-                                    ? DirectionHelper.Direction.RIGHT
-                                    : DirectionHelper.Direction.DOWN;
+                                    ? DirectionHelper.Direction.HORIZONTAL
+                                    : DirectionHelper.Direction.VERTICAL;
                                 finalTilePosition = new SquareMove(lineIndex, colIndex, direction);
                             }
                             else
                             {
                                 int offset = GetOffsetToUser(lineIndex, colIndex);
                                 // A near-still finger counts as a tap; the forced direction is
-                                // used if given, otherwise RIGHT.
+                                // used if given, otherwise HORIZONTAL.
                                 if (Math.Abs(xOffset) < offset && Math.Abs(yOffset) < offset)
                                 {
                                     action = BoardTileFingerAction.DIDNT_MOVE;
                                     finalTilePosition = new SquareMove(lineIndex, colIndex,
                                                                        forcedSquareDirection ??
-                                                                       DirectionHelper.Direction.RIGHT);
+                                                                       DirectionHelper.Direction.HORIZONTAL);
                                 }
                             }
 
@@ -246,8 +246,8 @@ namespace TalreLia.uiutils
             if (IsFingerPositionValid(lineIndex, colIndex, xOffset, yOffset))
             {
                 DirectionHelper.Direction direction = xOffset > yOffset
-                    ? DirectionHelper.Direction.RIGHT
-                    : DirectionHelper.Direction.DOWN;
+                    ? DirectionHelper.Direction.HORIZONTAL
+                    : DirectionHelper.Direction.VERTICAL;
                 BoardPage.DrawArrow(lineIndex, colIndex, direction);
             }
             else

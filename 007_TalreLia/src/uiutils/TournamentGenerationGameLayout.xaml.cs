@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using TalreLia.dialogs;
 using TalreLia.game;
-using TalreLia.maths;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;
 using TalreLia.utils;
@@ -283,11 +282,11 @@ public partial class TournamentGenerationGameLayout : CustomStackLayout
 
     private void InitVocLevelPicker(VocLevel vocLevel, bool canChooseVocLevel)
     {
-        AssertTool.AssertIsTrue(vocLevel != VocLevel.NONE);
+        AssertTool.AssertIsTrue(vocLevel != VocLevel.T4YEARS);
 
         foreach (VocLevel level in Enum.GetValues(typeof(VocLevel)))
         {
-            if (level != VocLevel.NONE)
+            if (level != VocLevel.T4YEARS)
             {
                 this.VocLevelPickerVar.Items.Add(VocLevelHelper.GetDisplayName(level, false));
             }

@@ -1,4 +1,3 @@
-using TalreLia.connection.data;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;

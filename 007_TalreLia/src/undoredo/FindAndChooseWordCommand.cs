@@ -36,8 +36,8 @@ namespace TalreLia.undoredo
             TrainingPage trainingPage = boardPage as TrainingPage;
             AssertTool.AssertNotNull(trainingPage);
 
-            FindWordsTask = new FindWordsTask(trainingPage, trainingPage.HandLetters.JokersNumber);
-            FindWordsTask.DoInBackgroundAsync(this);
+            FindWordsTask = new FindWordsTask(trainingPage.HandLetters.JokersNumber);
+            FindWordsTask.DoInBackgroundAsync(trainingPage, new FindWordsCommand(LoadingInProgressBattleGame));
         }
 
         /// <summary>

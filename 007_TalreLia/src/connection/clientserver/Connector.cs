@@ -1,3 +1,5 @@
+using TalreLia.notlicencie;
+
 namespace TalreLia.connection.clientserver;
 
 /// <summary>
@@ -54,6 +56,11 @@ public abstract class Connector
     /// Room capacity counts spectators too. For example, 4 players and 2 spectators give 6.
     /// </summary>
     public int MaxRoomPlayersAndSpecsNumber => MaxPlayersNumber + MaxSpecsNumber;
+    /// <summary>
+    /// The account the user is logged in with (licensed or not); null when logged out.
+    /// </summary>
+    public AccountInfo? AccountInfo { get; set; }
+    public bool IsNotLicencieIdentified => AccountInfo != null && AccountInfo.StoredIsNotLicencie;
 
     public abstract string IpAddress { get; }
     public abstract int Port { get; }

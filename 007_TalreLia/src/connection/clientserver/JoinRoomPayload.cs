@@ -92,7 +92,7 @@ public abstract class JoinRoomPayload<Rr> : RoomPlayersPayload where Rr : BaseRo
         IsJokerGame = (bool) jObject[IS_JOKER_GAME_KEY];
         OdsNum = (int) jObject[ODS_NUM_KEY];
         // Vocabulary level is the only optional field: when absent it falls back to
-        // SHORT_SENTENCE, and when present it is read as an integer enum value.
-        VocLevel = jObject.ContainsKey(VOC_LEVEL_KEY) ? (VocLevel) (int) jObject[VOC_LEVEL_KEY] : VocLevel.SHORT_SENTENCE;
+        // ADULT, and when present it is read as an integer enum value.
+        VocLevel = jObject.ContainsKey(VOC_LEVEL_KEY) ? (VocLevel) (int) jObject[VOC_LEVEL_KEY] : VocLevel.ADULT;
     }
 }

@@ -30,7 +30,7 @@ namespace TalreLia.connection.serverbackup
         /// Resolved on every access, so results go to whichever page is current when the task
         /// finishes, not the page that started it.
         /// </summary>
-        private static BasePage BasePage { get => BasePage.PlatformDependant.CurrentPage; }
+        private static BasePage BasePage { get => PlatformDependant.CurrentPage; }
 
         private ProgressDialog ProgressDialog { get; }
 
@@ -42,7 +42,7 @@ namespace TalreLia.connection.serverbackup
         {
             if (progressDialogTitle != null && progressDialogText != null && progressDialogId != null)
             {
-                ProgressDialog = ProgressDialog.NewInstance(progressDialogTitle, progressDialogText, progressDialogId);
+                ProgressDialog = ProgressDialog.NewInstance(BasePage, progressDialogTitle, progressDialogText, progressDialogId);
             }
         }
 

@@ -1,6 +1,6 @@
 namespace TalreLia.definitions.builder
 {
-    public class CleanDefsSpecialCases
+    public partial class CleanDefsSpecialCases
     {
         /// <summary>
         /// Returns true only when the whole line equals one of the listed cross-reference entries

@@ -4,7 +4,7 @@ using TalreLia.utils;
 
 namespace TalreLia.definitions.builder;
 
-public class CleanDefsSpecialCases
+public partial class CleanDefsSpecialCases
 {
     private static readonly Dictionary<string, Pair<string, int>> SpecialCaseLinesHandling = new();
 

@@ -20,7 +20,7 @@ public class AuthorizedZerosPickerLayout : CustomPickerLayout
         Reset();
 
         CurrentAuthorizedZeros = authorizedZeros;
-        CustomPickerButton button = new(clicked, PlatformTool.IsPhone ? "Nb de 0 autor." : "Nombre de 0 autorisés", GetAuthorizedZerosText(authorizedZeros));
+        CustomPickerButton button = new(clicked, PlatformTool.IsPhone ? "Nb de 0 autor." : "Nombre de 0 autorisés", GetAuthorizedZerosText(authorizedZeros), 1);
         button.Update(false, isLocked);
         Children.Add(button);
     }

@@ -15,7 +15,7 @@ public class BattlePenaltySecPickerLayout : CustomPickerLayout
         Reset();
 
         CurrentPenaltySec = penaltySec;
-        CustomPickerButton button = new(clicked, "Temps de pénalité", GetPenaltySecText(penaltySec));
+        CustomPickerButton button = new(clicked, "Temps de pénalité", GetPenaltySecText(penaltySec), 1);
         Children.Add(button);
         // Runs after the button is added, because Update reaches it through Children.First().
         Update(authorizedZeros, penaltySec, isLocked);

@@ -12,9 +12,9 @@ public class CustomEditTextPickerButton(EventHandler clickedEvent, string title,
     : CustomPickerButton(clickedEvent, title, ((int)(customTimeSettings.Time / 60d)).ToString(), maxTitleLinesNumber,
         maxSubtitleLinesNumber)
 {
-    private Entry CustomEntry { get; set; }
+    private CustomRegularEntry CustomEntry { get; set; }
 
-    private Label SecLabel { get; set; }
+    private CustomLabel SecLabel { get; set; }
 
     private EventHandler<FocusEventArgs> UnfocusEntryCallback { get; set; }
 
@@ -63,7 +63,7 @@ public class CustomEditTextPickerButton(EventHandler clickedEvent, string title,
         SecLabel.FontSize = entryFontSize;
     }
 
-    private Entry AddEntry(string text)
+    private CustomRegularEntry AddEntry(string text)
     {
         CustomRegularEntry entry = new()
         {

@@ -89,9 +89,9 @@ namespace TalreLia.uiutils.GameStartDialog
 			}
 		}
 
-		private Label TitleLabel { get; set; }
+		private CustomLabel TitleLabel { get; set; }
 
-		private Label SubtitleLabel { get; set; }
+		private CustomLabel SubtitleLabel { get; set; }
 
         public bool IsLockedCheckedEnabled
         {

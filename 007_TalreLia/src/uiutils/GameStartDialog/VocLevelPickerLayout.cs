@@ -32,7 +32,7 @@ public class VocLevelPickerLayout : CustomPickerLayout
         foreach (var vocLevel in GetDisplayedVocLevelValues())
         {
             var button = new CustomPickerButton(clicked,
-                vocLevel.GetDisplayName(false), 1);
+                VocLevelHelper.GetDisplayName(vocLevel, false), 1);
             UpdateButtonState(button, baseSelectedVocLevel, vocLevel, isLocked);
             this.Add(button);
         }
@@ -56,9 +56,9 @@ public class VocLevelPickerLayout : CustomPickerLayout
 
     private static VocLevel[] GetDisplayedVocLevelValues()
     {
-        // SUPER_CHILD is never offered, so ChildrenNumber, Update and the index mapping all share
+        // T4YEARS is never offered, so ChildrenNumber, Update and the index mapping all share
         // this filtered list.
-        return VocLevelHelper.GetValuesWithout(new[] { VocLevel.SUPER_CHILD });
+        return VocLevelHelper.GetValuesWithout(new[] { VocLevel.T4YEARS });
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using TalreLia.utils.dictionnary;
 
 namespace TalreLia.uiutils.drawing;
 

@@ -19,7 +19,7 @@ namespace TalreLia.uiutils.drawing
         /// </summary>
         private static uint StartFadeInHighlightTimeMs => !BasePage.IsInOnlineMode && !BoardPage.ShouldHighlightTopQuietly ? 500u : 0u;
 
-        private static uint EndFadeOutHighlightTimeMs => BasePage.IsInOnlineMode ? 250 : (BoardPage.ShouldHighlightTopQuietly ? 1000 : 500);
+        private static uint EndFadeOutHighlightTimeMs => BasePage.IsInOnlineMode ? 250u : (BoardPage.ShouldHighlightTopQuietly ? 1000u : 500u);
 
         private IWord HighlightableWord { get; set; }
 

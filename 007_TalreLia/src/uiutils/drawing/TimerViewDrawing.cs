@@ -6,6 +6,7 @@ using SkiaSharp.Views.Maui.Controls;
 
 using TextTool = TalreLia.tools.TextTool;
 using PlatformTool = TalreLia.tools.PlatformTool;
+using BasePage = TalreLia.pages.BasePage;
 
 namespace TalreLia.uiutils.drawing
 {

@@ -1,7 +1,6 @@
 using System;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {
@@ -73,9 +72,9 @@ namespace TalreLia.uiutils.wpf
         /// <summary>
         /// Unlike the properties above, these two raise no change notification.
         /// </summary>
-        public Alignment HorizontalTextAlignment { get; set; }
+        public TextAlignment HorizontalTextAlignment { get; set; }
 
-        public Alignment VerticalTextAlignment { get; set; }
+        public TextAlignment VerticalTextAlignment { get; set; }
 
         public LineBreakMode LineBreakMode
         {

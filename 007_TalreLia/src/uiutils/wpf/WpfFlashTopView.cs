@@ -1,6 +1,5 @@
 using TalreLia.uiutils.drawing;
 using System.Threading.Tasks;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {
@@ -41,7 +40,7 @@ namespace TalreLia.uiutils.wpf
         {
             // Uses the static call form because an instance call to FadeTo here would bind to this
             // method and recurse.
-            return ViewExtensions.FadeTo(this, opacity, timeMs);
+            return Microsoft.Maui.Controls.ViewExtensions.FadeTo(this, opacity, timeMs);
         }
 
         public void Reset()

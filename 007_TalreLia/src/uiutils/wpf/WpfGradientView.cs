@@ -1,6 +1,5 @@
 using TalreLia.uiutils.drawing;
 using System;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {

@@ -1,7 +1,6 @@
 using TalreLia.board;
 using TalreLia.uiutils.drawing;
 using System.Threading.Tasks;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {
@@ -19,7 +18,7 @@ namespace TalreLia.uiutils.wpf
         /// </summary>
         public Task FadeTo(double opacity, uint timeMs)
         {
-            return ViewExtensions.FadeTo(this, opacity, timeMs);
+            return Microsoft.Maui.Controls.ViewExtensions.FadeTo(this, opacity, timeMs);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using TalreLia.uiutils.drawing;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {

@@ -1,6 +1,5 @@
 using TalreLia.tools;
 using System;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils.wpf
 {
