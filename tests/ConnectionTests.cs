@@ -37,28 +37,26 @@ namespace TalreLia.Tests
             public override string LicensedPlayersEditableFilePath => Db;
         }
 
-        private static readonly object HostLock = new();
         private readonly Connector connector;
         private readonly int port;
 
+        static ConnectionTests()
+        {
+            StartHost();
+            if (Application.Current is not IApp)
+                Application.Current = new LoopbackApp();
+            DependencyService.Register<MacOsDependant>();
+            DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
+            using var db = new SQLiteConnection(LoopbackFileTool.Db);
+            db.CreateTable<LicensedPlayer>();
+            foreach (var id in new[] { "1001", "1002" })
+                db.Insert(new LicensedPlayer { LicenseNumber = id, FirstName = "P" + id, LastName = "Test", Federation = "BE", Season = 1 });
+            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
+        }
+
         public ConnectionTests()
         {
-            lock (HostLock)
-            {
-                if (Application.Current is not IApp)
-                {
-                    StartHost();
-                    Application.Current = new LoopbackApp();
-                    DependencyService.Register<MacOsDependant>();
-                    DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
-                    using var db = new SQLiteConnection(LoopbackFileTool.Db);
-                    db.CreateTable<LicensedPlayer>();
-                    foreach (var id in new[] { "1001", "1002" })
-                        db.Insert(new LicensedPlayer { LicenseNumber = id, FirstName = "P" + id, LastName = "Test", Federation = "BE", Season = 1 });
-                }
-            }
-            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
-            connector = ((IApp)Application.Current).Connector;
+            connector = ((IApp)Application.Current!).Connector;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -226,6 +226,15 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 	    }
     }
 
+    /// <summary>
+    /// The form the callers use with a tag naming where the dismissal comes from; the tag is not
+    /// kept.
+    /// </summary>
+    public virtual void Dismiss(string stackTrace, BasePage page = null)
+    {
+        Dismiss(page);
+    }
+
     protected void SetCancelable(bool cancelable)
     {
         IsCancelable = cancelable;

@@ -17,7 +17,7 @@ public partial class BattleAuthorizedZerosDialog : BaseAskDialog
     private ToppingGameStartDialog GameStartDialog { get; }
 
     protected BattleAuthorizedZerosDialog(ToppingGameStartDialog gameStartDialog, int authorizedZeros)
-        : base("Nombre de mots invalides autorisés", serializationName: "battle_authorized_zeros_dialog")
+        : base("Nombre de mots invalides autorisés", dialogId: "battle_authorized_zeros_dialog")
     {
         InitializeComponent();
         GameStartDialog = gameStartDialog;

@@ -18,8 +18,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     /// picks the title here and, later, which branch a tapped player takes.
     /// </summary>
     protected ConnectedPlayersDialog(IEnumerable<RoomPlayerInfo> roomPlayerInfos, bool isInvitation) : base(
-        isInvitation ? "Inviter des joueurs" : "Joueurs connectés", DIALOG_ID, true, LeftOrRight.DEFAULT
-        , scrollable: true)
+        isInvitation ? "Inviter des joueurs" : "Joueurs connectés", DIALOG_ID, true, LeftOrRight.DEFAULT)
     {
         InitializeComponent();
         RoomPlayerInfos = roomPlayerInfos;

@@ -104,7 +104,7 @@ namespace TalreLia.dialogs
         {
             return !PlayInTeam
                 ? BasePage.Client.GetPlayerColor(playerOrTeamId)
-                : BattleRoom.TeamsColor[playerOrTeamId];
+                : BattleGameRoom.TeamsColor[playerOrTeamId];
         }
 
         protected override void AddTitleColumns(Grid grid)
@@ -286,7 +286,7 @@ namespace TalreLia.dialogs
                 // The lesser-word columns are filled only when a word exists and no one reached
                 // the top. BestPlayerIds must then be non-empty, because its first entry is read.
                 bool shouldFoundWordColumnsBeShown = foundWord != null && !roundResult.HasTopBeenFound;
-                FormattedString topWordText = shouldFoundWordColumnsBeShown ? TextTool.GetJokerColoredWord(foundWord!, true, DesktopRoadMapDialog.ItemFontSize, foundWord!.IsScrabble, null) : new FormattedString("");
+                FormattedString topWordText = shouldFoundWordColumnsBeShown ? TextTool.GetJokerColoredWord(foundWord!, true, DesktopRoadMapDialog.ItemFontSize, foundWord!.IsScrabble, null) : new FormattedString();
                 string topWordPositionText = shouldFoundWordColumnsBeShown ? foundWord!.PositionString : "";
                 string topWordPointsText = shouldFoundWordColumnsBeShown ? foundWord!.Points.ToString() : "";
                 string? foundTopBy = shouldFoundWordColumnsBeShown ? roundResult.BestPlayerIds[0] : null;
@@ -349,17 +349,17 @@ namespace TalreLia.dialogs
                 int[] additionalColumns = [ 0, 2, 4, 6, 8, 10, 14, 18, 20, 22, 24, 26 ];
                 foreach (int additionalColumn in additionalColumns)
                 {
-                    AddItemColumn(grid, "", LabelType.REGULAR, additionalColumn, topRow, TextAlignment.Start, false, null, Colors.Black, 2);
+                    AddItemColumn(grid, "", LabelType.REGULAR, additionalColumn, topRow, TextAlignment.Start, false, null, Microsoft.Maui.Graphics.Colors.Black, 2);
                 }
-                AddItemColumn(grid, FormatBattlePoints(teamSectionTotalPoints), LabelType.BOLD , 12, topRow, TextAlignment.Center, false, null, Colors.Black, 2);
-                AddItemColumn(grid, TimeTool.FormatMsToHourMinSec(teamCumulSpentTimeMs, true, true), LabelType.BOLD, 16, topRow, TextAlignment.End, false, null, Colors.Black, 2);
+                AddItemColumn(grid, FormatBattlePoints(teamSectionTotalPoints), LabelType.BOLD , 12, topRow, TextAlignment.Center, false, null, Microsoft.Maui.Graphics.Colors.Black, 2);
+                AddItemColumn(grid, TimeTool.FormatMsToHourMinSec(teamCumulSpentTimeMs, true, true), LabelType.BOLD, 16, topRow, TextAlignment.End, false, null, Microsoft.Maui.Graphics.Colors.Black, 2);
                 int column = 28;
                 foreach (string playerOrTeamId in SortedPlayerOrTeamIds)
                 {
                     Pair<int, float> playerFoundTopsAndPoints = playerOrTeamFoundTopsAndPoints[playerOrTeamId];
                     Color playerOrTeamColor = GetPlayerOrTeamColor(playerOrTeamId);
-                    AddItemColumn(grid, playerFoundTopsAndPoints.first.ToString(), LabelType.BOLD, column, topRow, TextAlignment.Center, false, playerOrTeamColor, Colors.Black, 2);
-                    AddItemColumn(grid, FormatBattlePoints(playerFoundTopsAndPoints.second), LabelType.BOLD, column + 2, topRow, TextAlignment.Center, false, playerOrTeamColor, Colors.Black, 2);
+                    AddItemColumn(grid, playerFoundTopsAndPoints.first.ToString(), LabelType.BOLD, column, topRow, TextAlignment.Center, false, playerOrTeamColor, Microsoft.Maui.Graphics.Colors.Black, 2);
+                    AddItemColumn(grid, FormatBattlePoints(playerFoundTopsAndPoints.second), LabelType.BOLD, column + 2, topRow, TextAlignment.Center, false, playerOrTeamColor, Microsoft.Maui.Graphics.Colors.Black, 2);
                     column += 4;
                 }
             }

@@ -35,8 +35,8 @@ public partial class DownloadProgressDialog : BaseAskDialog, IProgress<double>
         ProgressLabelVar.Text = TrainingPage.FormatFloatToPercent((float)value*100, 1);
     }
     
-    private static string GetTitle(DownloadFileWithProgressTask.DownloadFileType fileType) => "Téléchargement" + (fileType == DownloadFileWithProgressTask.DownloadFileType.NEW_VERSION ? " de la nouvelle version" : "");
-    private static string GetMessage(DownloadFileWithProgressTask.DownloadFileType fileType) => "Veuillez patienter pendant le téléchargement " + (fileType == DownloadFileWithProgressTask.DownloadFileType.NEW_VERSION ? "de la nouvelle version de " + PlatformDependant.AppName + "..." : "de la base de données des licencié(e)s...");
+    private static string GetTitle(DownloadFileWithProgressTask.DownloadFileType fileType) => "Téléchargement" + (fileType == DownloadFileWithProgressTask.DownloadFileType.TALRELIA ? " de la nouvelle version" : "");
+    private static string GetMessage(DownloadFileWithProgressTask.DownloadFileType fileType) => "Veuillez patienter pendant le téléchargement " + (fileType == DownloadFileWithProgressTask.DownloadFileType.TALRELIA ? "de la nouvelle version de " + PlatformDependant.AppName + "..." : "de la base de données des licencié(e)s...");
 
     public static DownloadProgressDialog NewInstance (BasePage basePage, DownloadFileWithProgressTask.DownloadFileType fileType, CancellationTokenSource cancellationTokenSource)
     {
@@ -45,7 +45,7 @@ public partial class DownloadProgressDialog : BaseAskDialog, IProgress<double>
         dialog.AdjustSize();
         // closeDialog is false so this dialog stays open while the confirmation is asked. Tapping
         // "Annuler" alone never cancels the download.
-        dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.TryCancelDownload(basePage), closeDialog: false);
+        dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.TryCancelDownload(basePage));
         return dialog;
     }
 
@@ -55,7 +55,7 @@ public partial class DownloadProgressDialog : BaseAskDialog, IProgress<double>
     /// </summary>
     private void TryCancelDownload(BasePage basePage)
     {
-        BaseAskDialog dialog = SimpleAskDialog.NewInstance(basePage, "Voulez-vous annuler le téléchargement" + (FileType == DownloadFileWithProgressTask.DownloadFileType.NEW_VERSION ? " de la mise à jour" : "") + " ?", "ask_cancel_download_dialog", true);
+        BaseAskDialog dialog = SimpleAskDialog.NewInstance(basePage, "Voulez-vous annuler le téléchargement" + (FileType == DownloadFileWithProgressTask.DownloadFileType.TALRELIA ? " de la mise à jour" : "") + " ?", "ask_cancel_download_dialog", true);
         dialog.SetButton(ButtonType.NEGATIVE, "Retour");
         dialog.SetButton(ButtonType.POSITIVE, "Annuler", CancelDownload);
         BaseDialog.BasePage.ShowDialog(dialog);

@@ -28,8 +28,8 @@ public partial class EnterPasswordDialog : BaseAskDialog
         EnterPasswordDialog dialog = new(filePath, endAction);
         
         // Neither button closes on touch, so OK can leave the dialog open after a failed try.
-        dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.Dismiss(), closeOnTouch: false);
-        dialog.SetButton(ButtonType.POSITIVE, "OK", dialog.TryValidate, closeOnTouch: false);
+        dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.Dismiss());
+        dialog.SetButton(ButtonType.POSITIVE, "OK", dialog.TryValidate);
         dialog.Init();
         dialog.AdjustSize();
 

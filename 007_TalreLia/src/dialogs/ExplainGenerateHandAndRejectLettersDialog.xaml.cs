@@ -14,6 +14,7 @@ using TalreLia.utils;
 using EventHandler = System.EventHandler;
 using Image = Microsoft.Maui.Controls.Image;
 using Label = Microsoft.Maui.Controls.Label;
+using Grid = Microsoft.Maui.Controls.Grid;
 
 namespace TalreLia.dialogs
 {

@@ -124,7 +124,7 @@ public partial class FreeTrainingGameStartDialog : TrainingGameStartDialog
 			isTournamentModeChecked = freeTrainingPage.IsDuplicateTournamentMode = false;
 		}
 
-		TournamentModePickerLayout.Init(ClickOnTournamentModeButton, isTournamentModeChecked);
+		TournamentModePickerLayout.Init(ClickOnTournamentModeButton, isTournamentModeChecked, false);
 		if (isTournamentModeChecked)
 		{
 			UpdateTournamentChronoOptions();

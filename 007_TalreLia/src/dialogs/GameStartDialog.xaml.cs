@@ -135,7 +135,7 @@ namespace TalreLia.dialogs
         protected virtual string InModeText => "";
         protected virtual bool ShouldSelectLetters => false;
 
-        protected virtual string OkButtonText => IsInOnlineMode ? (IsCreatingRoom ? "Créer " + Connector.TheRoomString : (!Client.IsSpectating ? "Je suis prêt" : "En attente des joueurs...")) : "Valider";
+        protected virtual string OkButtonText => IsInOnlineMode ? (IsCreatingRoom ? "Créer " + BasePage.Connector.TheRoomString : (!Client.IsSpectating ? "Je suis prêt" : "En attente des joueurs...")) : "Valider";
 
         protected virtual bool ShouldPreventClickOkButtonAgain => CurrentSelectedOdsNum == 9 && CanStartGame(out _);
 
@@ -250,7 +250,7 @@ namespace TalreLia.dialogs
             bool shouldShowTopMessageLayout = true;
             bool canCondenseText = GetBooleanFromPrefs("CAN_CONDENSE_REPLAY_GAME_TEXT_KEY", false);
 
-            if (!SecurityTool.IsUnsubscribedPlayer && !IsInOnlineMode && IsDoingTutorial(page))
+            if (!TalreLia.tools.SecurityTool.IsUnsubscribedPlayer && !IsInOnlineMode && IsDoingTutorial(page))
             {
                 UpdateMessage("Cliquez sur //le point d'interrogation// ci-dessus pour afficher de l'aide.");
             }
@@ -264,7 +264,7 @@ namespace TalreLia.dialogs
                 }
                 else if (DrivenGame.IsValid)
                 {
-                    string drivenGameFileName = FileTool.GetFileNameFromPath(DrivenGame.GameFilePath).Replace(".txt", "");
+                    string drivenGameFileName = TalreLia.tools.FileTool.GetFileNameFromPath(DrivenGame.GameFilePath).Replace(".txt", "");
                     roomMessage = "//Vous allez jouer la partie Battle "+drivenGameFileName+"//";
                     shouldShowTopMessageLayout = false;
                     ForcedGameSettings = new OverallGameSettings(Client.GameSettings, Client.IsJokerGame, Client.OdsNum, Client.VocLevel);
@@ -286,13 +286,13 @@ namespace TalreLia.dialogs
                     string drivenGameFileName;
                     if (DrivenGame.IsValid)
                     {
-                        if (SecurityTool.IsUnsubscribedPlayer)
+                        if (TalreLia.tools.SecurityTool.IsUnsubscribedPlayer)
                         {
-                            drivenGameFileName = "//Vous allez jouer la partie d'essai n°" + SecurityTool.FreeGameToPlayNum;
+                            drivenGameFileName = "//Vous allez jouer la partie d'essai n°" + TalreLia.tools.SecurityTool.FreeGameToPlayNum;
                         }
                         else
                         {
-                            drivenGameFileName = FileTool.GetFileNameFromPath(DrivenGame.GameFilePath).Replace(".txt", "");
+                            drivenGameFileName = TalreLia.tools.FileTool.GetFileNameFromPath(DrivenGame.GameFilePath).Replace(".txt", "");
 
                             string[] drivenGameFileNameComponents = drivenGameFileName.Split('-');
                             Pair<string, bool> replayGameDatePair = DateTools.GetTextualDateString(drivenGameFileNameComponents[0]);
@@ -325,7 +325,7 @@ namespace TalreLia.dialogs
 
             TopMessageLayout.IsVisible = shouldShowTopMessageLayout;
 
-            if (!SecurityTool.IsUnsubscribedPlayer && !IsInOnlineMode && rightButtonType != RightButtonType.NONE)
+            if (!TalreLia.tools.SecurityTool.IsUnsubscribedPlayer && !IsInOnlineMode && rightButtonType != RightButtonType.NONE)
             {
                 RightImageButton.ImageSourceName = rightButtonType == RightButtonType.CANCEL_GAME_REPLAY
                     ? "close_button_background"
@@ -414,7 +414,7 @@ namespace TalreLia.dialogs
 
         public void UpdateSpectatePickerLayout()
         {
-            SpectatePickerLayout?.Update(Client.IsSpectating);
+            SpectatePickerLayout?.Update(Client.IsSpectating, false);
         }
 
         private void UpdateControlsLayoutHeight()
@@ -488,7 +488,7 @@ namespace TalreLia.dialogs
         private static double GetDoubleLineLayoutHeight()
         {
             return PlatformTool.IsPhone
-                ? ScreenTool.IsLandscape()
+                ? BasePage.ScreenTool.IsLandscape()
                     ? 60 // launched in landscape on phone
                     : 85 // launched in portrait on phone
                 : 75; // launched on tablet
@@ -939,7 +939,7 @@ namespace TalreLia.dialogs
 
         private static void TryShowPlayWithLastOdsDialogHint(Action okAction)
         {
-            var messageToDisplay = "Le //nouveau dictionnaire officiel (ODS " + 9 + ")//, dont les nouveaux mots ont été intégrés dans " + PlatformDependant.AppName + ", est disponible. Il est fortement conseillé de l'utiliser, en cochant la case 'ODS " + 9 + "'.";
+            var messageToDisplay = "Le //nouveau dictionnaire officiel (ODS " + 9 + ")//, dont les nouveaux mots ont été intégrés dans " + TalreLia.tools.PlatformDependant.AppName + ", est disponible. Il est fortement conseillé de l'utiliser, en cochant la case 'ODS " + 9 + "'.";
 
             BaseAskDialog playWithOdsDialog = SimpleAskDialog.NewInstance(BasePage, messageToDisplay,
                 "play_with_new_ods_explanation_dialog", true);

@@ -17,11 +17,12 @@ public partial class HandleServerDialog: BaseAskDialog
     public HandleServerDialog() : base(
         title: "Gestion du serveur",
         message: "Configurez le port du serveur.",
-        configurationName: "handler_server_dialog",
-        mustFillScreenWidth: true)
+        dialogId: "handler_server_dialog")
     {
         InitializeComponent();
     }
+
+    protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.VERY_WIDE;
 
     /// <summary>
     /// Assumes the current BasePage is a MenuPage; any other page type makes this cast throw.

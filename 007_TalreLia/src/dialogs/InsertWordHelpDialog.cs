@@ -11,10 +11,11 @@ public class InsertWordHelpDialog : BaseOkDialog {
     public InsertWordHelpDialog() : base(
            title: "Insertion de mot",
            message: Message,
-           configurationName: "insert_word_help_dialog",
-           canClickOutsideToQuit: false,
-           mustFillScreenWidth: true) {
+           dialogId: "insert_word_help_dialog",
+           cancelable: false) {
     }
+
+    protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.VERY_WIDE;
 
     /// <summary>
     /// Chosen at construction: desktop gets the click-and-keyboard steps, other platforms the

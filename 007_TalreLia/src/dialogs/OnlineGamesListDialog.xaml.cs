@@ -19,7 +19,7 @@ namespace TalreLia.dialogs;
 public partial class OnlineGamesListDialog : BaseDialogWithTitle
 {
     public OnlineGamesListDialog(List<DownloadedGameInfo> gamesList, TournamentPlayer player, string password, DateTime? gamesDayDateTime = null) : base(GetTitleStr(gamesDayDateTime),
-        "online_games_dialog", dismissOnOutsideClick: true)
+        "online_games_dialog", cancelable: true)
     {
         InitializeComponent();
         GamesList = gamesList;
@@ -154,7 +154,7 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
                 ? gameInfo.TimeSettings.DisplayName
                 : "";
 
-            var vocText = gameInfo.VocLevel != VocLevel.NONE && gameInfo.VocLevel != VocLevel.ADULT
+            var vocText = gameInfo.VocLevel != VocLevel.T4YEARS && gameInfo.VocLevel != VocLevel.ADULT
                 ? "Voc " + VocLevelHelper.GetDisplayName(gameInfo.VocLevel, PlatformTool.IsMobile)
                 : "";
 

@@ -49,7 +49,7 @@ public partial class ReliquateDialog : KeyboardDialog
     protected override IKeyboardTileLayout InstantiateKeyboardTile(char tileLetter)
     {
         // Each key is a reliquate tile, which is what makes the cast in InitKeyboardTile valid.
-        return new TalreLia.uiutils.tilelayout.ReliquateDialogTileLayout(this, tileLetter);
+        return new TalreLia.uiutils.tilelayout.ReliquateDialogTileLayout(this, tileLetter, true);
     }
 
     protected override Grid MainDialogLayout => ReliquateDialogMainLayoutVar;

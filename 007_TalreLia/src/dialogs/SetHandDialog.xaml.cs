@@ -165,7 +165,7 @@ public partial class SetHandDialog : RowAndKeyboardDialog
 
     private GridButton InstantiateIconTile(string imageName, Action<object?, EventArgs> clickedAction)
     {
-        SetHandDialogIconTileLayout tileLayout = new SetHandDialogIconTileLayout(this);
+        SetHandDialogIconTileLayout tileLayout = new SetHandDialogIconTileLayout(this, null);
         GridButton tileButton = new GridButton(tileLayout.Invalidate);
         tileLayout.SetModel(tileButton);
 
@@ -330,9 +330,9 @@ public partial class SetHandDialog : RowAndKeyboardDialog
     private void ForceValidateHigherVocLevelTirage()
     {
         // Searches upward from the level just above the stored one for the first level whose top
-        // matches. If none matches, i ends at VocLevel.LAST and the round uses that value.
+        // matches. If none matches, i ends at VocLevel.ADULT and the round uses that value.
         VocLevel i = TrainingPage.StoredVocLevel + 1;
-        while (i < VocLevel.LAST)
+        while (i < VocLevel.ADULT)
         {
             if (BoardPage.DoesTopCorrespondsToVocLevel(NewHandLetters, TrainingPage.Board,
                 TrainingPage.StoredGameSettings, TrainingPage.StoredOdsNum, i) is true)

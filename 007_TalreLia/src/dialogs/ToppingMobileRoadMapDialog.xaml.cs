@@ -103,8 +103,8 @@ namespace TalreLia.dialogs
             // Denominator is rounds times clue types, one joker per clue type per round; with 10
             // rounds and 3 clue types, 6 used gives 6/30 = 20%. Zero rounds makes the divisor 0,
             // giving NaN as a float rather than throwing.
-            string jokersUsedPercentText = TrainingPage.FormatFloatToPercent(totalJokersUsedNumber / (float)(storedMovesHistory.Count * ClueTypeHelper.AllValues.Count) * 100f, 0);
-            return "Jokers utilisés : //" + totalJokersUsedNumber + "/" + storedMovesHistory.Count * ClueTypeHelper.AllValues.Count + "// (" + jokersUsedPercentText + ")";
+            string jokersUsedPercentText = TrainingPage.FormatFloatToPercent(totalJokersUsedNumber / (float)(storedMovesHistory.Count * Enum.GetValues<ClueType>().Length) * 100f, 0);
+            return "Jokers utilisés : //" + totalJokersUsedNumber + "/" + storedMovesHistory.Count * Enum.GetValues<ClueType>().Length + "// (" + jokersUsedPercentText + ")";
         }
 
     }

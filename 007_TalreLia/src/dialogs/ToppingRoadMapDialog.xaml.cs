@@ -83,9 +83,9 @@ namespace TalreLia.dialogs
 
             // The denominator is rounds times clue types. For example, 10 rounds with 3 types
             // gives 30, and 6 jokers used gives 20.
-            string percent = TrainingPage.FormatFloatToPercent((float)total / (storedMovesHistory.Count * ClueTypeHelper.AllValues.Count) * 100, 0);
+            string percent = TrainingPage.FormatFloatToPercent((float)total / (storedMovesHistory.Count * Enum.GetValues<ClueType>().Length) * 100, 0);
 
-            return "Jokers utilisés : //" + total + "/" + (storedMovesHistory.Count * ClueTypeHelper.AllValues.Count) + "// (" + percent + ")";
+            return "Jokers utilisés : //" + total + "/" + (storedMovesHistory.Count * Enum.GetValues<ClueType>().Length) + "// (" + percent + ")";
         }
     }
 }

@@ -51,8 +51,8 @@ public class ToppingTournamentGameStartDialog : SimpleAskDialog {
 
     public static string GetSimplifiedGameSettingsText(GameSettings gameSettings, bool isJokerGame,
         VocLevel vocLevel, TournamentGameMode tournamentGameMode, int truncatedGameRoundsNumber, bool isSynchronizedGame) {
-        // Callers must pass a single vocabulary level; ALL is rejected here.
-        AssertTool.AssertIsTrue(vocLevel != VocLevel.ALL);
+        // Callers must pass a single vocabulary level; T4YEARS (no level) is rejected here.
+        AssertTool.AssertIsTrue(vocLevel != VocLevel.T4YEARS);
         // Non-joker games always show the settings name, and joker games on normal settings drop
         // it. For example, normal settings with joker, ADULT level, no truncation and TOPPING give
         // "Joker Mode Topping". The adult level and a round count of zero or less add nothing.

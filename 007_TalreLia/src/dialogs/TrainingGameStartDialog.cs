@@ -130,8 +130,8 @@ public abstract class TrainingGameStartDialog(IGameStartDialogPage boardPage, st
 	{
         base.UpdateSelectedGameSettings(gameSettings, isJokerGame, odsNum, vocLevel);
 		var vocLevelButton = VocLevelPickerLayout.GetButtonFromVocLevel(vocLevel);
-        // isOutside marks a selection pushed in from outside the dialog, not a user tap.
-        VocLevelPickerLayout.OnClick(vocLevelButton, isOutside: true);
+        // forceIfLocked: a selection pushed in from outside the dialog, not a user tap.
+        VocLevelPickerLayout.OnClick(vocLevelButton, true);
 		TryUpdateBestScoreText();
 	}
     
@@ -185,7 +185,7 @@ public abstract class TrainingGameStartDialog(IGameStartDialogPage boardPage, st
 	{
 		// Replaces DrivenGame before the result is built, so later score refreshes read the loaded
 		// game even when it is invalid.
-		DrivenGame = TrainingPage.LoadDrivenGameWithError(gameToReplayFilePath, isPathRelative);
+		DrivenGame = TrainingPage.LoadDrivenGameWithError(gameToReplayFilePath, isPathRelative, null);
 		var invalid = !DrivenGame.IsValid;
 		var valid = !invalid;
 		// Pair is (invalid, valid), always opposite values, in that order.
@@ -202,7 +202,7 @@ public abstract class TrainingGameStartDialog(IGameStartDialogPage boardPage, st
 		if (!BasePage.IsInOnlineMode)
 		{
 			var currentTrainingContainer = this.CurrentTrainingContainer<Tc, DuplicateTimeSettings>();
-			var bestScoresContainers = page.GetBestScoresContainers(currentTrainingContainer, DrivenGame, currentTrainingContainer.PreciseTrainingMode);
+			var bestScoresContainers = page.GetBestScoresContainers(currentTrainingContainer, DrivenGame, currentTrainingContainer.PreciseTrainingMode, false);
 			page.SetScoresBarPercentages(currentTrainingContainer, bestScoresContainers.first, bestScoresContainers.second, DrivenGame, ShouldSelectLetters);
 			var bestScoreText = IsPlayingDrivenGame ? GetBestScoreTextDrivenGame(currentTrainingContainer, bestScoresContainers.first, bestScoresContainers.second) : GetBestScoreText(bestScoresContainers.first, currentTrainingContainer);
 			BestScoreLabel.FormattedText = TextTool.MakeBold(bestScoreText, BestScoreLabel.FontSize);

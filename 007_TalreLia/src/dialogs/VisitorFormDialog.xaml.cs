@@ -37,7 +37,7 @@ namespace TalreLia.dialogs
             BaseOkDialog baseOkDialog = BaseOkDialog.NewInstance(
                 basePage: BasePage,
                 message: "Votre clé d'essai a été correctement validée.\nVous pouvez maintenant utiliser TalreLia.",
-                name: "activation_key_validated_dialog"
+                dialogId: "activation_key_validated_dialog"
             );
 
             BasePage.ShowDialog(baseOkDialog);
@@ -50,7 +50,7 @@ namespace TalreLia.dialogs
             BaseOkDialog baseOkDialog = BaseOkDialog.NewInstance(
                 basePage: BasePage,
                 message: errorMessage,
-                name: "key_activation_error_dialog"
+                dialogId: "key_activation_error_dialog"
             );
 
             BasePage.ShowDialog(baseOkDialog);
@@ -63,13 +63,13 @@ namespace TalreLia.dialogs
             dialog.SetButton(
                 buttonType: ButtonType.NEGATIVE,
                 text: "Quitter TalreLia",
-                onClickAction: () => BasePage.PlatformDependant.CloseApp()
+                action: () => BasePage.PlatformDependant.CloseApp()
             );
 
             dialog.SetButton(
                 buttonType: ButtonType.POSITIVE,
                 text: "Valider la clé",
-                onClickAction: dialog.TryValidate
+                action: dialog.TryValidate
             );
 
             dialog.Init();
@@ -102,7 +102,7 @@ namespace TalreLia.dialogs
 
             // Focus is requested on the UI thread 100 ms after Show returns.
             DelayTool.DelayUiThreadAction(
-                timeInMs: 100,
+                delay: 100,
                 action: () => LastNameEntryVar.Focus()
             );
         }
@@ -154,7 +154,7 @@ namespace TalreLia.dialogs
             // The task is started but not awaited, so TryValidate returns at once. The dialog
             // itself is passed in as the IKeyActivationDialog.
             new ActivateVisitorKeyTask(
-                keyActivationDialog: this,
+                dialog: this,
                 activationKey: ActivationKey,
                 lastName: lastName,
                 firstName: firstName,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using TalreLia.Code.uiutils;
 using TalreLia.connection;
 using TalreLia.connection.clientserver;
 using TalreLia.connection.serverbackup;
@@ -347,7 +348,7 @@ public abstract class BasePage : ContentPage
         CurrentToast.Show();
     }
 
-    public void HideToast()
+    public static void HideToast()
     {
         CurrentToast?.Dismiss();
     }

@@ -554,7 +554,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     protected static bool CanAutomaticallyPauseGame => PlatformTool.IsMobile && !IsSynchronizedOnlineGame;
 
-    protected bool CanUseSimplifiedValidation =>  CurrentTrainingMode == TrainingModeType.FREE && (!IsTournamentSession || TournamentDataHandler.IsRoundSkipAuthorized);
+    protected bool CanUseSimplifiedValidation =>  CurrentTrainingMode == TrainingMode.FREE_TRAINING && (!IsTournamentSession || TournamentDataHandler.IsRoundSkipAuthorized);
 
     public static bool IncreaseHandLettersSize => IsOptionEnabled(OptionsMenuItem.INCREASE_HAND_LETTERS_SIZE);
 

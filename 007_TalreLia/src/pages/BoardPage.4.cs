@@ -267,7 +267,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             },
             Children =
             {
-                {baseGrid, 0, 0},
+                baseGrid,
             }
         };
         // The extra layout is added before the grid is attached, so subclasses can add columns to

@@ -668,7 +668,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
         // Any other action type only resets the board, without starting a game or showing a
         // dialog.
-        if (startNewGameActionType == StartNewGameActionType.START_IT)
+        if (startNewGameActionType == StartNewGameActionType.START_DIRECTLY)
         {
             BeginGame();
         }

@@ -595,7 +595,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
 
-    private void InitializeComponent()
+    protected void InitializeComponent()
     {
         BackgroundColor = TalreLia.utils.Colors.appBackgroundColor;
     }

@@ -220,7 +220,6 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     private static ISimpleLabelButton CreateTeamButton(string text, double fontSize)
     {
-        bool isOnDarkBackground = SettingsUtils.GetCurrentDarkModeSettingValue();
         var teamButton = new SimpleWhiteBoldLabelButton()
         {
             HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -228,7 +227,6 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             Margin = 2,
             FontSize = fontSize,
             Text = text,
-            TextColor = isOnDarkBackground ? TalreLia.utils.Colors.buttonDarkTextColor : TalreLia.utils.Colors.buttonLightTextColor,
             HorizontalTextAlignment = TextAlignment.Center
         };
         return teamButton;
@@ -682,6 +680,11 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         SetTopTimeBarMaxMs(GetMaxPossibleTimeMs());
         ResetTopTimeViewLayout();
     }
+
+    /// <summary>
+    /// How tall the chrono is shown beside the scores.
+    /// </summary>
+    public virtual ChronoHeightType ChronoType => ChronoHeightType.NORMAL;
 
     protected virtual void InitScoreTimeLayout(bool isTinyScreen, bool update = false)
     {

@@ -524,7 +524,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
 
         // Applies only to the best-words list, not the user's saved list, and only when a
         // different row is picked. Picking the selected row again does nothing.
-        if (GetAdapter() is not UserWordsListSource &&
+        if (GetAdapter() is not TalreLia.uiutils.UserWordsListSource &&
             GetAdapter().SelectedItemIndex != itemClickedIndex)
         {
             HighlightWordTopView.Reset();

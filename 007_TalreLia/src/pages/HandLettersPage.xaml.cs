@@ -2,6 +2,7 @@ using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.tools;
 using TalreLia.uiutils;
+using ILabel = TalreLia.uiutils.ILabel;
 using TalreLia.uiutils.tilelayout;
 using Microsoft.Maui.Controls.Xaml;
 
@@ -506,8 +507,8 @@ public abstract partial class HandLettersPage : BasePage
     {
         // In landscape the word-check dialog opens on the right, otherwise on the left.
         var side = ScreenTool.IsLandscape()
-            ? BaseDialog.LeftOrRight.Right
-            : BaseDialog.LeftOrRight.Left;
+            ? BaseDialog.LeftOrRight.RIGHT
+            : BaseDialog.LeftOrRight.LEFT;
         var checkWordDialog = CheckWordDialog.NewInstance(this, tirage, word, side);
         ShowDialog(checkWordDialog);
     }

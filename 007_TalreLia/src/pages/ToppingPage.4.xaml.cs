@@ -15,13 +15,13 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     /// Null-forgiving: callers get null rather than an exception if the stored history is of
     /// another type.
     /// </summary>
-    public ToppingMovesHistory ToppingStoredMovesHistory => (GetStoredMovesHistory() as ToppingMovesHistory)!;
+    public ToppingMovesHistory ToppingStoredMovesHistory => (StoredMovesHistory as ToppingMovesHistory)!;
     /// <summary>
     /// Casts the board's history directly, so it throws if the history is not a
     /// ToppingMovesHistory; the IsToppingRound check comes first to short-circuit the cast on other
     /// rounds.
     /// </summary>
-    public bool IsTalreLiaTopping => IsToppingRound && ((ToppingMovesHistory)Board.StoredMovesHistory).IsFlagSet(ToppingMovesHistory.ToppingFlag.IS_TALRELIA_TOPPING);
+    public bool IsTalreLiaTopping => StoredToppingMode == ToppingMode.TALRELIA;
     #endregion
 
     protected override Grid UserScoreViewLayout => ToppingScoreResultLabelVar.LabelContainer;

@@ -58,6 +58,69 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
         InitOnlineModeLayout();
     }
 
+    private ITopping ToppingImpl { get; set; } = null!;
+    protected override IBoard GetImpl => ToppingImpl;
+    public override IBaseMovesHistory StoredMovesHistory => ToppingImpl.StoredMovesHistory;
+    protected override TrainingMode CurrentTrainingMode => TrainingMode.TOPPING;
+    protected override PreciseTrainingMode PreciseTrainingMode => StoredToppingMode == ToppingMode.CLASSIC ? PreciseTrainingMode.CLASSIC_TOPPING : PreciseTrainingMode.TALRELIA_TOPPING;
+    protected override BubbleType CurrentBubbleType => StoredToppingMode == ToppingMode.CLASSIC ? BubbleType.CLASSIC_TOPPING : BubbleType.TALRELIA_TOPPING;
+    protected override string GetBubbleExplanationKey => StoredToppingMode == ToppingMode.CLASSIC ? "BUBBLES_EXPLANATION_CLASSIC_TOPPING_OK_KEY" : "BUBBLES_EXPLANATION_TALRELIA_TOPPING_OK_KEY";
+    protected override string TrainingModeIdentifierLogEvent => "topping";
+    protected override string PulledLettersNumberKey => "topping_pulled_letters_numbers_key";
+    protected override string MaxPlayedLettersNumberKey => "topping_max_played_letters_numbers_key";
+    protected override string ScrabbleBonusValuesKey => "topping_scrabble_bonus_values_key";
+    protected override string IsJokerGameKey => "topping_is_joker_game_key";
+    protected override string CustomGamePulledLettersNumberKey => "topping_custom_game_pulled_letters_numbers_key";
+    protected override string CustomGameMaxPlayedLettersNumberKey => "topping_custom_game_max_played_letters_numbers_key";
+    protected override string CustomGameScrabbleBonusValuesKey => "topping_custom_game_scrabble_bonus_values_key";
+    protected override string RoundTimeKey => "topping_round_time_key";
+    protected override string IsChronoEnabledKey => "topping_is_chrono_enabled_key";
+    protected override string CustomTimeSettingsTimeKey => "topping_custom_game_round_time_key";
+    protected override string CustomTimeSettingsIsChronoEnabledKey => "topping_custom_game_is_chrono_enabled_key";
+    protected override string AlarmTimeKey => "topping_alarm_time_key";
+    protected override string IsFirstAlarmEnabledKey => "topping_is_first_alarm_enabled_key";
+    protected override string IsSecondAlarmEnabledKey => "topping_is_second_alarm_enabled_key";
+    protected override string CustomAlarmTimeKey => "topping_custom_alarm_time_key";
+    protected override string CustomIsFirstAlarmEnabledKey => "topping_custom_is_first_alarm_enabled_key";
+    protected override string CustomIsSecondAlarmEnabledKey => "topping_custom_is_second_alarm_enabled_key";
+    protected override string OdsNumKey => Keys.ToppingOdsNumKey;
+    protected override string VocLevelKey => "topping_voc_level_key";
+    private static string ToppingModeKey => "topping_mode_key";
+    private static string TopNotFoundPenaltySecKey => "topping_top_not_found_penalty_sec_key";
+    protected override string StoreGameFileModeText => "Topping";
+    protected override string ScoreDetailsTextFile => IsTalreLiaTopping ? FormatFloatScore(UserAverageToppingScore) : TimeTool.FormatMsToSecondsAndDs(UserAverageTimeMs);
+    protected override string NotificationSubtitle => "Partie de topping";
+    protected override bool IsWordsListExpandedOrVisible => true;
+
+    private static ToppingMode ToppingModePerf { get; set; }
+    private ToppingMode StoredToppingMode => ToppingModePerf;
+    /// <summary>
+    /// A tournament applies the penalty of the player's division.
+    /// </summary>
+    private int StoredTopNotFoundPenaltySec => IsTournamentSession ? TournamentDataHandler!.NotFoundTopPenaltySec : PreferencesHelper.GetIntFromPrefs(TopNotFoundPenaltySecKey, 0);
+    private bool IsStoredTopNotFoundPenaltyEnabled => StoredTopNotFoundPenaltySec > 0;
+
+    /// <summary>
+    /// Sum of the points of the rounds played: the top (100), its bonus (200 less 40 a clue) and
+    /// the seconds left out of 180.
+    /// </summary>
+    public float ToppingScore { get; set; }
+    /// <summary>
+    /// The best a round can give: the top found without clue in no time.
+    /// </summary>
+    public static float MaxAverageScore => 100 + 200 + 180;
+    private int PlayedRoundsNumber => ToppingImpl.GetPlayedRoundsNumber();
+    private float UserAverageToppingScore => PlayedRoundsNumber > 0 ? ToppingScore / PlayedRoundsNumber : 0;
+    private int UserTotalTimeMs => ToppingStoredMovesHistory.Sum(storedMoveResult => storedMoveResult.SpentTimeMs + storedMoveResult.PenaltiesTotalTimeSec * 1000);
+    private int UserAverageTimeMs => PlayedRoundsNumber > 0 ? UserTotalTimeMs / PlayedRoundsNumber : 0;
+    private bool IsEndingRound { get; set; }
+    private int ClueNumberUsed => RevealedClues.Count;
+    /// <summary>
+    /// Clues are for the player of a running round, in classic topping.
+    /// </summary>
+    private bool CanDisplayClue => TrainingManager.IsRoundRunning && !IsTalreLiaTopping;
+    public bool ShouldShowWordInfoIcon => true;
+
     protected override void InitPerfVars()
     {
         base.InitPerfVars();

@@ -16,6 +16,10 @@ using TalreLia.utils.bubble;
 using Colors = TalreLia.utils.Colors;
 using TalreLia.uiutils.spectate;
 using CALVINEX.Gestures;
+using Grid = Microsoft.Maui.Controls.Grid;
+using Label = Microsoft.Maui.Controls.Label;
+using BoxView = Microsoft.Maui.Controls.BoxView;
+using VerticalStackLayout = Microsoft.Maui.Controls.VerticalStackLayout;
 using Newtonsoft.Json;
 
 namespace TalreLia.pages;
@@ -557,7 +561,7 @@ public abstract partial class TrainingPage : BoardPage
     {
         get
         {
-            return (CurrentTrainingMode == TrainingMode.DEFAULT) &&
+            return (CurrentTrainingMode == TrainingMode.FREE_TRAINING) &&
                    IsDuplicateTournamentMode &&
                    (TrainingManager.State == State.WORD_VALIDATED) &&
                    IsBetweenRoundsTimerRunning;

@@ -7,6 +7,8 @@ namespace TalreLia.pagesimpl
 {
     public interface IFreeTraining : ITraining
     {
+        public FreeTrainingMovesHistory StoredMovesHistory { get; set; }
+
         public TrainingContainer GetCurrentTrainingContainer(GameSettings gameSettings, bool isJokerGame,
             DuplicateTimeSettings storedDuplicateTimeSettings, int odsNum, VocLevel vocLevel);
     }

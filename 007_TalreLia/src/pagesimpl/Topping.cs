@@ -7,6 +7,8 @@ namespace TalreLia.pagesimpl
 {
     public interface ITopping : ITraining
     {
+        public ToppingMovesHistory StoredMovesHistory { get; set; }
+
         public TrainingContainer GetCurrentTrainingContainer(GameSettings gameSettings, bool isJokerGame,
             DuplicateTimeSettings timeSettings, int odsNum, VocLevel vocLevel, ToppingMode toppingMode,
             int penaltySec);

@@ -12,7 +12,7 @@ namespace TalreLia.pagesimpl
 
         public Pair<GameScoreContainer, GameScoreContainer> GetBestScoresContainers(TrainingContainer
             noTypedTrainingContainer, DrivenGame concernedDrivenGame, PreciseTrainingMode preciseTrainingMode,
-            bool isTheEndOfGame);
+            bool isTheEndOfGame = false);
 
         public int GetFoundScrabblesNumber(int lettersNumber);
 

@@ -176,6 +176,15 @@ public abstract class TextTool
         return text.Substring(startIndex, endIndex - startIndex);
     }
 
+    /// <summary>
+    /// True when the text holds expected from startIndex on: ("le chat", 3, "ch") is true.
+    /// </summary>
+    public static bool SubstringCorrespondsTo(string text, int startIndex, string expected)
+    {
+        return startIndex >= 0 && startIndex + expected.Length <= text.Length
+                               && string.CompareOrdinal(text, startIndex, expected, 0, expected.Length) == 0;
+    }
+
     public static string Reverse(string text)
     {
         var chars = text.ToCharArray();

@@ -41,16 +41,15 @@ public abstract class BoardGrid : CALVINEX.Gestures.Grid
         ColumnDefinitions.Clear();
         Children.Clear();
         
-        // One loop adds both rows and columns, so the board is assumed square (Nb_lines columns);
-        // Nb_cols must equal Nb_lines.
-        for(var i=0; i<Board.Nb_lines; i++) {
+        // One loop adds both rows and columns: the board is square.
+        for(var i=0; i<utils.Constants.BOARD_SIDE_TILES_NUMBER; i++) {
             RowDefinitions.Add(new RowDefinition { Height = new GridLength(LastUsedTileSide) });
             ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(LastUsedTileSide) });
         }
 
-        for (int i = 0; i < Board.Nb_lines; i++)
+        for (int i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
         {
-            for (int j = 0; j < Board.Nb_cols; j++)
+            for (int j = 0; j < utils.Constants.BOARD_SIDE_TILES_NUMBER; j++)
             {
                 var view = InstantiateTile(page, i, j, BoardPage.GetForcedSquareTileColor(i, j));
 
@@ -177,7 +176,7 @@ public abstract class BoardGrid : CALVINEX.Gestures.Grid
             if (Math.Abs(boardTileSide - LastUsedTileSide) > 0.01)
             {
                 LastUsedTileSide = boardTileSide;
-                for (var i = 0; i < Board.Nb_lines; i++)
+                for (var i = 0; i < utils.Constants.BOARD_SIDE_TILES_NUMBER; i++)
                 {
                     RowDefinitions[i].Height = new GridLength(boardTileSide);
                     ColumnDefinitions[i].Width = new GridLength(boardTileSide);
@@ -186,7 +185,7 @@ public abstract class BoardGrid : CALVINEX.Gestures.Grid
                     for (var j = 0; j < 15; j++)
                     {
                         // Relies on the row-major child order set up in Init.
-                        var child = (View)Children[i * Board.Nb_cols + j];
+                        var child = (View)Children[i * utils.Constants.BOARD_SIDE_TILES_NUMBER + j];
                         UpdateTile(child);
                     }
                 }
@@ -199,18 +198,18 @@ public abstract class BoardGrid : CALVINEX.Gestures.Grid
     }
 
     public View GetTileAt(int lineIndex, int colIndex) {
-        return (View)Children[lineIndex * Board.Nb_cols + colIndex];
+        return (View)Children[lineIndex * utils.Constants.BOARD_SIDE_TILES_NUMBER + colIndex];
     }
     
     private View GetTileAt(Square square) {
-        return (View)Children[square.LineIndex * Board.Nb_cols + square.ColIndex];
+        return (View)Children[square.LineIndex * utils.Constants.BOARD_SIDE_TILES_NUMBER + square.ColIndex];
     }
 
     public View GetTileAtCoords(double x, double y) {
         var square = GetSquareAtCoords(x, y);
         
         // Only upper bounds are checked; negative coordinates give a negative index.
-        if (square.LineIndex >= Board.Nb_lines || square.ColIndex >= Board.Nb_cols)
+        if (square.LineIndex >= utils.Constants.BOARD_SIDE_TILES_NUMBER || square.ColIndex >= utils.Constants.BOARD_SIDE_TILES_NUMBER)
         {
             return null;
         }
@@ -224,8 +223,8 @@ public abstract class BoardGrid : CALVINEX.Gestures.Grid
     /// </summary>
     public static Square GetSquareAtCoords(double x, double y) {
         var boardSide = LayoutTool.GetBoardSide();
-        var lineIndex = (int) (y * Board.Nb_lines / boardSide);
-        var colIndex = (int) (x * Board.Nb_cols / boardSide);
+        var lineIndex = (int) (y * utils.Constants.BOARD_SIDE_TILES_NUMBER / boardSide);
+        var colIndex = (int) (x * utils.Constants.BOARD_SIDE_TILES_NUMBER / boardSide);
 
         return new Square(lineIndex, colIndex);
     }

@@ -91,7 +91,7 @@ public class GridButton : Grid, IButton
     /// </summary>
     /// <param name="backgroundColor">The background color to display</param>
     /// <param name="clickedColor">The background color to display when clicked</param>
-    public void UpdateBackgroundColor(Color backgroundColor, Color clickedColor)
+    public void UpdateBackgroundColor(Color backgroundColor, Color clickedColor = null)
     {
         // Has no effect when the button was built without a background.
         BackgroundView?.UpdateBackgroundColor(backgroundColor, clickedColor);

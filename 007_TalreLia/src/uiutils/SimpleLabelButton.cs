@@ -50,7 +50,7 @@ public class SimpleLabelButton : GridButton, ISimpleLabelButton
         set => Label.VerticalTextAlignment = value;
     }
 
-    Color IFontView.TextColor { set => Label.TextColor = value; }
+    public Color TextColor { set => Label.TextColor = value; }
 
 
     public SimpleLabelButton(bool hasWhiteBackground, bool isBold, bool alwaysWhite = true, Color backgroundColor = null,

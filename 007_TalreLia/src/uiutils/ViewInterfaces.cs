@@ -18,7 +18,7 @@ public interface IBaseCanvasView
 
 }
 
-public interface IArrowAndCluesTopView : IBaseCanvasView
+public interface IArrowAndCluesTopView : IBaseCanvasView, IView
 {
 
     public void DrawArrow(int lineIndex, int colIndex, DirectionHelper.Direction direction);
@@ -59,7 +59,7 @@ public interface IButton
 /// <summary>
 /// Drag of a tile from the hand or the board, hovering over drop targets.
 /// </summary>
-public interface IDragHoverLayout
+public interface IDragHoverLayout : IView
 {
 
     public int CurrentDropHandTargetIndex { get; }
@@ -79,7 +79,7 @@ public interface IDragHoverLayout
 
 }
 
-public interface IFlashTopView : IBaseCanvasView
+public interface IFlashTopView : IBaseCanvasView, IView
 {
 
     public double Opacity { set; }
@@ -115,7 +115,7 @@ public interface IGradientView
 
 }
 
-public interface IHighlightWordTopView : IBaseCanvasView
+public interface IHighlightWordTopView : IBaseCanvasView, IView
 {
 
     public double Opacity { set; }
@@ -155,8 +155,14 @@ public interface IMenuBackgroundView
 
 }
 
-public interface IRightPanelResizeView
+public interface IRightPanelResizeView : IView
 {
+
+    public LayoutOptions HorizontalOptions { set; }
+
+    public LayoutOptions VerticalOptions { set; }
+
+    public new bool InputTransparent { get; set; }
 
     public void DrawResizeGrip(double xPosition);
 
@@ -164,13 +170,15 @@ public interface IRightPanelResizeView
 
 }
 
-public interface IScoreBarView : IGradientView
+public interface IScoreBarView : IGradientView, IView
 {
 
     /// <summary>
     /// Both values are percentages: the best score and a secondary score.
     /// </summary>
     public void SetBestScorePercent(float bestScorePercent, float secondaryScorePercent);
+
+    public double HeightRequest { set; }
 
 }
 
@@ -183,7 +191,7 @@ public interface ISimpleLabelButton : ILabel, IFontView
 
 }
 
-public interface ITimerView
+public interface ITimerView : IView
 {
 
     public Color TextColor { set; }
@@ -208,7 +216,7 @@ public interface IToast
 /// <summary>
 /// Top bar showing remaining time; TotalTimeMs is the full duration in milliseconds.
 /// </summary>
-public interface ITopTimeView : IGradientView
+public interface ITopTimeView : IGradientView, IView
 {
 
     public int TotalTimeMs { set; }
@@ -221,7 +229,7 @@ public interface ITopTimeView : IGradientView
 
 }
 
-public interface IWordScoreTopView : IBaseCanvasView
+public interface IWordScoreTopView : IBaseCanvasView, IView
 {
 
     /// <summary>

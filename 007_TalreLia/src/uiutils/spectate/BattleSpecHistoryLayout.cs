@@ -1,3 +1,4 @@
+using TalreLia.battle;
 using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.tools;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace TalreLia.uiutils.spectate;
 
-public interface IBaseSpecHistoryLayout
+public interface IBaseSpecHistoryLayout : Microsoft.Maui.IView
 {
 
     /// <summary>
@@ -14,7 +14,7 @@ public interface IBaseSpecHistoryLayout
 
 }
 
-public interface IBaseSpecPlayerLayout
+public interface IBaseSpecPlayerLayout : Microsoft.Maui.IView
 {
 
     public void Update(BaseSpecPlayerInfo specPlayerInfo, bool isPlayerFollowed);

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Storage;
+using Newtonsoft.Json;
+using SQLite;
+using TalreLia.board;
+using TalreLia.Code;
+using TalreLia.dawg;
+using TalreLia.dawg.builder;
+using TalreLia.game;
+using TalreLia.pages;
+using TalreLia.save;
+using TalreLia.tools;
+using TalreLia.ToppingTournament;
+using TalreLia.ToppingTournament.GameGeneration;
+using TalreLia.utils;
+using Xunit;
+
+namespace TalreLia.Tests
+{
+    public class SaveTests
+    {
+        static SaveTests()
+        {
+            // What the Mac host and AppDelegate.CreateMauiApp set up, without the host's loop: UI
+            // work runs at once and preferences stay in memory.
+            typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)!
+                .Invoke(null, new object[] { new Func<bool>(() => true), new Action<Action>(action => action()) });
+            typeof(Preferences).GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic)!
+                .Invoke(null, new object[] { new MemoryPreferences() });
+            DependencyService.Register<MacOsDependant>();
+            DependencyService.Register<MacOsFileTool>();
+            DependencyService.Register<MacOsSecurityTool>();
+
+            // A word list of every two-letter word, so that any draw has a move.
+            var builder = new DawgBuilder();
+            for (var a = 'A'; a <= 'Z'; a++)
+                for (var b = 'A'; b <= 'Z'; b++)
+                    builder.Add("" + a + b);
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            string Store(bool reverse)
+            {
+                var path = Path.Combine(dir, reverse ? "reverse" : "front");
+                builder.Build(reverse).Store(path);
+                return path;
+            }
+            string front = Store(false), reverse = Store(true);
+            WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
+        }
+
+        // Header {"alg":"RS256","typ":"JWT"}, a licensed player's claims, and a signature that was
+        // not made with the program's key.
+        private const string FORGED_TOKEN = "eyJhbGciOiJSUzI1NiIsInR5cCI6IkpXVCJ9" +
+            ".eyJkYXRhIjoie1widHlwZVwiOjEsXCJsaWNlbmNlXCI6XCIwMDAwMDAwXCJ9IiwiZXhwIjo0MTAyNDQ0ODAwfQ.Zm9yZ2Vk";
+
+        [Fact]
+        public void LicenceCheckRefusesAMissingOrForgedToken()
+        {
+            var plist = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library", "Preferences", "com.renneto.plist");
+            var kept = File.Exists(plist) ? File.ReadAllBytes(plist) : null;
+            try
+            {
+                File.Delete(plist);
+                string license = null, clubCode = null, jti = null;
+                var type = 0;
+                Assert.NotNull(BasePage.SecurityTool.CheckProtection(ref license, ref clubCode, ref jti, ref type));
+
+                Directory.CreateDirectory(Path.GetDirectoryName(plist)!);
+                BasePage.FileTool.UpdateJwt(FORGED_TOKEN);
+                Assert.Equal(FORGED_TOKEN, BasePage.FileTool.GetStoredJwt());
+                Assert.NotNull(BasePage.SecurityTool.CheckProtection(ref license, ref clubCode, ref jti, ref type));
+                Assert.Null(license);
+                Assert.Null(jti);
+            }
+            finally
+            {
+                if (kept != null) File.WriteAllBytes(plist, kept);
+                else File.Delete(plist);
+            }
+        }
+
+        [Fact]
+        public void TrialPlayerGetsAtMostTenFreeGames()
+        {
+            // As TrainingPage does: a free game is offered while StillFreeGamesToPlay, its end counts it.
+            var played = 0;
+            while (SecurityTool.StillFreeGamesToPlay && played < 20)
+            {
+                played++;
+                SecurityTool.FreeGameToPlayNum += 1;
+            }
+            Assert.Equal(10, played);
+        }
+
+        [Fact]
+        public void SavedFreeTrainingGameLoadsBackTheSame()
+        {
+            var page = new FreeTrainingPage();
+            page.Init(true);
+            page.BaseHandLetters = new HandLetters("ARBRES", 7);
+            new FreeTrainingGameStorer().RemoveStoredGame();
+
+            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+            var loaded = new FreeTrainingGameStorer().LoadGame();
+
+            Assert.Equal(JsonConvert.SerializeObject(page.Board.BoardLetters), JsonConvert.SerializeObject(loaded.BoardLetters));
+            Assert.Equal(JsonConvert.SerializeObject(page.BaseHandLetters), JsonConvert.SerializeObject(loaded.HandLetters));
+            Assert.Equal(JsonConvert.SerializeObject(page.StoredMovesHistory), JsonConvert.SerializeObject(loaded.FreeTrainingMovesHistory));
+            Assert.Equal((page.UserScore, page.MaxScore, page.Board.MovesNumber, 3), (loaded.UserScore, loaded.MaxScore, loaded.MovesNumber, loaded.UserWordIndex));
+        }
+
+        [Fact]
+        public void TournamentConfigWrittenByTheGeneratorIsReadBack()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "online_game.db");
+            var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
+                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 3, 15);
+            var generator = new TournamentConfigFileGenerator("", null, null, 42, true, false, true, false, false, false, false, "", 9,
+                new List<OnlineGameGenerationSettings> { settings }, path);
+            var generated = 0;
+
+            Assert.True(generator.GenerateGames(new Progress<double>(), CancellationToken.None, ref generated, 1));
+
+            // Read as TournamentGamesGenerationPage reads an imported online game file.
+            var connection = new SQLiteConnection(path, SQLiteOpenFlags.ReadOnly);
+            Assert.Equal(101, DatabaseTool.LoadTournamentDatabaseMaster(connection).Format);
+            Assert.Equal(42, DatabaseTool.LoadBaseTournamentInfo(connection, false).PublicId);
+            var divisions = DatabaseTool.LoadDivisionConfigs(connection);
+            var games = DatabaseTool.LoadGames(connection, false);
+            DatabaseTool.CloseReadOnlyDatabase(connection);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, divisions.ConvertAll(d => d.Division));
+            Assert.All(divisions, d => Assert.Equal((90, 15), (d.RoundTime, d.OvertimePenaltySec)));
+            var game = Assert.Single(games).Value;
+            Assert.Equal((TournamentGameMode.TOPPING, 3, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
+        }
+
+        /// <summary>
+        /// Preferences kept in memory for the test run.
+        /// </summary>
+        private sealed class MemoryPreferences : IPreferences
+        {
+            private readonly Dictionary<string, object> values = new();
+
+            public bool ContainsKey(string key, string sharedName = null) => values.ContainsKey(sharedName + "/" + key);
+
+            public void Remove(string key, string sharedName = null) => values.Remove(sharedName + "/" + key);
+
+            public void Clear(string sharedName = null) => values.Clear();
+
+            public void Set<T>(string key, T value, string sharedName = null) => values[sharedName + "/" + key] = value;
+
+            public T Get<T>(string key, T defaultValue, string sharedName = null) =>
+                values.TryGetValue(sharedName + "/" + key, out var value) ? (T)value : defaultValue;
+        }
+    }
+}
