@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Microsoft.Maui.Controls;
@@ -17,7 +16,7 @@ using Xunit;
 namespace TalreLia.Tests
 {
     /// <summary>
-    /// The Battle server and clients talking over loopback, as the program joins them: the app's
+    /// The Battle server and clients talking over loopback, as the program joins them: a Battle
     /// connector starts the server on a free port and the clients reach it through the address
     /// setting (TALRELIA_SERVER_IP) instead of the fixed one.
     /// </summary>
@@ -42,7 +41,7 @@ namespace TalreLia.Tests
 
         static ConnectionTests()
         {
-            StartHost();
+            UIKit.MacHost.StartInBackground();
             if (Application.Current is not IApp)
                 Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
@@ -56,30 +55,24 @@ namespace TalreLia.Tests
 
         public ConnectionTests()
         {
-            connector = ((IApp)Application.Current!).Connector;
+            connector = new BattleConnector();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             connector.InitServer(port);
+            // The server listens from a background task: wait until it accepts a connection.
+            WaitFor(() =>
+            {
+                try { using var probe = new TcpClient(); probe.Connect(IPAddress.Loopback, port); return true; }
+                catch (SocketException) { return false; }
+            });
         }
 
         public void Dispose()
         {
             connector.Server!.IsBeingManuallyDestructed = true;
             connector.DestroyServer();
-        }
-
-        /// <summary>
-        /// The host's platform services (preferences, main thread) that UIApplication.Main installs.
-        /// </summary>
-        private static void StartHost()
-        {
-            var stubs = typeof(UIKit.UIApplication).Assembly;
-            var loopType = stubs.GetType("UIKit.MainLoop")!;
-            var loop = Activator.CreateInstance(loopType, true);
-            stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
-            new Thread(() => loopType.GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(loop, null)) { IsBackground = true }.Start();
         }
 
         private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
@@ -101,7 +94,7 @@ namespace TalreLia.Tests
 
             first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, first.TimeSettings, first.ChronoOptions,
                 first.OdsNum, first.VocLevel, first.Settings, new List<OnlinePlayer>());
-            WaitFor(() => first.IsInRoom);
+            WaitFor(() => first.GameRoomId != null);
             second.TryJoinRoom(first.GameRoomId!, false);
             WaitFor(() => second.IsInRoom && first.GameRoomPlayers.Count == 2);
 

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using SQLite;
 using TalreLia.board;
 using TalreLia.Code;
+using TalreLia.connection.clientserver;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
 using TalreLia.game;
@@ -23,21 +22,43 @@ using Xunit;
 
 namespace TalreLia.Tests
 {
+    /// <summary>
+    /// WordsList, the host's services and the preferences are global: these tests run alone.
+    /// </summary>
+    [CollectionDefinition("WordsList", DisableParallelization = true)]
+    public class WordsListCollection
+    {
+    }
+
+    [Collection("WordsList")]
     public class SaveTests
     {
         static SaveTests()
         {
-            // What the Mac host and AppDelegate.CreateMauiApp set up, without the host's loop: UI
-            // work runs at once and preferences stay in memory.
-            typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)!
-                .Invoke(null, new object[] { new Func<bool>(() => true), new Action<Action>(action => action()) });
-            typeof(Preferences).GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic)!
-                .Invoke(null, new object[] { new MemoryPreferences() });
+            // The host's services and the platform tools AppDelegate.CreateMauiApp registers.
+            UIKit.MacHost.StartInBackground();
             DependencyService.Register<MacOsDependant>();
             DependencyService.Register<MacOsFileTool>();
+            DependencyService.Register<MacOsScreenTool>();
             DependencyService.Register<MacOsSecurityTool>();
+            DependencyService.Register<MacOsTextTool>();
+        }
 
-            // A word list of every two-letter word, so that any draw has a move.
+        /// <summary>
+        /// The application the pages reach their connector through, without App's window and shell.
+        /// </summary>
+        private class TestApp : Application, IApp
+        {
+            public Connector Connector { get; } = new BattleConnector();
+        }
+
+        private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
+
+        /// <summary>
+        /// A word list of every two-letter word, so that any draw has a move.
+        /// </summary>
+        private static void LoadTwoLetterWords()
+        {
             var builder = new DawgBuilder();
             for (var a = 'A'; a <= 'Z'; a++)
                 for (var b = 'A'; b <= 'Z'; b++)
@@ -65,7 +86,7 @@ namespace TalreLia.Tests
             var kept = File.Exists(plist) ? File.ReadAllBytes(plist) : null;
             try
             {
-                File.Delete(plist);
+                if (File.Exists(plist)) File.Delete(plist);
                 string license = null, clubCode = null, jti = null;
                 var type = 0;
                 Assert.NotNull(BasePage.SecurityTool.CheckProtection(ref license, ref clubCode, ref jti, ref type));
@@ -80,14 +101,16 @@ namespace TalreLia.Tests
             finally
             {
                 if (kept != null) File.WriteAllBytes(plist, kept);
-                else File.Delete(plist);
+                else if (File.Exists(plist)) File.Delete(plist);
             }
         }
 
         [Fact]
         public void TrialPlayerGetsAtMostTenFreeGames()
         {
-            // As TrainingPage does: a free game is offered while StillFreeGamesToPlay, its end counts it.
+            // A player who has not played yet; as TrainingPage does, a free game is offered while
+            // StillFreeGamesToPlay and its end counts it.
+            PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
             var played = 0;
             while (SecurityTool.StillFreeGamesToPlay && played < 20)
             {
@@ -100,9 +123,19 @@ namespace TalreLia.Tests
         [Fact]
         public void SavedFreeTrainingGameLoadsBackTheSame()
         {
-            var page = new FreeTrainingPage();
-            page.Init(true);
-            page.BaseHandLetters = new HandLetters("ARBRES", 7);
+            LoadTwoLetterWords();
+            var page = OnLoop(() =>
+            {
+                if (Application.Current is not IApp)
+                    Application.Current = new TestApp();
+                var freeTrainingPage = new FreeTrainingPage();
+                // The page opened in a window, whose size the board is laid out from.
+                BasePage.ScreenTool.InitScreenTool(new Window(freeTrainingPage) { Width = 1280, Height = 800 }, freeTrainingPage);
+                PlatformDependant.UpdateCurrentPage(freeTrainingPage);
+                freeTrainingPage.Init(true);
+                freeTrainingPage.BaseHandLetters = new HandLetters("ARBRES", 7);
+                return freeTrainingPage;
+            });
             new FreeTrainingGameStorer().RemoveStoredGame();
 
             new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
@@ -117,9 +150,10 @@ namespace TalreLia.Tests
         [Fact]
         public void TournamentConfigWrittenByTheGeneratorIsReadBack()
         {
+            LoadTwoLetterWords();
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "online_game.db");
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
-                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 3, 15);
+                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 1, 15);
             var generator = new TournamentConfigFileGenerator("", null, null, 42, true, false, true, false, false, false, false, "", 9,
                 new List<OnlineGameGenerationSettings> { settings }, path);
             var generated = 0;
@@ -136,26 +170,7 @@ namespace TalreLia.Tests
             Assert.Equal(new[] { 1, 2, 3, 4 }, divisions.ConvertAll(d => d.Division));
             Assert.All(divisions, d => Assert.Equal((90, 15), (d.RoundTime, d.OvertimePenaltySec)));
             var game = Assert.Single(games).Value;
-            Assert.Equal((TournamentGameMode.TOPPING, 3, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
-        }
-
-        /// <summary>
-        /// Preferences kept in memory for the test run.
-        /// </summary>
-        private sealed class MemoryPreferences : IPreferences
-        {
-            private readonly Dictionary<string, object> values = new();
-
-            public bool ContainsKey(string key, string sharedName = null) => values.ContainsKey(sharedName + "/" + key);
-
-            public void Remove(string key, string sharedName = null) => values.Remove(sharedName + "/" + key);
-
-            public void Clear(string sharedName = null) => values.Clear();
-
-            public void Set<T>(string key, T value, string sharedName = null) => values[sharedName + "/" + key] = value;
-
-            public T Get<T>(string key, T defaultValue, string sharedName = null) =>
-                values.TryGetValue(sharedName + "/" + key, out var value) ? (T)value : defaultValue;
+            Assert.Equal((TournamentGameMode.TOPPING, 1, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
         }
     }
 }

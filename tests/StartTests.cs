@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -14,9 +13,18 @@ using Xunit;
 namespace TalreLia.Tests
 {
     /// <summary>
+    /// The started app owns Application.Current: its tests run apart from the others.
+    /// </summary>
+    [CollectionDefinition("MacHost", DisableParallelization = true)]
+    public class MacHostCollection
+    {
+    }
+
+    /// <summary>
     /// The program started as its start command does: the host's loop runs AppDelegate's
     /// FinishedLaunching (CreateMauiApp -> MauiProgram -> App -> AppShell -> TalreLiaMenuPage).
     /// </summary>
+    [Collection("MacHost")]
     public class StartTests
     {
         private static readonly object StartLock = new();
@@ -27,11 +35,7 @@ namespace TalreLia.Tests
             lock (StartLock)
             {
                 if (menuPage != null) return menuPage;
-                var stubs = typeof(UIKit.UIApplication).Assembly;
-                var loopType = stubs.GetType("UIKit.MainLoop")!;
-                var loop = Activator.CreateInstance(loopType, true);
-                stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
-                new Thread(() => loopType.GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(loop, null)) { IsBackground = true }.Start();
+                UIKit.MacHost.StartInBackground();
 
                 // No key is stored and the trial games have not been chosen yet.
                 SecurityTool.IsUnsubscribedPlayer = false;
@@ -58,6 +62,7 @@ namespace TalreLia.Tests
         public void FreeTrainingWithoutALicenceOffersTheTrialGames()
         {
             var page = Start();
+            int keyDialogsNumber = OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().Count());
 
             OnLoop(() =>
             {
@@ -65,8 +70,9 @@ namespace TalreLia.Tests
                 return true;
             });
 
-            var dialog = OnLoop(() => page.DisplayedDialogs.Peek());
-            Assert.IsType<UserValidationKeyDialog>(dialog);
+            // The newest key dialog (a stack lists its top first); a start-up message may show over it.
+            Assert.Equal(keyDialogsNumber + 1, OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().Count()));
+            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().First());
             Assert.Contains(OnLoop(() => dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().Select(button => button.Text).ToList()),
                 text => text == "Jouer gratuitement");
         }

@@ -26,12 +26,17 @@ public static class MauiProgram
   public static Microsoft.Maui.MauiWinUIWindow MainWindow { get; set; } = null!;
 #endif
 
-  public static MauiApp CreateMauiApp()
+  public static MauiApp CreateMauiApp() => CreateMauiApp<App>();
+
+  /// <summary>
+  /// TApp: the program's Application (TalreLia's App, or Classic's).
+  /// </summary>
+  public static MauiApp CreateMauiApp<TApp>() where TApp : class, IApplication
   {
     var builder = MauiApp.CreateBuilder();
 
     builder
-        .UseMauiApp<App>()
+        .UseMauiApp<TApp>()
         .UseSkiaSharp()
         .ConfigureFonts(fonts =>
         {

@@ -85,6 +85,11 @@ namespace TalreLia
 		/// Shared mutable list of spoken sentences, intended for use with STORE_TTS_SENTENCES.
 		/// </summary>
 		public static readonly List<string> StoredTtsSentences = new List<string>();
+		/// <summary>
+		/// Set by an admin to give a player the tester status by hand (MenuPage); null otherwise.
+		/// </summary>
+		public const string Admin_ManuallySetTesterStatusGeneratedUrl = null;
+		public const string Admin_ManuallySetTesterStatusIdentifier = null;
 
 		public enum BattleType
 		{

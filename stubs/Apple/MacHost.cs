@@ -4,6 +4,7 @@
 // platform (device, display, files, preferences, network, app info, text to speech: a silent
 // voice), and the opening of the app's window. No native view is made: each page shown is
 // printed as one line "page: <type> \"<title>\"". Application.Quit (or Ctrl+C) stops the loop.
+// MacHost.StartInBackground gives code run without UIApplication.Main (tests) the same services.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net.NetworkInformation;
@@ -21,14 +22,39 @@ using Microsoft.Maui.Storage;
 
 namespace UIKit
 {
-	internal static class MacHost
+	public static class MacHost
 	{
+		private static readonly object StartLock = new();
+
 		private static MainLoop Loop { get; set; }
+
+		/// <summary>
+		/// For code run without UIApplication.Main (tests): installs the platform services and
+		/// runs the main loop on a background thread. Does nothing once the host runs.
+		/// </summary>
+		public static void StartInBackground()
+		{
+			lock (StartLock)
+			{
+				if (Loop != null)
+					return;
+				Loop = new MainLoop();
+				InstallPlatformServices(Loop);
+				using var started = new ManualResetEventSlim();
+				new Thread(Loop.Run) { IsBackground = true, Name = "Main loop" }.Start();
+				Loop.Dispatch(started.Set);
+				started.Wait();
+			}
+		}
 
 		internal static void Run(Func<MauiUIApplicationDelegate> createDelegate, UIApplication application)
 		{
-			Loop = new MainLoop();
-			InstallPlatformServices(Loop);
+			lock (StartLock)
+			{
+				Loop = new MainLoop();
+				InstallPlatformServices(Loop);
+			}
+
 			Console.CancelKeyPress += (_, e) =>
 			{
 				e.Cancel = true;

@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using TalreLia.board;
 using TalreLia.battle;
 using TalreLia.utils;
@@ -31,7 +30,7 @@ namespace Classic.connection
         /// <summary>
         /// Team colors reuse the first two entries, so this list must keep at least two colors.
         /// </summary>
-        public static readonly List<Color> ClassicPlayerColors = new List<Color>() { Color.FromHex("#22783D"), Color.FromHex("#007BB0"), Color.FromHex("#009346"), Color.FromHex("#FFFF00"), Color.FromHex("#DA4EC2"), Color.FromHex("#8E6941"), Color.FromHex("#FFFFFF"), Color.FromHex("#5B5B5B"), Color.FromHex("#000000") };
+        public static readonly List<Color> ClassicPlayerColors = new List<Color>() { Color.FromArgb("#22783D"), Color.FromArgb("#007BB0"), Color.FromArgb("#009346"), Color.FromArgb("#FFFF00"), Color.FromArgb("#DA4EC2"), Color.FromArgb("#8E6941"), Color.FromArgb("#FFFFFF"), Color.FromArgb("#5B5B5B"), Color.FromArgb("#000000") };
         private static readonly Dictionary<string, Color> ClassicTeamColors = new Dictionary<string, Color>() { { "1", ClassicPlayerColors[0] }, { "2", ClassicPlayerColors[1] } };
 
         protected override List<Color> PlayerColors => ClassicPlayerColors;
@@ -49,13 +48,13 @@ namespace Classic.connection
         protected string StartingPlayerId { get; set; } = null;
         private ConcurrentDictionary<string, int> PlayersEloEvol { get; } = new ConcurrentDictionary<string, int>();
         private List<TchatLine> UnsavedTchat { get; } = new List<TchatLine>();
-        public static string GetTchatDbFolder => Path.Combine(BasePage.FileTool.BaseAppDataSystemFolder, "server", "tchat");
+        public static string GetTchatDbFolder => Path.Combine(FileTool.BaseAppDataSystemFolder, "server", "tchat");
         private object TchatBackupLock { get; } = new object();
 
         List<string> IClassicBaseGameRoom.RoomPlayerIds => RoomPlayerIds;
 
         protected ClassicBaseGameRoom(string roomId, string roomName, GameSettings gameSettings, bool isJokerGame, int odsNum, ClassicTimeSettings timeSettings, ChronoOptions chronoOptions, Cs settings, bool isLocal) : 
-			base(roomId, roomName, gameSettings, isJokerGame, odsNum, VocLevel.blackAndWhiteList, timeSettings, chronoOptions, settings)
+			base(roomId, roomName, gameSettings, isJokerGame, odsNum, VocLevel.ADULT, timeSettings, chronoOptions, settings)
 		{
             ServerBackupHandler = new ServerBackupHandler(OnlineMode, roomId);
         }
@@ -645,7 +644,7 @@ namespace Classic.connection
         {
             base.HandleJoinRoomPersistentPlayerState(server, playerId);
             PersistentPlayerInfo<ClassicOnlinePlayer> persistentPlayerInfo = PersistentGamePlayersInfos[playerId];
-            if (persistentPlayerInfo.PlayerGameState == PlayerGameState.PLAYING && IsGameInProgressAndNotEnded)
+            if (persistentPlayerInfo.PlayerGameState == PlayerGameState.STARTED_GAME && IsGameInProgressAndNotEnded)
             {
                 TrySendServerBackupPlayerReconnected(server, playerId);
                 long currentTimeMillis = TimeUtils.CurrentTickTimeMillis();
@@ -701,7 +700,7 @@ namespace Classic.connection
             ServerBackupContinueMatch.Run(server, this, matchId);
         }
 
-        private bool AreThereDisconnectedPlayers => PersistentGamePlayersInfos.Values.Any(playerInfo => playerInfo.PlayerGameState == PlayerGameState.DISCONNECTED);
+        private bool AreThereDisconnectedPlayers => PersistentGamePlayersInfos.Values.Any(playerInfo => playerInfo.PlayerGameState == PlayerGameState.LEFT_ROOM);
 
         protected override void SendJoinRoomSuccessMessage(string playerId, IServer server, PlayerState playerState, bool isFirstPlayer, bool movedToCloneRoom)
         {
@@ -988,7 +987,7 @@ namespace Classic.connection
                                 ClassicRoundResult prevRoundResult = RoundsResults[roundNum - 1];
                                 if (prevRoundResult.CanBeContested)
                                 {
-                                    prevRoundResult.ContestState = ContestState.PLAYER_CONTESTED_TIMEOUT;
+                                    prevRoundResult.ContestState = ContestState.NOT_CONTESTED;
                                 }
                             }
                             // Hand copied before letters are removed, so the result keeps the hand
@@ -998,7 +997,7 @@ namespace Classic.connection
                             // the elapsed round time.
                             DateTime? startDate = UseChrono ? DateTime.Now.AddMilliseconds((double)(StartRoundTimeMs - TimeUtils.CurrentTickTimeMillis())) : (DateTime?)null;
                             ClassicRoundResult classicRoundResult = new ClassicRoundResult(playerId, startDate, word, handLetters, lettersOnBoardYetIndices, lettersToSwitch, timeMs, invalidWords,
-                                IsContestManual ? ContestState.WAIT_FOR_PLAYER_CONTEST : ContestState.PLAYER_CONTESTED_NOT_APPLICABLE, 
+                                IsContestManual ? ContestState.CAN_BE_CONTESTED : ContestState.CANT_BE_CONTESTED, 
                                 AdditionalMinuteCurrentlyTriggered, hasTimeExpired, new List<string>(ForfeitPlayerIds));
                             if (!RoundsResults.ContainsKey(CurrentPlayedRoundNum))
                             {
@@ -1125,8 +1124,8 @@ namespace Classic.connection
 				Logger.TryLogLockInfo($"{RoomId} Players 4", false);
 				foreach (PersistentPlayerInfo<ClassicOnlinePlayer> persistentPlayerInfo in PersistentGamePlayersInfos.Values)
 				{
-					if (persistentPlayerInfo.PlayerGameState == PlayerGameState.WAIT_NEW_GAME ||
-                        persistentPlayerInfo.PlayerGameState == PlayerGameState.QUIT_GAME)
+					if (persistentPlayerInfo.PlayerGameState == PlayerGameState.ENDED_GAME ||
+                        persistentPlayerInfo.PlayerGameState == PlayerGameState.LEFT_ROOM)
 					{
 						if (Players.ContainsKey(persistentPlayerInfo.Id) && !Players[persistentPlayerInfo.Id].IsSpectating)
                         {
@@ -1136,7 +1135,7 @@ namespace Classic.connection
 				}
 
 				TryTriggerNewGame(server);
-				BroadcastPlayersState(server, changedHost: false);
+				BroadcastPlayersState(server);
 			}
 			Logger.TryLogLockInfo($"{RoomId} Players 4", LockState.RELEASED);
 		}
@@ -1177,14 +1176,14 @@ namespace Classic.connection
 
 		public virtual void AcceptCancelGame(ClassicServer server, bool tryTriggerNewGame = true)
 		{
-			AskingGameFutureState = AskingOnlineGameFutureState.NO_ASKING;
+			AskingGameFutureState = AskingOnlineGameFutureState.NONE;
             SendServerBackupEndGame(server, true);
 			CancelGame(server, tryTriggerNewGame);
 		}
 
 		public virtual void DeclineCancelGame(IServer server, DeclineCancelAdjournOrNewGamePayload payload)
 		{
-			AskingGameFutureState = AskingOnlineGameFutureState.NO_ASKING;
+			AskingGameFutureState = AskingOnlineGameFutureState.NONE;
 			ResumeGame(TimeUtils.CurrentTickTimeMillis());
 			BroadcastDeclineCancelGame(server, payload);
 		}
@@ -1219,7 +1218,7 @@ namespace Classic.connection
         public void AcceptAdjournGame(ClassicServer server)
 		{
 			IsGameAdjourned = true;
-            AskingGameFutureState = AskingOnlineGameFutureState.NO_ASKING;
+            AskingGameFutureState = AskingOnlineGameFutureState.NONE;
             foreach (string playerId in RoomPlayerIds)
             {
                 server.UpdateLastActivityTime(playerId);
@@ -1236,7 +1235,7 @@ namespace Classic.connection
 
         public void DeclineAdjournGame(IServer server, DeclineCancelAdjournOrNewGamePayload payload)
         {
-            AskingGameFutureState = AskingOnlineGameFutureState.NO_ASKING;
+            AskingGameFutureState = AskingOnlineGameFutureState.NONE;
             ResumeGame(TimeUtils.CurrentTickTimeMillis());
             Message msg = new Message(MessageType.GAME_NOT_ADJOURNED, server.Id, payload);
             server.TrySendMessage(msg, RoomPlayerIds);
@@ -1307,7 +1306,7 @@ namespace Classic.connection
                     {
                         HandlePlayerStoppedPlaying(server, playerId);
                         SpecPlayersInfo.TryRemove(playerId, out _);
-                        PersistentGamePlayersInfos[playerId].PlayerGameState = PlayerGameState.QUIT_GAME;
+                        PersistentGamePlayersInfos[playerId].PlayerGameState = PlayerGameState.LEFT_ROOM;
                         ForfeitPlayerIds.Add(playerId);
                         BroadcastPersistentGamePlayersInfosUpdateMessage(server);
 
@@ -1437,7 +1436,7 @@ namespace Classic.connection
                     // closed its contest window.
                     if (IsContestManual && prevPrevRoundResult.HasWordBeenValidated && !prevPrevRoundResult.HasBeenRightlyContested)
                     {
-                        prevPrevRoundResult.ContestState = ContestState.WAIT_FOR_PLAYER_CONTEST;
+                        prevPrevRoundResult.ContestState = ContestState.CAN_BE_CONTESTED;
                     }
                 }
 
@@ -1567,7 +1566,7 @@ namespace Classic.connection
         /// </summary>
         private int GetAdditionalMinuteMs(string playerId)
         {
-            return TimeTool.MinToMs((IsTurnToPlay(playerId) && AdditionalMinuteCurrentlyTriggered ? 1 : 0) 
+            return (int)TimeTool.MinToMs((IsTurnToPlay(playerId) && AdditionalMinuteCurrentlyTriggered ? 1 : 0) 
                 + RoundsResults.Values.Where(roundResult => roundResult.PlayerId.Equals(playerId))
                 .Sum(roundResult => roundResult.AdditionalMinuteTriggered ? 1 : 0));
         }
@@ -1612,7 +1611,7 @@ namespace Classic.connection
                                 }
                                 // A declined contest closes the contest window as if it had timed
                                 // out.
-                                roundResult.ContestState = contest ? ContestState.PLAYER_CONTESTED : ContestState.PLAYER_CONTESTED_TIMEOUT;
+                                roundResult.ContestState = contest ? ContestState.CONTESTED : ContestState.NOT_CONTESTED;
 
                                 if (contest)
                                 {
@@ -1700,7 +1699,7 @@ namespace Classic.connection
             int? spentRoundTimeMs = null;
             if (IsGameInProgressAndNotEnded 
                 && PersistentGamePlayersInfos.ContainsKey(playerId)
-                && PersistentGamePlayersInfos[playerId].PlayerGameState == PlayerGameState.PLAYING)
+                && PersistentGamePlayersInfos[playerId].PlayerGameState == PlayerGameState.STARTED_GAME)
             {
                 if (RoundSpentTimeMs == null)
                 {
@@ -1945,7 +1944,7 @@ namespace Classic.connection
 
         protected virtual void UpdateLoadRoomAskingGameFutureState<Gsb>(RetrievedBaseClassicMatchInfo<Gsb, Msb, Cs> match) where Gsb : GameWithRoundSettingsBackupJson
         {
-            AskingGameFutureState = AskingOnlineGameFutureState.NO_ASKING;
+            AskingGameFutureState = AskingOnlineGameFutureState.NONE;
         }
 
         private static void LoadRoomPlayersInfo<Gsb>(ClassicServer server, RetrievedBaseClassicMatchInfo<Gsb, Msb, Cs> match,
@@ -1960,11 +1959,11 @@ namespace Classic.connection
                 // always counts as playing.
                 bool isMatchmakingPlayer = string.IsNullOrEmpty(playerInfo.Id);
                 string playerId = isMatchmakingPlayer ? "virtual_mm" : playerInfo.Id;
-                Color? color = playerInfo.HexaColor == null ? null : (Color?)Color.FromHex(playerInfo.HexaColor);
+                Color? color = playerInfo.HexaColor == null ? null : Color.FromArgb(playerInfo.HexaColor);
                 ClassicOnlinePlayer onlinePlayer = isMatchmakingPlayer ? ClassicOnlinePlayer.InstantiateMatchmakingPlayer() : server.InstantiatePlayerFromId(playerId, playerInfo.FirstName, playerInfo.LastName, false);
                 int? roundTimeSpentMs = match.GameContext?.RoundTimeSpentMs > 0 ? (int?)match.GameContext.RoundTimeSpentMs : null;
-                PlayerGameState playerGameState = isMatchmakingPlayer ? PlayerGameState.PLAYING : playerInfo.PlayerState;
-                PersistentPlayerInfo<ClassicOnlinePlayer> persistentPlayerInfo = new PersistentPlayerInfo<ClassicOnlinePlayer>(onlinePlayer, playerGameState, color: color, roundSpentTimeCorrectionMs: roundTimeSpentMs);
+                PlayerGameState playerGameState = isMatchmakingPlayer ? PlayerGameState.STARTED_GAME : playerInfo.PlayerState;
+                PersistentPlayerInfo<ClassicOnlinePlayer> persistentPlayerInfo = new PersistentPlayerInfo<ClassicOnlinePlayer>(onlinePlayer, playerGameState, teamId: null, color: color, timeMsSpentInCurrentRound: roundTimeSpentMs);
 
                 playersOrder.Add(playerId);
                 persistentGamePlayersInfos.TryAdd(playerId, persistentPlayerInfo);
@@ -2175,7 +2174,7 @@ namespace Classic.connection
                 }
             }
 
-            if (humanPlayerId != null && contreTroll && !server.IsFfscServerInMaintenance)
+            if (humanPlayerId != null && contreTroll && !server.IsRennetoServerInMaintenance)
             {
                 server.MoveToCloneRoom(humanPlayerId, RoomId);
             }

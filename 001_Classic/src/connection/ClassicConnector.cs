@@ -15,9 +15,16 @@ namespace Classic.connection
 	/// </summary>
 	public class ClassicConnector : Connector
 	{
+		// TALRELIA_SERVER_IP points the client at another server (e.g. 127.0.0.1 on a test machine).
+		public override string IpAddress => Environment.GetEnvironmentVariable("TALRELIA_SERVER_IP") ?? ClassicConstants.DEFAULT_SERVER_IP_ADDR;
+
+		public override int Port => DefaultServerPort;
+
+		public override bool UseDebugLicenseNumber => false;
+
 		public override string DefaultServerIpAddr
         {
-			get { return "203.0.113.10"; }
+			get { return IpAddress; }
         }
         
         public override int DefaultServerPort { get { return ClassicConstants.DefaultServerPort; } }
@@ -92,6 +99,10 @@ namespace Classic.connection
 
         public override int MaxOnlineBotLevel { get { return OnlineBotHelper.GetMaxBotLevel(false); } }
 
+        private CancellationTokenSource ScheduleTasksCancellationToken { get; set; }
+
+        public override void InitServer(int port) => InitServer(port, true, true, false);
+
         public override void InitServer(int port, bool isMatchEnabled, bool isRankedMatchEnabled, bool isRennetoServerInMaintenance)
         {
 	        // The last argument is false, marking this as the online server rather than the local
@@ -125,12 +136,5 @@ namespace Classic.connection
 			
 			return base.InitLocalClient(playerId);
         }
-
-        public override ConnectedPlayersListSortComparer GetConnectedPlayersListSortComparer { get { return new ClassicConnectedPlayersListSortComparer(); } }
-
-        /// <summary>
-        /// IsServerChecker is always false here, so only the base decides.
-        /// </summary>
-        public override bool ShouldBypassPassword { get { return base.ShouldBypassPassword || IsServerChecker; } }
 	}
 }

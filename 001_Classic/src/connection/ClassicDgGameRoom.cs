@@ -10,7 +10,6 @@ using TalreLia.connection.clientserver.serverbackup;
 using TalreLia.game;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 
 namespace Classic.connection
 {
@@ -189,7 +188,7 @@ namespace Classic.connection
                 {
                     // A matchmaking match starts right away, while an invitation waits for the
                     // invited player to accept.
-                    var matchState = IsMatchmakingGame ? MatchState.PLAYING : MatchState.WAIT_FOR_OPPONENT_ACCEPT;
+                    var matchState = IsMatchmakingGame ? MatchState.IN_PROGRESS : MatchState.WAIT_FOR_OPPONENT_ACCEPT;
                     // While waiting for acceptance, turn push notifications are suppressed in
                     // BroadcastNextRoundDgInfoAndNotification.
                     IsWaitingForOpponentAccept = matchState == MatchState.WAIT_FOR_OPPONENT_ACCEPT;
@@ -296,10 +295,10 @@ namespace Classic.connection
                     var opponentStaticScore = staticScoresList[(playerIndex + 1) % 2];
                     // First sorted into WIN or not, then a tie is split out below: scores 30 and
                     // 30 give DRAW, 20 and 30 give LOSE.
-                    playerResult = playerStaticScore > opponentStaticScore ? GameResultType.WIN : GameResultType.LOSE;
-                    if (playerResult == GameResultType.LOSE)
+                    playerResult = playerStaticScore > opponentStaticScore ? GameResultType.WON : GameResultType.LOST;
+                    if (playerResult == GameResultType.LOST)
                     {
-                        playerResult = playerStaticScore < opponentStaticScore ? GameResultType.LOSE : GameResultType.DRAW;
+                        playerResult = playerStaticScore < opponentStaticScore ? GameResultType.LOST : GameResultType.DRAW;
                     }
                     // Reports whether anyone forfeited, not who did.
                     forfeit = forfeitPlayerId != null;
@@ -421,7 +420,7 @@ namespace Classic.connection
             var opponentName = opponent.Value.Player.TruncatedName;
 
             // A null result means the game goes on, so the push tells the player it is their turn.
-            var notificationType = result == null ? DgNotificationType.YOUR_TURN : DgNotificationType.GAME_ENDED;
+            var notificationType = result == null ? DgNotificationType.OPPONENT_PLAYED : DgNotificationType.GAME_ENDED;
             server.TrySendDgNotificationPush(notificationType, playerId, MatchId, opponentName, null, result, forfeit);
         }
 
@@ -430,7 +429,7 @@ namespace Classic.connection
             var opponent = PersistentGamePlayersInfos.First(info => !info.Value.Id.Equals(playerId));
             var opponentName = opponent.Value.Player.TruncatedName;
 
-            server.TrySendDgNotificationPush(DgNotificationType.ASK_CANCEL_GAME, playerId, MatchId, opponentName);
+            server.TrySendDgNotificationPush(DgNotificationType.OPPONENT_ASKED_CANCEL, playerId, MatchId, opponentName);
         }
 
         protected override void AskCancelGame(ClassicServer server, AskCancelAdjournOrNewGamePayload payload)
@@ -559,7 +558,7 @@ namespace Classic.connection
             // A match stored as WAIT_FOR_CANCEL resumes with a cancel question pending.
             if (match.State == MatchState.WAIT_FOR_CANCEL)
             {
-                AskingGameFutureState = AskingOnlineGameFutureState.CANCEL;
+                AskingGameFutureState = AskingOnlineGameFutureState.ASKING_CANCEL;
             }
             else
             {

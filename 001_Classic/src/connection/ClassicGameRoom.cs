@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalreLia.board;
 using TalreLia.connection.clientserver;
-using TalreLia.connection.clientserver.messages;
 using TalreLia.game;
 using TalreLia.tools;
 using Classic.connection.serverbackup;

@@ -14,21 +14,6 @@ using static TalreLia.connection.clientserver.SettingsPayload;
 namespace Classic.connection
 {
     /// <summary>
-    /// Lets callers read a join payload without knowing which settings type it was built with, so
-    /// the timed and delayed variants can be handled the same way.
-    /// </summary>
-    public interface IJoinClassicRoomPayload : IJoinRoomPayload
-    {
-        public ClassicBaseSettings GetClassicSettings<Cbs>() where Cbs : ClassicBaseSettings;
-        public IEnumerable<PersistentPlayerInfo<ClassicOnlinePlayer>> GetPersistentGamePlayersInfos();
-        public IEnumerable<KeyValuePair<string, ClassicSpecPlayerInfo>> GetSpecPlayersInfo();
-        public List<ClassicRoundResult> GetRoundResults();
-        public bool GetAdditionalMinuteCurrentlyTriggered();
-        public bool GetIsGameAdjourned();
-        public bool GetMovedToCloneRoom();
-    }
-
-    /// <summary>
     /// Written out through the opted-in JsonProperty members and read back by the string
     /// constructor, so each key constant must match in both directions.
     /// </summary>
@@ -64,7 +49,7 @@ namespace Classic.connection
             Dictionary<string, HandLetters> playersHandLetters, List<ClassicRoundResult> roundResults, int? roundSpentTimeMs, int? waitReconnectionSpentTimeMs,
             AskingOnlineGameFutureState askingGameFutureState, bool isGameEnded,
             List<string> playersPlayOrder, string playerTurn, IEnumerable<string> waitForPlayerNextRoundReadyIds) : base(gameRoomId, gameRoomName, roomPlayers, currentGameRoundNum, persistentGamePlayersInfos, roundResults,
-            askingGameFutureState, gameSettings, chronoOptions, isJokerGame, odsNum, VocLevel.Standard)
+            askingGameFutureState, gameSettings, chronoOptions, isJokerGame, odsNum, VocLevel.ADULT)
         {
             ClassicSettings = classicSettings;
 

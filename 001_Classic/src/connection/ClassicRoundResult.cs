@@ -154,13 +154,13 @@ namespace Classic.connection
 		public bool IsInvalid => InvalidWords != null && InvalidWords.Any();
 
 		[JsonIgnore]
-		public bool CanBeContested => HasWordBeenValidated && ContestState == ContestState.NotContested;
+		public bool CanBeContested => HasWordBeenValidated && ContestState == ContestState.CAN_BE_CONTESTED;
 
 		[JsonIgnore]
-		public bool HasBeenWronglyContested => ContestState == ContestState.Contested && !IsInvalid;
+		public bool HasBeenWronglyContested => ContestState == ContestState.CONTESTED && !IsInvalid;
 
 		[JsonIgnore]
-		public bool HasBeenRightlyContested => ContestState == ContestState.Contested && IsInvalid;
+		public bool HasBeenRightlyContested => ContestState == ContestState.CONTESTED && IsInvalid;
 
 		/// <summary>
 		/// ForfeitPlayerIds must not be null, or Contains throws; HandLettersUnused reads this

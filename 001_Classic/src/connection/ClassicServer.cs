@@ -1038,7 +1038,7 @@ namespace Classic.connection
 
         private void LogDayConnectedUsers()
         {
-            string connectedUsersFile = Path.Combine(BasePage.PlatformDependant.Paths.AppDirectoryPath, "users.txt");
+            string connectedUsersFile = Path.Combine(BasePaths.AppDirectoryPath, "users.txt");
             int nConnectedToday = ConnectedPlayersOfTheDay.Count;
             string csvLineToAdd =
                 DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + "\t" + nConnectedToday.ToString();
@@ -1444,7 +1444,7 @@ namespace Classic.connection
         protected override string RoomCreationFailureMessage => "Impossible de créer un match car tous les matchs sont actuellement utilisés.";
         protected override VocLevel GetVocLevel(GameSettingsPayload gameSettingsPayload)
         {
-            return VocLevel.TROIS;
+            return VocLevel.ADULT;
         }
 
         protected override RoomPlayerInfo<ClassicOnlinePlayer> InstantiateRoomPlayerInfo(OnlinePlayer player,
@@ -2223,7 +2223,7 @@ namespace Classic.connection
                 string playerId = match.PlayerIdToPlay;
                 ClassicOnlinePlayer opponentPlayer = (ClassicOnlinePlayer)GetOnlinePlayerFromId(opponentPlayerId);
                 //Send player his notification push
-                TrySendDgNotificationPush(DgNotificationType.CAN_FORCE_ABANDON, playerId, match.MatchId,
+                TrySendDgNotificationPush(DgNotificationType.CAN_MAKE_OPP_ABANDON, playerId, match.MatchId,
                     opponentPlayer.CompleteName, null, null, null, true);
             }
             catch (Exception e)

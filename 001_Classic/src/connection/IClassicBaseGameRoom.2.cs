@@ -20,6 +20,8 @@ namespace Classic.connection
 
         List<string> RoomPlayerIds { get; }
 
+        IEnumerable<string> BotPlayerIds { get; }
+
         /// <summary>
         /// Called after a played word is checked; roundNum lets the room ignore results that belong
         /// to a round already over, and invalidWords carries the words that failed.

@@ -1,11 +1,11 @@
 using TalreLia.dialogs;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.utils;
 using TalreLia.tools;
 using System;
 using TalreLia.uiutils;
 using TalreLia.pages;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.dialogs
 {
@@ -34,12 +34,12 @@ namespace Classic.dialogs
         {
             var dialog = new AdditionalMinuteOptionDialog(gameStartDialog, isAdditionalMinuteEnabled, isAnyPointsPenalty);
 
-            dialog.SetButton(ButtonType.CANCEL, "Annuler", () =>
+            dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () =>
             {
                 dialog.Dismiss(">CancelAdditionalMinuteOptionDialog");
             });
 
-            dialog.SetButton(ButtonType.OK, "Valider", dialog.ClickOnValidateButton);
+            dialog.SetButton(ButtonType.POSITIVE, "Valider", dialog.ClickOnValidateButton);
 
             dialog.Init();
             dialog.AdjustSize();
@@ -56,7 +56,7 @@ namespace Classic.dialogs
             this.Dismiss(">ValidateAdditionalMinuteSettingsDialog");            
         }
 
-        protected override void Init()
+        protected override void Init(BasePage basePage = null)
         {
             base.Init();            
 
@@ -107,7 +107,7 @@ namespace Classic.dialogs
             PenaltyPointsCheckBoxVar.Opacity = isPenaltyPointAllowed ? 1 : .4;
         }
 
-        protected override Xamarin.Forms.Grid MainDialogLayout { get { return ContestOptionDialogMainLayoutVar; } }
+        protected override Grid MainDialogLayout { get { return ContestOptionDialogMainLayoutVar; } }
         protected override Label DialogTitleLabel { get { return ContestOptionDialogTitleLabelVar; } }
         protected override Grid ButtonsGrid { get { return ContestOptionDialogButtonsGridVar; } }
     }

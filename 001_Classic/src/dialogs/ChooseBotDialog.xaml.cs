@@ -3,8 +3,8 @@ using Classic.uiutils;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.tools;
 using TalreLia.utils;
 
@@ -15,7 +15,7 @@ namespace Classic.dialogs
     {
         protected override Grid MainDialogLayout => ChooseBotDialogMainLayoutVar;
         protected override Label DialogTitleLabel => ChooseBotDialogTitleLabelVar;
-        protected override StackLayout CrossToQuitLayout => TitleLayoutVar;
+        protected override StackLayout CrossToQuitStackLayout => TitleLayoutVar;
         private StackLayout BotButtonsLayout => ChooseBotDialogBotsLayoutVar;
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Classic.dialogs
         private static ClassicMenuPage ClassicMenuPage { get; set; }
         private bool PreventDestroyServer { get; set; }
 
-        public ChooseBotDialog(ClassicMenuPage classicMenuPage) : base("Choix du robot", "choose_bot_dialog_id", true, LeftOrRight.Right, true)
+        public ChooseBotDialog(ClassicMenuPage classicMenuPage) : base("Choix du robot", "choose_bot_dialog_id", true, LeftOrRight.RIGHT, true)
         {
             InitializeComponent();
             ClassicMenuPage = classicMenuPage;
@@ -42,7 +42,7 @@ namespace Classic.dialogs
             return chooseBotDialog;
         }
 
-        protected override void Init()
+        protected override void Init(BasePage basePage = null)
         {
             base.Init();
             InitText();

@@ -7,8 +7,9 @@ using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Colors = TalreLia.utils.Colors;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs
 {
@@ -42,8 +43,8 @@ namespace Classic.dialogs
             var dialog = new ChooseStartPlayerDialog(gameStartDialog, baseStartingPlayerId);
             dialog.Init();
             dialog.AdjustSize();
-            dialog.SetButton(ButtonType.CANCEL, "Annuler");
-            dialog.SetButton(ButtonType.CONFIRM, "Valider", dialog.ClickOnValidateButton);
+            dialog.SetButton(ButtonType.NEGATIVE, "Annuler");
+            dialog.SetButton(ButtonType.POSITIVE, "Valider", dialog.ClickOnValidateButton);
             return dialog;
         }
 
@@ -56,7 +57,7 @@ namespace Classic.dialogs
             GameStartDialog.ValidateStartingPlayerId(selectedStartingPlayerId);
         }
 
-        protected override void Init()
+        protected override void Init(BasePage basePage = null)
         {
             base.Init();
             // The checkbox init must run before UpdateLayout, which reads IsRandomChoice to set

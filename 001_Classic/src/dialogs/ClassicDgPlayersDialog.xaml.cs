@@ -10,8 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -117,7 +117,7 @@ namespace Classic.dialogs {
             DisplayListView(FilteredPlayers.Count > 0);
         }
 
-        protected override void Init() {
+        protected override void Init(BasePage basePage = null) {
             base.Init();
             InitNameEntry();
             InitPlayersListView();
@@ -137,7 +137,7 @@ namespace Classic.dialogs {
         }
 
         private void InitPlaceHolder() {
-            ListViewPlaceholderLayoutVar.HeightRequest = BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) * ListViewHeightScale;
+            ListViewPlaceholderLayoutVar.HeightRequest = ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) * ListViewHeightScale;
             PlaceHolderLabelVar.FontSize = PlatformTool.IsMobile ? 16 : 20;
             // This replaces the loading text set in the XAML once the list is ready to display.
             PlaceHolderLabelVar.Text = "Aucun joueur";
@@ -165,7 +165,7 @@ namespace Classic.dialogs {
         private void InitPlayersListView() {
             PlayersListViewVar.ItemTapped += PlayersListView_OnItemTapped;
             PlayersListViewVar.ItemTemplate = new DataTemplate(typeof(ClassicDgPlayersListViewCell));
-            PlayersListViewVar.HeightRequest = BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) * ListViewHeightScale;
+            PlayersListViewVar.HeightRequest = ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) * ListViewHeightScale;
             UpdateFilteredPlayersListView();
         }
 
@@ -179,12 +179,12 @@ namespace Classic.dialogs {
         }
 
         private static void AskPlayerConfirmation(BaseDialog baseDialog, ClassicOnlinePlayer player) {
-            BaseAskDialog confirmationDialog = BaseAskDialog.NewInstance(
+            BaseAskDialog confirmationDialog = SimpleAskDialog.NewInstance(BasePage,
                 "Êtes-vous sûr de vouloir inviter " + player.CompleteName + " à jouer une partie en différé\u00A0?",
                 "sure_to_invite_dg_player_dialog"
             );
-            confirmationDialog.SetButton(BaseAskDialog.ButtonType.Cancel, "Annuler", null);
-            confirmationDialog.SetButton(BaseAskDialog.ButtonType.Ok, "Confirmer", () => {
+            confirmationDialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler", null);
+            confirmationDialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Confirmer", () => {
                 // This dialog is dismissed before the delayed-game invitation is sent for the
                 // chosen player.
                 baseDialog.Dismiss(">positive_button");
@@ -198,7 +198,7 @@ namespace Classic.dialogs {
             ListViewPlaceholderLayoutVar.IsVisible = !anyPlayer;
         }
 
-        public override void Show(AbsoluteLayout mainLayout) {
+        public override void Show(Grid mainLayout) {
             base.Show(mainLayout);
             if (PlatformTool.IsDesktop) {
                 // Focus is requested 100 ms after showing, on desktop only.
@@ -225,7 +225,7 @@ namespace Classic.dialogs {
 
         protected override Label DialogTitleLabel => AllLicenciesPlayerDialogTitleLabelVar;
 
-        protected override StackLayout CrossToQuitLayout => AllLicenciesPlayerDialogTitleLayoutVar;
+        protected override StackLayout CrossToQuitStackLayout => AllLicenciesPlayerDialogTitleLayoutVar;
 
         private class PlayersSortComparer : IComparer<ClassicOnlinePlayer> {
             public int Compare(ClassicOnlinePlayer player1, ClassicOnlinePlayer player2) {

@@ -12,8 +12,8 @@ using TalreLia.uiutils;
 using TalreLia.uiutils.GameStartDialog;
 using TalreLia.utils;
 using System;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using static TalreLia.dialogs.BaseDialog;
 using static TalreLia.dialogs.GameStartDialog;
 using static TalreLia.pages.TrainingPage;
@@ -58,7 +58,7 @@ namespace Classic.dialogs
             InitializeComponent();
         }
 
-        protected override DialogManager.DialogWidth DialogWidth => PlatformTool.IsMobile ? DialogManager.DialogWidth.FULL_SCREEN : DialogManager.DialogWidth.GAME_START;
+        protected override DialogManager.DialogWidth DialogWidth => PlatformTool.IsMobile ? DialogManager.DialogWidth.FULL_SCREEN : DialogManager.DialogWidth.MID_WIDE;
         /// <summary>
         /// Delayed games get their own ready button text.
         /// </summary>
@@ -67,7 +67,7 @@ namespace Classic.dialogs
 
         protected override bool RoundedCorners => !PlatformTool.IsMobile;
 
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
             base.Init();
             // On mobile these values are overridden later by InitMobilePickerLayouts, which must
@@ -255,7 +255,7 @@ namespace Classic.dialogs
         protected override void ClickOnPlayInTeamButton(object sender, EventArgs e)
         {
             TryUnfocusCustomTimeButtonEntry();
-            BasePage.ShowDialog(BaseOkDialog.NewInstance("Il n'est pas encore possible de jouer des parties en équipe dans ClassiJeu.", "cant_play_team_games_dialog", true));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Il n'est pas encore possible de jouer des parties en équipe dans ClassiJeu.", "cant_play_team_games_dialog", true));
         }
 
         protected override void ApplyFontSize(double titleFontSize, double subtitleFontSize)
@@ -435,7 +435,7 @@ namespace Classic.dialogs
             // The contest mode cannot change in training.
             if (ClassicClient.IsLocal)
             {
-                BasePage.ShowDialog(BaseOkDialog.NewInstance("Le mode de contestation ne peut pas être modifié en entraînement.", "contest_mode_cant_be_modified_dialog", true));
+                BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Le mode de contestation ne peut pas être modifié en entraînement.", "contest_mode_cant_be_modified_dialog", true));
             }
             else
             {
@@ -635,7 +635,7 @@ namespace Classic.dialogs
         {
             TryUnfocusCustomTimeButtonEntry();
 
-            BasePage.ShowDialog(BaseOkDialog.NewInstance("Il n'est pas encore possible de jouer des parties Joker dans ClassiJeu.", "cant_play_joker_games_dialog", true));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Il n'est pas encore possible de jouer des parties Joker dans ClassiJeu.", "cant_play_joker_games_dialog", true));
         }
 
         protected override void ClickOnLastOdsPicker(object sender, EventArgs e)

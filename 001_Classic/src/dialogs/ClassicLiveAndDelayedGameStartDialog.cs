@@ -7,9 +7,9 @@ using TalreLia.uiutils;
 using TalreLia.uiutils.GameStartDialog;
 using TalreLia.utils;
 using System;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Color = Xamarin.Forms.Color;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Color = Microsoft.Maui.Controls.Color;
 
 namespace Classic.dialogs
 {

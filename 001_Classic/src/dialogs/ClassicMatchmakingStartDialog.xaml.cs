@@ -9,8 +9,8 @@ using TalreLia.uiutils;
 using TalreLia.uiutils.GameStartDialog;
 using TalreLia.utils;
 using Classic.uiutils.gamestartdialog;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs
 {
@@ -187,7 +187,7 @@ namespace Classic.dialogs
             // The progress dialog carries a fixed ID so it can be found and closed when the client
             // answers.
             ProgressDialog dialog =
-                ProgressDialog.NewInstance((isCreatingGame ? "Création" : "Recherche") + " de partie",
+                ProgressDialog.NewInstance(BasePage, (isCreatingGame ? "Création" : "Recherche") + " de partie",
                     "Veuillez patienter pendant la " + (isCreatingGame ? "création" : "recherche") + " d'une partie...",
                     FIND_MATCHMAKING_GAME_PROGRESS_DIALOG_ID);
             // The dialog is shown before the request is sent, so a fast reply still finds it open.

@@ -1,6 +1,6 @@
 using System;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 using TalreLia.dialogs;
 using TalreLia.pages;
@@ -32,8 +32,8 @@ namespace Classic.dialogs
         public static ContestOptionDialog NewInstance(ClassicGameStartDialog gameStartDialog, bool isContestManual, bool isAnyPointsPenalty) {
             ContestOptionDialog dialog = new ContestOptionDialog(gameStartDialog, isContestManual, isAnyPointsPenalty);
 
-            dialog.SetButton(ButtonType.Left, "Annuler", () => dialog.Dismiss(">CancelContestOptionDialog", null), false);
-            dialog.SetButton(ButtonType.Right, "Valider", dialog.ClickOnValidateButton, false);
+            dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.Dismiss(">CancelContestOptionDialog", null), false);
+            dialog.SetButton(ButtonType.POSITIVE, "Valider", dialog.ClickOnValidateButton, false);
             dialog.Init();
             dialog.AdjustSize();
 
@@ -47,7 +47,7 @@ namespace Classic.dialogs
             Dismiss(">ValidateContestSettingsDialog", null);
         }
 
-        protected override void Init() {
+        protected override void Init(BasePage basePage = null) {
             base.Init();
 
             // Runs after base.Init so the label and image fields from InitializeComponent are

@@ -4,8 +4,8 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
 using TalreLia.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using Classic.uiutils.delayedgames;
 using Classic.connection;
 
@@ -21,7 +21,7 @@ namespace Classic.dialogs
 
         private DelayedGamesListManager DelayedGamesListManager { get; }
 
-        public DelayedGamesListDialog() : base("Parties en différé en cours", DIALOG_ID, true, BaseDialog.LeftOrRight.right, true)
+        public DelayedGamesListDialog() : base("Parties en différé en cours", DIALOG_ID, true, BaseDialog.LeftOrRight.RIGHT, true)
         {
             InitializeComponent();
 
@@ -35,7 +35,7 @@ namespace Classic.dialogs
         {
             get
             {
-                return TalreLia.dialogs.DialogManager.DialogWidth.standard;
+                return TalreLia.dialogs.DialogManager.DialogWidth.NORMAL;
             }
         }
 
@@ -63,6 +63,6 @@ namespace Classic.dialogs
 
         protected override Grid MainDialogLayout => DelayedGamesListDialogMainLayoutVar;
         protected override Label DialogTitleLabel => DelayedGamesListDialogTitleLabelVar;
-        protected override StackLayout CrossToQuitLayout => DelayedGamesListDialogTitleLayoutVar;
+        protected override StackLayout CrossToQuitStackLayout => DelayedGamesListDialogTitleLayoutVar;
     }
 }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using Classic.pages;
 using TalreLia.board;
 using TalreLia.connection.clientserver;
@@ -127,10 +127,10 @@ namespace Classic.dialogs
 			{
 				if (!IncludeSumup)
 				{
-					return DialogManager.DialogWidth.M;
+					return DialogManager.DialogWidth.WIDE;
 				}
-				// The sumup layout needs the wider L size for its 37 columns.
-				return DialogManager.DialogWidth.L;
+				// The sumup layout needs the wider VERY_WIDE size for its 37 columns.
+				return DialogManager.DialogWidth.VERY_WIDE;
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace Classic.dialogs
 					AddTitleColumn(grid, "", x, 0, true, false, null, GameResultPlayerState.Loss);
 					x += 2;
 					// With no right player an empty grey header still fills the column.
-					AddTitleColumn(grid, (RightPlayer != null) ? RightPlayer.TruncatedName : "", x, 0, true, false, (RightPlayer != null) ? ClassicClient.GetPlayerColor(RightPlayer.Id) : Color.Gray, playerResultState.second, true);
+					AddTitleColumn(grid, (RightPlayer != null) ? RightPlayer.TruncatedName : "", x, 0, true, false, (RightPlayer != null) ? ClassicClient.GetPlayerColor(RightPlayer.Id) : Microsoft.Maui.Graphics.Colors.Gray, playerResultState.second, true);
 					x += 2;
 				}
 			}
@@ -430,7 +430,7 @@ namespace Classic.dialogs
 					// match GetColumnDefinitions and AddTitleColumns.
 					int  i = isRight ? 22 : 0;
 					int displayedRowIndex = TitleRowsNumber + roundIndex;
-					AddItemColumn(grid, (roundIndex + 1).ToString(), LabelType.Label, i, displayedRowIndex, Alignment.Center);
+					AddItemColumn(grid, (roundIndex + 1).ToString(), LabelType.Label, i, displayedRowIndex, Alignment.CENTER);
 					i += 2;
 					string tirageText = GetTirageText(result);
 					AddItemColumn(grid, tirageText, LabelType.RoadMap, i, displayedRowIndex);
@@ -438,9 +438,9 @@ namespace Classic.dialogs
 					GetPlayedWord(result, out FormattedString wordText, out FormattedString posText, out FormattedString ptsText);
 					AddItemColumn(grid, wordText, LabelType.Word, i, displayedRowIndex);
 					i += 2;
-					AddItemColumn(grid, posText, LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+					AddItemColumn(grid, posText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 					i += 2;
-					AddItemColumn(grid, ptsText, LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+					AddItemColumn(grid, ptsText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					// A wrong-contest penalty shows on the turn right after the wrongly contested
 					// round, and only when that round belongs to the other player.
@@ -458,14 +458,14 @@ namespace Classic.dialogs
 					// "-5/-10"; with only one of them there is no slash.
 					string hyphen = (!string.IsNullOrEmpty(penaltyText4Display1) && !string.IsNullOrEmpty(penaltyText4Display2)) ? "/" : "";
 					string penaltyText = penaltyText4Display1 + hyphen + penaltyText4Display2;
-					AddItemColumn(grid, penaltyText, LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+					AddItemColumn(grid, penaltyText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 					i += 2;
-					AddItemColumn(grid, (result.PlayerId.Equals(playerId) ? playerTotal : playerBonusesTotal).ToString(), LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+					AddItemColumn(grid, (result.PlayerId.Equals(playerId) ? playerTotal : playerBonusesTotal).ToString(), LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					int totalRoundTime = result.TimeMs;
 					if (!IncludeSumup)
 					{
-						AddItemColumn(grid, TimeTool.FormatMsToHourMinSec((float)totalRoundTime, true, true), LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+						AddItemColumn(grid, TimeTool.FormatMsToHourMinSec((float)totalRoundTime, true, true), LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 						i += 2;
 					}
 					if (result.PlayerId.Equals(playerId))
@@ -494,7 +494,7 @@ namespace Classic.dialogs
 					bool minuteBonused = result.PlayerId.Equals(playerId) ? player1Bonused : player2Bonused;
 					int millis = result.PlayerId.Equals(playerId) ? time1 : time2;
 					string text = (minuteBonused ? "(" : "") + TimeTool.FormatMsToHourMinSec(millis, true, true) + (minuteBonused ? ")" : "");
-					AddItemColumn(grid, text, LabelType.RoadMap, i, displayedRowIndex, Alignment.Right);
+					AddItemColumn(grid, text, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					// In sumup mode both players share one row per turn. The row index moves on
 					// only after the right player's turn, after a left turn that another left turn
@@ -535,9 +535,9 @@ namespace Classic.dialogs
 					}
 					AddItemColumn(grid, "Reliquat", LabelType.RoadMap, 2 + i3, displayedRowIndex2);
 					AddItemColumn(grid, GetCurrentReliquateHandLetters(player), LabelType.RoadMap, 4 + i3, displayedRowIndex2);
-					AddItemColumn(grid, GetReliquatePointsToAddStr(player), LabelType.RoadMap, 8 + i3, displayedRowIndex2, Alignment.Right);
-					AddItemColumn(grid, GetReliquatePointsToRemoveStr(player), LabelType.RoadMap, 10 + i3, displayedRowIndex2, Alignment.Right);
-					AddItemColumn(grid, ((int)ClassicClient.GetScore(player, -1)).ToString(), LabelType.Label, 12 + i3, displayedRowIndex2, Alignment.Right);
+					AddItemColumn(grid, GetReliquatePointsToAddStr(player), LabelType.RoadMap, 8 + i3, displayedRowIndex2, Alignment.END);
+					AddItemColumn(grid, GetReliquatePointsToRemoveStr(player), LabelType.RoadMap, 10 + i3, displayedRowIndex2, Alignment.END);
+					AddItemColumn(grid, ((int)ClassicClient.GetScore(player, -1)).ToString(), LabelType.Label, 12 + i3, displayedRowIndex2, Alignment.END);
 				}
 			}
 			if (IncludeSumup)
@@ -642,53 +642,53 @@ namespace Classic.dialogs
 			int middleColumn = firstColumn + 2;
 			int rightColumn = middleColumn + 2;
 			// Row 1 is the first row below the title row, and scores use the invariant culture.
-			AddItemColumn(grid, ClassicClient.GetScore(LeftPlayer.Id).ToString(CultureInfo.InvariantCulture), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Score", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? ClassicClient.GetScore(RightPlayer.Id).ToString(CultureInfo.InvariantCulture) : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, ClassicClient.GetScore(LeftPlayer.Id).ToString(CultureInfo.InvariantCulture), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Score", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? ClassicClient.GetScore(RightPlayer.Id).ToString(CultureInfo.InvariantCulture) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetScrabblesNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Scrabbles", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetScrabblesNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetScrabblesNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Scrabbles", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetScrabblesNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetUsedJokersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Jokers", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetUsedJokersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetUsedJokersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Jokers", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetUsedJokersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetUsedExpensiveLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Lettres chères", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetUsedExpensiveLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetUsedExpensiveLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Lettres chères", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetUsedExpensiveLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetSumupRoundsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Coups", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetSumupRoundsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetSumupRoundsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Coups", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetSumupRoundsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetRejectsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Nb rejets", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetRejectsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetRejectsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Nb rejets", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetRejectsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetContestsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Contestations", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetContestsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetContestsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Contestations", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetContestsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetPenaltiesAmount(LeftPlayer.Id, ClassicClient.IsDelayedGame).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Pénalités", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetPenaltiesAmount(RightPlayer.Id, ClassicClient.IsDelayedGame).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetPenaltiesAmount(LeftPlayer.Id, ClassicClient.IsDelayedGame).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Pénalités", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetPenaltiesAmount(RightPlayer.Id, ClassicClient.IsDelayedGame).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetPlayedLettersNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-			AddItemColumn(grid, "Lettres jouées", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-			AddItemColumn(grid, (RightPlayer != null) ? GetPlayedLettersNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+			AddItemColumn(grid, GetPlayedLettersNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Lettres jouées", LabelType.RoadMap, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetPlayedLettersNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			row++;
 			// The blank spacer row and Reliquat are the two rows GameSumupRowsNumber adds at game
 			// end.
 			if (IsGameEnded)
 			{
-				AddItemColumn(grid, "", LabelType.RoadMap, firstColumn, row, Alignment.Right);
-				AddItemColumn(grid, "", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-				AddItemColumn(grid, "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+				AddItemColumn(grid, "", LabelType.RoadMap, firstColumn, row, Alignment.END);
+				AddItemColumn(grid, "", LabelType.RoadMap, middleColumn, row, Alignment.END);
+				AddItemColumn(grid, "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 				row++;
-				AddItemColumn(grid, GetReliquateLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.Right);
-				AddItemColumn(grid, "Reliquat", LabelType.RoadMap, middleColumn, row, Alignment.Right);
-				AddItemColumn(grid, (RightPlayer != null) ? GetReliquateLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.Right);
+				AddItemColumn(grid, GetReliquateLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
+				AddItemColumn(grid, "Reliquat", LabelType.RoadMap, middleColumn, row, Alignment.END);
+				AddItemColumn(grid, (RightPlayer != null) ? GetReliquateLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
 			}
 		}
 

@@ -5,13 +5,14 @@ using System.Linq;
 using Classic.connection;
 using Classic.pages;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs
 {
@@ -25,21 +26,21 @@ namespace Classic.dialogs
       /// <summary>
       /// The cast throws if the current page is not a ClassicMenuPage.
       /// </summary>
-      private static ClassicMenuPage ClassicMenuPage => (ClassicMenuPage)BasePage.PlatformDependant.CurrentPage;
+      private static ClassicMenuPage ClassicMenuPage => (ClassicMenuPage)PlatformDependant.CurrentPage;
       private IEnumerable<MatchmakingGameSettings> GamesSettings { get; }
 
       #endregion
 
 
       public MatchmakingGameTypesListDialog(IEnumerable<MatchmakingGameSettings> gamesSettings)
-         : base("Styles de partie disponibles", DIALOG_ID, true, LeftOrRight.Bottom, true)
+         : base("Styles de partie disponibles", DIALOG_ID, true, LeftOrRight.BOTTOM, true)
       {
          InitializeComponent();
          GamesSettings = gamesSettings;
          SetCancelable(false);
       }
 
-      protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.Small;
+      protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.SMALL;
 
       public static MatchmakingGameTypesListDialog NewInstance(IEnumerable<MatchmakingGameSettings> gamesSettings)
       {
@@ -52,7 +53,7 @@ namespace Classic.dialogs
          return instance;
       }
 
-      protected override void Init()
+      protected override void Init(BasePage basePage = null)
       {
          base.Init();
 
@@ -105,7 +106,7 @@ namespace Classic.dialogs
 
       protected override Label DialogTitleLabel => MatchmakingGameTypesListDialogTitleLabelVar;
 
-      protected override StackLayout CrossToQuitLayout => MatchmakingGameTypesListDialogTitleLayoutVar;
+      protected override StackLayout CrossToQuitStackLayout => MatchmakingGameTypesListDialogTitleLayoutVar;
 
       #region Actions
 
@@ -122,7 +123,7 @@ namespace Classic.dialogs
          selectButton.Margin = new Thickness(2, 0);
 
          selectButton.FontSize = GetMessageFontSize();
-         selectButton.HorizontalTextAlignment = Alignment.Center;
+         selectButton.HorizontalTextAlignment = TextAlignment.Center;
          // The foreach variable is fresh per iteration, so each button starts matchmaking with its
          // own row's settings.
          selectButton.Clicked += (sender, args) => SelectButton_OnClicked(gameSettings);
@@ -143,7 +144,7 @@ namespace Classic.dialogs
          newGameButton.TextColor = Colors.defaultTextColor;
 
          newGameButton.FontSize = GetMessageFontSize();
-         newGameButton.HorizontalTextAlignment = Alignment.Center;
+         newGameButton.HorizontalTextAlignment = TextAlignment.Center;
          newGameButton.Clicked += (sender, args) => NewGameButton_OnClicked();
 
          return (View)newGameButton;

@@ -12,9 +12,10 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.wpf;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Label = Xamarin.Forms.Label;
+using Colors = TalreLia.utils.Colors;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Label = Microsoft.Maui.Controls.Label;
 
 namespace Classic.dialogs
 {
@@ -24,14 +25,14 @@ namespace Classic.dialogs
     {
         #region Colors
 
-        private static readonly Color FirstPlayerBackgroundColor = Color.FromHex("6EB69F");
-        private static readonly Color SecondPlayerBackgroundColor = Color.FromHex("6EA9B6");
-        private static readonly Color FirstPlayerLightColor = Color.FromHex("C5FFD9");
-        private static readonly Color SecondPlayerLightColor = Color.FromHex("A1FEFF");
-        private static readonly Color FirstPlayerSeparatorColor = Color.FromHex("AFEAC2");
-        private static readonly Color SecondPlayerSeparatorColor = Color.FromHex("88E7FF");
-        private static readonly Color FirstPlayerPenaltyTextColor = Color.FromHex("316948");
-        private static readonly Color SecondPlayerPenaltyTextColor = Color.FromHex("00679B");
+        private static readonly Color FirstPlayerBackgroundColor = Color.FromArgb("6EB69F");
+        private static readonly Color SecondPlayerBackgroundColor = Color.FromArgb("6EA9B6");
+        private static readonly Color FirstPlayerLightColor = Color.FromArgb("C5FFD9");
+        private static readonly Color SecondPlayerLightColor = Color.FromArgb("A1FEFF");
+        private static readonly Color FirstPlayerSeparatorColor = Color.FromArgb("AFEAC2");
+        private static readonly Color SecondPlayerSeparatorColor = Color.FromArgb("88E7FF");
+        private static readonly Color FirstPlayerPenaltyTextColor = Color.FromArgb("316948");
+        private static readonly Color SecondPlayerPenaltyTextColor = Color.FromArgb("00679B");
 
         #endregion
 
@@ -66,8 +67,8 @@ namespace Classic.dialogs
             get
             {
                 return PlatformTool.IsTablet
-                    ? DialogManager.DialogWidth.X6
-                    : DialogManager.DialogWidth.XXXL;
+                    ? DialogManager.DialogWidth.VERY_WIDE
+                    : DialogManager.DialogWidth.FULL_SCREEN;
             }
         }
 
@@ -135,7 +136,7 @@ namespace Classic.dialogs
             {
                 // Flagged as not expected to be reached in this mobile layout.
                 AssertTool.ShouldNotBeCalled();
-                return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 20;
+                return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 20;
             }
         }
 
@@ -181,9 +182,9 @@ namespace Classic.dialogs
             Grid recapGrid = TryInitRecap();
             Grid roundsGrid = CreateItems();
 
-            if (recapGrid != null) grid.Children.Add(recapGrid, 0, 0);
+            if (recapGrid != null) grid.Add(recapGrid, 0, 0);
             // The rounds go to row 1 only when a recap occupies row 0.
-            grid.Children.Add(roundsGrid, 0, recapGrid != null ? 1 : 0);
+            grid.Add(roundsGrid, 0, recapGrid != null ? 1 : 0);
 
             ScrollView scrollView = new ScrollView
             {
@@ -220,61 +221,61 @@ namespace Classic.dialogs
             int itemIdx = 0;
             Pair<GameResultPlayerState, GameResultPlayerState> gameResult = GetPlayersResultState(LeftPlayer, RightPlayer);
             View playersItem = CreateRecapPlayersItem(gameResult.first, LeftPlayer.TruncatedName, gameResult.second, RightPlayer != null ? RightPlayer.TruncatedName : "");
-            recapGrid.Children.Add(playersItem, 0, itemIdx++);
+            recapGrid.Add(playersItem, 0, itemIdx++);
 
             View scoreItem = CreateRecapItem("Score",
                 ClassicClient.GetScore(LeftPlayer.Id).ToString(CultureInfo.InvariantCulture),
                 RightPlayer != null ? ClassicClient.GetScore(RightPlayer.Id).ToString(CultureInfo.InvariantCulture) : "");
-            recapGrid.Children.Add(scoreItem, 0, itemIdx++);
+            recapGrid.Add(scoreItem, 0, itemIdx++);
 
             View scrabblesItem = CreateRecapItem("Scrabbles",
                 GetScrabblesNumber(LeftPlayer.Id).ToString(),
                 RightPlayer != null ? GetScrabblesNumber(RightPlayer.Id).ToString() : "");
-            recapGrid.Children.Add(scrabblesItem, 0, itemIdx++);
+            recapGrid.Add(scrabblesItem, 0, itemIdx++);
 
             View jokerItem = CreateRecapItem("Jokers",
                 GetUsedJokersText(LeftPlayer.Id),
                 RightPlayer != null ? GetUsedJokersText(RightPlayer.Id) : "");
-            recapGrid.Children.Add(jokerItem, 0, itemIdx++);
+            recapGrid.Add(jokerItem, 0, itemIdx++);
 
             View expensiveLettersItem = CreateRecapItem("Lettres chères",
                 GetUsedExpensiveLettersText(LeftPlayer.Id),
                 RightPlayer != null ? GetUsedExpensiveLettersText(RightPlayer.Id) : "");
-            recapGrid.Children.Add(expensiveLettersItem, 0, itemIdx++);
+            recapGrid.Add(expensiveLettersItem, 0, itemIdx++);
 
             View difiItem = CreateRecapItem("Coups",
                 GetSumupRoundsNumber(LeftPlayer.Id).ToString(),
                 RightPlayer != null ? GetSumupRoundsNumber(RightPlayer.Id).ToString() : "");
-            recapGrid.Children.Add(difiItem, 0, itemIdx++);
+            recapGrid.Add(difiItem, 0, itemIdx++);
 
             View rejectsItem = CreateRecapItem("Rejets",
                 GetRejectsNumber(LeftPlayer.Id).ToString(),
                 RightPlayer != null ? GetRejectsNumber(RightPlayer.Id).ToString() : "");
-            recapGrid.Children.Add(rejectsItem, 0, itemIdx++);
+            recapGrid.Add(rejectsItem, 0, itemIdx++);
 
             if (!ClassicClient.IsDelayedGame)
             {
                 View contestsItem = CreateRecapItem("Contestations",
                     GetContestsNumber(LeftPlayer.Id).ToString(),
                     RightPlayer != null ? GetContestsNumber(RightPlayer.Id).ToString() : "");
-                recapGrid.Children.Add(contestsItem, 0, itemIdx++);
+                recapGrid.Add(contestsItem, 0, itemIdx++);
 
                 View penaltiesItem = CreateRecapItem("Pénalités",
                     GetPenaltiesAmount(LeftPlayer.Id, ClassicClient.IsDelayedGame).ToString(),
                     RightPlayer != null ? GetPenaltiesAmount(RightPlayer.Id, ClassicClient.IsDelayedGame).ToString() : "");
-                recapGrid.Children.Add(penaltiesItem, 0, itemIdx++);
+                recapGrid.Add(penaltiesItem, 0, itemIdx++);
             }
 
             View playedLettersItem = CreateRecapItem("Lettres jouées",
                 GetPlayedLettersNumber(LeftPlayer.Id).ToString(),
                 RightPlayer != null ? GetPlayedLettersNumber(RightPlayer.Id).ToString() : "");
-            recapGrid.Children.Add(playedLettersItem, 0, itemIdx++);
+            recapGrid.Add(playedLettersItem, 0, itemIdx++);
 
             if (IsGameEnded)
             {
                 View reliquateLettersItem = CreateRecapItem("Reliquat", GetReliquateLettersText(LeftPlayer.Id),
                     RightPlayer != null ? GetReliquateLettersText(RightPlayer.Id) : "");
-                recapGrid.Children.Add(reliquateLettersItem, 0, itemIdx++);
+                recapGrid.Add(reliquateLettersItem, 0, itemIdx++);
             }
         }
 
@@ -373,10 +374,10 @@ namespace Classic.dialogs
                 VerticalOptions = LayoutOptions.Center,
             };
 
-            innerGrid.Children.Add(leftView, 0, 0);
-            innerGrid.Children.Add(titleLabel, 1, 0);
-            innerGrid.Children.Add(rightView, 2, 0);
-            layout.Children.Add(innerGrid, 0, 0);
+            innerGrid.Add(leftView, 0, 0);
+            innerGrid.Add(titleLabel, 1, 0);
+            innerGrid.Add(rightView, 2, 0);
+            layout.Add(innerGrid, 0, 0);
 
 
             Grid recapGrid = new Grid
@@ -496,7 +497,7 @@ namespace Classic.dialogs
                 // The round number comes from the displayed item count, not from i, so numbering
                 // stays contiguous when rounds of other players are skipped.
                 View item = CreateItem(itemIterator + 1, roundResult, cumul, timeLeftMs, previousOpponentRound, IsFirstPlayerToPlay(roundResult.PlayerId), IncludeSumup, rightPlayerMatch);
-                grid.Children.Add(item, 0, itemIterator);
+                grid.Add(item, 0, itemIterator);
                 itemIterator++;
             }
 
@@ -511,7 +512,7 @@ namespace Classic.dialogs
                     // closing row toward its player's side. Otherwise it is null and no margin is
                     // applied.
                     View item = CreateRoadmapRecapItem(playerId, IsFirstPlayerToPlay(playerId), IncludeSumup, IncludeSumup ? (bool?)(i == 0) : null);
-                    grid.Children.Add(item, 0, itemIterator);
+                    grid.Add(item, 0, itemIterator);
                     itemIterator++;
                 }
             }
@@ -648,7 +649,7 @@ namespace Classic.dialogs
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.Center,
             };
-            tileGrid.Children.Add(scoreLabel, 0, 0);
+            tileGrid.Add(scoreLabel, 0, 0);
 
             if (!isDelayedGame)
             {
@@ -660,7 +661,7 @@ namespace Classic.dialogs
                     {
                         HorizontalOptions = LayoutOptions.Center,
                         VerticalOptions = LayoutOptions.Center,
-                        VerticalTextAlignment = Alignment.Middle,
+                        VerticalTextAlignment = TextAlignment.Center,
                         Text = penaltyText,
                         TextColor = isFirstPlayerToPlay ? FirstPlayerPenaltyTextColor : SecondPlayerPenaltyTextColor,
                         FontSize = FontSize
@@ -678,7 +679,7 @@ namespace Classic.dialogs
                     };
                     InitRoundCornersBackground(penaltyLabelGrid, isFirstPlayerToPlay ? FirstPlayerLightColor : SecondPlayerLightColor);
 
-                    tileGrid.Children.Add(penaltyLabelGrid, 1, 0);
+                    tileGrid.Add(penaltyLabelGrid, 1, 0);
                 }
             }
 
@@ -704,7 +705,7 @@ namespace Classic.dialogs
             wordLabel.TextColor = Colors.defaultTextColor;
             wordLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
             wordLabel.VerticalOptions = LayoutOptions.Center;
-            scrabblesGrid.Children.Add(wordLabel, 0, 0);
+            scrabblesGrid.Add(wordLabel, 0, 0);
 
             if (!string.IsNullOrEmpty(pointsStr))
             {
@@ -713,7 +714,7 @@ namespace Classic.dialogs
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     VerticalOptions = LayoutOptions.Center,
                 };
-                scrabblesGrid.Children.Add(pointsHug, 1, 0);
+                scrabblesGrid.Add(pointsHug, 1, 0);
             }
 
             if (!isGameSumup && !string.IsNullOrEmpty(positionStr))
@@ -723,7 +724,7 @@ namespace Classic.dialogs
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     VerticalOptions = LayoutOptions.Center,
                 };
-                scrabblesGrid.Children.Add(positionHug, 2, 0);
+                scrabblesGrid.Add(positionHug, 2, 0);
             }
 
             Hug cumulPointsLabel = new Hug(cumul.ToString(), Colors.defaultTextColor, FontSize, "roadmap_cumul_icon", true)
@@ -736,11 +737,11 @@ namespace Classic.dialogs
             // in live games.
             if (isDelayedGame)
             {
-                tileGrid.Children.Add(cumulPointsLabel, 1, 0);
+                tileGrid.Add(cumulPointsLabel, 1, 0);
             }
             else
             {
-                scoreGrid.Children.Add(cumulPointsLabel, 0, 0);
+                scoreGrid.Add(cumulPointsLabel, 0, 0);
 
                 // Times appear only when the round recorded a duration, and the time left is also
                 // hidden when it is 0.
@@ -752,7 +753,7 @@ namespace Classic.dialogs
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                     };
-                    scoreGrid.Children.Add(roundTimeHug, 1, 0);
+                    scoreGrid.Add(roundTimeHug, 1, 0);
                 }
 
                 string stillTimeStr = roundResult.TimeMs > 0 ? GetFormattedTimeText(timeLeftMs) : null;
@@ -763,21 +764,21 @@ namespace Classic.dialogs
                         HorizontalOptions = LayoutOptions.EndAndExpand,
                         VerticalOptions = LayoutOptions.Center,
                     };
-                    scoreGrid.Children.Add(stillTimeHug, 2, 0);
+                    scoreGrid.Add(stillTimeHug, 2, 0);
                 }
             }
 
-            leftGrid.Children.Add(tileGrid, 0, 0);
-            leftGrid.Children.Add(scrabblesGrid, 0, 1);
+            leftGrid.Add(tileGrid, 0, 0);
+            leftGrid.Add(scrabblesGrid, 0, 1);
 
             if (!isDelayedGame)
             {
-                leftGrid.Children.Add(scoreGrid, 0, 2);
+                leftGrid.Add(scoreGrid, 0, 2);
             }
 
-            layout.Children.Add(leftGrid, isRightPlayerRound ? 0 : 2, 0);
-            layout.Children.Add(separator, 1, 0);
-            layout.Children.Add(idLabel, isRightPlayerRound ? 2 : 0, 0);
+            layout.Add(leftGrid, isRightPlayerRound ? 0 : 2, 0);
+            layout.Add(separator, 1, 0);
+            layout.Add(idLabel, isRightPlayerRound ? 2 : 0, 0);
 
             Grid finalGrid = new Grid
             {
@@ -861,7 +862,7 @@ namespace Classic.dialogs
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.Center,
             };
-            tileGrid.Children.Add(scoreLabel, 0, 0);
+            tileGrid.Add(scoreLabel, 0, 0);
 
             string pointsToAddStr = GetReliquatePointsToAddStr(playerId);
             // Defaults "+0" and "-0" keep each column filled even when there is nothing to add or
@@ -872,7 +873,7 @@ namespace Classic.dialogs
                 HorizontalOptions = isSumup ? LayoutOptions.StartAndExpand : LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.Center,
             };
-            (isSumup ? scrabblesGrid : tileGrid).Children.Add(pointsHug, isSumup ? 0 : 1, 0);
+            (isSumup ? scrabblesGrid : tileGrid).Add(pointsHug, isSumup ? 0 : 1, 0);
 
             string penaltyText = GetReliquatePointsToRemoveStr(playerId);
             penaltyText = string.IsNullOrWhiteSpace(penaltyText) ? "-0" : penaltyText;
@@ -880,7 +881,7 @@ namespace Classic.dialogs
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                VerticalTextAlignment = Alignment.Middle,
+                VerticalTextAlignment = TextAlignment.Center,
                 Text = penaltyText,
                 TextColor = isFirstPlayerToPlay ? FirstPlayerPenaltyTextColor : SecondPlayerPenaltyTextColor,
                 FontSize = FontSize
@@ -898,19 +899,19 @@ namespace Classic.dialogs
             };
             InitRoundCornersBackground(penaltyLabelGrid, isFirstPlayerToPlay ? FirstPlayerLightColor : SecondPlayerLightColor);
 
-            (isSumup ? scrabblesGrid : tileGrid).Children.Add(penaltyLabelGrid, isSumup ? 1 : 2, 0);
+            (isSumup ? scrabblesGrid : tileGrid).Add(penaltyLabelGrid, isSumup ? 1 : 2, 0);
 
             Hug cumulPointsLabel = new Hug(reliquateScore.ToString(), Colors.defaultTextColor, FontSize, "roadmap_cumul_icon", true)
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.Center,
             };
-            (isSumup ? scrabblesGrid : tileGrid).Children.Add(cumulPointsLabel, isSumup ? 2 : 3, 0);
+            (isSumup ? scrabblesGrid : tileGrid).Add(cumulPointsLabel, isSumup ? 2 : 3, 0);
 
-            leftGrid.Children.Add(tileGrid, 0, 0);
+            leftGrid.Add(tileGrid, 0, 0);
             if (isSumup)
             {
-                leftGrid.Children.Add(scrabblesGrid, 0, 1);
+                leftGrid.Add(scrabblesGrid, 0, 1);
             }
 
             Grid finalGrid = new Grid

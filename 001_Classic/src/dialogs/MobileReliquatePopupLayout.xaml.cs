@@ -1,6 +1,6 @@
 using TalreLia.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 using System;
 using System.Linq;

@@ -3,8 +3,8 @@ using Classic.tools;
 using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.tools;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +39,7 @@ public partial class MobileSpecsPopupLayout : CustomStackLayout, IPopup
     Label = new CustomRegularLabel
     {
       FontSize = FontSize,
-      TextColor = Color.White,
+      TextColor = Colors.White,
       WidthRequest = PopupWidth
     };
 
@@ -68,7 +68,7 @@ public partial class MobileSpecsPopupLayout : CustomStackLayout, IPopup
         return 35;
       }
 
-      return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) -
+      return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) -
              ClassicLayoutTool.GetAbsoluteSpecsPopupLayoutLeftMargin() -
              LayoutTool.mobilePlayersAndMenuLayoutPadding.Right -
              35;
@@ -87,7 +87,7 @@ public partial class MobileSpecsPopupLayout : CustomStackLayout, IPopup
         return -1;
       }
 
-      return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) -
+      return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) -
              ClassicLayoutTool.GetAbsoluteSpecsPopupLayoutLeftMargin() - this.Padding.HorizontalThickness -
              this.Margin.HorizontalThickness - 5;
     }

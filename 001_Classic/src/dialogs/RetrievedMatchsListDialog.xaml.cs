@@ -8,8 +8,9 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Colors = TalreLia.utils.Colors;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -21,7 +22,7 @@ namespace Classic.dialogs {
         /// Casts the current page on every access, so this dialog must only be shown while a
         /// ClassicMenuPage is the current page, or the cast throws.
         /// </summary>
-        private static ClassicMenuPage ClassicMenuPage => (ClassicMenuPage) BasePage.PlatformDependant.CurrentPage;
+        private static ClassicMenuPage ClassicMenuPage => (ClassicMenuPage) PlatformDependant.CurrentPage;
 
         public RetrievedMatchsListDialog(
             List<IRetrievedBaseClassicMatchInfo> matchsList) : base("Vos matchs enregistrés", DIALOG_ID, true) {
@@ -40,7 +41,7 @@ namespace Classic.dialogs {
 
         protected override Label DialogTitleLabel => RetrievedMatchsListDialogTitleLabelVar;
 
-        protected override StackLayout CrossToQuitLayout => RetrievedMatchsListDialogTitleLayoutVar;
+        protected override StackLayout CrossToQuitStackLayout => RetrievedMatchsListDialogTitleLayoutVar;
 
         public static RetrievedMatchsListDialog NewInstance(
             List<IRetrievedBaseClassicMatchInfo> matchsList) {
@@ -55,7 +56,7 @@ namespace Classic.dialogs {
             return dialog;
         }
 
-        protected override void Init() {
+        protected override void Init(BasePage basePage = null) {
 
             base.Init();
 

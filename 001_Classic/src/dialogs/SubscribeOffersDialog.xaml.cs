@@ -5,8 +5,9 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.wpf;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Colors = TalreLia.utils.Colors;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.dialogs
 {
@@ -27,8 +28,8 @@ namespace Classic.dialogs
             var dialog = new SubscribeOffersDialog();
             // The final false is passed for both link buttons, unlike the offer buttons, which
             // have no such argument.
-            dialog.SetButton(BaseAskDialog.ButtonType.Positive, "Conditions d'utilisation", () => BasePage.PlatformDependant.OpenWebPage("https://www.apple.com/legal/internet-services/itunes/dev/stdeula/"), false);
-            dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Engagement de confidentialité", () => BasePage.PlatformDependant.OpenWebPage("https://privacy.example/statement"), false);
+            dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Conditions d'utilisation", () => BasePage.PlatformDependant.OpenWebPage("https://www.apple.com/legal/internet-services/itunes/dev/stdeula/"), false);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Engagement de confidentialité", () => BasePage.PlatformDependant.OpenWebPage("https://privacy.example/statement"), false);
             // Init runs after SetButton so the buttons exist by the time the base setup and
             // AdjustSize run.
             dialog.Init();
@@ -36,9 +37,9 @@ namespace Classic.dialogs
             return dialog;
         }
 
-        protected override Color CustomBackgroundColor => Color.FromHex("73BDA8");
+        protected override Color CustomBackgroundColor => Color.FromArgb("73BDA8");
 
-        protected override void Init()
+        protected override void Init(BasePage basePage = null)
         {
             base.Init();
             // The message label stays hidden because the offers grid supplies all of the content.
@@ -52,13 +53,13 @@ namespace Classic.dialogs
             var licenceLayout = CreateBackgroundView();
             // Rows 0 and 1 match the Grid.Row of PremiumGridVar and LicenciesGridVar, so each
             // background fills the same cell as its offer.
-            OffersGridVar.Children.Add(premiumLayout, 0, 0);
-            OffersGridVar.Children.Add(licenceLayout, 0, 1);
-            // LowerChild sends each background to the back of the grid, so the PREMIUM and LICENCE
+            OffersGridVar.Add(premiumLayout, 0, 0);
+            OffersGridVar.Add(licenceLayout, 0, 1);
+            // A ZIndex of -1 sends each background to the back of the grid, so the PREMIUM and LICENCE
             // grids declared in the XAML stay drawn on top of it. Without this the backgrounds,
             // added after those grids, would cover them.
-            OffersGridVar.LowerChild(premiumLayout);
-            OffersGridVar.LowerChild(licenceLayout);
+            premiumLayout.ZIndex = -1;
+            licenceLayout.ZIndex = -1;
         }
 
         private static View CreateBackgroundView()
@@ -80,7 +81,7 @@ namespace Classic.dialogs
         {
             // The key is public so the purchase flow can find and close this progress dialog once
             // the subscription finishes or fails.
-            var dialog = ProgressDialog.NewInstance("Abonnement", "Veuillez patienter pendant que la procédure d'abonnement est en cours...", PENDING_SUBSCRIPTION_PROGRESS_DIALOG_KEY, null, null);
+            var dialog = ProgressDialog.NewInstance(BasePage, "Abonnement", "Veuillez patienter pendant que la procédure d'abonnement est en cours...", PENDING_SUBSCRIPTION_PROGRESS_DIALOG_KEY, null, null);
             BasePage.ShowDialog(dialog);
             BasePage.PlatformDependant.AskPurchaseAnnualSubscription(BasePage);
         }
@@ -98,7 +99,7 @@ namespace Classic.dialogs
 
         protected override CustomSpannableLabel MessageLabel => MessageLabelVar;
 
-        protected override StackLayout CrossToQuitLayout => TitleLayoutVar;
+        protected override StackLayout CrossToQuitStackLayout => TitleLayoutVar;
 
         protected override ScrollView MainScrollView => MainScrollViewVar;
     }

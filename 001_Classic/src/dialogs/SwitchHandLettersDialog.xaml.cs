@@ -2,8 +2,8 @@ using System.Linq;
 using System.Collections.Generic;
 using TalreLia.uiutils;
 using TalreLia.uiutils.tilelayout;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.board;
 using Classic.pages;
 using System;
@@ -11,7 +11,6 @@ using TalreLia.dialogs;
 using Classic.uiutils.tilelayout;
 using TalreLia.utils;
 using TalreLia.tools;
-using Classic.uiutils.wpf.tilelayout;
 
 namespace Classic.dialogs
 {
@@ -50,7 +49,7 @@ namespace Classic.dialogs
             HandLetters = new HandLetters(handLetters);
         }
 
-        public int TileSide => RowTileSide;
+        public double TileSide => RowTileSide;
 
         public static SwitchHandLettersDialog NewInstance(HandLetters handLetters)
         {
@@ -58,8 +57,8 @@ namespace Classic.dialogs
             // Init builds the tiles before AdjustSize runs and before the buttons are set.
             dialog.Init();
             dialog.AdjustSize();
-            dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Annuler", () => dialog.Dismiss(">CancelButton"));
-            dialog.SetButton(BaseAskDialog.ButtonType.Positive, "Échanger", dialog.AskValidateLettersToSwitch);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler", () => dialog.Dismiss(">CancelButton"));
+            dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Échanger", dialog.AskValidateLettersToSwitch);
             return dialog;
         }
         #endregion NEW INSTANCE
@@ -91,7 +90,7 @@ namespace Classic.dialogs
 
         #region INIT
 
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
             base.Init();
             UpdateLayout(true);
@@ -157,7 +156,7 @@ namespace Classic.dialogs
 
         private IHandTileLayout InstantiateHandTile(int rowTileIndex)
         {
-            ISwitchHandLettersDialogHandTileLayout handTileLayout = PlatformTool.IsWpf ? new WpfSwitchHandLettersDialogHandTileLayout(this) : (ISwitchHandLettersDialogHandTileLayout)new SwitchHandLettersDialogHandTileLayout(this);
+            ISwitchHandLettersDialogHandTileLayout handTileLayout = new SwitchHandLettersDialogHandTileLayout(this);
             UpdateHandTile(handTileLayout, rowTileIndex);
             // rowTileIndex is a parameter of this method, so each tile's handler keeps its own
             // index rather than sharing a loop variable.
@@ -223,16 +222,16 @@ namespace Classic.dialogs
                 // toggles do not change what the confirmation sends.
                 IEnumerable<char> lettersToSwitch = LettersIndicesToSwitch.Where(index => HandLetters.GetLetterAt(index) != null).Select(index => HandLetters.GetLetterAt(index).Value).ToList();
                 // Spaces in the selected letters are shown as '?' in the prompt.
-                BaseAskDialog askSwitchLettersDialog = BaseAskDialog.NewInstance("Voulez-vous échanger les lettres //" + string.Join("", lettersToSwitch).Replace(' ', '?') + "// ?", "ask_switch_letters_dialog");
-                askSwitchLettersDialog.SetButton(BaseAskDialog.ButtonType.Negative, "Annuler");
-                askSwitchLettersDialog.SetButton(BaseAskDialog.ButtonType.Positive, "Échanger", () => ValidateLettersToSwitch(lettersToSwitch));
+                BaseAskDialog askSwitchLettersDialog = SimpleAskDialog.NewInstance(BasePage, "Voulez-vous échanger les lettres //" + string.Join("", lettersToSwitch).Replace(' ', '?') + "// ?", "ask_switch_letters_dialog");
+                askSwitchLettersDialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+                askSwitchLettersDialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Échanger", () => ValidateLettersToSwitch(lettersToSwitch));
                 BasePage.ShowDialog(askSwitchLettersDialog);
             }
             else
             {
                 // Nothing is selected, so the player is told to select letters first and no round
                 // is skipped.
-                BasePage.ShowDialog(BaseOkDialog.NewInstance("Vous devez sélectionner des lettres de votre main pour les échanger.", "letters_must_be_selected_to_switch_dialog"));
+                BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Vous devez sélectionner des lettres de votre main pour les échanger.", "letters_must_be_selected_to_switch_dialog"));
             }
         }
 

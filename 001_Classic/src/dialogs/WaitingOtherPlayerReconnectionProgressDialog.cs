@@ -3,7 +3,7 @@ using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.tools;
 using System;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 namespace Classic.dialogs
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -7,8 +7,8 @@ using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.pages
 {
@@ -95,6 +95,11 @@ namespace Classic.pages
         {
             ((ClassicClient)BasePage.CurrentClient).ChooseDelayedGameOpponent(opponentId);
         }
+        /// <summary>
+        /// The connected part of the menu (rooms, invitations, connected players), as BattleMenuPage
+        /// has its own.
+        /// </summary>
+        private ClassicConnectedMenu ConnectedMenu { get; } = new ClassicConnectedMenu();
         private CustomStackLayout PlayDelayedGameButton { get; set; }
         private CustomStackLayout RetrieveMatchButton { get; set; }
         private CustomStackLayout TrainingButton { get; set; }
@@ -107,19 +112,19 @@ namespace Classic.pages
         protected override MainLayout MainLayout => MainLayoutVar;
         protected override Grid MainGrid => MainGridVar;
         protected override AbsoluteLayout MainAbsoluteLayout => MainAbsoluteLayoutVar;
-        protected override CustomStackLayout ButtonsLayout => ButtonsLayoutVar;
+        protected override VerticalStackLayout ButtonsLayout => ButtonsLayoutVar;
         protected override CustomLabel KeyExpirationExtensionMessageLabel => KeyExpirationExtensionMessageLabelVar;
         /// <summary>
         /// Mobile uses the round button and other platforms use the XAML one. The View cast gives
         /// both branches of the conditional one type.
         /// </summary>
         protected override View CheckWordButton => PlatformTool.IsMobile ? (View)CheckWordMobileButton : CheckWordButtonVar;
-        protected override CustomStackLayout TopRightButtonsBar => TopRightButtonsBarVar;
-        protected override CustomImageButton HotlineButton => HotlineButtonVar;
-        protected override CustomImageButton DisableActivationKeyButton => DisableActivationKeyButtonVar;
+        protected override HorizontalStackLayout TopRightButtonsBar => TopRightButtonsBarVar;
+        protected override CustomImageGridButton HotlineButton => HotlineButtonVar;
+        protected override CustomImageGridButton DisableActivationKeyButton => DisableActivationKeyButtonVar;
         protected override CustomImageButton SettingsButton => SettingsButtonVar;
-        protected override CustomImageButton AboutButton => AboutButtonVar;
-        protected override CustomImageButton QuitAppButton => QuitAppButtonVar;
+        protected override CustomImageGridButton AboutButton => AboutButtonVar;
+        protected override CustomImageGridButton QuitAppButton => QuitAppButtonVar;
         private NewRoundButton CheckWordMobileButton { get; set; }
         private CustomImageButton MobileRankingButton => MobileRankingButtonVar;
         private CustomImageButton MobileConnectedPlayersButton => MobileConnectedPlayersButtonVar;

@@ -3,17 +3,57 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 using Classic.tools;
 using Classic.uiutils;
 using Classic.uiutils.delayedgames;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Layouts;
 
 namespace Classic.pages
 {
-[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClassicMenuPage : MenuPage, IConnectedMenuPage, IGameStartDialogPage
     {
+        private AbsoluteLayout MainAbsoluteLayoutVar;
+        private MainGridLayout MainGridVar;
+        private MainLayout MainLayoutVar;
+        private Grid LogosLayoutVar;
+        private HorizontalStackLayout TopRightButtonsBarVar;
+        private BoxView MobileTopBarFillerVar;
+        private CustomImageGridButton HotlineButtonVar;
+        private CustomImageGridButton DisableActivationKeyButtonVar;
+        private CustomImageButton MobileRankingButtonVar;
+        private CustomImageButton MobileConnectedPlayersButtonVar;
+        private CustomImageButton SettingsButtonVar;
+        private CustomImageGridButton AboutButtonVar;
+        private CustomImageGridButton QuitAppButtonVar;
+        private CustomStackLayout DesktopMainMenuContainerVar;
+        private CustomFancyBoldLabel FreeGamesStillLabelVar;
+        private ScrollView MobileMainMenuContainerVar;
+        private CustomStackLayout MainMenuContentLayoutVar;
+        private VerticalStackLayout ButtonsLayoutVar;
+        private CustomStackLayout NewDesignButtonsLayoutVar;
+        private Grid NotIdentifiedNewDesignButtonsGridVar;
+        private Grid NotConnectedNewDesignButtonsGridVar;
+        private Grid ConnectedNewDesignButtonsGridVar;
+        private Grid DesktopDelayedGamesMainGridLayoutVar;
+        private ScrollView DelayedGamesMainLayoutScrollViewVar;
+        private CustomStackLayout DelayedGamesMainLayoutVar;
+        private SimpleGridButton DelayedGamesInProgressTitleButtonLayoutVar;
+        private CustomRegularLabel NoDelayedGamesInProgressLabelVar;
+        private CustomStackLayout DelayedGamesInProgressLayoutVar;
+        private SimpleGridButton DelayedGamesEndedTitleButtonLayoutVar;
+        private CustomRegularLabel NoDelayedGamesEndedLabelVar;
+        private CustomStackLayout DelayedGamesEndedLayoutVar;
+        private CustomStackLayout BottomBarVar;
+        private CustomImageGridButton CheckWordButtonVar;
+        private CustomRegularLabel KeyExpirationExtensionMessageLabelVar;
+        private CustomImageButton WordVerifButtonVar;
+        private BoxView MenuBackgroundOpacityViewVar;
+        private Grid RightMenuPanelOverallGridVar;
+        private Grid RightMenuPanelGridVar;
+
         /// <summary>
         /// Builds the page in code; the overlay and 240-wide side panel are added last so they draw
         /// above the menu.
@@ -26,12 +66,11 @@ namespace Classic.pages
             };
 
             MainGridVar = new MainGridLayout();
-            AbsoluteLayout.SetLayoutBounds(MainGridVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutBounds(MainGridVar, new Rect(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(MainGridVar, AbsoluteLayoutFlags.All);
 
             MainLayoutVar = new MainLayout
             {
-                Orientation = StackOrientation.Vertical,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
@@ -78,11 +117,10 @@ namespace Classic.pages
 
             topBarGrid.Children.Add(LogosLayoutVar);
 
-            TopRightButtonsBarVar = new CustomStackLayout
+            TopRightButtonsBarVar = new HorizontalStackLayout
             {
                 VerticalOptions = LayoutOptions.Start,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                Orientation = StackOrientation.Horizontal,
                 Margin = new Thickness(10)
             };
             Grid.SetColumn(TopRightButtonsBarVar, 1);
@@ -90,7 +128,7 @@ namespace Classic.pages
             MobileTopBarFillerVar = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand };
             TopRightButtonsBarVar.Children.Add(MobileTopBarFillerVar);
 
-            HotlineButtonVar = new CustomImageButton
+            HotlineButtonVar = new CustomImageGridButton
             {
                 ImageSourceName = "team_viewer_icon",
                 WidthRequest = 40,
@@ -100,7 +138,7 @@ namespace Classic.pages
             HotlineButtonVar.Clicked += HotlineButton_OnClicked;
             TopRightButtonsBarVar.Children.Add(HotlineButtonVar);
 
-            DisableActivationKeyButtonVar = new CustomImageButton
+            DisableActivationKeyButtonVar = new CustomImageGridButton
             {
                 ImageSourceName = "disconnect_icon",
                 WidthRequest = 40,
@@ -140,7 +178,7 @@ namespace Classic.pages
             SettingsButtonVar.Clicked += SettingsButton_OnClicked;
             TopRightButtonsBarVar.Children.Add(SettingsButtonVar);
 
-            AboutButtonVar = new CustomImageButton
+            AboutButtonVar = new CustomImageGridButton
             {
                 ImageSourceName = "about_icon",
                 WidthRequest = 40,
@@ -150,7 +188,7 @@ namespace Classic.pages
             AboutButtonVar.Clicked += AboutButton_OnClicked;
             TopRightButtonsBarVar.Children.Add(AboutButtonVar);
 
-            QuitAppButtonVar = new CustomImageButton
+            QuitAppButtonVar = new CustomImageGridButton
             {
                 WidthRequest = 40,
                 HeightRequest = 40,
@@ -175,7 +213,7 @@ namespace Classic.pages
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.EndAndExpand,
                 HeightRequest = 50,
-                TextColor = Color.White,
+                TextColor = Microsoft.Maui.Graphics.Colors.White,
                 FontSize = 18,
                 MaxLines = 1,
                 Text = "Parties gratuites restantes : 10"
@@ -196,11 +234,10 @@ namespace Classic.pages
                 Orientation = StackOrientation.Horizontal
             };
 
-            ButtonsLayoutVar = new CustomStackLayout
+            ButtonsLayoutVar = new VerticalStackLayout
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand,
-                HorizontalOptions = LayoutOptions.CenterAndExpand,
-                Orientation = StackOrientation.Vertical
+                HorizontalOptions = LayoutOptions.CenterAndExpand
             };
             MainMenuContentLayoutVar.Children.Add(ButtonsLayoutVar);
 
@@ -275,7 +312,7 @@ namespace Classic.pages
             DelayedGamesInProgressTitleButtonLayoutVar = new SimpleGridButton
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Microsoft.Maui.Graphics.Colors.Transparent,
                 HeightRequest = 30
             };
 
@@ -348,7 +385,7 @@ namespace Classic.pages
             DelayedGamesEndedTitleButtonLayoutVar = new SimpleGridButton
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Microsoft.Maui.Graphics.Colors.Transparent,
                 HeightRequest = 30
             };
 
@@ -425,7 +462,7 @@ namespace Classic.pages
                 Orientation = StackOrientation.Horizontal
             };
 
-            CheckWordButtonVar = new CustomImageButton
+            CheckWordButtonVar = new CustomImageGridButton
             {
                 ImageSourceName = "last_ods_dictionary_button_background",
                 WidthRequest = 60,
@@ -439,7 +476,7 @@ namespace Classic.pages
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.End,
-                TextColor = Color.Black,
+                TextColor = Microsoft.Maui.Graphics.Colors.Black,
                 Margin = new Thickness(5)
             };
             BottomBarVar.Children.Add(KeyExpirationExtensionMessageLabelVar);
@@ -463,7 +500,7 @@ namespace Classic.pages
 
             // Side menu overlay
             MenuBackgroundOpacityViewVar = new BoxView { BackgroundColor = Colors.opacityFilterColor };
-            AbsoluteLayout.SetLayoutBounds(MenuBackgroundOpacityViewVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutBounds(MenuBackgroundOpacityViewVar, new Rect(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(MenuBackgroundOpacityViewVar, AbsoluteLayoutFlags.All);
             MainAbsoluteLayoutVar.Children.Add(MenuBackgroundOpacityViewVar);
 
@@ -472,17 +509,17 @@ namespace Classic.pages
                 RowSpacing = 0,
                 ColumnSpacing = 0
             };
-            AbsoluteLayout.SetLayoutBounds(RightMenuPanelOverallGridVar, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutBounds(RightMenuPanelOverallGridVar, new Rect(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(RightMenuPanelOverallGridVar, AbsoluteLayoutFlags.All);
             RightMenuPanelOverallGridVar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             RightMenuPanelOverallGridVar.ColumnDefinitions.Add(new ColumnDefinition { Width = 240 });
 
-            RightMenuPanelGridVar = new Grid { BackgroundColor = Color.White };
+            RightMenuPanelGridVar = new Grid { BackgroundColor = Microsoft.Maui.Graphics.Colors.White };
             Grid.SetRow(RightMenuPanelGridVar, 0);
             Grid.SetColumn(RightMenuPanelGridVar, 1);
             RightMenuPanelOverallGridVar.Children.Add(RightMenuPanelGridVar);
 
-            var outsideMenuButton = new GridButton { BackgroundColor = Color.Transparent };
+            var outsideMenuButton = new GridButton { BackgroundColor = Microsoft.Maui.Graphics.Colors.Transparent };
             Grid.SetRow(outsideMenuButton, 0);
             Grid.SetColumn(outsideMenuButton, 0);
             outsideMenuButton.Clicked += ClickOutsideMenu;

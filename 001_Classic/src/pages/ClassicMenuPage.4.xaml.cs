@@ -1,25 +1,13 @@
 using TalreLia.dialogs;
-using TalreLia.platformspecificservices;
 using TalreLia.uiutils;
 using TalreLia.pages;
-using TalreLia.messages;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using TalreLia.messages.rating;
-using TalreLia.messages.identify;
-using TalreLia.messages.classicgames;
-using TalreLia.services;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.tools;
-using TalreLia.services.exception;
-using TalreLia.pages.dialogs;
-using TalreLia.messages.activationkeys;
-using TalreLia.features;
-using TalreLia.resources;
 
 
 namespace Classic.pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClassicMenuPage : MenuPage, IConnectedMenuPage, IGameStartDialogPage {
         /// <summary>
         /// Keep this above the width fields: static initializers run in textual order, so placing
@@ -27,8 +15,8 @@ namespace Classic.pages
         /// </summary>
         private static readonly double MobileLogosScale = PlatformTool.IsMobile ? 0.6 : 1;
 
-        public static double FFSC_LOGO_WIDTH = 75 * MobileLogosScale;
-        public static double FISF_LOGO_WIDTH = 50 * MobileLogosScale;
+        public static double RENNETO_LOGO_WIDTH = 75 * MobileLogosScale;
+        public static double OBVORA_LOGO_WIDTH = 50 * MobileLogosScale;
         /// <summary>
         /// On mobile this column is 183 * 0.6 = 109.8 wide; elsewhere 183.
         /// </summary>
@@ -38,7 +26,7 @@ namespace Classic.pages
         /// The player state is changed before the UI update that reflects it.
         /// </summary>
         private void ToggleSpecificState() {
-            SetNotFreePlayerAnymore();
+            SetNotUnsubscribedPlayerAnymore();
             UpdatePlayerStateChangeUi();
         }
 
@@ -47,7 +35,7 @@ namespace Classic.pages
         }
 
         private void OnClickServerButton() {
-            ClickOnServerButton(false);
+            ClickOnServerButton();
         }
     }
 }

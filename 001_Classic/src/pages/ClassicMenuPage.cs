@@ -1,18 +1,17 @@
 using System;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using Classic.utils;
 using Classic.dialogs;
 using TalreLia.pages;
 using TalreLia.dialogs;
 using TalreLia.tools;
 using TalreLia.utils;
+using Colors = Microsoft.Maui.Graphics.Colors;
 using Classic.uiutils;
 using TalreLia.uiutils;
-using Color = Xamarin.Forms.Color;
+using Color = Microsoft.Maui.Graphics.Color;
 using Classic.connection;
-using Classic.connection.clientserver;
-using Classic.connection.clientserver.connectedmenu;
 using System.Threading;
 
 namespace Classic.pages
@@ -62,13 +61,13 @@ namespace Classic.pages
 				"débloquez ClassiJeu en tant que licencié de la Fédération française de Scrabble",
 				"mobile_key_icon",
 				IamLicensedButton_OnClicked,
-				Color.FromHex("CAFAFF"));
+				Color.FromArgb("CAFAFF"));
 
 			IamNotLicensedNewButton = CreateNewMenuButton("Je ne suis pas licencié(e)",
 				"débloquez ClassiJeu en créant ou en vous connectant avec votre compte non-licencié",
 				"mobile_thunderbolt_icon",
 				IamNotLicensedButton_OnClicked,
-				Color.White);
+				Colors.White);
 
 			ConnectionNewButton = CreateNewMenuButton("Connexion",
 				"jouez en ligne contre d'autres joueurs",
@@ -88,7 +87,7 @@ namespace Classic.pages
 			JoinRoomNewButton = CreateNewMenuButton("Rejoindre un match",
 				"ouvert par d'autres joueurs",
 				"mobile_join_match_icon",
-				TalreLia.connection.clientserver.ConnectedMenu.JoinRoomButton_OnClicked);
+				ConnectedMenu.JoinRoomButton_OnClicked);
 
 			RetrieveMatchNewButton = CreateNewMenuButton("Se reconnecter à un match",
 				"ajourné ou terminé",
@@ -100,15 +99,15 @@ namespace Classic.pages
 				"mobile_diamond_icon",
 				UnlockClassiJeuMatchButton_OnClicked);
 
-			NotIdentifiedNewDesignButtonsGridVar.Children.Add(PlayFreelyNewButton, 0, 0);
-			NotIdentifiedNewDesignButtonsGridVar.Children.Add(IamLicensedNewButton, 0, 1);
-			NotIdentifiedNewDesignButtonsGridVar.Children.Add(IamNotLicensedNewButton, 0, 2);
+			NotIdentifiedNewDesignButtonsGridVar.Add(PlayFreelyNewButton, 0, 0);
+			NotIdentifiedNewDesignButtonsGridVar.Add(IamLicensedNewButton, 0, 1);
+			NotIdentifiedNewDesignButtonsGridVar.Add(IamNotLicensedNewButton, 0, 2);
 
-			NotConnectedNewDesignButtonsGridVar.Children.Add(ConnectionNewButton, 0, 0);
+			NotConnectedNewDesignButtonsGridVar.Add(ConnectionNewButton, 0, 0);
 
-			ConnectedNewDesignButtonsGridVar.Children.Add(CreateRoomNewButton, 0, 0);
-			ConnectedNewDesignButtonsGridVar.Children.Add(JoinRoomNewButton, 1, 0);
-			ConnectedNewDesignButtonsGridVar.Children.Add(RetrieveMatchNewButton, 0, 1);
+			ConnectedNewDesignButtonsGridVar.Add(CreateRoomNewButton, 0, 0);
+			ConnectedNewDesignButtonsGridVar.Add(JoinRoomNewButton, 1, 0);
+			ConnectedNewDesignButtonsGridVar.Add(RetrieveMatchNewButton, 0, 1);
 
 			if (PlatformTool.IsPhone)
 			{
@@ -147,7 +146,7 @@ namespace Classic.pages
 		void UnlockClassiJeuMatchButton_OnClicked(object sender, EventArgs e)
 		{
 			// Free players must log in to an account before any subscription offer is shown.
-			if (SecurityTool.IsFreePlayer)
+			if (SecurityTool.IsUnsubscribedPlayer)
 			{
 				ShowDialog(MobileAccountLoginDialog.NewInstance());
 			}
@@ -221,7 +220,7 @@ namespace Classic.pages
 
 		void UpdateNewDesignButtonsLayout()
 		{
-			bool isFreePlayer = SecurityTool.IsFreePlayer;
+			bool isFreePlayer = SecurityTool.IsUnsubscribedPlayer;
 			bool isMobileLicencieIdentified = Connector.IsMobileLicencieIdentified;
 			bool isNotLicencieIdentified = Connector.IsNotLicencieIdentified;
 			bool isNotLicencieSubscribed = Connector.IsNotLicencieSubscribed;
@@ -277,7 +276,7 @@ namespace Classic.pages
 				if (TrainingNewButton.Parent == null
 					|| TrainingNewButton.Parent == NotConnectedNewDesignButtonsGridVar)
 				{
-					ConnectedNewDesignButtonsGridVar.Children.Add(TrainingNewButton, 1, 1);
+					ConnectedNewDesignButtonsGridVar.Add(TrainingNewButton, 1, 1);
 				}
 			}
 			else
@@ -285,7 +284,7 @@ namespace Classic.pages
 				if (TrainingNewButton.Parent == null
 					|| TrainingNewButton.Parent == ConnectedNewDesignButtonsGridVar)
 				{
-					NotConnectedNewDesignButtonsGridVar.Children.Add(TrainingNewButton, 0, 1);
+					NotConnectedNewDesignButtonsGridVar.Add(TrainingNewButton, 0, 1);
 				}
 			}
 		}
@@ -302,7 +301,7 @@ namespace Classic.pages
 				// tablet spans 2 rows in column 2.
 				if (delayedGamesLayout.Parent == null)
 				{
-					ConnectedNewDesignButtonsGridVar.Children.Add(delayedGamesLayout, columnIndex, rowIndex);
+					ConnectedNewDesignButtonsGridVar.Add(delayedGamesLayout, columnIndex, rowIndex);
 
 					if (PlatformTool.IsPhone)
 					{
@@ -322,7 +321,7 @@ namespace Classic.pages
 				// of them is kept in the grid.
 				if (UnlockButton.Parent == null)
 				{
-					ConnectedNewDesignButtonsGridVar.Children.Add(UnlockButton,
+					ConnectedNewDesignButtonsGridVar.Add(UnlockButton,
 						columnIndex, rowIndex);
 
 					if (PlatformTool.IsPhone)
@@ -363,20 +362,20 @@ namespace Classic.pages
 		{
 			IsMatchEnabled = ((CustomCheckBox)sender).IsChecked;
 			// Ranked matches can only be toggled while matches are on and maintenance is off.
-			UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsFfscServerInMaintenance);
+			UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsRennetoServerInMaintenance);
 
 			// The server is always sent all four values. ClassicServer may be null, and then only
 			// local state changes.
-			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsFfscServerInMaintenance,
-					FfscServerMaintenanceStartTime);
+			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsRennetoServerInMaintenance,
+					RennetoServerMaintenanceStartTime);
 		}
 
 		static void RankedMatchCheckBox_OnClicked(object sender, EventArgs e)
 		{
 			IsRankedMatchEnabled = ((CustomCheckBox)sender).IsChecked;
 
-			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsFfscServerInMaintenance,
-					FfscServerMaintenanceStartTime);
+			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsRennetoServerInMaintenance,
+					RennetoServerMaintenanceStartTime);
 		}
 
 		CancellationTokenSource MaintenanceToken { get; set; }
@@ -389,7 +388,7 @@ namespace Classic.pages
 			// isChecked is the state the user just asked for. The box is put back at once, so it
 			// only changes through UpdateMaintenanceCheckBoxUi after a dialog confirms. Cancelling
 			// a dialog leaves it as it was.
-			FfscServerMaintenanceCheckBox.SetChecked(!isChecked);
+			RennetoServerMaintenanceCheckBox.SetChecked(!isChecked);
 
 			if (isChecked)
 			{
@@ -417,7 +416,7 @@ namespace Classic.pages
 					EnableMaintenance(false);
 				}
 
-				if (IsFfscServerInMaintenance)
+				if (IsRennetoServerInMaintenance)
 				{
 					var dialog = BaseAskDialog.NewInstance("Voulez-vous arrêter la maintenance ?",
 						"stop_maintenance_dialog", true);
@@ -427,7 +426,7 @@ namespace Classic.pages
 
 					ShowDialog(dialog);
 				}
-				else if (IsFfscServerMaintenanceScheduled)
+				else if (IsRennetoServerMaintenanceScheduled)
 				{
 					var dialog = BaseAskDialog.NewInstance("Voulez-vous déprogrammer la maintenance prévue ?",
 						"cancel_maintenance_start_dialog", true);
@@ -456,12 +455,12 @@ namespace Classic.pages
 
 			// The start time is set before the checkbox refresh and the server notification, so
 			// both see the schedule.
-			FfscServerMaintenanceStartTime = startDate;
+			RennetoServerMaintenanceStartTime = startDate;
 
 			UpdateMaintenanceCheckBoxUi();
 
-			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsFfscServerInMaintenance,
-					FfscServerMaintenanceStartTime);
+			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsRennetoServerInMaintenance,
+					RennetoServerMaintenanceStartTime);
 		}
 
 		void TriggerMaintenanceStart()
@@ -498,15 +497,15 @@ namespace Classic.pages
 				// that nothing is planned. On the automatic end this cancels an already fired
 				// token.
 				MaintenanceToken?.Cancel();
-				FfscServerMaintenanceStartTime = null;
+				RennetoServerMaintenanceStartTime = null;
 			}
 
-			IsFfscServerInMaintenance = enable;
-			UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsFfscServerInMaintenance);
+			IsRennetoServerInMaintenance = enable;
+			UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsRennetoServerInMaintenance);
 			UpdateMaintenanceCheckBoxUi();
 
-			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsFfscServerInMaintenance,
-					FfscServerMaintenanceStartTime);
+			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsRennetoServerInMaintenance,
+					RennetoServerMaintenanceStartTime);
 		}
 
 		void ParseMaintenanceDateAndDisplayDialog(Action<bool, DateTime?, DateTime?> validateAction)

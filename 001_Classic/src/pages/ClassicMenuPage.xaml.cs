@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using TalreLia.connection.clientserver;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls.Xaml;
 using TalreLia.dialogs;
 using TalreLia.game;
 using TalreLia.pages;
-using Xamarin.Forms;
-using TalreLia.connection.clientserver.payload.request;
+using Microsoft.Maui.Controls;
 using Classic.connection;
 using Classic.dialogs;
 using Classic.game;
@@ -16,11 +15,9 @@ using TalreLia.uiutils;
 using TalreLia.connection.clientserver.serverbackup;
 using Classic.uiutils.delayedgames;
 using Classic.connection.serverbackup;
-using Classic.connection.serverbackup.local;
 using Classic.utils;
 using TalreLia.notlicencie;
 using TalreLia.save;
-using Classic.connection.stats;
 
 namespace Classic.pages
 {
@@ -64,6 +61,33 @@ namespace Classic.pages
             get => PreferencesHelper.GetBooleanFromPrefs("is_server_check_enabled_key", false);
             private set => PreferencesHelper.StoreBooleanInPrefs("is_server_check_enabled_key", value);
         }
+
+        /// <summary>
+        /// Server switches: defaults to true when nothing is stored; they can only be written from
+        /// this class.
+        /// </summary>
+        public static bool IsMatchEnabled
+        {
+            get => PreferencesHelper.GetBooleanFromPrefs("is_match_enabled_key", true);
+            private set => PreferencesHelper.StoreBooleanInPrefs("is_match_enabled_key", value);
+        }
+
+        public static bool IsRankedMatchEnabled
+        {
+            get => PreferencesHelper.GetBooleanFromPrefs("is_ranked_match_enabled_key", true);
+            private set => PreferencesHelper.StoreBooleanInPrefs("is_ranked_match_enabled_key", value);
+        }
+
+        /// <summary>
+        /// The maintenance lasts as long as its scheduled triggers, which live in memory.
+        /// </summary>
+        public static bool IsRennetoServerInMaintenance { get; private set; }
+
+        public static DateTime? RennetoServerMaintenanceStartTime { get; private set; }
+
+        public static bool IsRennetoServerMaintenanceScheduled => RennetoServerMaintenanceStartTime != null;
+
+        private static ClassicServer ClassicServer => (ClassicServer)Server;
         #endregion Local preferences
         #region Buttons
 
@@ -150,7 +174,7 @@ namespace Classic.pages
         #region Method
         private void WordVerifButton_OnClicked(object sender, EventArgs e)
         {
-            TalreLia.connection.clientserver.ConnectedMenu.ClickOnWordVerifButton();
+            ConnectedMenu.ClickOnWordVerifButton();
         }
         private void ClickOutsideMenu(object sender, EventArgs e)
         {
@@ -378,7 +402,7 @@ namespace Classic.pages
             }
             else
             {
-                TalreLia.connection.clientserver.ConnectedMenu.ShowNotConnectedToServerDialog();
+                ConnectedMenu.ShowNotConnectedToServerDialog();
             }
         }
 
@@ -468,7 +492,7 @@ namespace Classic.pages
             }
             else
             {
-                TalreLia.connection.clientserver.ConnectedMenu.ShowNotConnectedToServerDialog();
+                ConnectedMenu.ShowNotConnectedToServerDialog();
             }
         }
 
@@ -492,7 +516,7 @@ namespace Classic.pages
 
         private void HandleClassicServerButton_OnClicked(object sender, EventArgs e)
         {
-            ClickOnServerButton(true);
+            ClickOnServerButton();
         }
 
         private void HandleConnectButton_OnClicked(object sender, EventArgs e)
@@ -521,7 +545,7 @@ namespace Classic.pages
             // Set before DisconnectFromOnlineServer so the flag is already true while the client
             // is torn down.
             OnlineClient.IsBeingManuallyDestructed = true;
-            Connector.DisconnectFromOnlineServer();
+            Connector.DisconnectFromServer();
 
             // The UI is refreshed only after the disconnection, so it reflects the disconnected
             // state.
@@ -667,7 +691,7 @@ namespace Classic.pages
         public override void RoomCantBeJoinedMessageReceived(string errorMessage)
         {
             base.RoomCantBeJoinedMessageReceived(errorMessage);
-            TalreLia.connection.clientserver.ConnectedMenu.RoomCantBeJoinedMessageReceived();
+            ConnectedMenu.RoomCantBeJoinedMessageReceived();
         }
 
         #endregion Players room
@@ -704,7 +728,7 @@ namespace Classic.pages
             // Dismisses the bot match loading dialog shown in ChooseBot when resuming a local save
             // fails.
             FindDialogById(LOCAL_BOT_GAME_LOADING_PROGRESS_DIALOG_ID)?.Dismiss(null, this);
-            TalreLia.connection.clientserver.ConnectedMenu.JoinBackupGameFailedMessageReceived();
+            ConnectedMenu.JoinBackupGameFailedMessageReceived();
         }
 
         public override void JoinBackupGameSuccessedMessageReceived()

@@ -6,13 +6,13 @@ using TalreLia.models;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using SkiaSharp.Views.Maui;
+using SkiaSharp.Views.Maui.Controls;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.pages
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ClassicPage : BoardPage, IToppingAndClassicLayout
 	{
         /// <summary>

@@ -17,10 +17,11 @@ using TalreLia.texts;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Application = Xamarin.Forms.Application;
-using Color = Xamarin.Forms.Color;
+using Colors = Microsoft.Maui.Graphics.Colors;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Application = Microsoft.Maui.Controls.Application;
+using Color = Microsoft.Maui.Graphics.Color;
 
 namespace Classic.pages
 {
@@ -63,15 +64,15 @@ namespace Classic.pages
                 ReliquateMobileButton = CreateNewRoundButton("mobile_reliquate_icon", ClassicColors.newRoundButtonsBackgroundColor, ClassicColors.newRoundButtonsClickedColor, ReliquatePopupButton_OnClicked, width: 70, text: GetStillLetters().Count.ToString());
                 // The separator is created in every case but only placed on phone.
                 View newRoundButtonsSeparator = CreateNewRoundButtonsSeparator();
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Children.Add(TchatMobileButton, 0, 0);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Children.Add(ReliquateMobileButton, PlatformTool.IsPhone ? 1 : 3, 0);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Add(TchatMobileButton, 0, 0);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Add(ReliquateMobileButton, PlatformTool.IsPhone ? 1 : 3, 0);
                 if (PlatformTool.IsPhone)
                 {
-                    MobileRoundButtonsLayoutVar.Children.Add(newRoundButtonsSeparator, 2, 0);
+                    MobileRoundButtonsLayoutVar.Add(newRoundButtonsSeparator, 2, 0);
                 }
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(SortLettersMobileButton, PlatformTool.IsPhone ? 3 : 0, PlatformTool.IsPhone ? 0 : 2);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(ShuffleLettersMobileButton, PlatformTool.IsPhone ? 4 : 0, PlatformTool.IsPhone ? 0 : 3);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(TakeBackLastLetterMobileButton, PlatformTool.IsPhone ? 5 : 0, PlatformTool.IsPhone ? 0 : 4);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(SortLettersMobileButton, PlatformTool.IsPhone ? 3 : 0, PlatformTool.IsPhone ? 0 : 2);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(ShuffleLettersMobileButton, PlatformTool.IsPhone ? 4 : 0, PlatformTool.IsPhone ? 0 : 3);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(TakeBackLastLetterMobileButton, PlatformTool.IsPhone ? 5 : 0, PlatformTool.IsPhone ? 0 : 4);
                 UpdateHandLettersControlButtons();
             }
             else if (ClassicClient.IsGameInProgress)
@@ -94,17 +95,17 @@ namespace Classic.pages
                 TchatMobileButton = CreateTchatNewRoundButton();
                 ReliquateMobileButton = CreateNewRoundButton("mobile_reliquate_icon", ClassicColors.newRoundButtonsBackgroundColor, ClassicColors.newRoundButtonsClickedColor, ReliquatePopupButton_OnClicked, width: 70, text: GetStillLetters().Count.ToString());
                 View newRoundButtonsSeparator = CreateNewRoundButtonsSeparator();
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Children.Add(TchatMobileButton, 0, 0);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Children.Add(ReliquateMobileButton, PlatformTool.IsPhone ? 1 : 3, 0);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Add(TchatMobileButton, 0, 0);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Add(ReliquateMobileButton, PlatformTool.IsPhone ? 1 : 3, 0);
                 if (PlatformTool.IsPhone)
                 {
-                    MobileRoundButtonsLayoutVar.Children.Add(newRoundButtonsSeparator, 2, 0);
+                    MobileRoundButtonsLayoutVar.Add(newRoundButtonsSeparator, 2, 0);
                 }
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(ReplayFastBackwardMobileButton, PlatformTool.IsPhone ? 3 : 0, PlatformTool.IsPhone ? 0 : 1);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(ReplayBackwardMobileButton, PlatformTool.IsPhone ? 4 : 0, PlatformTool.IsPhone ? 0 : 2);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(ReplayForwardMobileButton, PlatformTool.IsPhone ? 5 : 0, PlatformTool.IsPhone ? 0 : 3);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(ReplayFastForwardMobileButton, PlatformTool.IsPhone ? 6 : 0, PlatformTool.IsPhone ? 0 : 4);
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Children.Add(TopWordsMobileButton, PlatformTool.IsPhone ? 7 : 0, PlatformTool.IsPhone ? 0 : 5);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(ReplayFastBackwardMobileButton, PlatformTool.IsPhone ? 3 : 0, PlatformTool.IsPhone ? 0 : 1);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(ReplayBackwardMobileButton, PlatformTool.IsPhone ? 4 : 0, PlatformTool.IsPhone ? 0 : 2);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(ReplayForwardMobileButton, PlatformTool.IsPhone ? 5 : 0, PlatformTool.IsPhone ? 0 : 3);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(ReplayFastForwardMobileButton, PlatformTool.IsPhone ? 6 : 0, PlatformTool.IsPhone ? 0 : 4);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletRightLayoutVar).Add(TopWordsMobileButton, PlatformTool.IsPhone ? 7 : 0, PlatformTool.IsPhone ? 0 : 5);
                 UpdateReplayButtons();
             }
             else
@@ -120,19 +121,19 @@ namespace Classic.pages
                     MobileRoundButtonsLayoutVar.ColumnSpacing = 14;
                 }
                 TchatMobileButton = CreateTchatNewRoundButton();
-                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Children.Add(TchatMobileButton, 0, 0);
+                (PlatformTool.IsPhone ? MobileRoundButtonsLayoutVar : TabletTchatSpecsAndReliquateButtonsLayoutVar).Add(TchatMobileButton, 0, 0);
                 // The spectator and check-word buttons are created only on phone, so on tablet
                 // SpecsMobileButton and CheckWordMobileButton are not set here.
                 if (PlatformTool.IsPhone)
                 {
                     SpecsMobileButton = CreateNewRoundButton("mobile_spec_icon", ClassicColors.newRoundButtonsBackgroundColor, ClassicColors.newRoundButtonsClickedColor, SpecsPopupButton_OnClicked, width: 70, text: ClassicClient.SpecsCount.ToString());
-                    MobileRoundButtonsLayoutVar.Children.Add(SpecsMobileButton, 3, 0);
+                    MobileRoundButtonsLayoutVar.Add(SpecsMobileButton, 3, 0);
                 }
 
                 if (PlatformTool.IsPhone)
                 {
                     CheckWordMobileButton = CreateNewRoundButton("mobile_check_word_icon", ClassicColors.newRoundButtonsBackgroundColor, ClassicColors.newRoundButtonsClickedColor, CheckWordActionButton_OnClicked, alternativeClickButtonAction: CheckWordButton_OnAlternativeClicked);
-                    MobileRoundButtonsLayoutVar.Children.Add(CheckWordMobileButton, 1, 0);
+                    MobileRoundButtonsLayoutVar.Add(CheckWordMobileButton, 1, 0);
                 }
             }
 
@@ -151,7 +152,7 @@ namespace Classic.pages
                 VerticalOptions = LayoutOptions.Center,
                 HeightRequest = 24,
                 WidthRequest = 1,
-                BackgroundColor = Color.FromHex("F2F2F2")
+                BackgroundColor = Color.FromArgb("F2F2F2")
             };
         }
 
@@ -200,7 +201,7 @@ namespace Classic.pages
             if (isFirstInit && PlatformTool.IsTablet)
             {
                 MobileActionButtonsLayoutVar.Padding = 0;
-                TabletCenterLayoutVar.Children.Add(MobileActionButtonsLayoutVar, 0, 2);
+                TabletCenterLayoutVar.Add(MobileActionButtonsLayoutVar, 0, 2);
             }
 
             // Columns are rebuilt on every call. Column 1 is Star so the play/skip button
@@ -223,10 +224,10 @@ namespace Classic.pages
             SwitchLettersMobileButton = CreateSwitchLettersActionNewButton();
             GoBackToMenuMobileButton = CreateActionNewButton("Retour menu", TalreLia.utils.Colors.defaultTextColor, ClassicColors.newActionButtonsBackgroundColor, ClassicColors.newActionButtonsClickedColor, false, (sender, args) => TryToQuit());
 
-            MobileActionButtonsLayoutVar.Children.Add(ContestMobileButton, 0, 0);
-            MobileActionButtonsLayoutVar.Children.Add(PlaySkipMobileButton, 1, 0);
-            MobileActionButtonsLayoutVar.Children.Add(SwitchLettersMobileButton, 2, 0);
-            MobileActionButtonsLayoutVar.Children.Add(GoBackToMenuMobileButton, 3, 0);
+            MobileActionButtonsLayoutVar.Add(ContestMobileButton, 0, 0);
+            MobileActionButtonsLayoutVar.Add(PlaySkipMobileButton, 1, 0);
+            MobileActionButtonsLayoutVar.Add(SwitchLettersMobileButton, 2, 0);
+            MobileActionButtonsLayoutVar.Add(GoBackToMenuMobileButton, 3, 0);
 
             // Visibility depends on the client state, so it is applied right after the buttons are
             // placed.
@@ -284,7 +285,7 @@ namespace Classic.pages
             {
                 case MobilePlaySkipButtonState.PLAY:
                     playButtonTextValue = "Jouer";
-                    playButtonTextValueColor = Color.Black;
+                    playButtonTextValueColor = Colors.Black;
                     playButtonTextBackgroundColor = TalreLia.utils.Colors.boardDoubleWordTileColor;
                     backgroundActivatedColor = ClassicColors.playActionButtonClickedColor;
                     break;
@@ -296,7 +297,7 @@ namespace Classic.pages
                     break;
                 case MobilePlaySkipButtonState.RESTART:
                     playButtonTextValue = "Rejouer";
-                    playButtonTextValueColor = Color.Black;
+                    playButtonTextValueColor = Colors.Black;
                     playButtonTextBackgroundColor = TalreLia.utils.Colors.boardDoubleWordTileColor;
                     backgroundActivatedColor = ClassicColors.playActionButtonClickedColor;
                     break;

@@ -29,13 +29,12 @@ using TalreLia.utils;
 using TalreLia.utils.bubble;
 using TalreLia.utils.language;
 using TalreLia.utils.vocabulary;
-using Plugin.SimpleAudioPlayer;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Plugin.Maui.Audio;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.pages
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ClassicPage : BoardPage, IToppingAndClassicLayout
 	{
 		public override void PlayerLeftRoomUiUpdate(OnlinePlayer player, bool amINewRoomMaster)
@@ -374,7 +373,7 @@ namespace Classic.pages
 				MobileHandLettersLayoutVar.Margin = 0;
 				// On tablets, the hand goes into row 1 of the center grid, and only on the first
 				// init so it is not added twice.
-				TabletCenterLayoutVar.Children.Add(MobileHandLettersLayoutVar, 0, 1);
+				TabletCenterLayoutVar.Add(MobileHandLettersLayoutVar, 0, 1);
 			}
 
 			base.InitHandContainerLayout(isFirstInit);
@@ -566,7 +565,7 @@ namespace Classic.pages
 					CheckWordMobileButton = CreateNewRoundButton("mobile_check_word_icon", ClassicColors.wordAndDictLayoutBackgroundColor,
 					                                             ClassicColors.wordAndDictLayoutClickedColor, CheckWordActionButton_OnClicked,
 					                                             double.NaN, null, CheckWordButton_OnAlternativeClicked);
-					MobileWordAndDictLayoutVar.Children.Add(CheckWordMobileButton, 1, 0);
+					MobileWordAndDictLayoutVar.Add(CheckWordMobileButton, 1, 0);
 				}
 			}
 			else

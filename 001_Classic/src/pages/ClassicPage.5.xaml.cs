@@ -18,8 +18,9 @@ using TalreLia.tools;
 
 using TalreLia.uiutils;
 using TalreLia.utils;
+using Colors = Microsoft.Maui.Graphics.Colors;
 
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 using static TalreLia.board.TrainingManager;
 using static TalreLia.utils.TimeUtils;
@@ -140,7 +141,7 @@ namespace Classic.pages
 
 			string timeForContestButtonStr = TimeTool.FormatMsToSeconds((int)MathTool.MinMax(1000, computedTimeMs, ClassicClient.ContestTimeMs));
 
-			GetContestButton.SetTime(timeForContestButtonStr, PlatformTool.IsMobile ? boardTripleWordTileColor : Color.Red);
+			GetContestButton.SetTime(timeForContestButtonStr, PlatformTool.IsMobile ? boardTripleWordTileColor : Colors.Red);
 
 			// The countdown ends only once the end time has actually passed, not when the display
 			// reaches one second.

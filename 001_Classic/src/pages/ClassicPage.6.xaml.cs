@@ -12,12 +12,11 @@ using TalreLia.utils;
 using Classic.connection;
 using Classic.dialogs;
 using Classic.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClassicPage : BoardPage, IToppingAndClassicLayout
     {
 

@@ -11,11 +11,11 @@ using TalreLia.uiutils.spectate;
 using TalreLia.uiutils;
 using TalreLia.utils.bubble;
 using TalreLia.utils;
-using Plugin.SimpleAudioPlayer;
+using Plugin.Maui.Audio;
 using System;
 using System.Linq;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 using DG = TalreLia.utils.Logger;
 
 namespace Classic.pages
@@ -427,8 +427,8 @@ namespace Classic.pages
         /// The sound players are static, so every instance of this page shares them and each sound
         /// is loaded only once.
         /// </summary>
-        private static ISimpleAudioPlayer MyTurnPlayer { get; set; }
-        private static ISimpleAudioPlayer NoMoreLettersPlayer { get; set; }
+        private static IAudioPlayer MyTurnPlayer { get; set; }
+        private static IAudioPlayer NoMoreLettersPlayer { get; set; }
 
         protected override void InitAudioPlayers()
         {

@@ -1,6 +1,6 @@
 using TalreLia.pages;
 using TalreLia.tools;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.pages
 {

@@ -19,10 +19,11 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Grid = Xamarin.Forms.Grid;
+using SkiaSharp.Views.Maui;
+using SkiaSharp.Views.Maui.Controls;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Grid = Microsoft.Maui.Controls.Grid;
 
 namespace Classic.pages
 {
@@ -215,7 +216,7 @@ namespace Classic.pages
 				SpecsMobileButton = CreateNewRoundButton("mobile_spec_icon", ClassicColors.newRoundButtonsBackgroundColor, ClassicColors.newRoundButtonsClickedColor,
 					SpecsPopupButton_OnClicked, 70, ClassicClient.SpecsCount.ToString());
 				// Column 2, row 0 of the tablet chat, spectators and remaining-letters row.
-				TabletTchatSpecsAndReliquateButtonsLayoutVar.Children.Add(SpecsMobileButton, 2, 0);
+				TabletTchatSpecsAndReliquateButtonsLayoutVar.Add(SpecsMobileButton, 2, 0);
 			}
 		}
 		
@@ -317,7 +318,7 @@ namespace Classic.pages
 
 		private void InitMobilePlayersAndMenuLayout()
 		{
-			Xamarin.Forms.Grid mobilePlayersAndMenuLayout = PlatformTool.IsPhone ? MobilePlayersAndMenuLayoutVar : TabletPlayersAndMenuLayoutVar;
+			Microsoft.Maui.Controls.Grid mobilePlayersAndMenuLayout = PlatformTool.IsPhone ? MobilePlayersAndMenuLayoutVar : TabletPlayersAndMenuLayoutVar;
 			mobilePlayersAndMenuLayout.Children.Add(ClassicPlayersLayout);
 			mobilePlayersAndMenuLayout.ColumnSpacing = 10;
 			// The players layout fills the star column and the menu button sits in the auto column
@@ -326,7 +327,7 @@ namespace Classic.pages
 			mobilePlayersAndMenuLayout.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
 			NewRoundButton menuMobileButton = CreateNewRoundButton("mobile_menu_icon", ClassicColors.newRoundButtonsBackgroundColor,
 				ClassicColors.newRoundButtonsClickedColor, MobileMenuButton_OnClicked);
-			mobilePlayersAndMenuLayout.Children.Add(menuMobileButton, 1, 0);
+			mobilePlayersAndMenuLayout.Add(menuMobileButton, 1, 0);
 		}
 		
 		private void MobileMenuButton_OnClicked(object sender, EventArgs e)
@@ -341,7 +342,7 @@ namespace Classic.pages
 			if (PlatformTool.IsTablet)
 			{
 				MobileWordAndDictLayoutVar.Padding = 0;
-				TabletLeftLayoutVar.Children.Add(MobileWordAndDictLayoutVar, 0, 0);
+				TabletLeftLayoutVar.Add(MobileWordAndDictLayoutVar, 0, 0);
 			}
 			MobileWordAndDictLayoutVar.Children.Add(LastWordMobileButton);
 			MobileWordAndDictLayoutVar.ColumnSpacing = 10;
@@ -399,7 +400,7 @@ namespace Classic.pages
 					// The board column width is fixed, so expanding the chat does not shrink the
 					// cells.
 					TabletMainContentLayoutVar.ColumnDefinitions[1].Width = LayoutTool.GetBoardContainerSide(false); //fix board size to avoid smaller cells when tchat is expanded
-					TabletCenterLayoutVar.Children.Add(MobileBoardLayoutVar, 0, 0);
+					TabletCenterLayoutVar.Add(MobileBoardLayoutVar, 0, 0);
 				}
 			}
 		}
@@ -467,10 +468,10 @@ namespace Classic.pages
 				if (PlatformTool.IsTablet)
 				{
 					TabletLeftLayoutVar.RowDefinitions[1].Height = ClassicLayoutTool.TabletTchatHeight;
-					TabletLeftLayoutVar.Children.Add(MobileTchatLayoutVar, 0, 1);
+					TabletLeftLayoutVar.Add(MobileTchatLayoutVar, 0, 1);
 					// The chat and top-words layouts share cell (0,1) of the tablet column; their
 					// visibility decides which one is seen.
-					TabletLeftLayoutVar.Children.Add(MobileTopWordsLayoutVar, 0, 1);
+					TabletLeftLayoutVar.Add(MobileTopWordsLayoutVar, 0, 1);
 				}
 			}
 			base.InitTchatLayout(isFirstInit);
@@ -520,7 +521,7 @@ namespace Classic.pages
 				{
 					MobilePreGameButtonsLayoutVar.Padding = 0;
 					MobilePreGameButtonsLayoutVar.HorizontalOptions = LayoutOptions.FillAndExpand;
-					TabletCenterLayoutVar.Children.Add(MobilePreGameButtonsLayoutVar, 0 , 1);
+					TabletCenterLayoutVar.Add(MobilePreGameButtonsLayoutVar, 0 , 1);
 				}
 			}
 			
@@ -528,8 +529,8 @@ namespace Classic.pages
 			// Invitations are hidden for local, bot and delayed games.
 			invitePlayersButton.IsVisible = ShouldDisplayInvitePlayersButton;
 			MainMenuNewButton arenaSettingsButton = CreateRoomMasterNewButton("Paramètres de match", "settings_wheel_mobile_icon",  ArenaSettingsButton_OnClicked);
-			MobilePreGameButtonsLayoutVar.Children.Add(invitePlayersButton, 0, 0);
-			MobilePreGameButtonsLayoutVar.Children.Add(arenaSettingsButton, 1, 0);
+			MobilePreGameButtonsLayoutVar.Add(invitePlayersButton, 0, 0);
+			MobilePreGameButtonsLayoutVar.Add(arenaSettingsButton, 1, 0);
 		}
 		
 		private static bool ShouldDisplayInvitePlayersButton => !ClassicClient.IsLocal && !ClassicClient.IsAgainstBot

@@ -8,8 +8,8 @@ using Classic.adapters;
 using Classic.connection;
 using Classic.dialogs;
 using Classic.uiutils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace Classic.pages
 {

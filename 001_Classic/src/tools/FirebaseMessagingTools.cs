@@ -35,7 +35,7 @@ namespace Classic.tools
         {
             // Test player ids are routed to the test server port.
             var serverPort = !TestTool.IsTestPlayerId(playerId) ? ClassicConstants.DefaultServerPort : ClassicConstants.TestServerPort;
-            var remoteEndPoint = new IPEndPoint(IPAddress.Parse("203.0.113.10"), serverPort);
+            var remoteEndPoint = new IPEndPoint(IPAddress.Parse(BasePage.Connector.IpAddress), serverPort);
             
             Socket clientSocket = null;
             try

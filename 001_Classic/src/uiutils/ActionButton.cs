@@ -1,7 +1,7 @@
 using Classic.utils;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {
@@ -11,7 +11,7 @@ namespace Classic.uiutils
         {
         }
 
-        public ActionButton(bool hasWhiteBackground, bool alwaysWhite) : base(hasWhiteBackground, alwaysWhite)
+        public ActionButton(bool hasWhiteBackground, bool alwaysWhite = true) : base(hasWhiteBackground, alwaysWhite)
         {
         }
 

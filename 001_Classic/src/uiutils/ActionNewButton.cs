@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {
@@ -51,8 +51,8 @@ namespace Classic.uiutils
             TitleLabel.Text = title;
             TitleLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
             TitleLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
-            TitleLabel.HorizontalTextAlignment = TalreLia.utils.Alignment.C;
-            TitleLabel.VerticalTextAlignment = TalreLia.utils.Alignment.C;
+            TitleLabel.HorizontalTextAlignment = TextAlignment.Center;
+            TitleLabel.VerticalTextAlignment = TextAlignment.Center;
             TitleLabel.TextColor = textColor;
 
             ContentLayoutChildren.Add(TitleLabel);
@@ -62,7 +62,7 @@ namespace Classic.uiutils
         /// Overridable so a subclass can host the title in a nested layout; by default it goes
         /// straight into this grid.
         /// </summary>
-        protected virtual IList<View> ContentLayoutChildren => Children;
+        protected virtual IList<IView> ContentLayoutChildren => Children;
 
         public void SetEnabled(bool enable)
         {

@@ -1,5 +1,5 @@
 using System;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.uiutils;
 using TalreLia.tools;
 using TalreLia.pages;
@@ -7,13 +7,14 @@ using TalreLia.utils;
 using TalreLia.connection.clientserver;
 using Classic.utils;
 using Classic.connection;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
     /// <summary>
     /// Row of name, licence number and rating, all coloured by connection state.
     /// </summary>
-    public class ClassicDgPlayersListViewCell : TournamentListViewCell
+    public class ClassicDgPlayersListViewCell : ContentView
     {
         public ClassicDgPlayersListViewCell()
         {
@@ -46,9 +47,9 @@ namespace Classic.uiutils
             licenseLabel.FontSize = fontSize;
             eloLabel.FontSize = fontSize;
 
-            usernameLabel.VerticalTextAlignment = Alignment.Middle;
-            licenseLabel.VerticalTextAlignment = Alignment.Middle;
-            eloLabel.VerticalTextAlignment = Alignment.Middle;
+            usernameLabel.VerticalTextAlignment = TextAlignment.Center;
+            licenseLabel.VerticalTextAlignment = TextAlignment.Center;
+            eloLabel.VerticalTextAlignment = TextAlignment.Center;
 
             // Only the name expands, so it takes the spare width and the licence and rating sit
             // after it.
@@ -63,7 +64,7 @@ namespace Classic.uiutils
             stackLayout.Children.Add(usernameLabel);
             stackLayout.Children.Add(licenseLabel);
             stackLayout.Children.Add(eloLabel);
-            View = stackLayout;
+            Content = stackLayout;
         }
     }
 

@@ -1,4 +1,4 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.uiutils;
 using TalreLia.tools;
 using TalreLia.pages;
@@ -13,7 +13,7 @@ namespace Classic.uiutils
     {
         public static Thickness InsidePadding => PlatformTool.IsDesktop ? new Thickness(8, 5, 8, 8) : 0;
 
-        private static BoardPage BoardPage => (BoardPage)BasePage.PlatformDependant.CurrentPage;
+        private static BoardPage BoardPage => (BoardPage)PlatformDependant.CurrentPage;
 
         public static Thickness GetPadding(bool areLettersAboveBoard)
         {
@@ -61,7 +61,7 @@ namespace Classic.uiutils
             if (PlatformTool.IsDesktop)
             {
                 // Board container width minus left and right padding, so 10 less on desktop.
-                WidthRequest = LayoutTool.GetContainerBoardSide(BoardPage) - padding.HorizontalThickness;
+                WidthRequest = LayoutTool.GetContainerBoardSide() - padding.HorizontalThickness;
             }
 
             Padding = padding;

@@ -1,6 +1,7 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.uiutils;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {

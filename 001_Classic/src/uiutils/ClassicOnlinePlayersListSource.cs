@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TalreLia.uiutils;
 using TalreLia.connection.clientserver;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {

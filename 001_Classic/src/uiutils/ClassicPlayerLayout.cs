@@ -2,11 +2,11 @@ using System;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
-using TalreLia.themes;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
@@ -17,7 +17,7 @@ namespace Classic.uiutils
     public class ClassicPlayerLayout : GridButton, IClassicClickableLayout
     {
         private static Classic.pages.ClassicPage ClassicPage =>
-            (Classic.pages.ClassicPage)BasePage.PlatformDependant.CurrentPage;
+            (Classic.pages.ClassicPage)PlatformDependant.CurrentPage;
 
         private CustomLabel PlayerLabel { get; }
         private CustomImage LeftIcon { get; }
@@ -59,13 +59,13 @@ namespace Classic.uiutils
             IsButtonEnabled = !hovered;
         }
 
-        private static void MinusMinImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage(TimeTool.MinToSec(-1));
+        private static void MinusMinImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage((int)TimeTool.MinToSec(-1));
 
         private static void MinusSecImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage(-1);
 
         private static void PlusSecImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage(1);
 
-        private static void PlusMinImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage(TimeTool.MinToSec(1));
+        private static void PlusMinImageButtonOnClicked(object sender, EventArgs e) => SendTimeModifiedMessage((int)TimeTool.MinToSec(1));
 
         private static void SendTimeModifiedMessage(int seconds) => BasePage.CurrentClient.SendTimeModified(seconds);
 
@@ -97,8 +97,8 @@ namespace Classic.uiutils
             label.VerticalOptions = PlatformTool.IsDesktop ? LayoutOptions.FillAndExpand :
                 PlatformTool.IsTablet ? LayoutOptions.CenterAndExpand : LayoutOptions.EndAndExpand;
 
-            label.HorizontalTextAlignment = PlatformTool.IsDesktop ? Alignment.Center : Alignment.End;
-            label.VerticalTextAlignment = PlatformTool.IsDesktop ? Alignment.Center : Alignment.End;
+            label.HorizontalTextAlignment = PlatformTool.IsDesktop ? TextAlignment.Center : TextAlignment.End;
+            label.VerticalTextAlignment = PlatformTool.IsDesktop ? TextAlignment.Center : TextAlignment.End;
 
             label.FontSize = fontSize;
             label.TextColor = Colors.defaultTextColor;
@@ -117,8 +117,8 @@ namespace Classic.uiutils
                 VerticalOptions = PlatformTool.IsDesktop ? LayoutOptions.FillAndExpand :
                     PlatformTool.IsTablet ? LayoutOptions.CenterAndExpand : LayoutOptions.EndAndExpand
             };
-            label.HorizontalTextAlignment = PlatformTool.IsDesktop ? Alignment.Center : Alignment.Start;
-            label.VerticalTextAlignment = PlatformTool.IsDesktop ? Alignment.Center : Alignment.End;
+            label.HorizontalTextAlignment = PlatformTool.IsDesktop ? TextAlignment.Center : TextAlignment.Start;
+            label.VerticalTextAlignment = PlatformTool.IsDesktop ? TextAlignment.Center : TextAlignment.End;
             label.FontSize = fontSize;
             label.TextColor = Colors.defaultTextColor;
             label.MaxLines = 1;
@@ -132,8 +132,8 @@ namespace Classic.uiutils
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
-            label.HorizontalTextAlignment = PlatformTool.IsMobile ? Alignment.Start : Alignment.Center;
-            label.VerticalTextAlignment = PlatformTool.IsTablet ? Alignment.End : Alignment.Center;
+            label.HorizontalTextAlignment = PlatformTool.IsMobile ? TextAlignment.Start : TextAlignment.Center;
+            label.VerticalTextAlignment = PlatformTool.IsTablet ? TextAlignment.End : TextAlignment.Center;
             label.FontSize = fontSize;
             label.TextColor = Color.FromHex("333333");
             return label;
@@ -145,13 +145,58 @@ namespace Classic.uiutils
 
             label.HorizontalOptions = PlatformTool.IsMobile ? LayoutOptions.FillAndExpand : LayoutOptions.StartAndExpand;
             label.VerticalOptions = LayoutOptions.CenterAndExpand;
-            label.HorizontalTextAlignment = PlatformTool.IsMobile ? Alignment.Start : Alignment.Center;
-            label.VerticalTextAlignment = PlatformTool.IsTablet ? Alignment.End : Alignment.Center;
+            label.HorizontalTextAlignment = PlatformTool.IsMobile ? TextAlignment.Start : TextAlignment.Center;
+            label.VerticalTextAlignment = PlatformTool.IsTablet ? TextAlignment.End : TextAlignment.Center;
             label.FontSize = fontSize;
             label.TextColor = playerColor;
             label.MaxLines = 1;
             label.LineBreakMode = LineBreakMode.TailTruncation;
             return label;
+        }
+
+        /// <summary>
+        /// Name row (state icon and name) beside the score and time, or the waiting text while
+        /// score is null. A null player id shows the placeholder name. The offset buttons stay
+        /// null: no caller or resource names their images.
+        /// </summary>
+        public ClassicPlayerLayout(string playerId, int? score, Color playerColor, PlayerGameState playerState,
+            DesktopRoadMapDialog.GameResultPlayerState playerResultState, bool isDg)
+        {
+            PlayerColor = playerColor;
+            var fontSize = PlatformTool.IsMobile ? 16 : 20;
+            var isMe = playerId != null && playerId.Equals(BasePage.CurrentClient?.PlayerId);
+
+            HandleBackgroundView();
+
+            LeftIcon = BuildLeftIcon();
+            PlayerLabel = BuildPlayerLabel(fontSize, playerColor);
+            ScoreLabel = BuildScoreLabel(fontSize);
+            TimeLabel = BuildTimeLabel(isMe, fontSize, 5);
+            WaitingInfoLabel = BuildWaitingLabel(fontSize - 2);
+            PlayerGameInfoLayout = new CustomStackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Children = { ScoreLabel, TimeLabel }
+            };
+
+            var contentGrid = new Grid { Padding = new Thickness(5, 0) };
+            contentGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            var infoColumnDefinition = new ColumnDefinition { Width = GridLength.Auto };
+            contentGrid.ColumnDefinitions.Add(infoColumnDefinition);
+            if (PlatformTool.IsTablet)
+                TabletMiddleColumnDefinition = infoColumnDefinition;
+            contentGrid.Add(BuildPlayerIconAndName(LeftIcon, PlayerLabel), 0, 0);
+            contentGrid.Add(PlayerGameInfoLayout, 1, 0);
+            contentGrid.Add(WaitingInfoLabel, 1, 0);
+            Children.Add(contentGrid);
+
+            UpdatePlayer(playerId);
+            UpdatePlayerState(playerState, playerResultState);
+            UpdatePreGameState(false);
+            UpdateScore(score);
+            UpdateTimeVisibility(isDg, !score.HasValue);
+            Clicked += (sender, args) => OnClicked(playerId);
         }
 
         /// <summary>

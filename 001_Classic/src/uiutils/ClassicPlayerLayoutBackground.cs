@@ -3,10 +3,9 @@ using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.uiutils;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
+using SkiaSharp.Views.Maui;
+using Microsoft.Maui.Controls;
 using Classic.uiutils.drawing;
-using TalreLia.themes;
 using TalreLia.tools;
 
 namespace Classic.uiutils

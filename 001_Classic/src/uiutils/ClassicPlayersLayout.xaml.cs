@@ -12,8 +12,8 @@ using TalreLia.dialogs;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 #endregion
 
@@ -34,7 +34,7 @@ namespace Classic.uiutils
         /// This cast throws if the current page is not a ClassicPage. It is read only when the road
         /// map button is clicked.
         /// </summary>
-        private static ClassicPage ClassicPage => (ClassicPage) TalreLia.pages.BasePage.PlatformDependant.CurrentPage;
+        private static ClassicPage ClassicPage => (ClassicPage) PlatformDependant.CurrentPage;
 
         private Grid ContentGrid { get; set; }
 
@@ -167,7 +167,7 @@ namespace Classic.uiutils
                         ClassicPlayerLayout newLayout = new ClassicPlayerLayout(
                             onlinePlayer.Id,
                             null,
-                            Color.Black,
+                            Microsoft.Maui.Graphics.Colors.Black,
                             default,
                             default,
                             ClassicClient.IsDelayedGame
@@ -202,10 +202,10 @@ namespace Classic.uiutils
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
 
-                roadMapLayout.Children.Add(roadMapImgButton, 0, 0);
+                roadMapLayout.Add(roadMapImgButton, 0, 0);
 
                 // The button goes in row 0 of the gutter column, which exists only on desktop.
-                ContentGrid.Children.Add(roadMapLayout, 1, 0);
+                ContentGrid.Add(roadMapLayout, 1, 0);
             }
         }
 
@@ -224,7 +224,7 @@ namespace Classic.uiutils
                 columnIndex++;
             }
 
-            ContentGrid.Children.Add(playerLayout, columnIndex, rowIndex);
+            ContentGrid.Add(playerLayout, columnIndex, rowIndex);
         }
 
         /// <summary>
@@ -236,13 +236,13 @@ namespace Classic.uiutils
             ClassicPlayerLayout newLayout = new ClassicPlayerLayout(
                 null,
                 null,
-                Color.Black,
+                Microsoft.Maui.Graphics.Colors.Black,
                 default,
                 default,
                 ClassicClient.IsDelayedGame
             );
 
-            ContentGrid.Children.Add(newLayout, 0, 0);
+            ContentGrid.Add(newLayout, 0, 0);
         }
 
         private void Clear()

@@ -4,8 +4,8 @@ using Classic.uiutils.wpf;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
 
 #endregion
 

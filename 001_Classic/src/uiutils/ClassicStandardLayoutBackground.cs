@@ -3,7 +3,7 @@
 using Classic.uiutils.drawing;
 using TalreLia.uiutils;
 using SkiaSharp;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 #endregion
 

@@ -3,7 +3,7 @@
 using TalreLia.uiutils;
 using TalreLia.utils;
 using TalreLia.tools;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 #endregion
 
@@ -45,7 +45,7 @@ namespace Classic.uiutils
 
         public void ResetTimer()
         {
-            SetTime(ContestButtonDefaultText, Color.Black);
+            SetTime(ContestButtonDefaultText, Microsoft.Maui.Graphics.Colors.Black);
         }
 
         /// <summary>

@@ -5,7 +5,8 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
 using System.Collections.Generic;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 #endregion
 
@@ -48,8 +49,8 @@ namespace Classic.uiutils
                 FontSize = PlatformTool.IsMobile ? 13 : 15,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
-                HorizontalTextAlignment = Alignment.Center,
-                VerticalTextAlignment = Alignment.Start,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Start,
                 TextColor = textColor,
                 IsVisible = false,
                 MaxLines = 1,
@@ -59,7 +60,7 @@ namespace Classic.uiutils
             MainLayout.Children.Add(TimeLabel);
         }
 
-        protected override IList<View> ContentLayoutChildren => MainLayout.Children;
+        protected override IList<IView> ContentLayoutChildren => MainLayout.Children;
 
         /// <summary>
         /// The title is pinned to the bottom of its half and the time to the top of its own. The
@@ -73,7 +74,7 @@ namespace Classic.uiutils
             TimeLabel.Text = timeText;
             TimeLabel.TextColor = textColor;
             TitleLabel.VerticalOptions = LayoutOptions.EndAndExpand;
-            TitleLabel.VerticalTextAlignment = Alignment.End;
+            TitleLabel.VerticalTextAlignment = TextAlignment.End;
         }
 
         /// <summary>
@@ -85,9 +86,9 @@ namespace Classic.uiutils
             TitleLabel.Text = ContestActionButton.ContestButtonDefaultText;
             TitleLabel.FontSize = ActionNewButton.BaseTitleFontSize;
             TimeLabel.IsVisible = false;
-            TimeLabel.TextColor = Color.Black;
+            TimeLabel.TextColor = Microsoft.Maui.Graphics.Colors.Black;
             TitleLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
-            TitleLabel.VerticalTextAlignment = Alignment.Center;
+            TitleLabel.VerticalTextAlignment = TextAlignment.Center;
         }
 
         bool IActionButton.IsVisible

@@ -8,7 +8,8 @@ using TalreLia.utils;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 #endregion
 

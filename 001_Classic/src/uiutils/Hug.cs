@@ -1,6 +1,5 @@
-using TalreLia.fonts;
 using TalreLia.uiutils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {
@@ -46,8 +45,8 @@ namespace Classic.uiutils
             // one line high.
             label.LineBreakMode = LineBreakMode.TailTruncation;
             label.MaxLines = 1;
-            Children.Add(icon, 0, 0);
-            Children.Add(label, 1, 0);
+            this.Add(icon, 0, 0);
+            this.Add(label, 1, 0);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {

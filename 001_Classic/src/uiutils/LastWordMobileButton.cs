@@ -6,7 +6,8 @@ using Classic.utils;
 using TalreLia.uiutils;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
@@ -39,8 +40,8 @@ namespace Classic.uiutils
                 FontSize = FontSize,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
-                HorizontalTextAlignment = Alignment.Center,
-                VerticalTextAlignment = Alignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.defaultTextColor
             };
             Children.Add(Label);

@@ -1,9 +1,10 @@
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.pages;
 using Classic.pages;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {

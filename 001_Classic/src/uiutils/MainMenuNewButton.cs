@@ -1,9 +1,9 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.uiutils;
 using TalreLia.utils;
 using TalreLia.pages;
 using TalreLia.dialogs;
-using TalreLia.exceptions;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
@@ -53,7 +53,7 @@ namespace Classic.uiutils
                 Text = title,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                HorizontalTextAlignment = Alignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
                 Margin = new Thickness(0, 5),
                 TextColor = Colors.defaultTextColor
             };
@@ -70,7 +70,7 @@ namespace Classic.uiutils
                     Text = text,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     VerticalOptions = LayoutOptions.Center,
-                    HorizontalTextAlignment = Alignment.Center,
+                    HorizontalTextAlignment = TextAlignment.Center,
                     TextColor = Colors.defaultTextColor
                 };
                 titleStackLayout.Children.Add(Label);

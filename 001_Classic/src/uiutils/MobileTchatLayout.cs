@@ -6,7 +6,8 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
@@ -16,7 +17,7 @@ namespace Classic.uiutils
         /// The cast throws InvalidCastException when the current page is not a BoardPage; hiding
         /// and sending both go through it.
         /// </summary>
-        private static BoardPage BoardPage => (BoardPage)BasePage.PlatformDependant.CurrentPage;
+        private static BoardPage BoardPage => (BoardPage)PlatformDependant.CurrentPage;
         private static int ItemFontSize => 13;
         private ScrollView ScrollView { get; }
         private CustomStackLayout MessagesLayout { get; }
@@ -51,7 +52,7 @@ namespace Classic.uiutils
                 ImageSourceName = "close_panel_icon"
             };
             HideButton.Clicked += HideButton_OnClicked;
-            Entry = new CustomRegularEntry(Color.White)
+            Entry = new CustomRegularEntry(Microsoft.Maui.Graphics.Colors.White)
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -127,7 +128,7 @@ namespace Classic.uiutils
         {
             if (MessagesLayout.Children.Any())
             {
-                ScrollView.ScrollToAsync(MessagesLayout.Children.Last(), ScrollToPosition.End, false);
+                ScrollView.ScrollToAsync((Element)MessagesLayout.Children.Last(), ScrollToPosition.End, false);
                 ScrollView.LayoutChanged -= ScrollMessagesToBottom;
             }
         }
@@ -187,14 +188,11 @@ namespace Classic.uiutils
                     {
                         Width = GridLength.Star
                     }
-                },
-                Children =
-                {
-                    {playerNameLabel,0, 0},
-                    {prefix,1, 0},
-                    {messageText,2, 0}
                 }
             };
+            grid.Add(playerNameLabel,0, 0);
+            grid.Add(prefix,1, 0);
+            grid.Add(messageText,2, 0);
             CustomStackLayout messageLayout = new CustomStackLayout()
             {
                 Orientation = StackOrientation.Horizontal,

@@ -1,11 +1,11 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using TalreLia.uiutils;
 using TalreLia.tools;
 using TalreLia.pages;
 using TalreLia.board;
 using TalreLia.utils;
-using TalreLia.exceptions;
 using Classic.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {

@@ -4,7 +4,8 @@ using TalreLia.uiutils;
 using TalreLia.utils;
 using System;
 using Classic.connection.serverbackup;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {

@@ -1,6 +1,6 @@
 using Classic.utils;
 using TalreLia.uiutils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils
 {

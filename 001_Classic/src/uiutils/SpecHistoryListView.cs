@@ -14,7 +14,7 @@ namespace Classic.uiutils
         /// This cast throws unless the current page is a BoardPage; UpdateHeight also needs it to
         /// be a ClassicPage.
         /// </summary>
-        private static BoardPage BoardPage => (BoardPage)BasePage.PlatformDependant.CurrentPage;
+        private static BoardPage BoardPage => (BoardPage)PlatformDependant.CurrentPage;
 		
 		public new HistoryListSource ItemsSource
         {

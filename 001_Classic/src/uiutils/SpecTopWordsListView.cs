@@ -2,11 +2,12 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using Classic.connection;
 using Classic.tools;
 using Classic.pages;
 using System;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {
@@ -16,7 +17,7 @@ namespace Classic.uiutils
 		/// This cast throws unless the current page is a BoardPage; UpdateHeight also needs it to
 		/// be a ClassicPage.
 		/// </summary>
-		private static BoardPage BoardPage => (BoardPage)BasePage.PlatformDependant.CurrentPage;
+		private static BoardPage BoardPage => (BoardPage)PlatformDependant.CurrentPage;
 		
 		public new BestWordsListSource ItemsSource
 		{
@@ -45,7 +46,7 @@ namespace Classic.uiutils
 				var additionalHeight = PlatformTool.IsMacOs ? 20 : 5;
 				// For example, 3 solutions, an item height of 30 and a separator of 1 on macOS
 				// give 3 * 31 + 20 = 113. An empty list requests 0.
-				var listRequest = source.IsSolutionsListEmpty ? 0 : source.SolutionsNumber * (LayoutTool.GetWordsListViewItemHeight(true) + separatorHeight) + additionalHeight;
+				var listRequest = source.IsSolutionsListEmpty ? 0 : source.SolutionsNumber * (LayoutTool.GetWordsListViewItemHeight() + separatorHeight) + additionalHeight;
 
 				var classicPage = (ClassicPage) BoardPage;
 				var displayEndOfMatchScores = BasePage.CurrentClient != null && ((ClassicClient) BasePage.CurrentClient).IsGameEnded;

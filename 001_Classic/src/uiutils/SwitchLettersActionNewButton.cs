@@ -2,6 +2,7 @@ using TalreLia.uiutils;
 using TalreLia.utils;
 using Classic.uiutils;
 using Classic.utils;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils
 {

@@ -1,4 +1,4 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 using Classic.uiutils;
 using Classic.utils;
 using TalreLia.uiutils;

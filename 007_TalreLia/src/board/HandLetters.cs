@@ -107,6 +107,12 @@ public sealed class HandLetters
     public bool IsEmpty => LettersNumber == 0;
 
     [JsonIgnore]
+    public bool IsFull => LettersNumber == MaxLettersNumber;
+
+    [JsonIgnore]
+    public IEnumerable<char> GetEnumerableLetters => LettersTable.Where(character => character.HasValue).Select(character => character.Value);
+
+    [JsonIgnore]
     public int JokersNumber => GetNumberOf(' ');
 
     [JsonIgnore]
@@ -373,7 +379,7 @@ public sealed class HandLetters
     /// Fills the empty slots from the given pull, which is changed in place; no vowel or consonant
     /// rule is checked.
     /// </summary>
-    public void GenerateRandomClassicHand(List<char> lettersPull, bool isJokerGame)
+    public void GenerateRandomClassicHand(List<char> lettersPull, bool isJokerGame, IEnumerable<char> excludedLetters = null)
     {
         if (TrySetDebugHand())
         {
@@ -394,7 +400,13 @@ public sealed class HandLetters
             {
                 break;
             }
-            var tile = LettersHelper.GetRandomTile(lettersPull, usingOverall);
+            // Letters just switched back in are drawn only when nothing else is left.
+            var drawable = excludedLetters == null ? lettersPull : lettersPull.Where(letter => !excludedLetters.Contains(letter)).ToList();
+            if (drawable.Count == 0)
+                drawable = lettersPull;
+            var tile = LettersHelper.GetRandomTile(drawable, usingOverall);
+            if (drawable != lettersPull)
+                lettersPull.Remove(tile);
             AddLetter(tile);
         }
     }

@@ -68,4 +68,10 @@ public static class LettersHelper
             return GetVowelsNumber(stillLetters, true, true) == 0 || GetConsonantsNumber(stillLetters, true) == 0;
         return stillLetters.Count == 0;
     }
+
+    /// <summary>
+    /// Classic game: over once the bag is empty and a player has laid all his letters.
+    /// </summary>
+    public static bool IsTheEndOfClassicGame(IEnumerable<char> gameLettersPull, List<HandLetters> playersHandLetters)
+        => !gameLettersPull.Any() && playersHandLetters.Any(handLetters => handLetters.IsEmpty);
 }

@@ -40,6 +40,14 @@ public class NewWord : IWord, IComparable<NewWord>
         StartingSquare = new SquareMove(startingSquare);
     }
 
+    /// <summary>
+    /// A copy, marked as just laid or not.
+    /// </summary>
+    public NewWord(NewWord newWord, bool isTemporary) : this(newWord)
+    {
+        IsTemporary = isTemporary;
+    }
+
     public NewWord(NewWord newWord, int points) : this(newWord)
     {
         Points = points;
@@ -69,7 +77,8 @@ public class NewWord : IWord, IComparable<NewWord>
     public List<int> LettersOnBoardYetIndices { get; set; } = [];
 
     /// <summary>
-    /// Set on the word being laid by the user until it is validated.
+    /// A word that does not stay: its tiles show as just laid, and it is not carried into the next
+    /// round.
     /// </summary>
     [JsonProperty("is_tmp")]
     public bool IsTemporary { get; set; }

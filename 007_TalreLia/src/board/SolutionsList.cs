@@ -86,6 +86,15 @@ public sealed class SolutionsList : ICollection<WeightedSolution>
 	[JsonIgnore]
 	public int IsoTopsNumber => BestScore.second;
 
+	/// <summary>
+	/// The moves scoring the top, in list order.
+	/// </summary>
+	public List<NewWord> GetIsoWords()
+	{
+		int topScore = BestScore.first;
+		return Solutions.Select(solution => solution.NewWord).Where(newWord => newWord.Points == topScore).ToList();
+	}
+
 	public bool Contains(NewWord word)
 	{
 		return IndexOf(word, false) != -1;

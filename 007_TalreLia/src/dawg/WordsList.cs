@@ -15,7 +15,7 @@ namespace TalreLia.dawg
     public class WordsList
     {
         private const string AUTHORIZED_LETTERS = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-        private const string BASE_PATH = "D:\\Jalrebex\\Documents\\Dev\\MAUI\\TalreLia\\ODS\\DAWG_BUILD";
+        private const string BASE_PATH = "007_TalreLia/Resources/DawgBuild";
         private static Dictionary<int, Dawg> Dawgs { get; set; }
         private static Dictionary<int, Dawg> ReverseDawgs { get; set; }
         public static bool Initialized

@@ -12,7 +12,6 @@ using Colors = TalreLia.utils.Colors;
 namespace TalreLia.dialogs
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Code\\dialogs\\AboutDialog.xaml")]
     public partial class AboutDialog : BaseAskDialog
 	{
 		private bool IsDebug { get; }

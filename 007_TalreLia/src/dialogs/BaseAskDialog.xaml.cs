@@ -47,7 +47,7 @@ namespace TalreLia.dialogs
         private FormattedString Message { get; set; }
         protected abstract Grid ButtonsGrid { get; }
         protected virtual Thickness MessageLabelMargin { get; } = 0;
-        protected abstract CustomSpannableLabel MessageLabel { get; }
+        protected virtual CustomSpannableLabel MessageLabel => null;
         private static double ButtonFontSize => PlatformTool.IsPhone ? 18 : 20;
         /// <summary>
         /// Message is kept as plain text, while the label shows the bold version.

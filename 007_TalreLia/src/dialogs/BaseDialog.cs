@@ -26,7 +26,7 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 
 	public enum LeftOrRight
 	{
-		LEFT, DEFAULT, RIGHT
+		LEFT, DEFAULT, RIGHT, BOTTOM
 	}
 	
 	protected bool IsCancelable { get; private set; } = true;
@@ -133,6 +133,8 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 
 	protected virtual void Init(BasePage basePage = null)
 	{
+		// A dialog whose XAML draws no background of its own (Classic's) names its colour here.
+		if (CustomBackgroundColor != null) MainDialogLayout.BackgroundColor = CustomBackgroundColor;
 		// General padding made by adjusting columns width in case of over flow
 		switch (DisplayToTheLeftOrRight)
 		{
@@ -151,6 +153,11 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 				ColumnDefinitions[2].Width = new GridLength(Math.Max(20, widthToTheRight));
 				break;
 			}
+			case LeftOrRight.BOTTOM:
+				// Row 2 is the bottom backdrop strip; a fixed 20 dp pushes the dialog toward the
+				// bottom edge.
+				RowDefinitions[2].Height = new GridLength(20);
+				break;
 		}
 
 		if (AddCrossToQuit)
@@ -186,7 +193,9 @@ public abstract partial class BaseDialog : Grid, IResizableModal
             
             // Requires a subclass that overrides CrossToQuitLayout; the base property returns
             // null.
-            CrossToQuitLayout.Add(closeDialogView, 1, 0);
+            // A title row written as a StackLayout (Classic's dialogs) takes the cross at its end.
+            if (CrossToQuitStackLayout != null) CrossToQuitStackLayout.Add(closeDialogView);
+            else CrossToQuitLayout.Add(closeDialogView, 1, 0);
         }
     }
     
@@ -251,6 +260,8 @@ public abstract partial class BaseDialog : Grid, IResizableModal
     
     protected virtual ScrollView DialogMainScrollView => null;
     protected virtual Grid CrossToQuitLayout => null;
+    protected virtual StackLayout CrossToQuitStackLayout => null;
+    protected virtual Color CustomBackgroundColor => null;
     
     
     public virtual void EnterKeyPressed()

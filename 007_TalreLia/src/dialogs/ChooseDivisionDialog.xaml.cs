@@ -22,7 +22,7 @@ namespace TalreLia.dialogs
         /// The cast throws if the current page is not a ToppingTournamentMenuPage.
         /// </summary>
         private static ToppingTournamentMenuPage ToppingTournamentMenuPage =>
-            (ToppingTournamentMenuPage)BasePage.PlatformDependant.CurrentPage;
+            (ToppingTournamentMenuPage)BasePage;
 
         int PlayerMainRanking { get; }
 
@@ -39,9 +39,9 @@ namespace TalreLia.dialogs
 
         // ---------------- Init ----------------
 
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
             InitLayout();
         }
 
@@ -73,8 +73,8 @@ namespace TalreLia.dialogs
                 defaultDivisionNumber = 4;
             }
 
-            DivisionsListViewVar.ItemTapped += DivisionsListView_OnItemTapped;
-            DivisionsListViewVar.ItemTemplate = new DataTemplate(typeof(DivisionsListViewCell));
+            DivisionsListViewVar.SelectionChanged += DivisionsListView_OnItemTapped;
+            DivisionsListViewVar.ItemTemplate = new DataTemplate(DivisionsListViewCell.GetDivisionsListViewCell);
             DivisionsListViewVar.ItemsSource = DivisionsListSource.NewInstance(divisions, defaultDivisionNumber);
             int divisionEntrySeparatorHeight = BasePage.PlatformDependant.ListViewSeparatorHeight;
             // Each row takes 30 plus the platform separator height, with 4 more for the end lines.
@@ -85,11 +85,11 @@ namespace TalreLia.dialogs
                    + 4; // 2 separators + 2 lines
         }
 
-        private void DivisionsListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+        private void DivisionsListView_OnItemTapped(object sender, SelectionChangedEventArgs e)
         {
-            if (e.Item != null)
+            if (e.CurrentSelection.Count == 1)
             {
-                DivisionsListViewItemViewModel viewModel = e.Item as DivisionsListViewItemViewModel;
+                DivisionsListViewItemViewModel viewModel = e.CurrentSelection[0] as DivisionsListViewItemViewModel;
                 AssertTool.AssertNotNull(viewModel);
                 // The dialog is dismissed before the menu page receives the chosen division.
                 Dismiss(">DivisionsListView_OnItemTapped");

@@ -20,7 +20,7 @@ public partial class DesktopFreeTrainingRoadMapDialog : DesktopRoadMapDialog, IR
 
     public static DesktopRoadMapDialog NewInstance(BasePage basePage, FreeTrainingMovesHistory storedMovesHistory)
     {
-        DesktopRoadMapDialog roadMapDialog = new DesktopFreeTrainingRoadMapDialog(storedMovesHistory);
+        DesktopFreeTrainingRoadMapDialog roadMapDialog = new DesktopFreeTrainingRoadMapDialog(storedMovesHistory);
         roadMapDialog.Init(null);
         roadMapDialog.AdjustSize();
         return roadMapDialog;

@@ -1,3 +1,5 @@
+using TalreLia.pages;
+using TalreLia.tools;
 using TalreLia.utils;
 
 namespace TalreLia.dialogs;

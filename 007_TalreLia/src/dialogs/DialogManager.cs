@@ -16,7 +16,9 @@ public static class DialogManager
         NORMAL, // Largeur normale.
         MID_WIDE, // Plus large en intermédiaire.
         WIDE, // Plus large.
-        VERY_WIDE // Très large.
+        VERY_WIDE, // Très large.
+        FULL_SCREEN, // Tout l'écran.
+        SMALL // Plus étroit (courtes listes de Classic).
     }
 
     /// Dimensions par défaut d'un dialogue (en dp).
@@ -32,6 +34,11 @@ public static class DialogManager
     private static int DefaultWideDialogMaxWidthDp => int.MaxValue;
     private static int DefaultVeryWideDialogMaxWidthDp => int.MaxValue;
     private static int DefaultDialogMinWidthDp => 400;
+    /// <summary>
+    /// SMALL stays below NORMAL: between 300 and 400 dp.
+    /// </summary>
+    private static int DefaultSmallDialogMinWidthDp => 300;
+    private static float DefaultSmallDialogWidthFactor => 0.3f;
     private static int DefaultMidWideDialogMinWidthDp => 600;
     private static float DefaultDialogWidthFactor => 0.4f;
     private static float DefaultMidWideDialogWidthFactor => 0.6f;
@@ -76,6 +83,14 @@ public static class DialogManager
                 AdjustSizeByWidth(dialog, DefaultDialogMinWidthDp, DefaultVeryWideDialogMaxWidthDp, DefaultVeryWideDialogWidthFactor);
                 break;
             
+            case DialogWidth.FULL_SCREEN:
+                AdjustSizeByWidth(dialog, int.MaxValue, int.MaxValue, 1f);
+                break;
+            
+            case DialogWidth.SMALL:
+                AdjustSizeByWidth(dialog, DefaultSmallDialogMinWidthDp, DefaultDialogMinWidthDp, DefaultSmallDialogWidthFactor);
+                break;
+            
             default:
                 throw new ArgumentOutOfRangeException(nameof(dialogWidth), dialogWidth, null);
         }
@@ -95,6 +110,8 @@ public static class DialogManager
                 DefaultWideDialogMaxWidthDp, DefaultWideDialogWidthFactor),
             DialogWidth.VERY_WIDE => GetDialogWidth(DefaultDialogMinWidthDp,
                 DefaultVeryWideDialogMaxWidthDp, DefaultVeryWideDialogWidthFactor),
+            DialogWidth.FULL_SCREEN => GetDialogWidth(int.MaxValue, int.MaxValue, 1f),
+            DialogWidth.SMALL => GetDialogWidth(DefaultSmallDialogMinWidthDp, DefaultDialogMinWidthDp, DefaultSmallDialogWidthFactor),
             _ => throw new ArgumentOutOfRangeException(nameof(dialogWidth), dialogWidth, null)
         };
     }
@@ -121,8 +138,8 @@ public static class DialogManager
     {
         double newDialogWidthDp = GetDialogWidth(dialogMinWidthDp, dialogMaxWidthDp, dialogWidthFactor);
         double screenHeightDp = ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height);
-        // The height is the full screen height only when the minimum is int.MaxValue, which no
-        // DialogWidth here passes, so these sizes send -1 for the height.
+        // The height is the full screen height only when the minimum is int.MaxValue (FULL_SCREEN);
+        // the other sizes send -1 for the height.
         UpdateDialogSize(dialog, newDialogWidthDp, dialogMinWidthDp == int.MaxValue ? screenHeightDp : -1);
     }
 

@@ -263,7 +263,7 @@ public abstract partial class KeyboardDialog : BaseDialog, IRowOrKeyboardDialog
         }
     }
 
-    protected static double ComputeVariableItemWidth(double variableItemsHeightRatio, double additionalItemsHeight)
+    public static double ComputeVariableItemWidth(double variableItemsHeightRatio, double additionalItemsHeight)
     {
         //unless the resolution is changed, this call will not change the value
         // the available width must be taken into consideration

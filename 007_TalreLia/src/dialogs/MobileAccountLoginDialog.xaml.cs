@@ -125,8 +125,8 @@ namespace TalreLia.dialogs {
             RememberMeCheckBoxImageVar.ImageSourceName = RememberMeEnabled ? "checkbox_checked_background" : "checkbox_unchecked_background";
         }
 
-        protected override void Init() {
-            base.Init();
+        protected override void Init(TalreLia.pages.BasePage basePage = null) {
+            base.Init(basePage);
 
             InitEntries();
             InitLabels();
@@ -134,7 +134,7 @@ namespace TalreLia.dialogs {
             UpdateCheckBoxUi();
         }
 
-        public override void Show(AbsoluteLayout mainLayout) {
+        public override void Show(Grid mainLayout) {
             base.Show(mainLayout);
 
             // Focus is delayed by 100 ms and applied only when the identifier is blank, so a
@@ -219,12 +219,12 @@ namespace TalreLia.dialogs {
             UpdateCheckBoxUi();
         }
 
-        public override void Dismiss(string stackTrace = "", BasePage page = null) {
+        public override void Dismiss(BasePage page = null) {
             // Both entries are unfocused before the base dismissal so the keyboard is not left
             // open over the next screen.
             IdentifierEntryVar.Unfocus();
             PasswordEntryVar.Unfocus();
-            base.Dismiss(stackTrace, page);
+            base.Dismiss(page);
         }
 
         /**

@@ -60,13 +60,13 @@ namespace TalreLia.dialogs {
             this.EmailLabelVar.FontSize = PlatformTool.IsMobile ? 15 : 19;
         }
 
-        protected override void Init() {
-            base.Init();
+        protected override void Init(TalreLia.pages.BasePage basePage = null) {
+            base.Init(basePage);
             this.InitEntries();
             this.InitLabels();
         }
 
-        public override void Show( AbsoluteLayout mainLayout ) {
+        public override void Show( Grid mainLayout ) {
             base.Show( mainLayout );
             if ( String.IsNullOrWhiteSpace( this.EmailEntryVar.Text ) ) {
                 // Focus is only given when the field is empty, so text already typed stays as it
@@ -92,11 +92,11 @@ namespace TalreLia.dialogs {
         }
 
         #region Dismiss
-        public override void Dismiss( String stackTrace = "", TalreLia.pages.BasePage page = null ) {
+        public override void Dismiss( TalreLia.pages.BasePage page = null ) {
             // Unfocusing before the base dismiss closes the soft keyboard, so it does not stay
             // open after the dialog is gone.
             this.EmailEntryVar.Unfocus();
-            base.Dismiss( stackTrace, page );
+            base.Dismiss( page );
         }
         #endregion Dismiss
 

@@ -159,9 +159,9 @@ namespace TalreLia.dialogs
         /// <summary>
         /// Base init runs first; the pickers and entries are filled after it.
         /// </summary>
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
             
             InitEntries();
             InitCivilityPicker();
@@ -228,7 +228,7 @@ namespace TalreLia.dialogs
 
             // The values captured above are sent as read at this moment; edits made while the
             // notice is open are not picked up.
-            BaseAskDialog dialog = BaseAskDialog.NewInstanceCrossToQuit("Affichage du nom",
+            BaseAskDialog dialog = SimpleAskDialog.NewInstanceCrossToQuit(BasePage, "Affichage du nom",
                 "Dans le but de réduire les litiges et les incivilités lors des parties, le nom complet des joueurs sera affiché en jeu.",
                 "complete_name_displayed_dialog", true);
             // This dialog is not dismissed here, so it stays open behind the notice and after the
@@ -244,7 +244,7 @@ namespace TalreLia.dialogs
         /// Drops focus from every entry before closing so the soft keyboard does not stay up after
         /// the dialog goes away.
         /// </summary>
-        public override void Dismiss(string stackTrace = "", BasePage page = null)
+        public override void Dismiss(BasePage page = null)
         {
             LastNameEntryVar.Unfocus();
             FirstNameEntryVar.Unfocus();
@@ -252,7 +252,7 @@ namespace TalreLia.dialogs
             PasswordEntryVar.Unfocus();
             ConfirmPasswordEntryVar.Unfocus();
             
-            base.Dismiss(stackTrace, page);
+            base.Dismiss(page);
         }
 
         protected override Grid MainDialogLayout => MainDialogLayoutVar;

@@ -13,7 +13,6 @@ namespace TalreLia.dialogs
             get;
         }
 
-        protected override bool RoundedCorners => false;
         protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.FULL_SCREEN;
 
         protected  MobileFullScreenBaseAskDialog(string title, string message, string dialogId
@@ -23,9 +22,9 @@ namespace TalreLia.dialogs
             InitializeComponent();
         }
 
-        protected override void Init()
+        protected override void Init(pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
             // Runs after base.Init so the padding and vertical options set here override whatever
             // the base dialog applied to the shared layout.
             MakeDialogMobileFullScreen(MainDialogLayout, MainScrollView);

@@ -47,12 +47,12 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
         {
             if (dateTime != null)
             {
-                return "Parties du " + ((DateTime) dateTime).DateToString("dd/MM/yyyy");
+                return "Parties du " + DateTools.DateToString((DateTime) dateTime, "dd/MM/yyyy");
             }
             else
             {
                 var tempDateTime = GetOnlineGameShiftedDateTime(DateTime.Now);
-                return "Parties du jour (" + tempDateTime.DateToString("dd/MM/yyyy") + ")";
+                return "Parties du jour (" + DateTools.DateToString(tempDateTime, "dd/MM/yyyy") + ")";
             }
         }
         catch (Exception exception)
@@ -83,7 +83,7 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
         
         // Formatting to "dd/MM/yyyy" and parsing back drops the time part, so the returned value
         // is midnight of the game day.
-        return DateTools.DateToString(parisDateTime, "dd/MM/yyyy").ConvertToDateTime("dd/MM/yyyy");
+        return DateTools.ConvertToDateTime(DateTools.DateToString(parisDateTime, "dd/MM/yyyy"), "dd/MM/yyyy");
     }
     
     protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.MID_WIDE;
@@ -159,7 +159,7 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
                 : "";
 
             var truncatedText = gameInfo.TruncatedRoundsNum > 0
-                ? gameInfo.TruncatedRoundsNum.HandlePlural(true, PlatformTool.IsPhone ? "cp" : "coup")
+                ? TextTool.HandlePlural(gameInfo.TruncatedRoundsNum, true, PlatformTool.IsPhone ? "cp" : "coup")
                 : "";
 
             var tournamentText = gameInfo.TournamentGameMode != TournamentGameMode.NONE
@@ -295,7 +295,7 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
             tempDateTime = tempDateTime.AddDays(-1);
         }
         
-        return DateTools.DateToString(tempDateTime, "dd/MM/yyyy").ConvertToDateTime("dd/MM/yyyy");
+        return DateTools.ConvertToDateTime(DateTools.DateToString(tempDateTime, "dd/MM/yyyy"), "dd/MM/yyyy");
     }
 
     private void UpdateTextLabel()
@@ -305,7 +305,7 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
             TextTool.MakeBold("Voici la liste des parties " +
                               (GamesDayDateTime == null
                                   ? "d'aujourd'hui"
-                                  : "du " + ((DateTime) GamesDayDateTime).DateToString("dd/MM/yyyy") + "."),
+                                  : "du " + DateTools.DateToString((DateTime) GamesDayDateTime, "dd/MM/yyyy") + "."),
                 GetMessageFontSize());
     }
 

@@ -50,9 +50,9 @@ namespace TalreLia.dialogs
             Dismiss(">SwitchPlayersRanking");
         }
 
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
             InitRanking();
         }
 
@@ -82,13 +82,13 @@ namespace TalreLia.dialogs
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.6, GridUnitType.Star) });
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.6, GridUnitType.Star) });
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) });
-            int fontSize = ScreenTool.IsTinyScreen() ? 15 : 17;
-            var rankLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "Rang", FontSize = fontSize, VerticalTextAlignment = Alignment.CENTER, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
-            var eloLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "ELO", FontSize = fontSize, VerticalTextAlignment = Alignment.CENTER, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
-            var playerLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "Joueur", FontSize = fontSize, VerticalTextAlignment = Alignment.CENTER, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
-            layout.Children.Add(rankLabel, 0, 0);
-            layout.Children.Add(eloLabel, 1, 0);
-            layout.Children.Add(playerLabel, 2, 0);
+            int fontSize = BasePage.ScreenTool.IsTinyScreen() ? 15 : 17;
+            var rankLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "Rang", FontSize = fontSize, VerticalTextAlignment = TextAlignment.Center, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
+            var eloLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "ELO", FontSize = fontSize, VerticalTextAlignment = TextAlignment.Center, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
+            var playerLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = "Joueur", FontSize = fontSize, VerticalTextAlignment = TextAlignment.Center, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
+            layout.Add(rankLabel, 0, 0);
+            layout.Add(eloLabel, 1, 0);
+            layout.Add(playerLabel, 2, 0);
             return layout;
         }
 
@@ -98,9 +98,9 @@ namespace TalreLia.dialogs
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.6, GridUnitType.Star) });
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.6, GridUnitType.Star) });
             layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) });
-            int fontSize = ScreenTool.IsTinyScreen() ? 15 : 17;
-            var rankLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = playerRank.Rank.ToString(), FontSize = fontSize, VerticalTextAlignment = Alignment.CENTER, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
-            var eloLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = playerRank.Elo.ToString(), FontSize = fontSize, VerticalTextAlignment = Alignment.CENTER, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
+            int fontSize = BasePage.ScreenTool.IsTinyScreen() ? 15 : 17;
+            var rankLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = playerRank.Rank.ToString(), FontSize = fontSize, VerticalTextAlignment = TextAlignment.Center, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
+            var eloLabel = new CustomBoldLabel { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, Text = playerRank.Elo.ToString(), FontSize = fontSize, VerticalTextAlignment = TextAlignment.Center, MaxLines = 1, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Colors.defaultTextColor };
             CustomLabel playerLabel;
             // The asking player's name is bold. A null PlayerId would throw here.
             if (playerRank.PlayerId.Equals(AskerPlayerId))
@@ -115,15 +115,15 @@ namespace TalreLia.dialogs
             playerLabel.VerticalOptions = LayoutOptions.Center;
             playerLabel.Text = GetPlayerLabel(players, playerRank);
             playerLabel.FontSize = fontSize;
-            playerLabel.VerticalTextAlignment = Alignment.CENTER;
+            playerLabel.VerticalTextAlignment = TextAlignment.Center;
             playerLabel.MaxLines = 1;
             playerLabel.LineBreakMode = LineBreakMode.TailTruncation;
             playerLabel.TextColor = Colors.defaultTextColor;
             // On tied rows the rank label is built but not added, which leaves the first column
             // empty.
-            if (displayRank) layout.Children.Add(rankLabel, 0, 0);
-            layout.Children.Add(eloLabel, 1, 0);
-            layout.Children.Add(playerLabel, 2, 0);
+            if (displayRank) layout.Add(rankLabel, 0, 0);
+            layout.Add(eloLabel, 1, 0);
+            layout.Add(playerLabel, 2, 0);
             return layout;
         }
 
@@ -151,6 +151,7 @@ namespace TalreLia.dialogs
         protected override Grid MainDialogLayout => PlayersRankingDialogMainLayoutVar;
         protected override Label DialogTitleLabel => PlayersRankingDialogTitleLabelVar;
         protected override Grid ButtonsGrid => PlayersRankingDialogButtonsGridVar;
-        protected override StackLayout CrossToQuitLayout => PlayersRankingDialogTitleLayoutVar;
+        protected override CustomSpannableLabel MessageLabel => null;
+        protected override Grid CrossToQuitLayout => PlayersRankingDialogTitleLayoutVar;
     }
 }

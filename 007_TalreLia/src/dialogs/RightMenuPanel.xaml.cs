@@ -28,14 +28,14 @@ namespace TalreLia.dialogs {
     /// This is read on every access, so a click closes the panel on the page that is current at
     /// click time, not at button creation.
     /// </summary>
-    protected static BasePage BasePage => BasePage.PlatformDependant.CurrentPage;
+    protected static BasePage BasePage => TalreLia.tools.PlatformDependant.CurrentPage;
 
     public RightMenuPanel() {
       InitializeComponent();
     }
 
     private void ClosePanelButton_OnClicked(object sender, EventArgs e) {
-      BasePage.PlatformDependant.CurrentPage.CloseRightMenuPanel();
+      BasePage.CloseRightMenuPanel();
     }
 
     public void Update(string title, string iconName, List<RightPanelButtonInfo> buttonInfos) {
@@ -50,7 +50,7 @@ namespace TalreLia.dialogs {
     }
 
     private static View CreateRightMenuPanelButton(RightPanelButtonInfo buttonInfo) {
-      var button = new SimpleLabelButton() {
+      var button = new SimpleLabelButton(true, false) {
         HorizontalOptions = LayoutOptions.FillAndExpand,
         VerticalOptions = LayoutOptions.Center,
         HeightRequest = 40,

@@ -28,13 +28,13 @@ namespace TalreLia.dialogs
         private void ScrollToBottom(object sender, EventArgs e)
         {
             // Scrolls to the last child, which is the latest round, without animation.
-            RoundsScrollViewVar.ScrollToAsync(RoundsLayoutVar.Children.Last(), ScrollToPosition.End, false);
+            RoundsScrollViewVar.ScrollToAsync((Element)RoundsLayoutVar.Children.Last(), ScrollToPosition.End, false);
             RoundsScrollViewVar.LayoutChanged -= ScrollToBottom;
         }
 
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
             
             InitLayout();
         }
@@ -54,7 +54,7 @@ namespace TalreLia.dialogs
             {
                 // Separators go only between rounds, so n rounds get n - 1 lines.
                 if (i > 0)
-                    RoundsLayoutVar.Children.Add(new BoxView { BackgroundColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1 });
+                    RoundsLayoutVar.Children.Add(new BoxView { BackgroundColor = Microsoft.Maui.Graphics.Colors.Black, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1 });
 
                 RoadMapItemLayout itemLayout = CreateAndInitItemLayout(GetStoredMoveResultAt(i), i);
                 RoundsLayoutVar.Children.Add(itemLayout);
@@ -142,7 +142,7 @@ namespace TalreLia.dialogs
 
         protected override Label DialogTitleLabel => RoadMapDialogTitleLabelVar;
 
-        protected override StackLayout CrossToQuitLayout => RoadMapDialogTitleLayoutVar;
+        protected override Grid CrossToQuitLayout => RoadMapDialogTitleLayoutVar;
 
         protected abstract RoadMapItemLayout CreateRoadMapItemLayout();
     }

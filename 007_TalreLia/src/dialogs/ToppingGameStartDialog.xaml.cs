@@ -6,6 +6,7 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.GameStartDialog;
 using TalreLia.utils;
+using TalreLia.battle;
 
 namespace TalreLia.dialogs
 {
@@ -33,7 +34,7 @@ public partial class ToppingGameStartDialog : TrainingGameStartDialog
 	private static string GetTitle => IsCreatingRoom ? "Création d'arène" : (!BasePage.IsInOnlineMode ? "Nouvelle partie - Topping" : $"Paramètres (arène {Client.GameRoomName})");
 
 	protected override string InModeText => " en " + SelectedModeStr;
-	private string SelectedModeStr => "//" + CurrentSelectedToppingMode.GetDisplayName() + "//";
+	private string SelectedModeStr => "//" + ToppingModeHelper.GetDisplayName(CurrentSelectedToppingMode) + "//";
 
 	/// <summary>
 	/// Online rooms always play Classic Topping. The mode picker is hidden there (see
@@ -84,13 +85,13 @@ public partial class ToppingGameStartDialog : TrainingGameStartDialog
 	/// </summary>
 	public static ToppingGameStartDialog NewInstanceCreateRoom(IGameStartDialogPage boardPage, params OnlinePlayer[] playersToInvite) {
 		ToppingGameStartDialog toppingBoardDialog = new ToppingGameStartDialog(boardPage, playersToInvite);
-		toppingBoardDialog.Init(boardPage);
+		toppingBoardDialog.Init((BasePage)boardPage);
 		toppingBoardDialog.AdjustSize();
 		return toppingBoardDialog;
 	}
 	public static ToppingGameStartDialog NewInstance(IGameStartDialogPage boardPage, DrivenGame drivenGame) {
 		ToppingGameStartDialog toppingBoardDialog = new ToppingGameStartDialog(boardPage, drivenGame);
-		toppingBoardDialog.Init(boardPage);
+		toppingBoardDialog.Init((BasePage)boardPage);
 		toppingBoardDialog.AdjustSize();
 		return toppingBoardDialog;
 	}
@@ -153,7 +154,7 @@ public partial class ToppingGameStartDialog : TrainingGameStartDialog
 		base.InitAdditionalLayout(page);
 		ToppingModePickerLayout.Init(ClickOnToppingModeLayout, BasePage.IsInOnlineMode ? ToppingMode.CLASSIC : ToppingPage.StoredToppingMode);
 		// Online, the penalty always starts off. Offline, it starts from the stored preference.
-		ToppingPenaltyPickerLayout.Init(ClickOnPenaltyModeButton, !BasePage.IsInOnlineMode && ToppingPage.IsStoredTopNotFoundPenaltyEnabled);
+		ToppingPenaltyPickerLayout.Init(ClickOnPenaltyModeButton, !BasePage.IsInOnlineMode && ToppingPage.IsStoredTopNotFoundPenaltyEnabled, false);
 		ToppingModeAndPenaltyLayoutVar.HeightRequest = PlatformTool.IsPhone ? 60 : 75;
 		UpdateMargin(ToppingModeAndPenaltyLayoutVar);
 		ToppingModeAndPenaltyLayoutVar.IsVisible = !BasePage.IsInOnlineMode;
@@ -323,7 +324,7 @@ public partial class ToppingGameStartDialog : TrainingGameStartDialog
 	/// TalreLia mode ranks by Topping score, formatted as a float. Classic ranks by time, formatted
 	/// from milliseconds to seconds and tenths.
 	/// </summary>
-	protected override string FormatBestScore<Tc>(float bestScore, Tc trainingContainer) => (trainingContainer as ToppingContainer).ToppingMode == ToppingMode.TALRELIA ? ToppingPage.FormatFloatScore(bestScore) : bestScore.FormatMsToSecondsAndDs();
+	protected override string FormatBestScore<Tc>(float bestScore, Tc trainingContainer) => (trainingContainer as ToppingContainer).ToppingMode == ToppingMode.TALRELIA ? ToppingPage.FormatFloatScore(bestScore) : TimeTool.FormatMsToSecondsAndDs(bestScore);
 
 	/// <summary>
 	/// The unit follows the same split as FormatBestScore: TalreLia uses the base unit, Classic

@@ -79,7 +79,7 @@ namespace TalreLia.dialogs
 
         public static string GetAverageTimeByRoundText()
         {
-            string averageTimeText = TimeTool.FormatMsToSecondsAndDs(ToppingPage.UserAverageTimeMs, false);
+            string averageTimeText = TimeTool.FormatMsToSecondsAndDs(((ToppingPage)BasePage).UserAverageTimeMs, false);
             // The // markers wrap the value, matching the other summary lines.
             return "Temps moyen par coup : //" + averageTimeText + "//";
         }
@@ -87,7 +87,7 @@ namespace TalreLia.dialogs
         private static string GetTotalTimeText(ToppingMovesHistory storedMovesHistory)
         {
             long totalTimeMs = ToppingPage.GetTotalSpentTimeMs(storedMovesHistory);
-            return ToppingPage.GetTotalTimeText(totalTimeMs);
+            return ToppingPage.GetTotalTimeText((int)totalTimeMs);
         }
 
         private static string? GetTotalJokersUsedNumberText(ToppingMovesHistory storedMovesHistory)

@@ -65,7 +65,7 @@ namespace TalreLia.dialogs
 
         public static string GetAverageTimeByRoundText()
         {
-            string text = TimeTool.FormatMsToSecondsAndDs(ToppingPage.UserAverageTimeMs, false);
+            string text = TimeTool.FormatMsToSecondsAndDs(((ToppingPage)BasePage).UserAverageTimeMs, false);
             return "Temps moyen par coup : //" + text + "//";
         }
 

@@ -209,18 +209,19 @@ public partial class TournamentsListDialog: BaseAskDialog
     {
         // Greyed only while another player holds the tournament and no results are stored. Its
         // click still runs the full check sequence, which then shows the explanation.
+        bool isGreyedOut = tournamentInfo.PlayedByAnotherPlayer && !tournamentInfo.OnlineResultsStored;
         SimpleLabelButton playButton = new(
-            hasBorders: true,
-            isGreyedOut: tournamentInfo.PlayedByAnotherPlayer && !tournamentInfo.OnlineResultsStored
+            hasWhiteBackground: true,
+            isBold: false,
+            drawBorder: true
         )
         {
             Text = tournamentInfo.PlayedByAnotherPlayer ? ((tournamentInfo.CanPlayTournament == DownloadGameTool.CanPlayTournament.TOO_LATE) ? "Clôturé" : (tournamentInfo.CanPlayTournament == DownloadGameTool.CanPlayTournament.YES) ? "Jouer" : "À venir")
             : tournamentInfo.OnlineResultsStored || tournamentInfo.Ended ? $"Ouvrir{(PlatformTool.IsPhone ? "" : " le tournoi")}"
             : tournamentInfo.Started ? "Continuer"
             : ((tournamentInfo.CanPlayTournament == DownloadGameTool.CanPlayTournament.TOO_LATE) ? "Clôturé" : (tournamentInfo.CanPlayTournament == DownloadGameTool.CanPlayTournament.YES) ? "Jouer" : "À venir"),
-            BorderWidth = 2,
             WidthRequest = PlatformTool.IsPhone ? 120 : 180,
-            TextColor = Colors.defaultTextColor,
+            TextColor = isGreyedOut ? Colors.disabledTextColor : Colors.defaultTextColor,
             Margin = new(2, 0),
             FontSize = GetMessageFontSize(),
             HorizontalTextAlignment = TextAlignment.Center
@@ -266,7 +267,7 @@ public partial class TournamentsListDialog: BaseAskDialog
     {
         if (!refreshedYet)
         {
-            MenuPage.RetrieveTournamentsList(null, player, password, tournamentsListDialog, tournamentInfo);
+            TalreLia.pages.MenuPage.RetrieveTournamentsList(null, player, password, tournamentsListDialog, tournamentInfo);
         }
         else
         {

@@ -34,11 +34,13 @@ namespace TalreLia.dialogs
             return dialog;
         }
 
-        protected override Color CustomBackgroundColor => Color.FromHex("FFFCBC");
+        private static Color CustomBackgroundColor => Color.FromArgb("FFFCBC");
+
+        private void UpdateBackgroundColor(Color color) => MainDialogLayout.BackgroundColor = color;
         
-        protected override void Init()
+        protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
-            base.Init();
+            base.Init(basePage);
 
             BackgroundColor = utils.Colors.opacityVeryDarkFilterColor;
 
@@ -112,9 +114,9 @@ namespace TalreLia.dialogs
         private static Color GetValidInvalidWordColor(bool isValid)
         {
             if (isValid)
-                return Color.FromHex("2DF454");
+                return Color.FromArgb("2DF454");
             
-            return Color.FromHex("FF5959");
+            return Color.FromArgb("FF5959");
         }
         
         private static string RemoveForbiddenChars(string text)
@@ -130,7 +132,7 @@ namespace TalreLia.dialogs
         
         private static bool IsCharAllowed(char c) => (c >= 'A' && c <= 'Z') || c == '?';
 
-        protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.PRETTY_WIDE;
+        protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.MID_WIDE;
         
         protected override Grid MainDialogLayout => VerifClassicWordDialogMainLayoutVar;
         
@@ -138,6 +140,6 @@ namespace TalreLia.dialogs
         
         protected override Label DialogTitleLabel => VerifClassicWordDialogTitleLabelVar;
         
-        protected override StackLayout CrossToQuitLayout => VerifClassicWordDialogTitleLayoutVar;
+        protected override Grid CrossToQuitLayout => VerifClassicWordDialogTitleLayoutVar;
     }
 }

@@ -7,6 +7,7 @@ namespace TalreLia.dialogs {
 
         public WaitForLocalBotProgressDialog(string dialogId) : base("En attente", "Veuillez patienter pendant la préparation du robot...", dialogId, null, null) {
             InitializeComponent();
+            SetCancelable(false);
         }
 
         /// <summary>

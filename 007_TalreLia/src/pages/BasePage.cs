@@ -2,15 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TalreLia.Code.uiutils;
 using TalreLia.connection;
 using TalreLia.connection.clientserver;
 using TalreLia.connection.serverbackup;
 using TalreLia.dialogs;
+using TalreLia.notlicencie;
 using TalreLia.ToppingTournament;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
+using TalreLia.utils.download;
 
 namespace TalreLia.pages;
 
@@ -38,6 +42,18 @@ public abstract class BasePage : ContentPage
     public static Connector Connector => ((IApp) Application.Current!).Connector;
     public static IClient? Client => Connector.Client;
     public static IServer? Server => Connector.Server;
+    public static IClient? OnlineClient => Connector.OnlineClient;
+    public static IClient? LocalClient => Connector.LocalClient;
+    public static IServer? OnlineServer => Connector.OnlineServer;
+    public static IServer? LocalServer => Connector.LocalServer;
+    /// <summary>
+    /// The client of the game being played: the local one during a game against a bot on this
+    /// device, the online one otherwise.
+    /// </summary>
+    public static IClient? CurrentClient => Connector.IsLocal ? LocalClient : OnlineClient;
+    public static bool IsOnlineClientConnected => Connector.IsOnlineClientConnected;
+    public static bool IsOnlineServerConnected => Connector.IsOnlineServerConnected;
+    public static bool IsLocalClientConnected => LocalClient?.IsConnectedAsPlayer ?? false;
     public static bool IsInOnlineMode => Connector.IsInOnlineMode;
     public static bool IsClientConnected => Connector.IsClientConnected;
     public static bool IsServerConnected => Connector.IsServerConnected;
@@ -239,6 +255,12 @@ public abstract class BasePage : ContentPage
     {
     }
 
+    /// <summary>
+    /// The right panel over the page and the grid it is shown in; null on pages without one.
+    /// </summary>
+    protected virtual Grid? RightMenuPanelOverallGrid => null;
+    protected virtual Grid? RightMenuPanelGrid => null;
+
     // MOUSE ////
 
     public virtual void OnLeftClickDown(double x, double y)
@@ -436,8 +458,21 @@ public abstract class BasePage : ContentPage
         new RetrieveAppOnlineVersionTask(canDisplayNoNewVersionDialog).DoInBackgroundAsync();
     }
 
+    /// <summary>
+    /// The version found online is stored (the menu's new-version button reads it); a newer one is
+    /// offered, and a manual check also tells when there is none.
+    /// </summary>
     public virtual void AppOnlineVersionRetrieved(OnlineVersionInfo versionInfo, bool canDisplayNoNewVersionDialog)
     {
+        PreferencesHelper.StoreStringInPrefs(Connector.AppStoredVersionKey, versionInfo.Version);
+        if (versionInfo.IsNewVersion(PlatformDependant.AppVersionString))
+        {
+            PlatformDependant.OpenNewVersionPage(this);
+        }
+        else if (canDisplayNoNewVersionDialog)
+        {
+            DisplayOkDialog("Vous utilisez déjà la dernière version de " + PlatformDependant.AppName + ".", "no_new_version_dialog");
+        }
     }
 
     public virtual void ProblemWhileUpdateCheck(string errorMessage)
@@ -454,6 +489,38 @@ public abstract class BasePage : ContentPage
     {
     }
 
+    public virtual void NoLicenciesFileUpdateAvailable()
+    {
+        DisplayOkDialog("La liste des licencié(e)s est déjà à jour.", "no_licencies_file_update_dialog");
+    }
+
+    public virtual void LicenciesFileNewVersionAvailable(OnlineVersionInfo versionInfo, bool isDebug, Action successCallback)
+    {
+        new DownloadFileWithProgressTask(versionInfo, DownloadFileWithProgressTask.DownloadFileType.LICENCIES_FILE, isDebug, successCallback).DoInBackgroundAsync();
+    }
+
+    /// <summary>
+    /// Tells why a tournament file could not be opened, then goes on.
+    /// </summary>
+    public void UnzipFileResult(tools.FileTool.UnzipResult unzipResult, Action endAction)
+    {
+        switch (unzipResult.Type)
+        {
+            case tools.FileTool.UnzipResult.UnzipResultType.WRONG_PASSWORD:
+                DisplayOkDialog("Le mot de passe n'est pas correct.", "unzip_wrong_password_dialog");
+                break;
+            case tools.FileTool.UnzipResult.UnzipResultType.ERROR:
+                DisplayOkDialog("Le fichier n'a pas pu être ouvert.\n" + unzipResult.ErrorMessage, "unzip_error_dialog");
+                break;
+        }
+        endAction?.Invoke();
+    }
+
+    /// <summary>
+    /// Definitions and anagrams may be looked up, unless a page forbids it during a game.
+    /// </summary>
+    public virtual bool CanConsultAdditionalDictionaryInfo => true;
+
     /// <summary>
     /// Installs the licensed players list shipped with the app where the app edits it.
     /// </summary>
@@ -462,6 +529,39 @@ public abstract class BasePage : ContentPage
         await using Stream inputStream = await FileSystem.OpenAppPackageFileAsync(tools.FileTool.LicensedPlayersFileName);
         await using FileStream outputStream = File.Create(FileTool.LicensedPlayersEditableFilePath);
         await inputStream.CopyToAsync(outputStream);
+    }
+
+    /// <summary>
+    /// Sends the results of rounds of the current tournament game to the server, through the API of
+    /// the other tournament notices; null once sent, otherwise the message to show.
+    /// </summary>
+    public static string? SendRoundResult(Dictionary<int, TournamentGameRoundResultJson> roundResults)
+    {
+        string? jwt = FileTool.GetStoredJwt();
+        if (jwt == null)
+        {
+            return "Le jeton est invalide";
+        }
+
+        var urlParams = new Dictionary<string, string>
+        {
+            { "action", "resultats_coups" },
+            { "id", TournamentDataHandler!.TournamentPublicId.ToString() },
+            { "num_partie", TournamentDataHandler.CurrentPlayedSessionGameNum.ToString() },
+            { "licence", TournamentDataHandler.CurrentPlayer.LicenseNumber },
+            { "resultats", JsonConvert.SerializeObject(roundResults) }
+        }.Concat(ConnectionTool.GetGlobalApiParamsDict).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
+        JObject? reply = ConnectionTool.SendPostRequest(DownloadGameTool.UrlApiDownloadGames, urlParams, jwt).GetAwaiter().GetResult();
+        if (reply == null)
+        {
+            return ConnectionTool.IsConnectedToTheInternet() ? "Le serveur a retourné une réponse vide." : ConnectionTool.NotConnectedMessage;
+        }
+        if (!reply.TryGetValue("ok", out JToken? ok) || !bool.TryParse((string?)ok, out bool okBool))
+        {
+            return "Le serveur a retourné une réponse invalide.";
+        }
+        string? error = (string?)reply["erreur"];
+        return okBool ? null : !string.IsNullOrEmpty(error) ? error : "Le serveur a retourné une réponse invalide.";
     }
 
     /// <summary>
@@ -495,6 +595,7 @@ public abstract class BasePage : ContentPage
     // MESSAGES FROM THE CLIENT ////
 
     public virtual void CreateRoom(params OnlinePlayer[] playersToInvite) { }
+    public virtual void CreateRoom(IClient client, int botLevel = 0, bool isDelayedGame = false, bool isMatchmakingGame = false, params IOnlinePlayer[] playersToInvite) { }
     public virtual void RoomCreationFailedMessageReceived(string errorMessage) { }
     public virtual void OnlineSettingsRetrieved(bool nowPlayInTeam) { }
     public virtual void TimeSettingsRetrieved() { }
@@ -521,9 +622,11 @@ public abstract class BasePage : ContentPage
     public virtual void PlayerConnectionKoUiUpdate(string playerId) { }
     public virtual void WrongBattleVersionUiUpdate(string clientVersion, string serverVersion) { }
     public virtual void ConnectionToServerOkUiUpdate() { }
+    public virtual void ConnectionToServerOkUiUpdate(bool isLocal, string? liveMatchInProgressRoomId, bool isRennetoServerInMaintenance, string? infoMessage) => ConnectionToServerOkUiUpdate();
     public virtual void NewRoomPlayerAddedUiUpdate(OnlinePlayer player) { }
     public virtual void PlayerLeftRoomUiUpdate(OnlinePlayer player, bool amINewRoomMaster) { }
     public virtual void PlayerEnteredInGameRoom(string gameRoomName) { }
+    public virtual void PlayerEnteredInGameRoom(string gameRoomName, bool movedToCloneRoom) => PlayerEnteredInGameRoom(gameRoomName);
     public virtual void PlayerLeftGameRoom() { }
     public virtual void AcceptSpectateUiUpdate() { }
     public virtual void SpecCurrentWordMessageReceived(string playerId) { }
@@ -536,6 +639,17 @@ public abstract class BasePage : ContentPage
     public virtual void BackupGameProblemMessageReceived(string errorMessage) { }
     public virtual void LatencyUpdated(int latencyMs) { }
     public virtual void NewGameStartingReceived() { }
+    public virtual void MatchmakingGameTypesFoundMessageReceived(IEnumerable<GlobalGameSettings> gamesSettings) { }
+    public virtual void MatchmakingGameFindingErrorMessageReceived(string errorMessage) { }
+    public virtual void NoMatchmakingGameTypeFoundMessageReceived(MatchmakingGameType gameType) { }
+    public virtual void MatchmakingGameFoundMessageReceived(int matchId) { }
+    public virtual void InvitationDgMessageReceived(int matchId, OnlinePlayer inviterPlayer, GlobalGameSettings settings) { }
+    public virtual void CanBeDgOpponentMessageReceived(IOnlinePlayer player) { }
+    public virtual void MaintenanceStateChangeMessageReceived(bool isRennetoServerInMaintenance) { }
+    /// <summary>
+    /// The delayed games changed; a page that lists them shows them again.
+    /// </summary>
+    protected virtual void UpdateDelayedGamesLayout() { }
     /// <summary>
     /// The connection to the server is lost: the player is told, then the page acts.
     /// </summary>
@@ -568,5 +682,25 @@ public abstract class BasePage : ContentPage
     public virtual void BattleGameIsOutdatedRetrieved() { }
     public virtual void ServerErrorWhileListeningIncomingConnections() { }
     public virtual void AccountServerTaskFailed(string errorMessage, string identifier, AccountServerTask.AccountTaskType taskType, bool forceDisconnection) { }
-    public virtual void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber) { }
+    /// <summary>
+    /// Keeps the account of a logged in player for the connector.
+    /// </summary>
+    public virtual void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber)
+    {
+        switch (taskType)
+        {
+            case AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE:
+            case AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE:
+                Connector.AccountInfo = new AccountInfo(identifier, password, firstName, lastName);
+                break;
+            case AccountServerTask.AccountTaskType.LOG_OUT:
+                Connector.AccountInfo = null;
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Asks the top ranking or the player's own; only a mode with rankings answers.
+    /// </summary>
+    public virtual void RetrieveRanking(bool topRanking) { }
 }

@@ -172,7 +172,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     protected void TryQuitReplay()
     {
-        BaseAskDialog d = SimpleAskDialog.NewInstance(this, "Voulez-vous vraiment sortir du mode Replay ?", "ask_leave_replay_mode_dialog", withNoAnymore: true);
+        BaseAskDialog d = SimpleAskDialog.NewInstance(this, "Voulez-vous vraiment sortir du mode Replay ?", "ask_leave_replay_mode_dialog");
         d.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler", null);
         d.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Sortir du Replay", () => QuitReplay(true));
         ShowDialog(d);
@@ -341,7 +341,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// <summary>
     /// Options that can be modified only in Settings Menu
     /// </summary>
-    private static Dictionary<OptionsMenuItem, bool> EnabledOptions { get; set; }
+    private static Dictionary<OptionsMenuItem, bool> EnabledOptions { get; set; } = new();
 
     public static bool IsOptionEnabled(OptionsMenuItem optionsMenuItem)
     {
@@ -818,6 +818,6 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     protected virtual void TryUpdateCurrentRoadMapDialog()
     {
-        CurrentRoadMapDialog?.Update(StoredMovesHistory);
+        CurrentRoadMapDialog?.Update((IMovesHistory)StoredMovesHistory);
     }
 }

@@ -216,7 +216,7 @@ namespace TalreLia.pages
             ISet<Square> updatedSquares = new HashSet<Square>(TrainingManager.UpdatedSquares);
             // With a new start square, the previous selection is removed; without one, it is shown
             // with a cross.
-            TrainingManager.Init(false, HandLetters, newStartSquare, StoredMaxPlayedLettersNumber, updateWordType, newStartSquare != null ? TrainingManager.PreviouslySelectedSquareState.REMOVE : TrainingManager.PreviouslySelectedSquareState.SHOW_CROSS);
+            TrainingManager.Init(false, HandLetters, newStartSquare, StoredMaxPlayedLettersNumber, updateWordType, newStartSquare != null ? TrainingManager.PreviouslySelectedSquareState.UPDATE : TrainingManager.PreviouslySelectedSquareState.IDLE);
 
             if (newStartSquare != null)
             {
@@ -717,6 +717,6 @@ namespace TalreLia.pages
         /// for a player whose game is in progress. In both cases it stops showing once the game has
         /// ended.
         /// </summary>
-        private bool ShouldDisplayOptionsButton => (IsTournamentSession && TrainingManager.State != State.NONE && TrainingManager.State != State.GAME_ENDED) || (IsInOnlineMode && !Client.IsSpectatingOrWaitingForNewGame && Client.IsGameInProgress && TrainingManager.State != State.GAME_ENDED);
+        private bool ShouldDisplayOptionsButton => (IsTournamentSession && TrainingManager.State != State.IDLE && TrainingManager.State != State.GAME_ENDED) || (IsInOnlineMode && !Client.IsSpectatingOrWaitingForNewGame && Client.IsGameInProgress && TrainingManager.State != State.GAME_ENDED);
     }
 }

@@ -1,6 +1,7 @@
 using System.Globalization;
 using TalreLia.dialogs;
 using TalreLia.tools;
+using TalreLia.battle;
 using TalreLia.uiutils;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
@@ -669,12 +670,12 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     {
         // Validation is stored in preferences under each step's key, so it persists across
         // sessions.
-        return PreferencesHelper.GetBooleanFromPrefs(bubbleStep.GetKey());
+        return PreferencesHelper.GetBooleanFromPrefs(BubbleStepHelper.GetKey(bubbleStep), false);
     }
     
     public static void BubbleHasBeenValidated(BubbleStep bubbleStep)
     {
-        PreferencesHelper.StoreBooleanInPrefs(bubbleStep.GetKey(), true);
+        PreferencesHelper.StoreBooleanInPrefs(BubbleStepHelper.GetKey(bubbleStep), true);
     }
 
     /// <summary>

@@ -261,7 +261,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         return BaseLettersPull.GetLettersPullSpecial(board, handLetters);
     }
 
-    protected void SaveGame(ISet<WhatToStoreFlag> whatToStore, bool executeSynchronously, int userWordIndex, bool isRoundEnd = false)
+    public void SaveGame(ISet<WhatToStoreFlag> whatToStore, bool executeSynchronously, int userWordIndex = -1, bool isRoundEnd = false)
     {
         ExecuteSaveGameTask(whatToStore, executeSynchronously, userWordIndex, isRoundEnd);
     }
@@ -472,7 +472,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             else
             {
                 // An empty remaining pull after this hand counts as an empty bag.
-                generateHandResult = BaseLettersPull.GetLettersPull(Board, lastSavedCurrentHand).Count == 0 ? HandLetters.GenerateHandResult.BAG_EMPTY : HandLetters.GenerateHandResult.HAND_GENERATED;
+                generateHandResult = BaseLettersPull.GetLettersPull(Board, lastSavedCurrentHand).Count == 0 ? HandLetters.GenerateHandResult.BAG_EMPTY : HandLetters.GenerateHandResult.DEFAULT;
             }
             newHand = lastSavedCurrentHand;
         }

@@ -54,7 +54,9 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         // time the page shows.
         if (isFirstInit) InitPerfVars();
         TrainingManager = new TrainingManager();
-        BaseHandLetters = CreateDefaultHandLetters();
+        InitCurrentAndBaseHandLetters(CreateDefaultHandLetters());
+        // The hand's tiles, one per letter, are built before UpdateHandUi below reads them.
+        CreateHandLettersLayout(HandLetters.MaxLettersNumber);
         InitMoreMenuItems();
         InitSettingsMenuItems();
         InitOptionsMenuItems();
@@ -515,7 +517,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         // A tournament still at the beginning either resumes the saved round time, converted from
         // seconds to milliseconds, or resends the round result when moves exist and results go out
         // each round.
-        if (TrainingManager.State == TrainingManager.TrainingState.BEGINNING && IsTournamentSession )
+        if (TrainingManager.State == State.IDLE && IsTournamentSession )
         {
             if (BasePage.TournamentDataHandler.CurrentRemainingRoundTime != -1)
             {
@@ -536,7 +538,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// </summary>
     private bool ShouldWaitSynchronizedOnlineGameStart => IsSynchronizedOnlineGame
                                                           && IsFirstRound 
-                                                          && TrainingManager.State == TrainingManager.TrainingState.BEGINNING 
+                                                          && TrainingManager.State == State.IDLE 
                                                           && BasePage.TournamentDataHandler.CurrentRemainingRoundTime == -1;
     
     private void WaitSynchronizedOnlineGameStart()
@@ -553,7 +555,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         BeginGame(drivenGame, null, false);
         // BeginGame may already have moved past the beginning, so the first step is only advanced
         // when still needed.
-        if (TrainingManager.State == TrainingManager.TrainingState.BEGINNING)
+        if (TrainingManager.State == State.IDLE)
         {
             GoToNextStep(-1);
         }
@@ -770,7 +772,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     private void SetTopTimeBarViewScale(float scale)
     {
-        TopTimeBarView.Scale = scale;
+        ((View)TopTimeBarView).Scale = scale;
     }
 
     public override void KeyPressed(char letter, bool isShiftKeyPressed)

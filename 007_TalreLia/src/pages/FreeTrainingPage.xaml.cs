@@ -304,7 +304,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
         InitCurrentAndBaseHandLetters(storedMoveResult.OldHandLetters!);
 
         NewWord? userWord = storedMoveResult.UserWord;
-        userWord?.Let(it => RemoveScore(it.Points));
+        if (userWord != null) RemoveScore(userWord.Points);
 
         NewWord? lastMove = Board.WordsHistory.LastMove;
         AssertTool.AssertNotNull(lastMove);
@@ -480,7 +480,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
     protected override GameResult CreateGameResult()
     {
         int movesNumber = Board.MovesNumber;
-        return new FreeTrainingGameResult(StoredGameSettings, StoredIsJokerGame, StoredTimeSettings!.Value, TimeUtils.NowMs(), UserScore, MaxScore, Board.MovesNumber, movesNumber, ShouldSelectLetters);
+        return new FreeTrainingGameResult(StoredGameSettings, StoredIsJokerGame, (DuplicateTimeSettings)StoredTimeSettings, TimeUtils.NowMs(), UserScore, MaxScore, Board.MovesNumber, movesNumber, ShouldSelectLetters);
     }
 
     protected override void StoreTournamentGameResult(string stackTrace, GameResult gameResult)
@@ -502,7 +502,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
     }
 
     protected override GameFileHistoryItem CreateGameScoreHistoryItem(string date, string time) =>
-        new GameFileHistoryItemFreeTraining(date, time, StoredGameSettings, StoredTimeSettings!.Value, UserScore);
+        new GameFileHistoryItemFreeTraining(date, time, StoredGameSettings, (DuplicateTimeSettings)StoredTimeSettings, UserScore);
 
     protected override string GameStartDialogId => "free_training_game_start_dialog";
 
@@ -846,7 +846,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
         SaveGame(WhatToStoreHelper.AllValues, false, bestMoveIndex, true);
 
         DelayTool.DelayUiThreadAction(500,
-            () => TryDisplayUserWordValidatedBubble(), null);
+            () => TryDisplayUserWordValidatedBubble());
 
         if (ShouldSelectLetters && BestWordsForCurrentMove.HasIsoTops)
         {
@@ -1461,7 +1461,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
     protected override void UpdateMaxScoreUi() => UpdateScoreUi();
 
     protected override TrainingContainer GetCurrentTrainingContainer() =>
-        FreeTrainingImpl.GetCurrentTrainingContainer(StoredGameSettings, StoredIsJokerGame, StoredTimeSettings!.Value,
+        FreeTrainingImpl.GetCurrentTrainingContainer(StoredGameSettings, StoredIsJokerGame, (DuplicateTimeSettings)StoredTimeSettings,
             StoredOdsNum, StoredVocLevel);
 
     protected override void StartUserPlay(int fromTimeMs = -1)

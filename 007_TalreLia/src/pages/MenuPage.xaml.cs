@@ -10,6 +10,7 @@ using TalreLia.definitions.builder ;
 using TalreLia.dialogs ;
 using TalreLia.save ;
 using TalreLia.security ;
+using TalreLia.connection.serverbackup ;
 using TalreLia.tools ;
 using TalreLia.uiutils ;
 using TalreLia.utils ;
@@ -42,7 +43,7 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     protected abstract CustomImageGridButton QuitAppButton { get; }
     protected abstract CustomImageGridButton HotlineButton { get; }
     protected abstract CustomLabel KeyExpirationExtensionMessageLabel { get; }
-    protected abstract CustomImageGridButton CheckWordButton { get; }
+    protected abstract View CheckWordButton { get; }
     protected override bool NeedToDelaySizeChange => false ;
 
     protected MenuPage ()
@@ -864,12 +865,66 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
         UpdateNewVersionButton();
     }
 
+    /// <summary>
+    /// Logs the identified account out (a licence key now identifies the player, or the player
+    /// asked for it).
+    /// </summary>
+    public virtual void DisconnectFromAccount ()
+    {
+        DisconnectManuallyFromAccount( false ) ;
+    }
+
+    protected void DisconnectManuallyFromAccount ( bool forceDisconnection )
+    {
+        AccountServerTask.RunLogOutTask( Connector.AccountInfo?.Identifier, !Connector.IsNotLicencieIdentified, forceDisconnection ) ;
+    }
+
+    public virtual void KeyActivatedSuccessfully ( bool isVisitorKey )
+    {
+        UpdateButtons() ;
+    }
+
+    // RIGHT PANEL ////
+
+    protected virtual CustomImageButton SettingsButton => null ;
+    protected virtual CustomStackLayout BottomBar => null ;
+    public override bool IsRightPanelDisplayed => RightMenuPanelOverallGrid?.IsVisible ?? false ;
+
+    /// <summary>
+    /// Shows the right panel over the darkened menu.
+    /// </summary>
+    protected void ClickOnSettingsButton ()
+    {
+        RightMenuPanelOverallGrid.IsVisible = true ;
+        MenuBackgroundOpacityView.IsVisible = true ;
+    }
+
+    protected void ClickOutsideMenu ( object sender, EventArgs e )
+    {
+        CloseRightMenuPanel() ;
+    }
+
+    public override void CloseRightMenuPanel ()
+    {
+        if ( RightMenuPanelOverallGrid != null )
+        {
+            RightMenuPanelOverallGrid.IsVisible = false ;
+            MenuBackgroundOpacityView.IsVisible = false ;
+        }
+    }
+
+    protected override void InitMenusLayout ()
+    {
+        base.InitMenusLayout() ;
+        CloseRightMenuPanel() ;
+    }
+
     private void TryDisplayServerConfigurationDialog ()
     {
         ShowDialog( HandleServerDialog.NewInstance() );
     }
 
-    protected void IdentifyPlayer ( IdentificationType identificationType, bool trySkipPasswordStep = false )
+    protected virtual void IdentifyPlayer ( IdentificationType identificationType, bool trySkipPasswordStep = false )
     {
         DatabaseTool.ShowLicenciesPlayersList( this, this, true, identificationType, trySkipPasswordStep ) ;
     }
@@ -964,7 +1019,7 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
         TryDisplayServerConfigurationDialog() ;
     }
 
-    protected void ClickOnClientButton ()
+    protected virtual void ClickOnClientButton ()
     {
         // A client that is still present is disconnected before identifying, so a new login always
         // starts from a clean client.
@@ -984,6 +1039,26 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     public string TryConnectToServer ( string playerId )
     {
         return Connector.InitClient( Connector.IpAddress, Connector.Port, playerId ) ? null : "La connexion au serveur a échoué." ;
+    }
+
+    /// <summary>
+    /// Logs the account in, then connects to the game server, as for a licensed player.
+    /// </summary>
+    protected void TryLogInToGameServer ( PlayerPasswordDialog dialog, string identifier, string password )
+    {
+        new ServerLoginTask( dialog, new TournamentPlayer { LicenseNumber = identifier }, password, OnlineIdentificationType ).DoInBackgroundAsync() ;
+    }
+
+    /// <summary>
+    /// Connects to the game server with the stored account, without asking anything.
+    /// </summary>
+    protected void TryConnectDirectlyToServer ( bool showErrorDialog )
+    {
+        string errorMessage = TryConnectToServer( Connector.AccountInfo?.Identifier ) ;
+        if ( errorMessage != null && showErrorDialog )
+        {
+            ShowDialog( BaseOkDialog.NewInstance( this, errorMessage, "connect_to_server_error_dialog" ) ) ;
+        }
     }
 
     private void TryDismissConnectToServerProgressDialog ()

@@ -89,7 +89,9 @@ public partial class TalreLiaMenuPage : MenuPage
 
     protected override void PageLoadedAction(BasePage page, BasePage loadedPage)
     {
-        // Nothing in MenuPage
+        base.PageLoadedAction(page, loadedPage);
+        // Hides the loading dialog once the game page has loaded.
+        HideLoadGameDialog(page);
     }
 
     private void QuitAppButton_OnClicked(object? sender, EventArgs e)
@@ -165,6 +167,7 @@ public partial class TalreLiaMenuPage : MenuPage
         ToppingTournamentButton.AlternativeClicked += ToppingTournamentButton_OnAlternativeClicked;
 
         TournamentResultsButton.Clicked += TournamentResults_OnClicked;
+        GenerateGameButton.IsVisible = SecurityTool.CanCreateTournamentFile();
     }
 
 	private void OnlineGameButton_OnClicked(object? sender, EventArgs e)
@@ -234,7 +237,7 @@ public partial class TalreLiaMenuPage : MenuPage
 
 	private void GenerateGameButton_OnClicked(object? sender, EventArgs e)
     {
-		// No button currently
+		LoadPage(new TournamentGamesGenerationPage());
     }
 
 	/// <summary>
@@ -433,7 +436,7 @@ public partial class TalreLiaMenuPage : MenuPage
     protected override CustomImageGridButton QuitAppButton => QuitAppButtonVar;
     protected override CustomImageGridButton HotlineButton => HotlineButtonVar;
     protected override CustomLabel KeyExpirationExtensionMessageLabel => KeyExpirationExtensionMessageLabelVar;
-    protected override CustomImageGridButton CheckWordButton => CheckWordButtonVar;
+    protected override View CheckWordButton => CheckWordButtonVar;
     protected override IdentificationType OnlineIdentificationType => IdentificationType.BATTLE;
     protected override bool ShouldCheckForNewAppVersion => true;
 }

@@ -19,20 +19,20 @@ using TalreLia.uiutils.spectate;
 using TalreLia.utils;
 using Microsoft.Maui.Layouts;
 using Grid = Microsoft.Maui.Controls.Grid;
-using HorizontalAlignment = Microsoft.Maui.Controls.HorizontalAlignment;
 using Image = Microsoft.Maui.Controls.Image;
 using Point = Microsoft.Maui.Graphics.Point;
 using Polygon = Microsoft.Maui.Controls.Shapes.Polygon;
 using StackLayout = Microsoft.Maui.Controls.StackLayout;
 using String = System.String;
 using Thickness = Microsoft.Maui.Thickness;
-using TouchType = CALVINEX.Gestures.TouchType;
 using Frame = Microsoft.Maui.Controls.Frame;
 using View = Microsoft.Maui.Controls.View;
 using ProgressBar = Microsoft.Maui.Controls.ProgressBar;
 using Timer = System.Timers.Timer;
 using System.Net.Sockets;
 using Colors = Microsoft.Maui.Graphics.Colors;
+using ILabel = TalreLia.uiutils.ILabel;
+using Utils = TalreLia.utils;
 
 namespace TalreLia.pages;
 
@@ -116,7 +116,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
                 ForceEndRound();
             }
         }
-        else if (TrainingManager.State == board.State.GAME_NOT_STARTED && Client.IsGameInProgress)
+        else if (TrainingManager.State == board.State.IDLE && Client.IsGameInProgress)
         {
             if (BattleClient.RoundLimitTimeMs == 0 && !Client.IsSpectatingOrWaitingForNewGame)
             {
@@ -178,7 +178,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
         if (displayScore && !forceOneColumnOnly)
         {
             baseGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(80) });
-            baseGrid.Children.Add(scoreLabel, 1, 0);
+            baseGrid.Add(scoreLabel, 1, 0);
         }
 
         //----- Timer countdown label
@@ -209,12 +209,12 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
             if (player != null)
             {
                 var penaltiesLayout = BuildBattlePenaltiesLayout(player);
-                baseGrid.Children.Add(penaltiesLayout, 2, 0);
+                baseGrid.Add(penaltiesLayout, 2, 0);
 
                 //----- Timer countdown label
                 if (playerIsMe)
                 {
-                    baseGrid.Children.Add(ScoresCountdownLabels[player.Id], 3, 0);
+                    baseGrid.Add(ScoresCountdownLabels[player.Id], 3, 0);
                 }
             }
         }
@@ -338,7 +338,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
             Orientation = StackOrientation.Horizontal,
             HorizontalOptions = LayoutOptions.FillAndExpand,
             IsVisible = !Client.IsSpectatingOrWaitingForNewGame
-                && TrainingManager.State != board.State.GAME_NOT_STARTED
+                && TrainingManager.State != board.State.IDLE
                 && TrainingManager.State != board.State.GAME_ENDED
                 && BattleClient.Settings != null
                 && BattleClient.Settings.AuthorizedInvalidWordsNumber >= 0
@@ -348,7 +348,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
         // local player's. Other players, and every row while spectating, get back the empty
         // placeholder layout. The placeholder's visibility is only set by this rule.
         if (!Client.IsSpectatingOrWaitingForNewGame
-            && (TrainingManager.State != board.State.GAME_NOT_STARTED && TrainingManager.State != board.State.GAME_ENDED)
+            && (TrainingManager.State != board.State.IDLE && TrainingManager.State != board.State.GAME_ENDED)
             && BattleClient.Settings != null && BattleClient.Settings.AuthorizedInvalidWordsNumber >= 0
             && player.Id.Equals(BattleClient.PlayerId))
         {
@@ -606,8 +606,8 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
 
     public static void HandleInitSpectateLayoutWordsLayouts(IToppingAndClassicLayout toppingAndClassicLayout)
     {
-        toppingAndClassicLayout.LastEnteredWordLayout.SetLayoutVisibility(LayoutTool.VisibilityType.GONE);
-        toppingAndClassicLayout.BestEnteredWordLayout.SetLayoutVisibility(toppingAndClassicLayout.InitSpectateLayoutBestEnteredWordLayoutVisibility);
+        LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastEnteredWordLayout, LayoutTool.VisibilityType.GONE);
+        LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.BestEnteredWordLayout, toppingAndClassicLayout.InitSpectateLayoutBestEnteredWordLayoutVisibility);
     }
 
     public LayoutTool.VisibilityType InitSpectateLayoutBestEnteredWordLayoutVisibility

@@ -1,5 +1,6 @@
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Views;
+using TalreLia.game;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
@@ -17,19 +18,11 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     /// </summary>
     public ToppingMovesHistory ToppingStoredMovesHistory => (StoredMovesHistory as ToppingMovesHistory)!;
     /// <summary>
-    /// Casts the board's history directly, so it throws if the history is not a
-    /// ToppingMovesHistory; the IsToppingRound check comes first to short-circuit the cast on other
-    /// rounds.
+    /// TalreLia topping scores points; classic topping counts the time.
     /// </summary>
     public bool IsTalreLiaTopping => StoredToppingMode == ToppingMode.TALRELIA;
     #endregion
 
-    protected override Grid UserScoreViewLayout => ToppingScoreResultLabelVar.LabelContainer;
-    /// <summary>
-    /// Picks the clue buttons layout matching whether this is a TalreLia topping round.
-    /// </summary>
-    private ClueButtonsLayout ClueButtonsLayout => ClueButtonsLayoutSelection.GetFirst(IsTalreLiaTopping)!;
-    public Grid LastRoundResultLayout => ToppingScoreResultLabelVar.LabelContainer;
 
     #region IClassicAndToppingLayout
     public Grid LastEnteredWordValidityInfoContainer => LastEnteredWordValidityInfoContainerVar;
@@ -79,7 +72,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     protected override Label LatencyLabel => LatencyLabelVar;
     protected override CustomStackLayout OnlineModeScoresLayout => OnlineModeScoresLayoutVar;
 
-    private enum UserWordState { IS_INVALID, IS_VALID, IS_TOP }
+    private enum UserWordState { IS_INVALID, IS_VALID, IS_VALID_BUT_TOPPED, IS_TOP }
     /// <summary>
     /// Called after the player's word is checked. For an invalid or valid non-top word, any open
     /// bubble is dismissed first, then the matching explanation is shown, falling back to the clues

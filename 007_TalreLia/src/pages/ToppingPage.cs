@@ -163,8 +163,8 @@ namespace TalreLia.pages
         /// </summary>
         private static void UpdateLastRoundResult(IToppingAndClassicLayout toppingAndClassicLayout, string message, NewWord topWord, bool showLastRoundResult = true)
         {
-            toppingAndClassicLayout.LastRoundResultLayout.SetLayoutVisibility(showLastRoundResult ? VisibilityType.VISIBLE : VisibilityType.GONE);
-            toppingAndClassicLayout.BestEnteredWordLayout.SetLayoutVisibility(VisibilityType.GONE);
+            LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastRoundResultLayout, showLastRoundResult ? VisibilityType.VISIBLE : VisibilityType.GONE);
+            LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.BestEnteredWordLayout, VisibilityType.GONE);
             toppingAndClassicLayout.ClassicScoreResultLabel.FormattedText = message.MakeBold(toppingAndClassicLayout.ClassicScoreResultLabel.FontSize);
             if (toppingAndClassicLayout.ClassicScoreResultInfoButton != null)
             {
@@ -277,7 +277,7 @@ namespace TalreLia.pages
             if (!toppingAndClassicLayout.IsTemporaryWordInWordsList)
             {
                 bool isSpectateUi = IsInOnlineMode && Client.IsSpectatingOrWaitingForNewGame;
-                toppingAndClassicLayout.LastEnteredWordLayout.SetLayoutVisibility(isSpectateUi ? VisibilityType.GONE : VisibilityType.VISIBLE);
+                LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastEnteredWordLayout, isSpectateUi ? VisibilityType.GONE : VisibilityType.VISIBLE);
                 if (!isSpectateUi)
                 {
                     toppingAndClassicLayout.LastEnteredWordWordLabel.FormattedText = TextTool.GetJokerColoredWord(word, false, ToppingResultInfoFontSize, true);
@@ -294,7 +294,7 @@ namespace TalreLia.pages
             if (!toppingAndClassicLayout.IsTemporaryWordInWordsList)
             {
                 bool isSpectateUi = IsInOnlineMode && Client.IsSpectatingOrWaitingForNewGame;
-                toppingAndClassicLayout.LastEnteredWordLayout.SetLayoutVisibility(isSpectateUi ? VisibilityType.GONE : VisibilityType.VISIBLE);
+                LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastEnteredWordLayout, isSpectateUi ? VisibilityType.GONE : VisibilityType.VISIBLE);
                 if (!isSpectateUi)
                 {
                     toppingAndClassicLayout.LastEnteredWordWordLabel.FormattedText = "";
@@ -705,8 +705,8 @@ namespace TalreLia.pages
 
         public static void HandleGameEndedJustNowWordsLayouts(IToppingAndClassicLayout toppingAndClassicLayout)
         {
-            toppingAndClassicLayout.BestEnteredWordLayout.SetLayoutVisibility(VisibilityType.GONE);
-            toppingAndClassicLayout.LastEnteredWordLayout.SetLayoutVisibility(VisibilityType.GONE);
+            LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.BestEnteredWordLayout, VisibilityType.GONE);
+            LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastEnteredWordLayout, VisibilityType.GONE);
         }
 
         private void AddEndGameJokerBonus(int jokersNumberUsed)

@@ -93,12 +93,12 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     protected override bool IsWordsListExpandedOrVisible => true;
 
     private static ToppingMode ToppingModePerf { get; set; }
-    private ToppingMode StoredToppingMode => ToppingModePerf;
+    public static ToppingMode StoredToppingMode => ToppingModePerf;
     /// <summary>
     /// A tournament applies the penalty of the player's division.
     /// </summary>
-    private int StoredTopNotFoundPenaltySec => IsTournamentSession ? TournamentDataHandler!.NotFoundTopPenaltySec : PreferencesHelper.GetIntFromPrefs(TopNotFoundPenaltySecKey, 0);
-    private bool IsStoredTopNotFoundPenaltyEnabled => StoredTopNotFoundPenaltySec > 0;
+    private static int StoredTopNotFoundPenaltySec => IsTournamentSession ? TournamentDataHandler!.NotFoundTopPenaltySec : PreferencesHelper.GetIntFromPrefs(TopNotFoundPenaltySecKey, 0);
+    public static bool IsStoredTopNotFoundPenaltyEnabled => StoredTopNotFoundPenaltySec > 0;
 
     /// <summary>
     /// Sum of the points of the rounds played: the top (100), its bonus (200 less 40 a clue) and
@@ -108,11 +108,11 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     /// <summary>
     /// The best a round can give: the top found without clue in no time.
     /// </summary>
-    public static float MaxAverageScore => 100 + 200 + 180;
+    public static int MaxAverageScore => 100 + 200 + 180;
     private int PlayedRoundsNumber => ToppingImpl.GetPlayedRoundsNumber();
     private float UserAverageToppingScore => PlayedRoundsNumber > 0 ? ToppingScore / PlayedRoundsNumber : 0;
     private int UserTotalTimeMs => ToppingStoredMovesHistory.Sum(storedMoveResult => storedMoveResult.SpentTimeMs + storedMoveResult.PenaltiesTotalTimeSec * 1000);
-    private int UserAverageTimeMs => PlayedRoundsNumber > 0 ? UserTotalTimeMs / PlayedRoundsNumber : 0;
+    public int UserAverageTimeMs => PlayedRoundsNumber > 0 ? UserTotalTimeMs / PlayedRoundsNumber : 0;
     private bool IsEndingRound { get; set; }
     private int ClueNumberUsed => RevealedClues.Count;
     /// <summary>
@@ -120,6 +120,11 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     /// </summary>
     private bool CanDisplayClue => TrainingManager.IsRoundRunning && !IsTalreLiaTopping;
     public bool ShouldShowWordInfoIcon => true;
+    /// <summary>
+    /// Penalties of the game per penalty label, in number and in seconds.
+    /// </summary>
+    private Dictionary<string, int> PenaltiesTotalNumberDetail => Enum.GetValues<PenaltyType>().ToDictionary(PenaltyTypeHelper.GetLabel, ToppingStoredMovesHistory.GetPenaltiesTotalNumber);
+    private Dictionary<string, int> PenaltiesTotalTimeSecDetail => Enum.GetValues<PenaltyType>().ToDictionary(PenaltyTypeHelper.GetLabel, ToppingStoredMovesHistory.GetPenaltiesTotalTimeSec);
 
     protected override void InitPerfVars()
     {

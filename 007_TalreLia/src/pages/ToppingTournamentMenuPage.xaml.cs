@@ -373,7 +373,7 @@ public partial class ToppingTournamentMenuPage : BaseMenuPage
         DivisionChosen(1);
     }
 
-    private void DivisionChosen(int divisionNumber)
+    public void DivisionChosen(int divisionNumber)
     {
         TournamentDataHandler.CurrentDivision = divisionNumber;
 

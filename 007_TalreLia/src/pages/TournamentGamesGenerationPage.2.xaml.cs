@@ -36,12 +36,12 @@ public partial class TournamentGamesGenerationPage
         GenerationFilesSecondLabelGrid = new Grid { HeightRequest = 35, Children = { generationFilesSecondLabel }, VerticalOptions = LayoutOptions.End, Margin = new Thickness(5, 0) };
         GenerationFilesGameNumEntry = new CustomBoldEntry { WidthRequest = 40, HeightRequest = 40, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, FontSize = 20 };
 
-        analyzeFileButton.VerticalOptions = LayoutOptions.Center;
-        analyzeFileButton.HorizontalOptions = LayoutOptions.Center;
-        ExportFileButton.VerticalOptions = LayoutOptions.Center;
-        ExportFileButton.HorizontalOptions = LayoutOptions.Center;
-        analyzeFileButton.Margin = 5;
-        ExportFileButton.Margin = 5;
+        ((View)analyzeFileButton).VerticalOptions = LayoutOptions.Center;
+        ((View)analyzeFileButton).HorizontalOptions = LayoutOptions.Center;
+        ((View)ExportFileButton).VerticalOptions = LayoutOptions.Center;
+        ((View)ExportFileButton).HorizontalOptions = LayoutOptions.Center;
+        ((View)analyzeFileButton).Margin = 5;
+        ((View)ExportFileButton).Margin = 5;
 
         AddGameButton.Clicked += AddGameButton_OnClicked;
         AddMondayGameButton.Clicked += AddMondayWeekGameButton_OnClicked;
@@ -54,16 +54,16 @@ public partial class TournamentGamesGenerationPage
         analyzeFileButton.Clicked += AnalyzeFileButton_OnClicked;
         ExportFileButton.Clicked += ExportFileButton_OnClicked;
 
-        AddGameButtonLayoutVar.Add(AddGameButton);
-        AddMondayGameButtonLayoutVar.Add(AddMondayGameButton);
-        AddTuesdayGameButtonLayoutVar.Add(AddTuesdayMondayGameButton);
-        AddWednesdayGameButtonLayoutVar.Add(AddWednesdayGameButton);
-        AddThursdayGameButtonLayoutVar.Add(AddThursdayGameButton);
-        AddFridayGameButtonLayoutVar.Add(AddFridayGameButton);
-        AddSaturdayGameButtonLayoutVar.Add(AddSaturdayGameButton);
-        AddSundayGameButtonLayoutVar.Add(AddSundayGameButton);
-        ExportFileLayoutVar.Add(analyzeFileButton);
-        ExportFileLayoutVar.Add(ExportFileButton);
+        AddGameButtonLayoutVar.Add((View)AddGameButton);
+        AddMondayGameButtonLayoutVar.Add((View)AddMondayGameButton);
+        AddTuesdayGameButtonLayoutVar.Add((View)AddTuesdayMondayGameButton);
+        AddWednesdayGameButtonLayoutVar.Add((View)AddWednesdayGameButton);
+        AddThursdayGameButtonLayoutVar.Add((View)AddThursdayGameButton);
+        AddFridayGameButtonLayoutVar.Add((View)AddFridayGameButton);
+        AddSaturdayGameButtonLayoutVar.Add((View)AddSaturdayGameButton);
+        AddSundayGameButtonLayoutVar.Add((View)AddSundayGameButton);
+        ExportFileLayoutVar.Add((View)analyzeFileButton);
+        ExportFileLayoutVar.Add((View)ExportFileButton);
         ExportFileLayoutVar.Add(GenerationFilesNumberEntry);
         ExportFileLayoutVar.Add(GenerationFilesFirstLabelGrid);
         ExportFileLayoutVar.Add(GenerationFilesStartDateEntry);
@@ -98,7 +98,7 @@ public partial class TournamentGamesGenerationPage
     private void UpdateAddGameButton()
     {
         // In online modes the games are added per day, so the general add button is hidden.
-        AddGameButton.IsVisible = !IsOnlineGame && !IsWeekOnlineGame;
+        ((View)AddGameButton).IsVisible = !IsOnlineGame && !IsWeekOnlineGame;
     }
 
     private void ExportFileButton_OnClicked(object sender, EventArgs e)
@@ -144,7 +144,7 @@ public partial class TournamentGamesGenerationPage
                     gameTypeInfos.Add(new OnlineGameGenerationSettings(gameLayout.GameSettings, gameLayout.IsJokerGame, gameLayout.VocLevel, gameLayout.TimeSettings, gameLayout.TournamentGameMode, gameLayout.IsSynchronizedGame, gameLayout.TruncatedGameRoundsNumber, 0));
                 }
 
-                dayGamesInfos.Add(new BatchDayGamesInfo(j.GetDayOfWeekFromInt(), gameTypeInfos));
+                dayGamesInfos.Add(new BatchDayGamesInfo(DateTools.GetDayOfWeekFromInt(j), gameTypeInfos));
             }
 
             weeksGameInfos.Add(new BatchWeekGamesInfo(i, dayGamesInfos));

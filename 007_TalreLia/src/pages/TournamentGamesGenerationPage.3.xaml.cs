@@ -1,4 +1,12 @@
 using SQLite;
+using TalreLia.dialogs;
+using TalreLia.game;
+using TalreLia.tools;
+using TalreLia.uiutils;
+using TalreLia.utils;
+using TalreLia.ToppingTournament;
+using TalreLia.ToppingTournament.GameGeneration;
+using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.pages;
 
@@ -115,7 +123,7 @@ public partial class TournamentGamesGenerationPage
                     gameTypeInfos, fileOldPath));
             }
 
-            GenerateTournamentFileTask.GenerationTypeEnum generationType = isOnlineGame ? GenerateTournamentFileTask.GenerationTypeEnum.PUBLIC_ONLINE_GAMES : GenerateTournamentFileTask.GenerationTypeEnum.NORMAL_TOURNAMENT;
+            GenerateTournamentFileTask.GenerationTypeEnum generationType = isOnlineGame ? GenerateTournamentFileTask.GenerationTypeEnum.DAY_ONLINE_GAMES : GenerateTournamentFileTask.GenerationTypeEnum.TOURNAMENT;
             new GenerateTournamentFileTask(configFileGenerators, generationType, null, filesNumberToGenerate).DoInBackgroundAsync();
         }
         // Runs whether or not a path was chosen, so cancelling the picker also closes the
@@ -356,7 +364,7 @@ public partial class TournamentGamesGenerationPage
         Task.Run(async () =>
         {
             String? filePath = await PlatformDependant.OpenFilePicker("Analyser", ["zip", "db"]);
-            PlatformDependant.RunOnUiThread(() => DisplayTournamentFileInfo(filePath));
+            PlatformDependant.RunOnUiThread(() => ImportTournamentFile(filePath));
         });
     }
 

@@ -1,4 +1,5 @@
 #pragma warning disable
+using TalreLia.uiutils;
 namespace TalreLia.pages;
 public partial class TournamentGamesGenerationPage : global::TalreLia.pages.BasePage
 {

@@ -15,6 +15,180 @@ public partial class TournamentGamesGenerationPage : BasePage
     /// </summary>
     private static bool IsPenaltyTimeSecValid(int penaltyTimeSec) => penaltyTimeSec >= 0;
 
+    public TournamentGamesGenerationPage()
+    {
+        InitializeComponent();
+    }
+
+    public override void Init(bool isFirstInit)
+    {
+        base.Init(isFirstInit);
+
+        InitGamesLayout();
+        InitWeekGamesLayout();
+        InitButtons();
+        InitTimeSettingsPicker();
+        InitVocLevelPicker();
+        UpdateSendResultsCheckBox();
+        UpdateIsPauseAuthorizedCheckBox();
+        UpdateUseLastOdsCheckBoxImage();
+        UpdateUseWeekLastOdsCheckBoxImage();
+        UpdateLayoutAfterOnlineGameCheck();
+    }
+
+    // The options of the page, each shown by its check box image.
+    private bool IsOnlineGame { get; set; }
+    private bool IsWeekOnlineGame { get; set; }
+    private bool SendResults { get; set; }
+    private bool IsPauseAuthorized { get; set; }
+    private bool IsRoundSkipAuthorized { get; set; }
+    private bool IsInternetConnectionRequired { get; set; }
+    private bool UseLastOds { get; set; } = true;
+    private bool UseWeekLastOds { get; set; } = true;
+
+    // Made by InitButtons.
+    private ISimpleLabelButton AddGameButton { get; set; }
+    private ISimpleLabelButton AddMondayGameButton { get; set; }
+    private ISimpleLabelButton AddTuesdayMondayGameButton { get; set; }
+    private ISimpleLabelButton AddWednesdayGameButton { get; set; }
+    private ISimpleLabelButton AddThursdayGameButton { get; set; }
+    private ISimpleLabelButton AddFridayGameButton { get; set; }
+    private ISimpleLabelButton AddSaturdayGameButton { get; set; }
+    private ISimpleLabelButton AddSundayGameButton { get; set; }
+    private ISimpleLabelButton ExportFileButton { get; set; }
+    private CustomBoldEntry GenerationFilesNumberEntry { get; set; }
+    private CustomRegularLabel GenerationFilesFirstLabel { get; set; }
+    private Grid GenerationFilesFirstLabelGrid { get; set; }
+    private CustomBoldEntry GenerationFilesStartDateEntry { get; set; }
+    private Grid GenerationFilesSecondLabelGrid { get; set; }
+    private CustomBoldEntry GenerationFilesGameNumEntry { get; set; }
+
+    private static string GetCheckBoxImageName(bool isChecked) => isChecked ? "checkbox_checked_background" : "checkbox_unchecked_background";
+
+    /// <summary>
+    /// Results are sent only for a tournament registered on the server (a public id), never for
+    /// online games.
+    /// </summary>
+    private void UpdateSendResultsCheckBox()
+    {
+        SendResultCheckBoxVar.IsButtonEnabled = !IsOnlineGame && !IsWeekOnlineGame && GetPublicId > 0;
+        SendResultsImageVar.ImageSourceName = GetCheckBoxImageName(SendResults);
+    }
+
+    private void UpdateIsOnlineGameCheckBox() => IsOnlineGameImageVar.ImageSourceName = GetCheckBoxImageName(IsOnlineGame);
+    private void UpdateIsWeekOnlineGameCheckBox() => IsWeekOnlineGameImageVar.ImageSourceName = GetCheckBoxImageName(IsWeekOnlineGame);
+    private void UpdateIsPauseAuthorizedCheckBox() => IsPauseAuthorizedImageVar.ImageSourceName = GetCheckBoxImageName(IsPauseAuthorized);
+    private void UpdateIsRoundSkipAuthorizedCheckBox() => IsRoundSkipAuthorizedImageVar.ImageSourceName = GetCheckBoxImageName(IsRoundSkipAuthorized);
+
+    /// <summary>
+    /// Weekly batches never require an Internet connection, so the box is disabled for them.
+    /// </summary>
+    private void UpdateIsInternetConnectionRequiredCheckBox()
+    {
+        IsInternetConnectionRequiredCheckBoxVar.IsButtonEnabled = !IsWeekOnlineGame;
+        IsInternetConnectionRequiredImageVar.ImageSourceName = GetCheckBoxImageName(IsInternetConnectionRequired);
+    }
+
+    private void UpdateUseLastOdsCheckBoxImage() => UseLastOdsImageVar.ImageSourceName = GetCheckBoxImageName(UseLastOds);
+    private void UpdateUseWeekLastOdsCheckBoxImage() => UseWeekLastOdsImageVar.ImageSourceName = GetCheckBoxImageName(UseWeekLastOds);
+
+    /// <summary>
+    /// The round time shows the time of the chosen mode.
+    /// </summary>
+    private void InitTimeSettingsPicker()
+    {
+        foreach (var timeSettings in BaseTimeSettings)
+        {
+            TimeSettingsPickerVar.Items.Add(timeSettings.PickerDisplayText);
+        }
+        TimeSettingsPickerVar.SelectedIndexChanged += (_, _) =>
+        {
+            if (TimeSettingsPickerVar.SelectedIndex >= 0)
+            {
+                RoundTimeEntryVar.Text = BaseTimeSettings[TimeSettingsPickerVar.SelectedIndex].RoundTime.ToString();
+            }
+        };
+        TimeSettingsPickerVar.SelectedIndex = BaseTimeSettings.IndexOf(DuplicateTimeSettings.DefaultValue);
+    }
+
+    private void InitVocLevelPicker()
+    {
+        foreach (var vocLevel in VocLevels)
+        {
+            VocLevelPickerVar.Items.Add(VocLevelHelper.GetDisplayName(vocLevel));
+        }
+        VocLevelPickerVar.SelectedIndex = VocLevels.Count - 1;
+    }
+
+    private void UpdateRoundTimeLayoutEnabled()
+    {
+        RoundTimeLayoutVar.Opacity = RoundTimeEntryVar.IsEnabled ? 1 : 0.3;
+    }
+
+    private string GetTournamentName => IsTournamentNameValid(TournamentNameEntryVar.Text) ? TournamentNameEntryVar.Text : null;
+    private DateTime? GetStartDateTime => ParseDateTime(StartDateEntryVar.Text);
+    private DateTime? GetEndDateTime => ParseDateTime(EndDateEntryVar.Text);
+    /// <summary>
+    /// -1 when the text is not a positive number.
+    /// </summary>
+    private int GetPublicId => int.TryParse(PublicIDEntryVar.Text, out int publicId) && publicId > 0 ? publicId : -1;
+
+    /// <summary>
+    /// The three words joined as a pasted password is ("A-B-C"); null when not valid.
+    /// </summary>
+    private string GetOverallPassword
+    {
+        get
+        {
+            string password = TournamentPasswordWord1EntryVar.Text + "-" + TournamentPasswordWord2EntryVar.Text + "-" + TournamentPasswordWord3EntryVar.Text;
+            return dialogs.EnterPasswordDialog.IsOverallPasswordFormValid(password, true) ? password : null;
+        }
+    }
+
+    /// <summary>
+    /// Null when the round time is not a positive number of seconds.
+    /// </summary>
+    private DuplicateTimeSettings GetDuplicateTimeSettings => int.TryParse(RoundTimeEntryVar.Text, out int roundTime) && roundTime > 0 ? new DuplicateTimeSettings(roundTime, true) : null;
+
+    /// <summary>
+    /// -1 when the penalty is not a number or is negative.
+    /// </summary>
+    private int GetPenaltyTimeSec => int.TryParse(OvertimePenaltyEntryVar.Text, out int penaltyTimeSec) && IsPenaltyTimeSecValid(penaltyTimeSec) ? penaltyTimeSec : -1;
+
+    private VocLevel GetVocLevel => VocLevels[VocLevelPickerVar.SelectedIndex];
+
+    /// <summary>
+    /// The tournament's games, each with the page's vocabulary level, time and penalty.
+    /// </summary>
+    private List<OnlineGameGenerationSettings> GetGameTypeInfos(VocLevel vocLevel, DuplicateTimeSettings timeSettings, int penaltyTimeSec)
+    {
+        return GamesLayoutVar.Children.OfType<TournamentGenerationGameLayout>()
+            .Select(gameLayout => new OnlineGameGenerationSettings(gameLayout.GameSettings, gameLayout.IsJokerGame, vocLevel, timeSettings,
+                gameLayout.TournamentGameMode, gameLayout.IsSynchronizedGame, gameLayout.TruncatedGameRoundsNumber, penaltyTimeSec))
+            .ToList();
+    }
+
+    /// <summary>
+    /// The first Monday after today.
+    /// </summary>
+    private static DateTime NextMonday
+    {
+        get
+        {
+            int daysToMonday = ((int)DayOfWeek.Monday - (int)DateTime.Today.DayOfWeek + 7) % 7;
+            return DateTime.Today.AddDays(daysToMonday == 0 ? 7 : daysToMonday);
+        }
+    }
+
+    /// <summary>
+    /// A tournament zip is opened with its password; the password dialog tells the outcome and
+    /// then runs endAction.
+    /// </summary>
+    private void TryUnzipTournamentFile(string filePath, Action<tools.FileTool.UnzipResult> unzipResultAction, Action endAction)
+    {
+        ShowDialog(dialogs.EnterPasswordDialog.NewInstance(this, filePath, endAction));
+    }
+
     private void InitGamesLayout()
     {
         AddGameLayout(1);
@@ -95,8 +269,8 @@ public partial class TournamentGamesGenerationPage : BasePage
     /// Both helpers cap words at 8 letters; the 7-on-8 version allows 7 or 8 letters, the other
     /// allows only 8.
     /// </summary>
-    private static GameSettings Get7On8GameSettings() => new GameSettings(wordMaxLength: 8, wordMinLength: 7, ScrabbleBonusValues.DefaultAllBonusValue);
-    private static GameSettings Get7And8GameSettings() => new GameSettings(wordMaxLength: 8, wordMinLength: 8, ScrabbleBonusValues.DefaultAllBonusValue);
+    private static GameSettings Get7On8GameSettings() => new GameSettings(pulledLettersNumber: 8, maxPlayedLettersNumber: 7, ScrabbleBonusValues.DefaultAllBonusValue);
+    private static GameSettings Get7And8GameSettings() => new GameSettings(pulledLettersNumber: 8, maxPlayedLettersNumber: 8, ScrabbleBonusValues.DefaultAllBonusValue);
 
     private void AddGameLayout(int gameNum)
     {
@@ -111,8 +285,8 @@ public partial class TournamentGamesGenerationPage : BasePage
             vocLevel: lastChildLayout?.VocLevel ?? VocLevel.ADULT,
             tournamentGameMode: lastChildLayout?.TournamentGameMode ?? TournamentGameMode.TOPPING,
             isSynchronizedGame: lastChildLayout?.IsSynchronizedGame ?? false,
-            truncatedGameRoundsNumber: lastChildLayout?.IsGameTruncated ?? false,
-            onLayoutUpdateAction: UpdateAllGameSettingsLayouts);
+            isGameTruncated: lastChildLayout?.IsGameTruncated ?? false,
+            gameModePickerUpdatedAction: UpdateAllGameSettingsLayouts);
 
 
         GamesLayoutVar.Children.Add(gameLayout);
@@ -147,8 +321,8 @@ public partial class TournamentGamesGenerationPage : BasePage
             vocLevel: vocLevel,
             tournamentGameMode: tournamentGameMode,
             isSynchronizedGame: isSynchronizedGame,
-            truncatedGameRoundsNumber: truncatedGameRoundsNumber,
-            onLayoutUpdateAction: UpdateAllWeekGameSettingsLayouts,
+            isGameTruncated: truncatedGameRoundsNumber,
+            gameModePickerUpdatedAction: UpdateAllWeekGameSettingsLayouts,
             false,
             true,
             true);
@@ -316,8 +490,8 @@ public partial class TournamentGamesGenerationPage : BasePage
             vocLevel: vocLevel,
             tournamentGameMode: tournamentGameMode,
             isSynchronizedGame: isSynchronizedGame,
-            truncatedGameRoundsNumber: truncatedGameRoundsNumber,
-            onLayoutUpdateAction: UpdateAllWeekGameSettingsLayouts,
+            isGameTruncated: truncatedGameRoundsNumber,
+            gameModePickerUpdatedAction: UpdateAllWeekGameSettingsLayouts,
             true,
             true,
             true);

@@ -624,7 +624,7 @@ public abstract partial class TrainingPage : BoardPage
 
     private void UpdateScoreBar()
     {
-        ScoreBarView.Scale = ComputeScoreViewLayoutScale();
+        ((View)ScoreBarView).Scale = ComputeScoreViewLayoutScale();
     }
 
     private void UpdateScoreTextUi()
@@ -3648,7 +3648,7 @@ public abstract partial class TrainingPage : BoardPage
                                  + (IsDuplicateTournamentMode ? "" : ". Des //alertes sonores// vous avertiront lorsque le temps sera bientôt écoulé.");
             DisplayBubble(
                 BubbleStep.ALERTS,
-                TimerView,
+                (View)TimerView,
                 BubblePosition.ABOVE,
                 BasePage.ScreenTool.IsLandscape() ? BubbleAlignPosition.LEFT : BubbleAlignPosition.CENTER,
                 explanation,

@@ -9,6 +9,12 @@ namespace TalreLia.pagesimpl
     {
         public ToppingMovesHistory StoredMovesHistory { get; set; }
 
+        public int topFoundBonus { get; }
+        public int topFoundBonusReductionPerHelpValueUsed { get; }
+        public int completePartyBonusNoHelpUsed { get; }
+        public int completePartyBonusOneHelpUsed { get; }
+        public int completePartyBonusTwoHelpsUsed { get; }
+
         public TrainingContainer GetCurrentTrainingContainer(GameSettings gameSettings, bool isJokerGame,
             DuplicateTimeSettings timeSettings, int odsNum, VocLevel vocLevel, ToppingMode toppingMode,
             int penaltySec);
@@ -40,6 +46,16 @@ namespace TalreLia.pagesimpl
             return new ToppingContainer(gameSettings, isJokerGame, timeSettings, odsNum, vocLevel, toppingMode,
                 penaltySec);
         }
+
+        /// <summary>
+        /// The bonus of a top found, less 40 a clue, as the page scores it. No end-of-game bonus is
+        /// given.
+        /// </summary>
+        public int topFoundBonus => 200;
+        public int topFoundBonusReductionPerHelpValueUsed => 40;
+        public int completePartyBonusNoHelpUsed => 0;
+        public int completePartyBonusOneHelpUsed => 0;
+        public int completePartyBonusTwoHelpsUsed => 0;
 
         protected override ToppingMovesHistory CreateEmptyMoveHistory()
         {

@@ -62,7 +62,7 @@ public partial class ClueButtonsLayout : Grid
 			case ClueType.DIRECTION:
 				// The direction clue has no label; it is shown by swapping the button image, so
 				// its button stays visible.
-				string buttonImage = topWord.StartingSquare.Direction == SquareDirection.HORIZONTAL ? "direction_horizontal_clue_icon" : "direction_vertical_clue_icon";
+				string buttonImage = topWord.StartingSquare.Direction == DirectionHelper.Direction.HORIZONTAL ? "direction_horizontal_clue_icon" : "direction_vertical_clue_icon";
 				TopWordDirectionClueButtonVar.ImageSourceName = buttonImage;
 				// If the position was revealed first, its label was written line first and is
 				// rewritten here now that the direction is known.

@@ -1,3 +1,4 @@
+using TalreLia.connection.clientserver;
 using TalreLia.game;
 using TalreLia.dialogs;
 using TalreLia.pages;
@@ -199,7 +200,7 @@ namespace TalreLia.tools
         /// </summary>
         /// <param name="sqLiteConnection">La base de données des licenciés.</param>
         /// <returns>La liste des joueurs licenciés valides à la date du jour.</returns>
-        public static List<TournamentPlayer> LoadCurrentlyLicensedPlayers(SQLiteConnection sqLiteConnection)
+        public static List<TournamentPlayer> LoadCurrentlyLicensedPlayers(SQLiteConnection sqLiteConnection, bool excludePlayersWithExpiredLicense = true)
         {
             var licensedPlayers = sqLiteConnection.Table<LicensedPlayer>();
 
@@ -215,7 +216,7 @@ namespace TalreLia.tools
                 // Only FR licences are filtered; players of other federations are always kept.
                 // From September on, the previous season's licence (correctSeason - 1) is still
                 // accepted.
-                if (licensedPlayer.Federation.Equals("FR") && licensedPlayer.Season < correctSeason
+                if (excludePlayersWithExpiredLicense && licensedPlayer.Federation.Equals("FR") && licensedPlayer.Season < correctSeason
                     && !(firstSeason && licensedPlayer.Season == correctSeason - 1))
                     continue;
 
@@ -362,6 +363,33 @@ namespace TalreLia.tools
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Every player of the licence database, whatever the season, by licence number; empty when
+        /// the database cannot be read.
+        /// </summary>
+        public static IReadOnlyDictionary<string, OnlinePlayer> GetPlayersFromLicenciesDatabase()
+        {
+            var players = new Dictionary<string, OnlinePlayer>();
+            var originalFilePath = BasePage.FileTool.LicensedPlayersEditableFilePath;
+
+            try
+            {
+                var sqLiteConnection = new SQLiteConnection(originalFilePath, SQLiteOpenFlags.ReadOnly, true);
+                foreach (var licensedPlayer in sqLiteConnection.Table<LicensedPlayer>())
+                {
+                    var player = new OnlinePlayer(new TournamentPlayer(licensedPlayer));
+                    players[player.Id] = player;
+                }
+                CloseReadOnlyDatabase(sqLiteConnection);
+            }
+            catch (Exception e)
+            {
+                Logger.Log("db_licencies_problem (" + originalFilePath + "): " + e);
+            }
+
+            return players;
         }
 
         /// <summary>

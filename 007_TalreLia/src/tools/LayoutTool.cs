@@ -269,6 +269,7 @@ namespace TalreLia.tools
 
 		public static float GetControlButtonsScale() => 0.8666667f;
 		public static double GetWordsListViewItemHeight() => ScreenTool.IsTinyScreen() ? 40 : 45;
+		public static double GetHistoryListViewItemHeight() => 40;
 
 		public static double GetTimeViewLayoutWidth(ChronoHeightType chronoHeightType) => ScreenTool.IsTinyScreen() ? 55 : chronoHeightType switch { ChronoHeightType.HIDDEN => 0, ChronoHeightType.NORMAL => 65, _ => PLAYER_BATTLE_SCORE_COLUMN_WIDTH };
 

@@ -36,7 +36,9 @@ public abstract class PlatformDependant
     public const string HTTP_PREFIX = "https";
 
     public static AppType CurrentAppType =>
-        AppType.TALRELIA;
+        BasePage.PlatformDependant?.AppTypeOfApp ?? AppType.TALRELIA;
+
+    protected virtual AppType AppTypeOfApp => AppType.TALRELIA;
 
     /// <summary>
     /// Reads the stored launch count each time and falls back to 0 when nothing is stored yet.
@@ -177,7 +179,9 @@ public abstract class PlatformDependant
     /// Il est préférable d'utiliser AppName qui se base sur la langue du téléphone pour éviter les problèmes d'accent et
     /// de majuscules.
     /// </summary>
-    public static string AppName => Options.AppName;
+    public static string AppName => BasePage.PlatformDependant?.AppNameOfApp ?? Options.AppName;
+
+    protected virtual string AppNameOfApp => Options.AppName;
 
     /// <summary>
     /// Queues the action and returns before it runs. Exceptions thrown by the action are logged and
@@ -491,6 +495,12 @@ public abstract class PlatformDependant
         if (OperatingSystem.IsWindows() || OperatingSystem.IsMacCatalyst())
             Process.Start(filePath);
     }
+
+    /// <summary>
+    /// Height of the line between two rows of a list view: none, the lists (CustomListView) are
+    /// collection views, which draw no separator.
+    /// </summary>
+    public virtual int ListViewSeparatorHeight => 0;
 
     public virtual bool ShouldHideSystemBarsByDefault => false;
     public virtual void UpdateSystemBars()

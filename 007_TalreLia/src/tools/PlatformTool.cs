@@ -45,6 +45,10 @@ namespace TalreLia.tools
         public static bool IsApple => IsIos || IsMacOs;
         public static bool IsDesktop => IsWindows || IsMacOs;
         /// <summary>
+        /// The Xamarin.Forms WPF back end, which the MAUI build does not have.
+        /// </summary>
+        public static bool IsWpf => false;
+        /// <summary>
         /// True also when the platform is unrecognised, because only desktop is tested.
         /// </summary>
         public static bool IsMobile => !IsDesktop;

@@ -59,7 +59,7 @@ public class PreferencesHelper
         Preferences.Set(AdjustKey(key), value);
     }
 
-    public static bool GetBooleanFromPrefs(string key, bool defaultValue)
+    public static bool GetBooleanFromPrefs(string key, bool defaultValue = false)
     {
         return Preferences.Get(AdjustKey(key), defaultValue);
     }

@@ -227,13 +227,15 @@ public abstract class TextTool
     }
 
     /// <summary>
-    /// The word as the word lists hold it: upper case, no accents; with removeNonLetters, only A-Z
-    /// are kept (hyphens, apostrophes and spaces go).
+    /// The word in upper case; with removeAccents, as the word lists hold it: no accents and only
+    /// A-Z ("Aujourd'hui" gives "AUJOURDHUI"), otherwise accents kept ("ÉTÉ").
     /// </summary>
-    public static string NormalizeWord(string word, bool removeNonLetters = true)
+    public static string NormalizeWord(string word, bool removeAccents = true)
     {
+        if (!removeAccents)
+            return word.ToUpperInvariant();
         var normalized = RemoveAccentuation(word).ToUpperInvariant();
-        return removeNonLetters ? new string(normalized.Where(c => c is >= 'A' and <= 'Z').ToArray()) : normalized;
+        return new string(normalized.Where(c => c is >= 'A' and <= 'Z').ToArray());
     }
 
     public static char NormalizeChar(char c)
@@ -370,14 +372,13 @@ public abstract class TextTool
     /// The word's letters, those played with a joker in the joker colour. With
     /// italicForLastOdsWord, a word that only the last ODS holds is in italics.
     /// </summary>
-    public static FormattedString GetJokerColoredWord(NewWord word, bool italicForLastOdsWord, double fontSize, bool isBold = false, Color color = null)
+    public static FormattedString GetJokerColoredWord(IWord word, bool italicForLastOdsWord, double fontSize, bool isBold = false, Color color = null)
     {
         bool isItalic = italicForLastOdsWord && WordsList.IsNewInLastOds(word.Word);
-        var jokerPositions = Enumerable.Range(0, word.Word.Length).Where(word.IsJokerAt).ToList();
-        return GetColoredLetters(word.Word, jokerPositions, Colors.jokerTileTextColor, fontSize, isBold, isItalic, color);
+        return GetColoredLetters(word.Word, word.JokerReplacementLettersIndices, Colors.jokerTileTextColor, fontSize, isBold, isItalic, color);
     }
 
-    public static FormattedString GetJokerColoredWord(FontType fontType, NewWord word, bool italicForLastOdsWord, double fontSize, bool isBold = false, Color color = null)
+    public static FormattedString GetJokerColoredWord(FontType fontType, IWord word, bool italicForLastOdsWord, double fontSize, bool isBold = false, Color color = null)
     {
         return GetJokerColoredWord(word, italicForLastOdsWord, fontSize, isBold, color);
     }

@@ -24,12 +24,12 @@ public static class TimeTool
     }
 
     /// <summary>
-    /// Seconds and tenths: 12345 gives "12,3 s" ("12,3" without the unit).
+    /// Seconds and tenths: 12345 gives "12,3 s" ("12 s" without the tenths).
     /// </summary>
-    public static string FormatMsToSecondsAndDs(double ms, bool withUnit = true)
+    public static string FormatMsToSecondsAndDs(double ms, bool includeDecS = true)
     {
         long ds = (long)(ms / 100);
-        return (ds / 10) + "," + Math.Abs(ds % 10) + (withUnit ? " s" : "");
+        return (ds / 10) + (includeDecS ? "," + Math.Abs(ds % 10) : "") + " s";
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ public abstract class CustomLabel : Label, ILabel, IFontView
         FontFamily = TextTool.GetFont(isBold, isItalic);
     }
 
-    protected void UpdateFontFamily(TextTool.CustomFontWeight fontWeight, bool isItalic)
+    public void UpdateFontFamily(TextTool.CustomFontWeight fontWeight, bool isItalic)
     {
         FontFamily = TextTool.GetFont(FontType, fontWeight, isItalic);
     }

@@ -15,5 +15,10 @@ public class CustomRegularEntry : CustomEntry, IFontView
         FontFamily = TextTool.GetFont(false, false);
     }
 
+    public CustomRegularEntry(Color backgroundColor) : base(backgroundColor)
+    {
+        FontFamily = TextTool.GetFont(false, false);
+    }
+
     Color IFontView.TextColor { set => TextColor = value; }
 }

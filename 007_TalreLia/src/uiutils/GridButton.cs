@@ -36,7 +36,7 @@ public class GridButton : Grid, IButton
     public double GetWidth => Width;
     public double GetHeight => Height;
 
-    private WhiteBorderedBackground BackgroundView { get; set; }
+    protected WhiteBorderedBackground BackgroundView { get; private set; }
 
     public event EventHandler Clicked;
     public event EventHandler AlternativeClicked;

@@ -1,7 +1,6 @@
 using TalreLia.tools;
 using TalreLia.utils;
 using Xamarin.Forms;
-using Colors = TalreLia.utils.Colors;
 
 namespace TalreLia.uiutils
 {

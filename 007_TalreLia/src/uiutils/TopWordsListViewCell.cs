@@ -1,18 +1,17 @@
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace TalreLia.uiutils
 {
-    public class TopWordsListViewCell : BestWordsListViewCell
+    public class TopWordsListViewCell : ContentView
     {
         /// <summary>
-        /// The same cell as the base, with the row height from GetWordsListViewItemHeight(true).
+        /// The same cell as BestWordsListViewCell's, rows GetWordsListViewItemHeight() high.
         /// </summary>
-        protected override double ItemHeight => LayoutTool.GetWordsListViewItemHeight(true);
-
         public TopWordsListViewCell() : base()
         {
+            Content = BestWordsListViewCell.GetBestWordsListViewCell();
         }
     }
 }

@@ -189,6 +189,12 @@ public interface ISimpleLabelButton : ILabel, IFontView
 
     public bool IsButtonEnabled { get; set; }
 
+    public LayoutOptions HorizontalOptions { get; set; }
+
+    public LayoutOptions VerticalOptions { get; set; }
+
+    public Thickness Margin { get; set; }
+
 }
 
 public interface ITimerView : IView

@@ -13,6 +13,6 @@ namespace TalreLia.utils
 
         public static string TalreLiaGamesDirectoryPath => Path.Combine(AppDirectoryPath, "Parties");
 
-        public static string OnlineModeDirectoryPath => Path.Combine(AppDirectoryPath, "Parties Battle");
+        public static string OnlineModeDirectoryPath => Path.Combine(AppDirectoryPath, "Battle");
     }
 }

@@ -87,6 +87,10 @@ public static class Colors
     public static Color gameEndedLayoutClickedColor = Color.FromArgb("DD7BB2C6");
 
     public static Color opacityFilterColor = Color.FromArgb("#66000000");
+    /// <summary>
+    /// A darker backdrop than opacityFilterColor.
+    /// </summary>
+    public static Color opacityVeryDarkFilterColor = Color.FromArgb("#AA000000");
     public static Color transparentWhite = Color.FromArgb("#44ffffff");
     public static Color bitTransparentWhite = Color.FromArgb("#88ffffff");
     public static Color veryBitTransparentWhite = Color.FromArgb("#BBffffff");

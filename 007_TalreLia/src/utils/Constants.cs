@@ -115,6 +115,7 @@ public static class Constants
     /// </summary>
     public static Thickness toppingUserWordShrinkedLayoutMargin = new (3, 20, 3, 3);
     public static Thickness toppingBestWordExpandedLayoutMargin = 3;
+    public const double battlePenaltiesSeparationBoxWidth = 2;
 
     // old constants
     public const string RENNETO_EMAIL_ADDRESS = "support@federation.example";

@@ -47,6 +47,19 @@ namespace TalreLia.utils
             FileTool.LogIntoDebugFile(text, true);
         }
 
+        public enum LockState { RELEASE, RELEASED, UNLOCK }
+
+        public static void TryLogLockInfo(string lockName, bool isStart)
+        {
+            // isStart: about to wait for the lock; false: the lock was just taken.
+            Log($"[LOCK] {lockName} {(isStart ? "WAIT" : "TAKEN")}");
+        }
+
+        public static void TryLogLockInfo(string lockName, LockState lockState)
+        {
+            Log($"[LOCK] {lockName} {lockState}");
+        }
+
         public static void LogIfBetaTest(string message)
         {
             if (Options.TOURNAMENT_BETA_TEST)

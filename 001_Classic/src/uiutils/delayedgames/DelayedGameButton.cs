@@ -9,13 +9,14 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.wpf;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils.delayedgames
 {
     public class DelayedGameButton : GridButton
     {
-        private static BasePage BasePage => BasePage.PlatformDependant.CurrentPage;
+        private static BasePage BasePage => PlatformDependant.CurrentPage;
         private static ClassicClient ClassicClient => (ClassicClient) BasePage.CurrentClient;
 
         /// <summary>
@@ -92,7 +93,7 @@ namespace Classic.uiutils.delayedgames
             // Icon, background and title all branch on the same state and turn tests; change one
             // of these three methods without the others and the tile's icon, colour and title stop
             // agreeing.
-            if (dgInfo.State == MatchState.VALIDATED && dgInfo.IsMyTurn(myId))
+            if (dgInfo.State == MatchState.IN_PROGRESS && dgInfo.IsMyTurn(myId))
                 return "dg_your_turn_icon";
             if (dgInfo.State == MatchState.WAIT_FOR_CANCEL && !dgInfo.DidAskedForCancel(myId, true))
                 return "dg_your_turn_icon";
@@ -106,13 +107,13 @@ namespace Classic.uiutils.delayedgames
             {
                 switch (dgInfo.GetGameResult(myId))
                 {
-                    case GameResultType.WON_GAME:
+                    case GameResultType.WON:
                         return "dg_won_icon";
-                    case GameResultType.LOST_GAME:
+                    case GameResultType.LOST:
                         // A lost game gets the forfeit icon only when this player's id equals
                         // ForfeitPlayerId; any other loss keeps the plain defeat icon.
                         return myId.Equals(dgInfo.ForfeitPlayerId) ? "mobile_forfeit_icon" : "dg_lost_icon";
-                    case GameResultType.DRAW_GAME:
+                    case GameResultType.DRAW:
                         return "dg_draw_icon";
                     default:
                         // Any result other than won, lost or draw throws, so a new GameResultType
@@ -170,7 +171,7 @@ namespace Classic.uiutils.delayedgames
             button.TextColor = Colors.defaultTextColor;
             button.Margin = new Thickness(2, 0);
             button.FontSize = BasePage.ScreenTool.IsTinyScreen() ? 17 : 19;
-            button.HorizontalTextAlignment = Alignment.CENTER;
+            button.HorizontalTextAlignment = TextAlignment.Center;
 
             if (accept)
             {
@@ -225,7 +226,7 @@ namespace Classic.uiutils.delayedgames
             button.TextColor = Colors.defaultTextColor;
             button.Margin = new Thickness(2, 0);
             button.FontSize = BasePage.ScreenTool.IsTinyScreen() ? 17 : 19;
-            button.HorizontalTextAlignment = Alignment.CENTER;
+            button.HorizontalTextAlignment = TextAlignment.Center;
             
             button.Clicked += (sender, args) =>
             {
@@ -241,7 +242,7 @@ namespace Classic.uiutils.delayedgames
             // retrieval starts while the server cannot answer.
             if (BasePage.CurrentClient.IsRennetoServerInMaintenance)
             {
-                var dialog = BaseOkDialog.NewInstance("Serveur en maintenance", "La partie en différé ne peut pas être ouverte car le serveur est en maintenance.\n\nVeuillez réessayer un peu plus tard.",
+                var dialog = BaseOkDialog.NewInstance(BasePage, "Serveur en maintenance", "La partie en différé ne peut pas être ouverte car le serveur est en maintenance.\n\nVeuillez réessayer un peu plus tard.",
                     "renneto_server_in_maintenance_dialog");
                 BasePage.ShowDialog(dialog);
             }
@@ -260,7 +261,7 @@ namespace Classic.uiutils.delayedgames
                 BasePage.CloseMenuLayout();
                 if (BasePage is BoardPage boardPage)
                 {
-                    if (boardPage.IsTchatExpanded)
+                    if (BoardPage.IsTchatExpanded)
                         boardPage.ClickOnTchatButton();
                     if (boardPage.IsInReplay)
                         boardPage.QuitReplay();
@@ -301,10 +302,10 @@ namespace Classic.uiutils.delayedgames
             else if (dgInfo.State == MatchState.WAIT_FOR_OPPONENT)
                 title = "En attente d'adversaire";
             else if (dgInfo.State == MatchState.ENDED)
-                title = dgInfo.GetGameResult(myId) == GameResultType.WON_GAME ? "Victoire" + (dgInfo.DidForfeit(myId, false) ? " par forfait" : "") : dgInfo.GetGameResult(myId) == GameResultType.LOST_GAME ? "Défaite" + (dgInfo.DidForfeit(myId, true) ? " par forfait" : "") : "Égalité";
+                title = dgInfo.GetGameResult(myId) == GameResultType.WON ? "Victoire" + (dgInfo.DidForfeit(myId, false) ? " par forfait" : "") : dgInfo.GetGameResult(myId) == GameResultType.LOST ? "Défaite" + (dgInfo.DidForfeit(myId, true) ? " par forfait" : "") : "Égalité";
             else if (dgInfo.State == MatchState.CANCELED)
                 title = "Partie annulée";
-            else if (dgInfo.State == MatchState.VALIDATED)
+            else if (dgInfo.State == MatchState.IN_PROGRESS)
                 title = dgInfo.IsMyTurn(myId) ? "À votre tour" : "Au tour de l'adversaire";
             else if (dgInfo.State == MatchState.WAIT_FOR_CANCEL)
                 title = dgInfo.DidAskedForCancel(myId, true) ? "Vous proposez l'annulation" : "Votre adv. propose l'annulation";
@@ -328,7 +329,7 @@ namespace Classic.uiutils.delayedgames
         {
             if (dgInfo.IsWaitingForMyAcceptation(myId))
                 return Colors.mainMenuNewButtonBackgroundColor;
-            if (dgInfo.State == MatchState.VALIDATED)
+            if (dgInfo.State == MatchState.IN_PROGRESS)
             {
                 if (dgInfo.IsMyTurn(myId))
                     return Colors.mainMenuNewButtonBackgroundColor;
@@ -366,11 +367,11 @@ namespace Classic.uiutils.delayedgames
             {
                 switch (dgInfo.GetGameResult(myId))
                 {
-                    case GameResultType.WON_GAME:
+                    case GameResultType.WON:
                         return Color.FromHex("CAFAFF");
-                    case GameResultType.LOST_GAME:
+                    case GameResultType.LOST:
                         return Color.FromHex("72A1BE");
-                    case GameResultType.DRAW_GAME:
+                    case GameResultType.DRAW:
                         return Color.FromHex("9ECDEB");
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -383,7 +384,7 @@ namespace Classic.uiutils.delayedgames
 
         private static Color? GetClickedColor(string myId, ClassicDgSimpleInfo dgInfo)
         {
-            return GetBackgroundColor(myId, dgInfo).AddLuminosity(-0.05);
+            return GetBackgroundColor(myId, dgInfo).AddLuminosity(-0.05f);
         }
 
         private static string GetPlayersText(string myId, ClassicDgSimpleInfo dgInfo)
@@ -397,7 +398,7 @@ namespace Classic.uiutils.delayedgames
                 playerText = $"Vous vs {opponentName}";
             else if (dgInfo.State == MatchState.WAIT_FOR_OPPONENT)
                 playerText = null;
-            else if (dgInfo.State == MatchState.ENDED || dgInfo.State == MatchState.VALIDATED ||
+            else if (dgInfo.State == MatchState.ENDED || dgInfo.State == MatchState.IN_PROGRESS ||
                      dgInfo.State == MatchState.WAIT_FOR_CANCEL || dgInfo.State == MatchState.REMIND_TO_PLAY ||
                      dgInfo.State == MatchState.CAN_FORCE_OPP_ABANDON)
             {

@@ -7,7 +7,7 @@ using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.delayedgames
 {
@@ -104,12 +104,12 @@ namespace Classic.uiutils.delayedgames
             
             // On mobile, a list shown again is laid out explicitly so its children are measured.
             if (PlatformTool.IsMobile && IsExpanded)
-                DelayedGamesListLayout.ForceLayout();
+                ((IView)DelayedGamesListLayout).InvalidateMeasure();
         }
 
         private void InitLabels()
         {
-            NoDelayedGamesLabel.UpdateFontFamily(TextTool.CustomFontWeight.Medium, true);
+            NoDelayedGamesLabel.UpdateFontFamily(TextTool.CustomFontWeight.MEDIUM, true);
 
             if (PlatformTool.IsMobile)
             {
@@ -117,13 +117,13 @@ namespace Classic.uiutils.delayedgames
                 {
                     var titleLayoutLabel = (CustomLabel) ((CustomStackLayout)TitleLayout.Children[1]).Children[1];
                     titleLayoutLabel.FontSize = 17;
-                    titleLayoutLabel.TextColor = Color.White;
+                    titleLayoutLabel.TextColor = Microsoft.Maui.Graphics.Colors.White;
                     titleLayoutLabel.Margin = default(Thickness);
                 }
                 
                 NoDelayedGamesLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
                 NoDelayedGamesLabel.FontSize = 15;
-                NoDelayedGamesLabel.TextColor = Color.White;
+                NoDelayedGamesLabel.TextColor = Microsoft.Maui.Graphics.Colors.White;
                 NoDelayedGamesLabel.Margin = default(Thickness);
             }
         }

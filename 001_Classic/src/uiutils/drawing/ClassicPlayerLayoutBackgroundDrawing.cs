@@ -4,8 +4,8 @@ using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
+using SkiaSharp.Views.Maui;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.drawing
 {
@@ -42,11 +42,11 @@ namespace Classic.uiutils.drawing
                         top: 0,
                         width: baseWidth,
                         height: baseHeight,
-                        gradientPointStart: gradientPointStart,
-                        gradientPointEnd: gradientPointEnd,
-                        colors: BackgroundColorGradient,
+                        startPoint: gradientPointStart,
+                        endPoint: gradientPointEnd,
+                        colorsGradient: BackgroundColorGradient,
                         strokeThickness: Model.BorderThickness,
-                        strokeColor: Model.BorderColor.ToSKColor(),
+                        borderColor: Model.BorderColor.ToSKColor(),
                         radius: 10);
                 }
                 else
@@ -60,10 +60,10 @@ namespace Classic.uiutils.drawing
                             top: 0,
                             width: baseWidth,
                             height: baseHeight,
-                            rx: RADIUS,
+                            radius: RADIUS,
                             strokeThickness: 0,
-                            strokeColor: null,
-                            backgroundColor: Color.FromHex("E1E1E1").ToSKColor());
+                            borderColor: SKColors.Transparent,
+                            fillColor: Color.FromHex("E1E1E1").ToSKColor());
                     }
                     else if (Model.IsHighlighted)
                     {
@@ -72,10 +72,10 @@ namespace Classic.uiutils.drawing
                             top: 0,
                             width: baseWidth,
                             height: baseHeight,
-                            rx: RADIUS,
+                            radius: RADIUS,
                             strokeThickness: 0,
-                            strokeColor: null,
-                            backgroundColor: SKColors.White);
+                            borderColor: SKColors.Transparent,
+                            fillColor: SKColors.White);
                     }
                 }
             }

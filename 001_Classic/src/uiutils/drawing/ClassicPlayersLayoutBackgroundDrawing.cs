@@ -2,7 +2,8 @@ using Classic.utils;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
-using SkiaSharp.Views.Forms;
+using SkiaSharp;
+using SkiaSharp.Views.Maui;
 
 namespace Classic.uiutils.drawing
 {
@@ -29,10 +30,10 @@ namespace Classic.uiutils.drawing
                 	top: 0,
                     width: baseWidth,
                     height: baseHeight,
-                    rx: radius,
+                    radius: radius,
                     strokeThickness: 0,
-                    strokeColor: null,
-                    backgroundColor: ClassicColors.PlayersLayoutBackgroundColor.ToSKColor());
+                    borderColor: SKColors.Transparent,
+                    fillColor: ClassicColors.PlayersLayoutBackgroundColor.ToSKColor());
             }
         }
     }

@@ -3,8 +3,8 @@ using Classic.utils;
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using Xamarin.Forms;
+using SkiaSharp.Views.Maui;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.drawing
 {
@@ -36,11 +36,11 @@ namespace Classic.uiutils.drawing
                     top: 0,
                 	width: baseWidth,
                     height: baseHeight,
-                    gradientPointStart: gradientPointStart,
-                    gradientPointEnd: gradientPointEnd,
-                    colors: BackgroundColorGradient,
+                    startPoint: gradientPointStart,
+                    endPoint: gradientPointEnd,
+                    colorsGradient: BackgroundColorGradient,
                     strokeThickness: 4,
-                    strokeColor: ClassicColors.StandardLayoutBorderColor.ToSKColor(),
+                    borderColor: ClassicColors.StandardLayoutBorderColor.ToSKColor(),
                     radius: 10);
             }
         }

@@ -2,7 +2,7 @@ using TalreLia.pages;
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
+using SkiaSharp.Views.Maui;
 
 namespace Classic.uiutils.drawing
 {
@@ -24,7 +24,7 @@ namespace Classic.uiutils.drawing
                 	top: 0,
                     width: baseWidth,
                     height: baseHeight,
-                    backgroundColor: BasePage.PlatformDependant.TchatBackgroundColor.ToSKColor());
+                    color: BasePage.PlatformDependant.TchatBackgroundColor.ToSKColor());
                 // The stroke is drawn after the fill so the border stays visible on top of it.
                 canvas.DrawStrokedRect(
                     left: 0,

@@ -2,7 +2,7 @@ using Classic.dialogs;
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
+using SkiaSharp.Views.Maui;
 
 namespace Classic.uiutils.drawing
 {
@@ -22,7 +22,7 @@ namespace Classic.uiutils.drawing
         /// <summary>
         /// The first byte is alpha, so the background is a partly transparent black.
         /// </summary>
-        static readonly Xamarin.Forms.Color BackgroundColor = Xamarin.Forms.Color.FromHex("BF000000");
+        static readonly Color BackgroundColor = Color.FromArgb("BF000000");
 
         public PopupBackgroundViewDrawing(IPopup popup)
         {
@@ -43,10 +43,10 @@ namespace Classic.uiutils.drawing
                     top: 0,
                     width: baseWidth,
                     height: baseHeight - ARROW_HEIGHT,
-                    rx: RADIUS,
+                    radius: RADIUS,
                     strokeThickness: 0,
-                    strokeColor: null,
-                    backgroundColor: BackgroundColor.ToSKColor());
+                    borderColor: SKColors.Transparent,
+                    fillColor: BackgroundColor.ToSKColor());
 
                 // With the arrow shape:
                 canvas.DrawTriangle(

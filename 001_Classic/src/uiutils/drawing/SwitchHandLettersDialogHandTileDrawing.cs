@@ -1,10 +1,11 @@
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 using TalreLia.uiutils;
 using TalreLia.uiutils.drawing;
 using TalreLia.utils;
 using TalreLia.tools;
-using SkiaSharp.Views.Forms;
+using SkiaSharp.Views.Maui;
+using Colors = TalreLia.utils.Colors;
 
 namespace Classic.uiutils.drawing
 {
@@ -17,12 +18,12 @@ namespace Classic.uiutils.drawing
             : base(dialog, true)
         { }
 
-        protected override double TileWidth { get => Dialog.RowTileSide; }
+        protected override double TileWidth() => Dialog.RowTileSide;
 
-        protected override Xamarin.Forms.Color GetEmptyTileColor() =>
-            Xamarin.Forms.Color.White;
+        protected override Color GetEmptyTileColor() =>
+            Microsoft.Maui.Graphics.Colors.White;
 
-        protected override Xamarin.Forms.Color GetFilledTileColor(bool isSelected) =>
+        protected override Color GetFilledTileColor(bool isSelected) =>
             Colors.GetLetterTileColor;
 
         protected override bool ShouldDrawBackground() => true;

@@ -5,7 +5,7 @@ using System;
 using Classic.game;
 using Classic.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.gamestartdialog
 {
@@ -40,6 +40,8 @@ namespace Classic.uiutils.gamestartdialog
 	    /// Excludes NO_CHRONO, hiding the base member. Child order depends on this array, so Init,
 	    /// the selected-settings getter and GetButtonFromTimeSettings must all use it.
 	    /// </summary>
+	    public override int ChildrenNumber => DisplayedTimeModeValues.Length + 1;
+
 	    public new static ClassicTimeMode[] DisplayedTimeModeValues => ClassicTimeModeHelper.GetValuesWithout(ClassicTimeMode.NO_CHRONO);
 
 	    public override void UpdateCustomButtonText(TimeSettings customTimeSettings)
@@ -96,7 +98,7 @@ namespace Classic.uiutils.gamestartdialog
 		        // same order.
 		        if (ClassicTimeSettings.ConvertFromTimeMode(DisplayedTimeModeValues[i]).Equals(timeSettings, false))
 		        {
-			        return Children[i];
+			        return (View)Children[i];
 		        }
 	        }
 

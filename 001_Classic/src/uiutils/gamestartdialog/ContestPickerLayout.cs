@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using TalreLia.tools;
 using TalreLia.uiutils.GameStartDialog;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.gamestartdialog
 {
@@ -14,6 +14,7 @@ namespace Classic.uiutils.gamestartdialog
 		public CustomPickerButton PickerButton => (CustomPickerButton) Children.First();
 		public int CurrentPenaltyPoints { get; private set; }
 		public bool IsContestManual { get; private set; }
+		public override int ChildrenNumber => 1;
 
 		public void Init(EventHandler clicked, bool isContestManual, int penaltyPoints, bool isLocked)
 		{

@@ -14,10 +14,10 @@ namespace Classic.uiutils.gamestartdialog
             var title = "Jeu immédiat" + (PlatformTool.IsMobile ? ' ' : '\n') + "du robot";
             base.Init(
                 clicked: clicked,
-                title: title,
-                linesCount: PlatformTool.IsMobile ? 1 : 2,
-                isChecked: baseInstantPlay,
-                isLocked: baseSetLocked,
+                text: title,
+                maxTitleLinesNumber: PlatformTool.IsMobile ? 1 : 2,
+                baseSetChecked: baseInstantPlay,
+                baseSetLocked: baseSetLocked,
                 reColor: false,
                 boldIfChecked: false);
         }

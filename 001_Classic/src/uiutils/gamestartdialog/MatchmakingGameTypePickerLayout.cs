@@ -10,7 +10,7 @@ namespace Classic.uiutils.gamestartdialog
     {
         /// <summary>
         /// Maps the selected child back to its game type by position, so children must stay in enum
-        /// order. With nothing selected it falls back to Unranked.
+        /// order. With nothing selected it falls back to NORMAL, the type the dialog starts on.
         /// </summary>
         public MatchmakingGameType CurrentSelectedType
         {
@@ -23,7 +23,7 @@ namespace Classic.uiutils.gamestartdialog
                     return displayedGameModeValues[childIndex];
                 }
                 else {
-                    return MatchmakingGameType.Unranked;
+                    return MatchmakingGameType.NORMAL;
                 }
             }
         }
@@ -46,9 +46,9 @@ namespace Classic.uiutils.gamestartdialog
                 var gameMode = gameModeValues[i];
 
                 var button = new CustomPickerButton(
-                    clicked: clicked,
-                    upperText: gameMode.GetDisplayName(),
-                    linesCount: 1,
+                    clickedEvent: clicked,
+                    title: MatchmakingGameTypeHelper.GetDisplayName(gameMode),
+                    maxSubtitleLinesNumber: 1,
                     reColor: false,
                     boldIfChecked: false,
                     showLockIcon: false);
@@ -56,7 +56,7 @@ namespace Classic.uiutils.gamestartdialog
                 // The check result is gathered here but never read afterwards.
                 atLeastOneButtonWasChecked = UpdateButtonState(button, baseSelectedGameType, gameMode) || atLeastOneButtonWasChecked;
 
-                Children.Add(button, i, 0);
+                Add(button);
             }
         }
 
@@ -81,6 +81,8 @@ namespace Classic.uiutils.gamestartdialog
         /// <summary>
         /// Every enum value is shown, in declaration order, and this order ties children to types.
         /// </summary>
+        public override int ChildrenNumber => GetDisplayedGameModeValues().Count;
+
         private static List<MatchmakingGameType> GetDisplayedGameModeValues() => Enum.GetValues(typeof(MatchmakingGameType)).Cast<MatchmakingGameType>().ToList();
 
         private static bool UpdateButtonState(CustomPickerButton button, MatchmakingGameType selectedGameType, MatchmakingGameType buttonGameType, bool? forceCheck = null)

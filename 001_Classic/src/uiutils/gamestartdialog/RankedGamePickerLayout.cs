@@ -11,10 +11,10 @@ namespace Classic.uiutils.gamestartdialog
 			// state is recoloured and bold.
 			base.Init(
 				clicked: clicked,
-                title: "Partie classée",
-				linesCount: 1,
-				isChecked: baseIsRankedGame,
-				isLocked: baseSetLocked,
+                text: "Partie classée",
+				maxTitleLinesNumber: 1,
+				baseSetChecked: baseIsRankedGame,
+				baseSetLocked: baseSetLocked,
 				reColor: true,
 				boldIfChecked: true);
 		}

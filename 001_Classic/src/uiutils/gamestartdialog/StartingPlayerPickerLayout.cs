@@ -14,6 +14,8 @@ namespace Classic.uiutils.gamestartdialog
 
         public string StartingPlayerId { get; private set; }
 
+        public override int ChildrenNumber => 1;
+
         public void Init(EventHandler clicked, string startingPlayerId, bool isLocked)
         {
             Reset();
@@ -21,11 +23,11 @@ namespace Classic.uiutils.gamestartdialog
             StartingPlayerId = startingPlayerId;
 
             var button = new CustomPickerButton(
-                clicked: clicked,
-                upperText: "Premier joueur",
-                lowerText: GetStartingPlayerText(startingPlayerId),
-                iconLinesCount: 1,
-                linesCount: 1,
+                clickedEvent: clicked,
+                title: "Premier joueur",
+                subtitle: GetStartingPlayerText(startingPlayerId),
+                maxTitleLinesNumber: 1,
+                maxSubtitleLinesNumber: 1,
                 reColor: false,
                 boldIfChecked: true,
                 showLockIcon: false);

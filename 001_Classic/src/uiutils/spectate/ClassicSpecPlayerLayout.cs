@@ -2,7 +2,7 @@ using Classic.connection;
 using Classic.utils;
 using TalreLia.connection.clientserver;
 using TalreLia.uiutils.spectate;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.spectate
 {

@@ -1,7 +1,7 @@
 using Classic.uiutils.drawing;
 using TalreLia.uiutils.wpf;
 using TalreLia.utils;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.uiutils.wpf
 {

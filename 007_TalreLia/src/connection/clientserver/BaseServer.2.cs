@@ -1,5 +1,3 @@
-using TalreLia.connection.clientserver.messages;
-using TalreLia.connection.clientserver.messages.payloads;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.ToppingTournament;
@@ -16,7 +14,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using static TalreLia.utils.Logger;
-using static TalreLia.utils.BoardValues;
 using TalreLia.dialogs;
 
 namespace TalreLia.connection.clientserver
@@ -30,6 +27,8 @@ namespace TalreLia.connection.clientserver
         public bool IsBeingManuallyDestructed { get; set; }
 
         public bool IsSocketNotNull => ServerSocket != null;
+
+        public bool IsOnline => IsSocketNotNull;
 
         protected ConcurrentDictionary<string, IBotClient> BotClients { get; }
         protected object RetrievePlayerInfoLock { get; } = new object();
@@ -106,7 +105,7 @@ namespace TalreLia.connection.clientserver
         private void ErrorWhileListeningIncomingConnections()
         {
             Log("Destroying server after socket error");
-            BasePage.Connector.DestroyOnlineServer();
+            BasePage.Connector.DestroyServer();
             if (!IsBeingManuallyDestructed)
             {
                 PlatformDependant.RunOnUiThread(() => { BasePage.ServerErrorWhileListeningIncomingConnections(); });
@@ -289,7 +288,7 @@ namespace TalreLia.connection.clientserver
                     DisconnectForInactivity(pair.Key);
                 }
             }
-            DelayTool.DelayAction(TimeTool.MinToMs(15), HandleInactivityRecurrently);
+            DelayTool.DelayAction((int)TimeTool.MinToMs(15), HandleInactivityRecurrently);
         }
 
         private void DisconnectForInactivity(string playerId)
@@ -320,12 +319,12 @@ namespace TalreLia.connection.clientserver
         {
             Log("Destroying server after update countdown");
             IsBeingManuallyDestructed = true;
-            BasePage.Connector.DestroyOnlineServer();
+            BasePage.Connector.DestroyServer();
             if (BasePage is MenuPage menuPage)
             {
                 PlatformDependant.RunOnUiThread(menuPage.UpdateServerButton);
             }
-            BaseOkDialog dialog = BaseOkDialog.NewInstance("Le serveur a été coupé afin d'effectuer la mise à jour.", "server_shutdown_for_update_dialog", true);
+            BaseOkDialog dialog = BaseOkDialog.NewInstance(BasePage, "Le serveur a été coupé afin d'effectuer la mise à jour.", "server_shutdown_for_update_dialog", true);
             BasePage.ShowDialog(dialog);
         }
 
@@ -750,7 +749,7 @@ namespace TalreLia.connection.clientserver
             return false;
         }
 
-        private static string WhitelistFilePath => Path.Combine(BasePage.PlatformDependant.Paths.AppDirectoryPath, "whitelist.txt");
+        private static string WhitelistFilePath => Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
 
         private string GetWhitelistErrorMessage(string playerLicenseNumber)
         {
@@ -1075,7 +1074,7 @@ namespace TalreLia.connection.clientserver
         {
         }
 
-        public virtual IOnlinePlayer GetOnlinePlayerFromId(string playerId)
+        public virtual OnlinePlayer GetOnlinePlayerFromId(string playerId)
         {
             return !ConnectedPlayersList.ContainsKey(playerId) ? default : ConnectedPlayersList[playerId];
         }

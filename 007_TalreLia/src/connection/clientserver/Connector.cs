@@ -26,6 +26,46 @@ public abstract class Connector
         ResetServer();
     }
 
+    // Classic's generation: Server/Client are the online pair; a second, local pair plays training
+    // games against bots on this device, messages handed over in memory.
+    public IServer? OnlineServer { get => Server; set => Server = value; }
+    public IClient? OnlineClient { get => Client; set => Client = value; }
+    public IServer? LocalServer { get; set; }
+    public IClient? LocalClient { get; set; }
+    public bool IsOnlineClientConnected => IsClientConnected;
+    public bool IsOnlineServerConnected => IsServerConnected;
+    public bool IsLocalServerNull => LocalServer == null;
+    public virtual bool IsLocal => false;
+    public virtual bool IsServerChecker => false;
+    public virtual int TestServerPort => DefaultServerPort;
+
+    public virtual void InitServer(int port, bool isMatchEnabled, bool isRankedMatchEnabled, bool isRennetoServerInMaintenance) => InitServer(port);
+
+    protected virtual void InitLocalServer() { }
+
+    protected virtual bool InitLocalClient(string playerId) => LocalClient != null;
+
+    /// <summary>
+    /// Starts the local server, then the local client for the stored account (or the local player).
+    /// Returns null when both started, otherwise the message to show.
+    /// </summary>
+    public string? InitLocalClientServer()
+    {
+        DisconnectFromLocalServer();
+        InitLocalServer();
+        if (LocalServer == null)
+            return "Le serveur local n'a pas pu être créé.";
+        return InitLocalClient(AccountInfo?.Identifier ?? "local_player") ? null : "Le client local n'a pas pu être créé.";
+    }
+
+    public void DisconnectFromLocalServer()
+    {
+        LocalClient?.DisconnectFromServer();
+        LocalClient = null;
+        LocalServer?.Destroy();
+        LocalServer = null;
+    }
+
     public void ResetServer()
     {
         Server = null;

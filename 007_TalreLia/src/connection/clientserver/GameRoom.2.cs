@@ -9,7 +9,6 @@ using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
-using Xamarin.Forms;
 
 namespace TalreLia.connection.clientserver
 {
@@ -126,7 +125,7 @@ namespace TalreLia.connection.clientserver
                 }
             }
 
-            return Color.Black;
+            return Microsoft.Maui.Graphics.Colors.Black;
         }
         
         /// <summary>
@@ -298,7 +297,7 @@ namespace TalreLia.connection.clientserver
         {
             foreach (GameRoomPlayer player in Players.Values)
             {
-                player.SetColor();
+                player.SetColor(null);
             }
             AssignPlayerColors(server);
         }
@@ -533,7 +532,7 @@ namespace TalreLia.connection.clientserver
                             
                             foreach (GameRoomPlayer player in Players.Values)
                             {
-                                player.SetColor();
+                                player.SetColor(null);
                             }
                         }
                         // Cancel ready to start for all (except spectators)
@@ -607,7 +606,7 @@ namespace TalreLia.connection.clientserver
                         lock (GameAndTimeSettingsLock)
                         {
                             Logger.TryLogLockInfo(RoomId + " GameAndTimeSettingsLock 2", false);
-                            UpdateTimeSettings(timeSettings as Ts, chronoOptions);
+                            UpdateTimeSettings((Ts)timeSettings, chronoOptions);
                             // Cancel ready to start for all (except spectators)
                             if (TryCancelPlayersReadyState())
                             {
@@ -1346,7 +1345,7 @@ namespace TalreLia.connection.clientserver
                     bool lastOneWantedToPlay = Players[playerId].State == PlayerState.READY_TO_PLAY;
 
                     Players[playerId].SetSpectating();
-                    Players[playerId].SetColor();
+                    Players[playerId].SetColor(null);
                     Players[playerId].TeamId = null;
 
                     Logger.TryLogLockInfo(RoomId + " RoundNumLock 10", true);

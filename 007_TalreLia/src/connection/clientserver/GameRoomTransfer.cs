@@ -9,6 +9,7 @@ namespace TalreLia.connection.clientserver;
 [Serializable]
 public class GameRoomTransfer
 {
+    [JsonConstructor]
     public GameRoomTransfer(string id, string name, List<string> playerIds, bool isPublic, bool isFullOfPlayers, bool isFullOfSpecs,
         bool isGameInProgress, GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel, int timeSec,
         bool playInTeam, IEnumerable<string> disconnectedPlayerIds)
@@ -28,6 +29,18 @@ public class GameRoomTransfer
         PlayInTeam = playInTeam;
         DisconnectedPlayerIds = disconnectedPlayerIds;
     }
+
+    public GameRoomTransfer(string id, string name, List<string> playerIds, bool isPublic, bool isFullOfPlayers, bool isFullOfSpecs,
+        bool isGameInProgress, GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel, int? timeSec,
+        bool playInTeam, IEnumerable<string> disconnectedPlayerIds, Dictionary<string, int?> playersElo)
+        : this(id, name, playerIds, isPublic, isFullOfPlayers, isFullOfSpecs, isGameInProgress, gameSettings, isJokerGame,
+            odsNum, vocLevel, timeSec ?? 0, playInTeam, disconnectedPlayerIds)
+    {
+        PlayersElo = playersElo;
+    }
+
+    [JsonProperty("players_elo")]
+    public Dictionary<string, int?> PlayersElo { get; private set; }
 
     [JsonProperty("room_id")]
     public string Id { get; }

@@ -15,6 +15,11 @@ public interface IClient
     void Init(string ipAddress, int port);
 
     /// <summary>
+    /// A local client (Classic's training game) gets the local server's messages in memory.
+    /// </summary>
+    void LocalMessageReceived(Message message) { }
+
+    /// <summary>
     /// Concurrent collections, as they can be read and updated from different threads.
     /// </summary>
     public System.Collections.Concurrent.ConcurrentDictionary<string, OnlinePlayer> ConnectedPlayers { get; }
@@ -109,7 +114,7 @@ public interface IClient
 
     public Microsoft.Maui.Graphics.Color GetPlayerColor(string playerId);
 
-    public bool IsEveryoneReadyToStart(bool includingMe);
+    public bool IsEveryoneReadyToStart(bool includingMe = false);
 
     public bool IsPlayerPlaying(string playerId);
 

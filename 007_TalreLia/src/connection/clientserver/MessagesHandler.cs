@@ -19,13 +19,17 @@ public abstract class MessagesHandler
     private readonly string messageStartTag = "<" + PlatformDependant.AppName + ">";
     private readonly string messageEndTag = "</" + PlatformDependant.AppName + ">";
 
+    public static string MessageStartTag => "<" + PlatformDependant.AppName + ">";
+    public static string MessageEndTag => "</" + PlatformDependant.AppName + ">";
+
     protected static BasePage BasePage => PlatformDependant.CurrentPage;
 
     private ConcurrentDictionary<string, Pair<CancellationTokenSource, BlockingCollection<MessageToSend>>>
         MessagesSendingQueue { get; } =
         new ConcurrentDictionary<string, Pair<CancellationTokenSource, BlockingCollection<MessageToSend>>>();
 
-    private PayloadHelper PayloadHelper { get; }
+    protected PayloadHelper PayloadHelper { get; }
+    public bool IsLocal { get; }
     protected long TotalBytesSent { get; set; } = 0;
     protected long TotalBytesReceived { get; set; } = 0;
 
@@ -40,7 +44,24 @@ public abstract class MessagesHandler
         PayloadHelper = payloadHelper;
     }
 
-    protected void AddMessageToQueue(Socket socket, Message message, string dstId)
+    /// <summary>
+    /// A local handler (training game on this device) hands messages over in memory, not by socket.
+    /// </summary>
+    protected MessagesHandler(PayloadHelper payloadHelper, bool isLocal) : this(payloadHelper)
+    {
+        IsLocal = isLocal;
+    }
+
+    /// <summary>
+    /// A message handed over in memory goes through JSON like a sent one, so the receiver never
+    /// shares the sender's payload objects.
+    /// </summary>
+    protected static Message CloneMessage(Message message, PayloadHelper payloadHelper)
+    {
+        return MessageJson.From(MessageJson.GetJson(message), payloadHelper);
+    }
+
+    protected virtual void AddMessageToQueue(Socket socket, Message message, string dstId)
     {
         if (socket != null)
         {

@@ -4,10 +4,20 @@ using TalreLia.ToppingTournament;
 namespace TalreLia.connection.clientserver;
 
 [Serializable]
-public class OnlinePlayer
+public class OnlinePlayer : IOnlinePlayer
 {
     public OnlinePlayer()
     {
+    }
+
+    public OnlinePlayer(string firstName, string lastName, string playerId, string ranking, string category, string club)
+    {
+        FirstName = firstName;
+        LastName = lastName;
+        LicenseNumber = playerId;
+        Ranking = ranking;
+        Category = category;
+        Club = club;
     }
 
     public OnlinePlayer(TournamentPlayer tournamentPlayer)
@@ -41,11 +51,36 @@ public class OnlinePlayer
     [JsonIgnore]
     public string Id => LicenseNumber;
 
-    [JsonIgnore]
-    public string CompleteName => FirstName + " " + LastName;
+    /// <summary>
+    /// Licence numbers are digits only; bots, the local player and not-licencié accounts use other ids.
+    /// </summary>
+    public static bool IsPlayerLicencie(string playerId) => !string.IsNullOrEmpty(playerId) && playerId.All(char.IsDigit);
 
     [JsonIgnore]
-    public string TruncatedName => FirstName[0] + ". " + LastName;
+    public bool IsBot => OnlineBotHelper.IsBot(Id);
+
+    [JsonIgnore]
+    public string PlayerId => Id;
+
+    [JsonIgnore]
+    public virtual string CompleteName => FirstName + " " + LastName;
+
+    [JsonIgnore]
+    public virtual string CompleteInvertedName => LastName + " " + FirstName;
+
+    [JsonIgnore]
+    public virtual string TruncatedName => FirstName[0] + ". " + LastName;
+
+    [JsonIgnore]
+    public virtual string RankStr => Ranking;
+
+    [JsonIgnore]
+    public bool IsNotLicencie => !IsPlayerLicencie(Id);
+
+    /// <summary>
+    /// A rated mode shows the rating as the rank; no rating, no rank.
+    /// </summary>
+    protected static string GetRankStr(int? elo) => elo?.ToString();
 
     /// <summary>
     /// A seat holder standing for a player still to come (Classic's matchmaking), not a person.

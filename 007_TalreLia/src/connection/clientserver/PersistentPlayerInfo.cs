@@ -5,7 +5,7 @@ namespace TalreLia.connection.clientserver
 {
     /// <summary>
     /// Player state saved with a room. The colour is stored as a hex string so it survives JSON,
-    /// where a Color struct would not.
+    /// where a Color object would not.
     /// </summary>
     public class PersistentPlayerInfo<Op> : IPersistentPlayerInfo where Op : OnlinePlayer
     {

@@ -15,7 +15,7 @@ public static class DefinitionsBuilder
 {
     //######################
 
-    private const string BasePath = @"D:\devuser\Documents\Dev\MAUI\TalreLia\ODS\DEF_BUILD\";
+    private const string BasePath = "007_TalreLia/Resources/DefBuild";
 
     public enum BuildDefType
     {

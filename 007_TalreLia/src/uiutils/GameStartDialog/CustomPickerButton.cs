@@ -25,10 +25,15 @@ namespace TalreLia.uiutils.GameStartDialog
         /// <summary>
         /// A null subtitle means no subtitle layout or label is ever created, so subtitle updates
         /// and sizing are skipped later.
+        /// boldIfChecked makes the subtitle bold while the button is checked (the title is always
+        /// bold). reColor changes nothing: this button always recolours the checked state, whose
+        /// fill is dark green. showLockIcon and lastFlag come with the same values on every Classic
+        /// call (false, true) and change nothing here.
         /// </summary>
-        public CustomPickerButton(EventHandler clickedEvent, string title, string subtitle, int maxTitleLinesNumber,
-            int maxSubtitleLinesNumber = 1)
+        public CustomPickerButton(EventHandler clickedEvent, string title, string subtitle = null, int maxTitleLinesNumber = 1,
+            int maxSubtitleLinesNumber = 1, bool reColor = false, bool boldIfChecked = false, bool showLockIcon = false, bool lastFlag = true)
 		{
+			BoldIfChecked = boldIfChecked;
 			MaxTitleLinesNumber = maxTitleLinesNumber;
 			MaxSubtitleLinesNumber = maxSubtitleLinesNumber;
 			BaseTitle = title;
@@ -42,6 +47,8 @@ namespace TalreLia.uiutils.GameStartDialog
         }
 
         public double SubtitleFontSizeOffset { get; set; }
+
+		private bool BoldIfChecked { get; }
 
 		private CustomStackLayout TitleLayout { get; set; }
 
@@ -265,6 +272,8 @@ namespace TalreLia.uiutils.GameStartDialog
 		{
             UpdateTextColor(TitleLabel);
             UpdateSubtitleTextColor();
+            if (BoldIfChecked && SubtitleLabel != null)
+                SubtitleLabel.FontAttributes = IsChecked ? FontAttributes.Bold : FontAttributes.None;
 		}
 
 		protected virtual void UpdateSubtitleTextColor()

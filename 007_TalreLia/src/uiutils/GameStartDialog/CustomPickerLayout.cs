@@ -27,6 +27,11 @@ namespace TalreLia.uiutils.GameStartDialog
             GetButtonAt(checkedButtonIndex).IsChecked = true;
         }
 
+        protected void AddButton(CustomPickerButton button, int buttonIndex)
+        {
+            Insert(buttonIndex, button);
+        }
+
         protected CustomPickerButton GetButtonAt(int buttonIndex)
         {
             return (CustomPickerButton)Children[buttonIndex];

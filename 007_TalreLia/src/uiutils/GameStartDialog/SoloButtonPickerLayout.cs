@@ -9,11 +9,11 @@ namespace TalreLia.uiutils.GameStartDialog
         public bool IsOverallChecked => GetButtonAt(0).IsOverallChecked;
 
         protected void Init(EventHandler clicked, string text, int maxTitleLinesNumber, 
-            bool baseSetChecked, bool baseSetLocked, string subtitle = null)
+            bool baseSetChecked, bool baseSetLocked, string subtitle = null, bool reColor = false, bool boldIfChecked = false)
         {
             Reset();
 
-            CustomPickerButton onePointButton = new CustomPickerButton(clicked, text, subtitle, maxTitleLinesNumber)
+            CustomPickerButton onePointButton = new CustomPickerButton(clicked, text, subtitle, maxTitleLinesNumber, 1, reColor, boldIfChecked)
             {
                 HorizontalOptions = Microsoft.Maui.Controls.LayoutOptions.FillAndExpand,
                 VerticalOptions = Microsoft.Maui.Controls.LayoutOptions.FillAndExpand

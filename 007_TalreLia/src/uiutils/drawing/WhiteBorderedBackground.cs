@@ -30,6 +30,15 @@ namespace TalreLia.uiutils.drawing
 
 			Invalidate();
 		}
+
+		/// <summary>
+		/// Redraws even when the indicator was already in the requested state.
+		/// </summary>
+		public void EnableNewIndicator(bool enable)
+		{
+			ViewDrawing.NewIndicator = enable;
+			Invalidate();
+		}
 	}
 
     public class WhiteBorderedBackgroundDrawing : ViewDrawing
@@ -57,6 +66,8 @@ namespace TalreLia.uiutils.drawing
 
         private double Radius { get; }
 
+        public bool NewIndicator { get; set; }
+
         /// <summary>
         /// A null background falls back to a slightly transparent white.
         /// </summary>
@@ -71,6 +82,13 @@ namespace TalreLia.uiutils.drawing
             if (baseWidth > 0 && baseHeight > 0)
             {
                 Draw(canvas, baseWidth, baseHeight, Model, AlwaysColored, DrawBorder);
+
+                // The "new" marker: a dot in the top-right corner, a quarter of the smaller side.
+                if (NewIndicator)
+                {
+                    double side = Math.Min(baseWidth, baseHeight) / 4;
+                    canvas.DrawRoundRect(baseWidth - side, 0, side, side, side / 2, 0, SKColors.Transparent, Colors.newVersionButtonBackgroundColor.ToSKColor());
+                }
             }
         }
 

@@ -5,7 +5,8 @@ using TalreLia;
 using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.utils;
-using Xamarin.Forms;
+using TalreLia.tools;
+using Microsoft.Maui.Controls;
 
 namespace Classic
 {
@@ -25,7 +26,7 @@ namespace Classic
 		/// Looked up on each access so sleep and resume reach whichever page is current at that
 		/// moment.
 		/// </summary>
-		private static BasePage BasePage => BasePage.PlatformDependant.CurrentPage;
+		private static BasePage BasePage => PlatformDependant.CurrentPage;
 
 		protected override void OnStart()
 		{

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Microsoft.Maui.Controls;
+using TalreLia.dawg;
+using TalreLia.dawg.builder;
+using TalreLia.dialogs;
+using TalreLia.pages;
+using TalreLia.tools;
+using TalreLia.uiutils;
+using Xunit;
+
+namespace TalreLia.Tests
+{
+    [Collection("WordsList")]
+    public class DialogsTests
+    {
+        /// <summary>
+        /// The page the dialog is shown on; the check-word dialog only asks it whether definitions
+        /// may be looked up.
+        /// </summary>
+        private class HostPage : BasePage
+        {
+            protected override MainLayout MainLayout => null;
+            protected override Grid MainGrid { get; } = new Grid();
+        }
+
+        [Fact]
+        public void CheckWordDialogShowsAWordOfTheListValidAndAnotherInvalid()
+        {
+            StartHost();
+            LoadWordsList("CHAT", "CHIEN", "MAISON");
+            PlatformDependant.UpdateCurrentPage(new HostPage());
+
+            Assert.Equal("valid_word_icon", ValidityIcon(CheckWordDialog.NewInstance(null, null, "CHIEN")));
+            Assert.Equal("invalid_word_icon", ValidityIcon(CheckWordDialog.NewInstance(null, null, "CHIOT")));
+        }
+
+        private static string ValidityIcon(CheckWordDialog dialog) =>
+            dialog.FindByName<CustomImageGridButton>("ValidityOrInsertTirageImageButtonVar").ImageSourceName;
+
+        /// <summary>
+        /// The word list files as the converter writes them (front and reverse DAWG), the same list
+        /// for both ODS editions.
+        /// </summary>
+        private static void LoadWordsList(params string[] words)
+        {
+            var builder = new DawgBuilder();
+            foreach (var word in words)
+            {
+                builder.Add(word);
+            }
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var front = Path.Combine(dir, "words_dawg_ods.txt");
+            var reverse = Path.Combine(dir, "words_dawg_reverse_ods.txt");
+            builder.Build(false).Store(front);
+            builder.Build(true).Store(reverse);
+            WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
+        }
+
+        /// <summary>
+        /// The host's platform services and the Mac tools the app delegate registers.
+        /// </summary>
+        private static void StartHost()
+        {
+            var stubs = typeof(UIKit.UIApplication).Assembly;
+            var loopType = stubs.GetType("UIKit.MainLoop")!;
+            var loop = Activator.CreateInstance(loopType, true);
+            stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
+            DependencyService.Register<TalreLia.Code.MacOsDependant>();
+            DependencyService.Register<TalreLia.Code.MacOsScreenTool>();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+using SkiaSharp;
+using SkiaSharp.Views.Maui;
+using TalreLia.Code;
+using TalreLia.uiutils.tilelayout;
+using Xunit;
+
+namespace TalreLia.Tests
+{
+    /// <summary>
+    /// Board squares painted by the program's own tile drawing on an SKCanvasView's surface.
+    /// </summary>
+    public class UiTests
+    {
+        /// <summary>
+        /// A board square that keeps the pixels of its last painting.
+        /// </summary>
+        private class PaintedBoardTile : BoardTileLayout
+        {
+            public PaintedBoardTile(int lineIndex, int colIndex) : base(lineIndex, colIndex)
+            {
+                Layout(new Rect(0, 0, 40, 40));
+                UpdateTileLayout(40);
+            }
+
+            public byte[] Pixels { get; private set; }
+
+            protected override void OnPaintSurface(SKPaintSurfaceEventArgs args)
+            {
+                base.OnPaintSurface(args);
+                using var image = args.Surface.Snapshot();
+                using var bitmap = SKBitmap.FromImage(image);
+                Pixels = bitmap.Bytes;
+            }
+        }
+
+        static UiTests()
+        {
+            // The host's platform services (device, preferences, main thread), as UIApplication.Main installs them.
+            var stubs = typeof(UIKit.UIApplication).Assembly;
+            var loopType = stubs.GetType("UIKit.MainLoop")!;
+            var loop = Activator.CreateInstance(loopType, true);
+            stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
+            new Thread(() => loopType.GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(loop, null)) { IsBackground = true }.Start();
+            // The Mac platform tools, as AppDelegate.CreateMauiApp registers them.
+            DependencyService.Register<MacOsDependant>();
+            DependencyService.Register<MacOsScreenTool>();
+        }
+
+        [Fact]
+        public void PlacedLetterTilePaintsOtherPixelsThanTheEmptySquare()
+        {
+            var empty = new PaintedBoardTile(7, 8);
+            var placed = new PaintedBoardTile(7, 8);
+
+            empty.SetIsEmpty();
+            placed.SetIsFilled('A');
+
+            Assert.Equal(40 * 40 * 4, empty.Pixels?.Length);
+            Assert.Equal(40 * 40 * 4, placed.Pixels?.Length);
+            Assert.NotEqual(empty.Pixels, placed.Pixels);
+        }
+    }
+}
