@@ -163,6 +163,7 @@ namespace TalreLia.Tests
             Assert.Null(DownloadGameTool.AdviseTournamentGameStarted(tournament.PublicId, 1, LICENCE));
             Assert.Null(BasePage.SendRoundResult(FirstRoundResult()));
             var page = OnLoop(() => new CheckPage());
+            page.InitAppDirectories(false);
             var exported = page.ExportTournamentGameResult();
             Assert.True(exported.StartsWith("Les résultats ont été exportés"), exported);
 

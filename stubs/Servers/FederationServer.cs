@@ -182,7 +182,7 @@ public partial class FederationServer : IDisposable
 	{
 		var entry = new JsonObject { ["action"] = action, ["heure"] = DateTime.Now.ToString("s", CultureInfo.InvariantCulture) };
 		foreach (var (key, value) in fields)
-			if (key != "mdp")
+			if (key != "mdp" && key != "action")
 				entry[key] = value;
 		journal.Add(entry);
 		System.IO.File.AppendAllText(JournalPath, entry.ToJsonString() + "\n");
@@ -234,7 +234,8 @@ public partial class FederationServer : IDisposable
 		var licence = Field(fields, "licence");
 		if (action == "heure_debut")
 		{
-			var game = Held("games", Field(fields, "numero"));
+			var number = Field(fields, "numero");
+			var game = AllHeld("games").Where(g => g.Id == number || g.Info["numero"]?.ToString() == number).Select(g => g.Info).FirstOrDefault();
 			if (game == null)
 				return Refuse("Cette partie n'existe pas.");
 			var answer = new JsonObject { ["heure_serveur"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssK", CultureInfo.InvariantCulture) };

@@ -46,8 +46,6 @@ namespace Classic.MacOS
 
         public override Color SecondaryColorVeryTransparent => ClassicColors.secondaryColorVeryTransparent;
 
-        public override Color DialogsBackgroundColor => ClassicColors.dialogBackgroundColor;
-
         public override Color EntryBackgroundColor => ClassicColors.entryBackgroundColor;
 
         public override Color TchatBackgroundColor => ClassicColors.tchatBackgroundColor;
@@ -72,12 +70,5 @@ namespace Classic.MacOS
         public override Color JokerTileBackgroundColor => ClassicColors.JokerTileBackgroundColor;
 
         public override Color ReliquateDialogStillNumberTextColor => ClassicColors.ReliquateDialogStillNumberTextColor;
-
-        public override Color DesktopRoadMapBackgroundColor => ClassicColors.desktopRoadMapBackgroundColor;
-
-        /// <summary>
-        /// Created once per instance, so every read returns the same ClassicPaths object.
-        /// </summary>
-        public override BasePaths Paths { get; } = new ClassicPaths();
     }
 }

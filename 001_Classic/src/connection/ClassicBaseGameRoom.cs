@@ -705,7 +705,7 @@ namespace Classic.connection
         protected override void SendJoinRoomSuccessMessage(string playerId, IServer server, PlayerState playerState, bool isFirstPlayer, bool movedToCloneRoom)
         {
             List<ClassicRoundResult> roundsResults = RoundsResults.Keys.OrderBy(roundNum => roundNum).Select(roundNum => RoundsResults[roundNum]).ToList();
-            Dictionary<string, ClassicSpecPlayerInfo> specPlayersInfo = (playerState == PlayerState.SPECTATING || playerState == PlayerState.JUST_CONNECTED)
+            Dictionary<string, ClassicSpecPlayerInfo> specPlayersInfo = (playerState == PlayerState.SPECTATING)
                 ? new Dictionary<string, ClassicSpecPlayerInfo>(SpecPlayersInfo)
                 : null;
 

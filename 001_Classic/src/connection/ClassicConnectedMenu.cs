@@ -35,6 +35,9 @@ namespace Classic.connection
 			return ClassicLiveAndDelayedGameStartDialog.NewInstance(client, botLevel, isDelayedGame, playersToInvite);
 		}
 		
+		protected override BaseDialog CreateRoomSettingsDialog(IGameStartDialogPage page, params OnlinePlayer[] playersToInvite)
+			=> CreateRoomSettingsDialog(BasePage.OnlineClient, 0, false, false, playersToInvite);
+
 		protected override ConnectedPlayersDialog CreateConnectedPlayersDialogInstance(bool invitation)
 		{
 			// Starts from an empty player list.
@@ -66,7 +69,7 @@ namespace Classic.connection
 				return;
 			}
 
-			if (IsOnlineClientConnected)
+			if (BasePage.IsOnlineClientConnected)
 			{
 				new ServerBackupMatchsListTask().DoInBackgroundAsync(ClassicClient.PlayerId);
 			}

@@ -30,7 +30,7 @@ namespace Classic.connection
         /// Only the first invited player is kept; any further entries in playersToInvite are
         /// ignored, since a match has exactly two players.
         /// </summary>
-        public ClassicDgGameRoom(string roomId, GameSettings gameSettings, bool isJokerGame, int odsNum, ClassicDgSettings settings, IEnumerable<ClassicOnlinePlayer> playersToInvite = null) : base(roomId, null, gameSettings, isJokerGame, odsNum, null, null, settings)
+        public ClassicDgGameRoom(string roomId, GameSettings gameSettings, bool isJokerGame, int odsNum, ClassicDgSettings settings, IEnumerable<ClassicOnlinePlayer> playersToInvite = null) : base(roomId, null, gameSettings, isJokerGame, odsNum, null, null, settings, false)
         {
             if (playersToInvite != null && playersToInvite.Any())
             {
@@ -202,7 +202,7 @@ namespace Classic.connection
                         matchState,
                         DateTime.Now,
                         Settings.IsRanked,
-                        new GlobalGameSettings(GameSettings, IsJokerGame, OdsNum));
+                        new GlobalGameSettings(GameSettings, IsJokerGame, OdsNum), null, null);
 
                     // PlayersOrder[0] is the creator because ShufflePlayersOrder put the opponent
                     // last.

@@ -24,8 +24,8 @@ namespace Classic.connection
         {
         }
 
-        public ClassicOnlinePlayer(string firstName, string lastName, string playerId, string duplicateRanking, string category,
-            string club, int? elo) : base(firstName, lastName, playerId, duplicateRanking, category, club)
+        public ClassicOnlinePlayer(string firstName, string lastName, string playerId, string duplicateRanking = null, string category = null,
+            string club = null, int? elo = null) : base(firstName, lastName, playerId, duplicateRanking, category, club)
         {
             Elo = elo;
         }

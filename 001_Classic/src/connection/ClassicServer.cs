@@ -702,7 +702,7 @@ namespace Classic.connection
             }
             else
             {
-                ServerBackupForfeit.Run(this, null, matchId, playerIndex);
+                ServerBackupForfeit.Run(this, null, matchId, playerIndex, null);
             }
         }
 
@@ -811,7 +811,7 @@ namespace Classic.connection
 
         private void RetrieveBackupGame(string senderId, int matchId)
         {
-            new ServerBackupRetrieveMatchTask().DoInBackgroundAsync(this, senderId, matchId);
+            new ServerBackupRetrieveMatchTask().DoInBackgroundAsync(this, senderId, matchId, false);
         }
 
         private void RetrieveBackupDgGame(string senderId, int matchId)
@@ -1506,7 +1506,7 @@ namespace Classic.connection
             string lastName, string deviceId, string? firebaseToken, bool forceConnection = false)
         {
             ClassicOnlinePlayer onlinePlayer = new ClassicOnlinePlayer(firstName, lastName, playerId,
-                eloRank: GetPlayerElo(playerId));
+                elo: GetPlayerElo(playerId));
             RetrievePlayerSuccess(srcSocket, onlinePlayer, deviceId, firebaseToken, forceConnection);
         }
 
@@ -1514,7 +1514,7 @@ namespace Classic.connection
         {
             get
             {
-                return Path.Combine(BasePage.FileTool.BaseAppDataSystemFolder, "server");
+                return Path.Combine(FileTool.BaseAppDataSystemFolder, "server");
             }
         }
 
@@ -1774,7 +1774,7 @@ namespace Classic.connection
         protected override ClassicOnlinePlayer InstantiateNotLicenciePlayer(string playerId, string firstName,
             string lastName)
         {
-            return new ClassicOnlinePlayer(firstName, lastName, playerId, eloRank: GetPlayerElo(playerId));
+            return new ClassicOnlinePlayer(firstName, lastName, playerId, elo: GetPlayerElo(playerId));
         }
 
         protected override ClassicOnlinePlayer InstantiateBotPlayer(string botId)
@@ -1794,7 +1794,7 @@ namespace Classic.connection
             return new RoomPlayerInfosPayload<ClassicOnlinePlayer>(roomPlayerInfos);
         }
 
-        public override IOnlinePlayer GetOnlinePlayerFromId(string playerId)
+        public override OnlinePlayer GetOnlinePlayerFromId(string playerId)
         {
             ClassicOnlinePlayer onlineClassicPlayer = (ClassicOnlinePlayer)base.GetOnlinePlayerFromId(playerId);
             if (onlineClassicPlayer == null)
@@ -2025,7 +2025,7 @@ namespace Classic.connection
         public static void RetrieveRanksFailed(string errorMessage)
         {
             BasePage.ShowDialog(
-                BaseOkDialog.NewInstance($"Problème lors de la récupération du ELO des joueurs.\n{errorMessage}",
+                BaseOkDialog.NewInstance(BasePage, $"Problème lors de la récupération du ELO des joueurs.\n{errorMessage}",
                     "error_while_retrieving_ranks_dialog", true));
             Logger.Log($"ERROR: {nameof(RetrieveRanksFailed)}. Message : {errorMessage}");
         }
@@ -2166,7 +2166,7 @@ namespace Classic.connection
             string errorMessage)
         {
             Logger.Log(
-                $"Erreur lors du nettoyage {dgCleaningType.GetKey()} des matchs.\n{errorMessage}");
+                $"Erreur lors du nettoyage {DgCleaningTypeHelper.GetKey(dgCleaningType)} des matchs.\n{errorMessage}");
         }
 
         public void DgMatchsCleaned(DgCleaningType dgCleaningType, CleanedDgMatchsResponse result)

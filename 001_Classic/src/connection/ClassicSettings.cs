@@ -105,7 +105,7 @@ namespace Classic.connection
             false, // contest is not manual
             0, // contest penalty points
             false,
-            !Connector.IsDebug,
+            !BasePage.Connector.IsDebug,
             PreferencesHelper.GetBooleanFromPrefs("stored_classic_settings_instant_play_key", false));
 
         /// <summary>

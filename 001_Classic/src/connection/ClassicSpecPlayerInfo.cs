@@ -1,7 +1,6 @@
 using Classic.pages;
 
 using TalreLia.connection.clientserver;
-using TalreLia.connection.clientserver.ranks;
 using TalreLia.pages;
 
 using static TalreLia.pages.BasePage;
@@ -16,7 +15,7 @@ namespace Classic.connection
         /// <summary>
         /// The cast throws if the current page is not a ClassicPage.
         /// </summary>
-        private static ClassicPage ClassicPage => (ClassicPage) PlatformDependant.CurrentPage;
+        private static ClassicPage ClassicPage => (ClassicPage) TalreLia.tools.PlatformDependant.CurrentPage;
 		
         public ClassicSpecPlayerInfo(string playerId) : base(playerId)
         {

@@ -110,13 +110,13 @@ namespace Classic.dialogs
         /// Closing the dialog any way other than picking a robot shuts down the local game server;
         /// a robot pick sets PreventDestroyServer first so the server stays up for the chosen game.
         /// </summary>
-        public override void Dismiss(string stackTrace = "", BasePage page = null)
+        public override void Dismiss(BasePage page = null)
         {
             if (!PreventDestroyServer)
             {
                 BasePage.Connector.DisconnectFromLocalServer();
             }
-            base.Dismiss(stackTrace, page);
+            base.Dismiss(page);
         }
     }
 }

@@ -163,15 +163,17 @@ namespace Classic.dialogs {
         }
 
         private void InitPlayersListView() {
-            PlayersListViewVar.ItemTapped += PlayersListView_OnItemTapped;
+            PlayersListViewVar.SelectionChanged += PlayersListView_OnItemTapped;
             PlayersListViewVar.ItemTemplate = new DataTemplate(typeof(ClassicDgPlayersListViewCell));
             PlayersListViewVar.HeightRequest = ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) * ListViewHeightScale;
             UpdateFilteredPlayersListView();
         }
 
-        private void PlayersListView_OnItemTapped(object sender, ItemTappedEventArgs e) {
-            if (e.Item != null) {
-                ClassicDgPlayersListViewItemViewModel itemViewModel = e.Item as ClassicDgPlayersListViewItemViewModel;
+        private void PlayersListView_OnItemTapped(object sender, SelectionChangedEventArgs e) {
+            if (e.CurrentSelection.Count == 1) {
+                ClassicDgPlayersListViewItemViewModel itemViewModel = e.CurrentSelection[0] as ClassicDgPlayersListViewItemViewModel;
+                // Cleared after a short delay so the same player can be tapped again.
+                DelayTool.DelayUiThreadAction(50, () => PlayersListViewVar.SelectedItem = null);
                 AssertTool.AssertNotNull(itemViewModel);
                 ClassicOnlinePlayer tappedPlayer = itemViewModel.Player;
                 AskPlayerConfirmation(this, tappedPlayer);
@@ -211,14 +213,14 @@ namespace Classic.dialogs {
             PlayersListUpdated();
         }
 
-        public override void Dismiss(string stackTrace = "", BasePage page = null) {
+        public override void Dismiss(BasePage page = null) {
             if (BasePage.CurrentClient != null) {
                 // Stops the room player list updates that feed UpdateConnectedPlayers.
                 // CurrentClient may be null here.
                 BasePage.CurrentClient.UnsubscribeFromRoomPlayerInfosListUpdate();
             }
             LastNameEntryVar.Unfocus();
-            base.Dismiss(stackTrace, page);
+            base.Dismiss(page);
         }
 
         protected override Grid MainDialogLayout => AllLicenciesPlayerDialogMainLayoutVar;

@@ -51,6 +51,19 @@ namespace Classic.dialogs
         protected abstract StartingPlayerPickerLayout StartingPlayerPickerLayout { get; }
         protected abstract CustomImageButton AboutIcon { get; }
         protected abstract ScrollView MainScrollView { get; }
+        protected abstract CustomLabel MobileGameSettingsTitle { get; }
+        protected abstract CustomLabel MobileTimeSettingsTitle { get; }
+        protected abstract CustomStackLayout MobileRankedLayout { get; }
+        protected abstract CustomStackLayout MobileJokerLayout { get; }
+        protected abstract CustomStackLayout MobileAdditionalSettings { get; }
+        protected abstract CustomStackLayout MobileStartingPlayerLayout { get; }
+        protected abstract CustomStackLayout MobileOdsLayout { get; }
+        protected abstract CustomStackLayout MobilePrivateRoomLayout { get; }
+        protected abstract CustomStackLayout MobileInstantPlayLayout { get; }
+        protected abstract CustomStackLayout MobilePlayInTeamLayout { get; }
+        protected abstract CustomStackLayout MobileAdditionalMinuteLayout { get; }
+        protected abstract CustomStackLayout MobileContestLayout { get; }
+        protected abstract CustomStackLayout MobileCanConsultDicLayout { get; }
 
 
         protected ClassicGameStartDialog(int botLevel, IClient client, bool isDelayedGame, string dialogId, string title, params IOnlinePlayer[] playersToInvite) : base(title, null, dialogId, botLevel, client, isDelayedGame, playersToInvite)
@@ -65,8 +78,6 @@ namespace Classic.dialogs
         protected override string GetReadyText => IsDelayedGame ? "Jouer" : base.GetReadyText;
         protected override int DisplayedTimeModeValuesNumber => ClassicTimeSettingsPickerLayout.DisplayedTimeModeValues.Length;
 
-        protected override bool RoundedCorners => !PlatformTool.IsMobile;
-
         protected override void Init(TalreLia.pages.BasePage basePage = null)
         {
             base.Init();
@@ -75,10 +86,14 @@ namespace Classic.dialogs
             MobileRankedLayout.IsVisible = PlatformTool.IsMobile;
             MobileJokerLayout.IsVisible = PlatformTool.IsMobile;
             MobileAdditionalSettings.IsVisible = PlatformTool.IsMobile;
+            // The section titles above the game and time pickers are the phone layout's (the base
+            // dialog of the older generation showed them only there).
+            MobileGameSettingsTitle?.IsVisible = PlatformTool.IsMobile;
+            MobileTimeSettingsTitle?.IsVisible = PlatformTool.IsMobile;
 
             if (PlatformTool.IsMobile)
             {
-                MakeDialogMobileFullScreen(MainDialogLayout, MainScrollView);
+                MobileFullScreenBaseAskDialog.MakeDialogMobileFullScreen(MainDialogLayout, MainScrollView);
                 AboutIcon.ImageSourceName = "mobile_about_icon";
                 AboutIcon.WidthRequest = 30;
                 InitMobilePickerLayouts();
@@ -215,7 +230,7 @@ namespace Classic.dialogs
             }
         }
 
-        protected override void InitTimeSettingsPickerLayout()
+        protected override void InitTimeSettingsPickerLayout(IGameStartDialogPage page)
         {
             if (!UseChrono)
             {
@@ -226,7 +241,7 @@ namespace Classic.dialogs
             }
             else
             {
-                base.InitTimeSettingsPickerLayout();
+                base.InitTimeSettingsPickerLayout(page);
                 if (!PlatformTool.IsMobile)
                 {
                     ClassicTimeSettingsPickerLayout?.SetCustomTimeEntryUnfocusCallback(ValidateEnteredTime);
@@ -235,16 +250,16 @@ namespace Classic.dialogs
             }
         }
 
-        protected override void InitAdditionalLayout()
+        protected override void InitAdditionalLayout(IGameStartDialogPage page)
         {
-            base.InitAdditionalLayout();
+            base.InitAdditionalLayout(page);
             InitRankedGameButton();
             InitClassicAdditionalLayout();
         }
 
         protected override bool ShouldShowPrivateRoomAndTeamLayout => !IsDelayedGame;
 
-        protected override double GetPrivateRoomAndTeamLayoutHeight => ScreenTool.IsTinyScreen() ? 60 : 75;
+        protected override double GetPrivateRoomAndTeamLayoutHeight => TalreLia.pages.BasePage.ScreenTool.IsTinyScreen() ? 60 : 75;
 
         protected override void ClickOnPrivateRoomButton(object sender, EventArgs e)
         {
@@ -320,15 +335,15 @@ namespace Classic.dialogs
 
         private void InitRankedGameButton()
         {
-            if (BasePage.IsInOnlineMode)
+            if (TalreLia.pages.BasePage.IsInOnlineMode)
             {
                 // The ranked switch is never enabled with a debug connector or in training;
                 // otherwise it is enabled when joining a bot match or when the client's settings
                 // are already ranked.
-                bool buttonEnabled = !BasePage.Connector.IsDebug && (!Client.IsLocal && ((!IsCreatingRoom && ClassicClient.IsAgainstBot) || ClassicClient.Settings.IsRanked));
+                bool buttonEnabled = !TalreLia.pages.BasePage.Connector.IsDebug && (!Client.IsLocal && ((!IsCreatingRoom && ClassicClient.IsAgainstBot) || ClassicClient.Settings.IsRanked));
                 // Locked when joining a bot match outside debug, when the ranked setting is locked
                 // by the base dialog, and always in training.
-                bool areButtonsLocked = (!IsCreatingRoom && ClassicClient.IsAgainstBot && !BasePage.Connector.IsDebug) || IsRankedGameSettingLocked || Client.IsLocal;
+                bool areButtonsLocked = (!IsCreatingRoom && ClassicClient.IsAgainstBot && !TalreLia.pages.BasePage.Connector.IsDebug) || IsRankedGameSettingLocked || Client.IsLocal;
                 RankedGamePickerLayout.Init(ClickOnRankedGameButton, buttonEnabled, areButtonsLocked);
             }
         }
@@ -336,7 +351,7 @@ namespace Classic.dialogs
         private void InitClassicAdditionalLayout()
         {
             // Outside online mode none of the Classic pickers are initialised.
-            if (BasePage.IsInOnlineMode)
+            if (TalreLia.pages.BasePage.IsInOnlineMode)
             {
                 InitStartingPlayerPickerLayout();
                 InitAdditionalMinuteAndContestLayout();
@@ -377,7 +392,7 @@ namespace Classic.dialogs
             if (!IsDelayedGame && AdditionalMinuteAndContestLayout != null)
             {
                 // Same heights as the private-room row, 60 on tiny screens and 75 otherwise.
-                AdditionalMinuteAndContestLayout.HeightRequest = ScreenTool.IsTinyScreen() ? 60 : 75;
+                AdditionalMinuteAndContestLayout.HeightRequest = TalreLia.pages.BasePage.ScreenTool.IsTinyScreen() ? 60 : 75;
             }
         }
 
@@ -647,7 +662,7 @@ namespace Classic.dialogs
         private void TryBroadcastStartingPlayerId()
         {
             // Outside a room the choice stays only in the picker.
-            if (IsInOnlineMode && Client.IsInRoom)
+            if (TalreLia.pages.BasePage.IsInOnlineMode && Client.IsInRoom)
             {
                 BroadcastStartingPlayerId();
             }
@@ -665,7 +680,7 @@ namespace Classic.dialogs
         {
             void OkAction(HandLetters handLetters)
             {
-                StartGame<ClassicContainer, ClassicTimeSettings>(handLetters);
+                StartGame<ClassicContainer, ClassicTimeSettings>();
             }
 
             OkAction(null);

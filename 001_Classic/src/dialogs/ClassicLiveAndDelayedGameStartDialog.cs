@@ -9,7 +9,7 @@ using TalreLia.utils;
 using System;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using Color = Microsoft.Maui.Controls.Color;
+using Color = Microsoft.Maui.Graphics.Color;
 
 namespace Classic.dialogs
 {
@@ -53,8 +53,8 @@ namespace Classic.dialogs
 		/// build time.
 		/// </summary>
 		protected override Grid MainDialogLayout => ClassicGameStartDialogMainLayoutVar;
-		protected override CustomStackLayout GameSettingsLayout => GameModeLayoutVar;
-		protected override CustomStackLayout TimeSettingsLayout => TimeModeLayoutVar;
+		protected override HorizontalStackLayout GameSettingsLayout => GameModeLayoutVar;
+		protected override HorizontalStackLayout TimeSettingsLayout => TimeModeLayoutVar;
 		protected override CustomLabel MobileGameSettingsTitle => MobileGameSettingsTitleVar;
 		protected override CustomLabel MobileTimeSettingsTitle => MobileTimeSettingsTitleVar;
 		protected override CustomStackLayout MobileRankedLayout => MobileRankedLayoutVar;
@@ -68,13 +68,13 @@ namespace Classic.dialogs
 		protected override CustomStackLayout MobileAdditionalMinuteLayout => MobileAdditionalMinuteLayoutVar;
 		protected override CustomStackLayout MobileContestLayout => MobileContestLayoutVar;
 		protected override CustomStackLayout MobileCanConsultDicLayout => MobileCanConsultDicLayoutVar;
-		protected override CustomStackLayout OdsAndJokerLayout => OdsAndJokerLayoutVar;
+		protected override HorizontalStackLayout OdsAndJokerLayout => OdsAndJokerLayoutVar;
 		
 		/// <summary>
 		/// The XAML container behind this property also holds the starting-player and instant-play
 		/// pickers, not only the private-room and team pickers.
 		/// </summary>
-		protected override CustomStackLayout PrivateRoomAndTeamLayout => StartingPlayerPrivateRoomAndTeamLayoutVar;
+		protected override HorizontalStackLayout PrivateRoomAndTeamLayout => StartingPlayerPrivateRoomAndTeamLayoutVar;
 		protected override PrivateRoomPickerLayout PrivateRoomPickerLayout => PrivateRoomPickerLayoutVar;
 		protected override PlayInTeamPickerLayout PlayInTeamPickerLayout => PlayInTeamPickerLayoutVar;
 		/// <summary>
@@ -101,8 +101,8 @@ namespace Classic.dialogs
 		protected override Grid ButtonsGrid => ClassicGameStartDialogButtonsGridVar;
 		protected override CustomSpannableLabel BestScoreLabel => BestScoreLabelVar;
 		protected override CustomSpannableLabel MessageLabel => ClassicGameStartDialogMessageLabelVar;
-		protected override CustomImageButton RightImageButton => RightImageButtonVar;
-		protected override CustomStackLayout TopMessageLayout => TopMessageLayoutVar;
+		protected override CustomImageGridButton RightImageButton => RightImageButtonVar;
+		protected override Grid TopMessageLayout => TopMessageLayoutVar;
 		protected override ScrollView MainScrollView => MainScrollViewVar;
 
 		public ClassicLiveAndDelayedGameStartDialog(int botLevel, IClient client, bool isDelayedGame, string dialogId, string title, params IOnlinePlayer[] playersToInvite) : base(botLevel, client, isDelayedGame, dialogId, title, playersToInvite)

@@ -29,7 +29,7 @@ namespace Classic.dialogs
         /// branch on this.
         /// </summary>
         public ClassicMatchmakingStartDialog(IClient client, MatchmakingGameType? gameType)
-            : base(DupliDialogProgressActions.NONE, client, true, DIALOG_ID,
+            : base(0, client, true, DIALOG_ID,
                    gameType == null ? "Recherche de partie" : "Nouvelle partie en différé")
         {
             this.InitializeComponent();
@@ -100,9 +100,9 @@ namespace Classic.dialogs
             }
         }
 
-        protected override void InitAdditionalLayout()
+        protected override void InitAdditionalLayout(IGameStartDialogPage page)
         {
-            base.InitAdditionalLayout();
+            base.InitAdditionalLayout(page);
 
             this.InitMatchmakingGameTypeLayout();
         }
@@ -216,12 +216,12 @@ namespace Classic.dialogs
                 !this.IsCurrentRoomPrivate, this.IsPlayInTeamEnabled);
 
         protected override Grid MainDialogLayout => this.ClassicMatchmakingStartDialogMainLayoutVar;
-        protected override CustomStackLayout GameSettingsLayout => this.GameModeLayoutVar;
+        protected override HorizontalStackLayout GameSettingsLayout => this.GameModeLayoutVar;
         /// <summary>
         /// Null here means this dialog has no such section, for example no time, private-room, team
         /// or contest settings.
         /// </summary>
-        protected override CustomStackLayout TimeSettingsLayout => null;
+        protected override HorizontalStackLayout TimeSettingsLayout => null;
         protected override CustomLabel MobileGameSettingsTitle => this.MobileGameSettingsTitleVar;
         protected override CustomLabel MobileTimeSettingsTitle => null;
         protected override CustomStackLayout MobileRankedLayout => this.MobileRankedLayoutVar;
@@ -235,8 +235,8 @@ namespace Classic.dialogs
         protected override CustomStackLayout MobileAdditionalMinuteLayout => null;
         protected override CustomStackLayout MobileContestLayout => null;
         protected override CustomStackLayout MobileCanConsultDicLayout => this.MobileCanConsultDicLayoutVar;
-        protected override CustomStackLayout OdsAndJokerLayout => this.OdsAndJokerLayoutVar;
-        protected override CustomStackLayout PrivateRoomAndTeamLayout => null;
+        protected override HorizontalStackLayout OdsAndJokerLayout => this.OdsAndJokerLayoutVar;
+        protected override HorizontalStackLayout PrivateRoomAndTeamLayout => null;
         protected override PrivateRoomPickerLayout PrivateRoomPickerLayout => null;
         protected override PlayInTeamPickerLayout PlayInTeamPickerLayout => null;
         protected override ClassicTimeSettingsPickerLayout ClassicTimeSettingsPickerLayout => null;
@@ -258,8 +258,8 @@ namespace Classic.dialogs
         protected override Grid ButtonsGrid => this.ClassicMatchmakingStartDialogButtonsGridVar;
         protected override CustomSpannableLabel BestScoreLabel => this.BestScoreLabelVar;
         protected override CustomSpannableLabel MessageLabel => this.ClassicMatchmakingStartDialogMessageLabelVar;
-        protected override CustomImageButton RightImageButton => this.RightImageButtonVar;
-        protected override CustomStackLayout TopMessageLayout => this.TopMessageLayoutVar;
+        protected override CustomImageGridButton RightImageButton => this.RightImageButtonVar;
+        protected override Grid TopMessageLayout => this.TopMessageLayoutVar;
         protected override ScrollView MainScrollView => this.MainScrollViewVar;
     }
 }

@@ -27,7 +27,7 @@ namespace Classic.dialogs
 
             // Built only after InitializeComponent, because the named XAML elements are null
             // before it runs.
-            DelayedGamesListManager = new DelayedGamesListManager(null, NoDelayedGamesLabelVar, DelayedGamesLayoutVar, pressableItems: false);
+            DelayedGamesListManager = new DelayedGamesListManager(null, NoDelayedGamesLabelVar, DelayedGamesLayoutVar, endedGames: false);
             Update();
         }
 

@@ -7,7 +7,6 @@ using Classic.pages;
 using TalreLia.board;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
-using TalreLia.roundresults;
 using TalreLia.tools;
 using TalreLia.utils;
 using TalreLia.pages;
@@ -42,7 +41,7 @@ namespace Classic.dialogs
 			{
 				// The cast throws InvalidCastException when the current page is not a BoardPage,
 				// and IsGameEnded depends on it.
-				return (BoardPage) PlatformDependant.CurrentPage;
+				return (BoardPage) TalreLia.tools.PlatformDependant.CurrentPage;
 			}
 		}
 
@@ -91,11 +90,11 @@ namespace Classic.dialogs
 		{
 			switch (resultPlayerState)
 			{
-				case GameResultPlayerState.Equality:
+				case GameResultPlayerState.EQUALITY:
 					return " (match nul)";
-				case GameResultPlayerState.Win:
+				case GameResultPlayerState.WIN:
 					return " (victoire)";
-				case GameResultPlayerState.Forfeit:
+				case GameResultPlayerState.FORFEIT:
 					return " (abandon)";
 			}
 			return " (défaite)";
@@ -155,33 +154,33 @@ namespace Classic.dialogs
 			int size = IncludeSumup ? 2 : 1;
 			for (int i = 0; i < size; i++)
 			{
-				AddTitleColumn(grid, "Cp", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Cp", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x+=2;
-				AddTitleColumn(grid, "Tirage", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Tirage", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
-				AddTitleColumn(grid, "Mot", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Mot", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
-				AddTitleColumn(grid, "Place", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Place", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
-				AddTitleColumn(grid, "Pts", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Pts", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
-				AddTitleColumn(grid, "Pén.", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Pén.", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
-				AddTitleColumn(grid, "Cumul", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Cumul", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
 				if (!IncludeSumup)
 				{
-					AddTitleColumn(grid, "Temps", x, 0, true, false, null, GameResultPlayerState.Loss);
+					AddTitleColumn(grid, "Temps", x, 0, true, false, null, GameResultPlayerState.LOSS);
 					x += 2;
 				}
-				AddTitleColumn(grid, "Tps restant", x, 0, true, false, null, GameResultPlayerState.Loss);
+				AddTitleColumn(grid, "Tps restant", x, 0, true, false, null, GameResultPlayerState.LOSS);
 				x += 2;
 				if (IncludeSumup && i == 0)
 				{
 					Pair<GameResultPlayerState, GameResultPlayerState> playerResultState = GetPlayersResultState(LeftPlayer, RightPlayer);
 					AddTitleColumn(grid, LeftPlayer.TruncatedName, x, 0, true, false, ClassicClient.GetPlayerColor(LeftPlayer.Id), playerResultState.first, true);
 					x += 2;
-					AddTitleColumn(grid, "", x, 0, true, false, null, GameResultPlayerState.Loss);
+					AddTitleColumn(grid, "", x, 0, true, false, null, GameResultPlayerState.LOSS);
 					x += 2;
 					// With no right player an empty grey header still fills the column.
 					AddTitleColumn(grid, (RightPlayer != null) ? RightPlayer.TruncatedName : "", x, 0, true, false, (RightPlayer != null) ? ClassicClient.GetPlayerColor(RightPlayer.Id) : Microsoft.Maui.Graphics.Colors.Gray, playerResultState.second, true);
@@ -194,11 +193,11 @@ namespace Classic.dialogs
 		protected static Pair<GameResultPlayerState, GameResultPlayerState> GetPlayersResultState(IOnlinePlayer leftPlayer, IOnlinePlayer rightPlayer)
 		{
 			List<string> winnerPlayersIds = ClassicClient.IsGameEnded ? ClassicClient.GetWinnerPlayersIds() : null;
-			// A single winner id gives Win, checked before the forfeit test, and several winner
-			// ids give Equality. Before the game ends the winner list is null, so a player is Loss
-			// unless they forfeited.
-			GameResultPlayerState leftPlayerState = (winnerPlayersIds != null && winnerPlayersIds.Count == 1 && winnerPlayersIds.Contains(leftPlayer.Id)) ? GameResultPlayerState.Win : (ClassicClient.IsForfeit(leftPlayer.Id) ? GameResultPlayerState.Forfeit : ((winnerPlayersIds != null && winnerPlayersIds.Count > 1) ? GameResultPlayerState.Equality : GameResultPlayerState.Loss));
-			GameResultPlayerState rightPlayerState = (rightPlayer != null && winnerPlayersIds != null && winnerPlayersIds.Count == 1 && winnerPlayersIds.Contains(rightPlayer.Id)) ? GameResultPlayerState.Win : ((rightPlayer != null && ClassicClient.IsForfeit(rightPlayer.Id)) ? GameResultPlayerState.Forfeit : ((winnerPlayersIds != null && rightPlayer != null && winnerPlayersIds.Count == 2) ? GameResultPlayerState.Equality : GameResultPlayerState.Loss));
+			// A single winner id gives WIN, checked before the forfeit test, and several winner
+			// ids give EQUALITY. Before the game ends the winner list is null, so a player has no
+			// result (DEFAULT) unless they forfeited.
+			GameResultPlayerState leftPlayerState = GetGameResultPlayerState(winnerPlayersIds, leftPlayer.Id, ClassicClient.IsForfeit(leftPlayer.Id));
+			GameResultPlayerState rightPlayerState = rightPlayer != null ? GetGameResultPlayerState(winnerPlayersIds, rightPlayer.Id, ClassicClient.IsForfeit(rightPlayer.Id)) : GameResultPlayerState.LOSS;
 			return new Pair<GameResultPlayerState, GameResultPlayerState>(leftPlayerState, rightPlayerState);
 		}
 
@@ -210,16 +209,17 @@ namespace Classic.dialogs
 			}
 		}
 
-		protected override void HandleOverTitleRowDefinition()
+		/// <summary>
+		/// One title row and no over-title row, then one row per turn or summary line.
+		/// </summary>
+		protected override RowDefinitionCollection GetRowDefinitions()
 		{
-		}
-
-		protected override void HandleItemRowsDefinitions()
-		{
+			RowDefinitionCollection rowDefinitions = new RowDefinitionCollection { new RowDefinition { Height = ROUND_ITEM_HEIGHT } };
 			for (int i = 0; i < RowsNumber; i++)
 			{
-				RowDefinitions.Add(new RowDefinition(){Height = RoundItemHeight});
+				rowDefinitions.Add(new RowDefinition(){Height = ROUND_ITEM_HEIGHT});
 			}
+			return rowDefinitions;
 		}
 
 		protected override bool ShouldAdditionalRoadMapLabelBeVisible
@@ -287,7 +287,7 @@ namespace Classic.dialogs
 		{
 			get
 			{
-				return BoardPage.TrainingManager.State == State.Finished;
+				return BoardPage.TrainingManager.State == State.GAME_ENDED;
 			}
 		}
 
@@ -430,17 +430,17 @@ namespace Classic.dialogs
 					// match GetColumnDefinitions and AddTitleColumns.
 					int  i = isRight ? 22 : 0;
 					int displayedRowIndex = TitleRowsNumber + roundIndex;
-					AddItemColumn(grid, (roundIndex + 1).ToString(), LabelType.Label, i, displayedRowIndex, Alignment.CENTER);
+					AddItemColumn(grid, (roundIndex + 1).ToString(), LabelType.BOLD, i, displayedRowIndex, Alignment.CENTER);
 					i += 2;
 					string tirageText = GetTirageText(result);
-					AddItemColumn(grid, tirageText, LabelType.RoadMap, i, displayedRowIndex);
+					AddItemColumn(grid, tirageText, LabelType.REGULAR, i, displayedRowIndex);
 					i += 2;
 					GetPlayedWord(result, out FormattedString wordText, out FormattedString posText, out FormattedString ptsText);
-					AddItemColumn(grid, wordText, LabelType.Word, i, displayedRowIndex);
+					AddItemColumn(grid, wordText, LabelType.SPANNABLE, i, displayedRowIndex);
 					i += 2;
-					AddItemColumn(grid, posText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+					AddItemColumn(grid, posText, LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 					i += 2;
-					AddItemColumn(grid, ptsText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+					AddItemColumn(grid, ptsText, LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					// A wrong-contest penalty shows on the turn right after the wrongly contested
 					// round, and only when that round belongs to the other player.
@@ -458,14 +458,14 @@ namespace Classic.dialogs
 					// "-5/-10"; with only one of them there is no slash.
 					string hyphen = (!string.IsNullOrEmpty(penaltyText4Display1) && !string.IsNullOrEmpty(penaltyText4Display2)) ? "/" : "";
 					string penaltyText = penaltyText4Display1 + hyphen + penaltyText4Display2;
-					AddItemColumn(grid, penaltyText, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+					AddItemColumn(grid, penaltyText, LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 					i += 2;
-					AddItemColumn(grid, (result.PlayerId.Equals(playerId) ? playerTotal : playerBonusesTotal).ToString(), LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+					AddItemColumn(grid, (result.PlayerId.Equals(playerId) ? playerTotal : playerBonusesTotal).ToString(), LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					int totalRoundTime = result.TimeMs;
 					if (!IncludeSumup)
 					{
-						AddItemColumn(grid, TimeTool.FormatMsToHourMinSec((float)totalRoundTime, true, true), LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+						AddItemColumn(grid, TimeTool.FormatMsToHourMinSec((float)totalRoundTime, true, true), LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 						i += 2;
 					}
 					if (result.PlayerId.Equals(playerId))
@@ -494,7 +494,7 @@ namespace Classic.dialogs
 					bool minuteBonused = result.PlayerId.Equals(playerId) ? player1Bonused : player2Bonused;
 					int millis = result.PlayerId.Equals(playerId) ? time1 : time2;
 					string text = (minuteBonused ? "(" : "") + TimeTool.FormatMsToHourMinSec(millis, true, true) + (minuteBonused ? ")" : "");
-					AddItemColumn(grid, text, LabelType.RoadMap, i, displayedRowIndex, Alignment.END);
+					AddItemColumn(grid, text, LabelType.REGULAR, i, displayedRowIndex, Alignment.END);
 					i += 2;
 					// In sumup mode both players share one row per turn. The row index moves on
 					// only after the right player's turn, after a left turn that another left turn
@@ -531,13 +531,13 @@ namespace Classic.dialogs
 					}
 					foreach (int columnsIndice in columnsIndices)
 					{
-						AddItemColumn(grid, "", LabelType.RoadMap, columnsIndice, displayedRowIndex2);
+						AddItemColumn(grid, "", LabelType.REGULAR, columnsIndice, displayedRowIndex2);
 					}
-					AddItemColumn(grid, "Reliquat", LabelType.RoadMap, 2 + i3, displayedRowIndex2);
-					AddItemColumn(grid, GetCurrentReliquateHandLetters(player), LabelType.RoadMap, 4 + i3, displayedRowIndex2);
-					AddItemColumn(grid, GetReliquatePointsToAddStr(player), LabelType.RoadMap, 8 + i3, displayedRowIndex2, Alignment.END);
-					AddItemColumn(grid, GetReliquatePointsToRemoveStr(player), LabelType.RoadMap, 10 + i3, displayedRowIndex2, Alignment.END);
-					AddItemColumn(grid, ((int)ClassicClient.GetScore(player, -1)).ToString(), LabelType.Label, 12 + i3, displayedRowIndex2, Alignment.END);
+					AddItemColumn(grid, "Reliquat", LabelType.REGULAR, 2 + i3, displayedRowIndex2);
+					AddItemColumn(grid, GetCurrentReliquateHandLetters(player), LabelType.REGULAR, 4 + i3, displayedRowIndex2);
+					AddItemColumn(grid, GetReliquatePointsToAddStr(player), LabelType.REGULAR, 8 + i3, displayedRowIndex2, Alignment.END);
+					AddItemColumn(grid, GetReliquatePointsToRemoveStr(player), LabelType.REGULAR, 10 + i3, displayedRowIndex2, Alignment.END);
+					AddItemColumn(grid, ((int)ClassicClient.GetScore(player, -1)).ToString(), LabelType.BOLD, 12 + i3, displayedRowIndex2, Alignment.END);
 				}
 			}
 			if (IncludeSumup)
@@ -589,8 +589,8 @@ namespace Classic.dialogs
 				// wrapped in parentheses.
 				if (wrongField)
 				{
-					wordOrRejectedLetters.Spans.Insert(0, new Span {Text = "(", FontSize = ItemFontSize, FontFamily = GetFont(DefaultPlainTextFontType, CustomFontWeight.Bold)});
-					wordOrRejectedLetters.Spans.Add(new Span {Text = ")", FontSize = ItemFontSize, FontFamily = GetFont(DefaultPlainTextFontType, CustomFontWeight.Bold)});
+					wordOrRejectedLetters.Spans.Insert(0, new Span {Text = "(", FontSize = ItemFontSize, FontFamily = GetFont(DefaultPlainTextFontType, CustomFontWeight.BOLD)});
+					wordOrRejectedLetters.Spans.Add(new Span {Text = ")", FontSize = ItemFontSize, FontFamily = GetFont(DefaultPlainTextFontType, CustomFontWeight.BOLD)});
 				}
 				positionStr = (wrongField ? "(" : "") + word.PositionString + (wrongField ? ")" : "");
 				pointsStr = (wrongField ? "(" : "") + word.Points + (wrongField ? ")" : "");
@@ -642,53 +642,53 @@ namespace Classic.dialogs
 			int middleColumn = firstColumn + 2;
 			int rightColumn = middleColumn + 2;
 			// Row 1 is the first row below the title row, and scores use the invariant culture.
-			AddItemColumn(grid, ClassicClient.GetScore(LeftPlayer.Id).ToString(CultureInfo.InvariantCulture), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Score", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? ClassicClient.GetScore(RightPlayer.Id).ToString(CultureInfo.InvariantCulture) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, ClassicClient.GetScore(LeftPlayer.Id).ToString(CultureInfo.InvariantCulture), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Score", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? ClassicClient.GetScore(RightPlayer.Id).ToString(CultureInfo.InvariantCulture) : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetScrabblesNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Scrabbles", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetScrabblesNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetScrabblesNumber(LeftPlayer.Id).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Scrabbles", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetScrabblesNumber(RightPlayer.Id).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetUsedJokersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Jokers", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetUsedJokersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetUsedJokersText(LeftPlayer.Id), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Jokers", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetUsedJokersText(RightPlayer.Id) : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetUsedExpensiveLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Lettres chères", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetUsedExpensiveLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetUsedExpensiveLettersText(LeftPlayer.Id), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Lettres chères", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetUsedExpensiveLettersText(RightPlayer.Id) : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetSumupRoundsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Coups", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetSumupRoundsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetSumupRoundsNumber(LeftPlayer.Id).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Coups", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetSumupRoundsNumber(RightPlayer.Id).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetRejectsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Nb rejets", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetRejectsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetRejectsNumber(LeftPlayer.Id).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Nb rejets", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetRejectsNumber(RightPlayer.Id).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetContestsNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Contestations", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetContestsNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetContestsNumber(LeftPlayer.Id).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Contestations", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetContestsNumber(RightPlayer.Id).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetPenaltiesAmount(LeftPlayer.Id, ClassicClient.IsDelayedGame).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Pénalités", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetPenaltiesAmount(RightPlayer.Id, ClassicClient.IsDelayedGame).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetPenaltiesAmount(LeftPlayer.Id, ClassicClient.IsDelayedGame).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Pénalités", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetPenaltiesAmount(RightPlayer.Id, ClassicClient.IsDelayedGame).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
-			AddItemColumn(grid, GetPlayedLettersNumber(LeftPlayer.Id).ToString(), LabelType.RoadMap, firstColumn, row, Alignment.END);
-			AddItemColumn(grid, "Lettres jouées", LabelType.RoadMap, middleColumn, row, Alignment.END);
-			AddItemColumn(grid, (RightPlayer != null) ? GetPlayedLettersNumber(RightPlayer.Id).ToString() : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+			AddItemColumn(grid, GetPlayedLettersNumber(LeftPlayer.Id).ToString(), LabelType.REGULAR, firstColumn, row, Alignment.END);
+			AddItemColumn(grid, "Lettres jouées", LabelType.REGULAR, middleColumn, row, Alignment.END);
+			AddItemColumn(grid, (RightPlayer != null) ? GetPlayedLettersNumber(RightPlayer.Id).ToString() : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			row++;
 			// The blank spacer row and Reliquat are the two rows GameSumupRowsNumber adds at game
 			// end.
 			if (IsGameEnded)
 			{
-				AddItemColumn(grid, "", LabelType.RoadMap, firstColumn, row, Alignment.END);
-				AddItemColumn(grid, "", LabelType.RoadMap, middleColumn, row, Alignment.END);
-				AddItemColumn(grid, "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+				AddItemColumn(grid, "", LabelType.REGULAR, firstColumn, row, Alignment.END);
+				AddItemColumn(grid, "", LabelType.REGULAR, middleColumn, row, Alignment.END);
+				AddItemColumn(grid, "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 				row++;
-				AddItemColumn(grid, GetReliquateLettersText(LeftPlayer.Id), LabelType.RoadMap, firstColumn, row, Alignment.END);
-				AddItemColumn(grid, "Reliquat", LabelType.RoadMap, middleColumn, row, Alignment.END);
-				AddItemColumn(grid, (RightPlayer != null) ? GetReliquateLettersText(RightPlayer.Id) : "", LabelType.RoadMap, rightColumn, row, Alignment.END);
+				AddItemColumn(grid, GetReliquateLettersText(LeftPlayer.Id), LabelType.REGULAR, firstColumn, row, Alignment.END);
+				AddItemColumn(grid, "Reliquat", LabelType.REGULAR, middleColumn, row, Alignment.END);
+				AddItemColumn(grid, (RightPlayer != null) ? GetReliquateLettersText(RightPlayer.Id) : "", LabelType.REGULAR, rightColumn, row, Alignment.END);
 			}
 		}
 

@@ -113,14 +113,14 @@ namespace Classic.dialogs
       private static View CreateSelectButton(MatchmakingGameSettings gameSettings)
       {
          ISimpleLabelButton selectButton = PlatformTool.IsWpf
-            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton()
-            : new SimpleLabelButton();
+            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton(true, false)
+            : new SimpleLabelButton(true, false);
          selectButton.Text = "Choisir";
 
-         selectButton.HorizontalOptions = LayoutOptions.End;
-         selectButton.WidthRequest = BasePage.ScreenTool.IsTinyScreen() ? 80 : 100;
+         ((View)selectButton).HorizontalOptions = LayoutOptions.End;
+         ((View)selectButton).WidthRequest = BasePage.ScreenTool.IsTinyScreen() ? 80 : 100;
          selectButton.TextColor = Colors.defaultTextColor;
-         selectButton.Margin = new Thickness(2, 0);
+         ((View)selectButton).Margin = new Thickness(2, 0);
 
          selectButton.FontSize = GetMessageFontSize();
          selectButton.HorizontalTextAlignment = TextAlignment.Center;
@@ -134,13 +134,13 @@ namespace Classic.dialogs
       private View CreateNewGameButton()
       {
          ISimpleLabelButton newGameButton = PlatformTool.IsWpf
-            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton()
-            : new SimpleLabelButton();
+            ? (ISimpleLabelButton)new TalreLia.uiutils.wpf.WpfSimpleLabelButton(true, false)
+            : new SimpleLabelButton(true, false);
 
          newGameButton.Text = "Créer une nouvelle partie";
 
-         newGameButton.HorizontalOptions = LayoutOptions.FillAndExpand;
-         newGameButton.VerticalOptions = LayoutOptions.FillAndExpand;
+         ((View)newGameButton).HorizontalOptions = LayoutOptions.FillAndExpand;
+         ((View)newGameButton).VerticalOptions = LayoutOptions.FillAndExpand;
          newGameButton.TextColor = Colors.defaultTextColor;
 
          newGameButton.FontSize = GetMessageFontSize();

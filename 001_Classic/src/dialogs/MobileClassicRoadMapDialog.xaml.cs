@@ -4,7 +4,6 @@ using System.Linq;
 using Classic.connection;
 using Classic.tools;
 using Classic.uiutils;
-using Classic.uiutils.common;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
@@ -20,7 +19,6 @@ using Label = Microsoft.Maui.Controls.Label;
 namespace Classic.dialogs
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("dialogs/MobileClassicRoadMapDialog.xaml")]
     public partial class MobileClassicRoadMapDialog : DesktopClassicRoadMapDialog
     {
         #region Colors
@@ -54,7 +52,7 @@ namespace Classic.dialogs
             get { return 16; }
         }
 
-        protected override int RoundItemHeight
+        private int RoundItemHeight
         {
             // Delayed games have no clock row, so their round items are shorter: 70 instead of 95.
             get => ClassicClient.IsDelayedGame ? MOBILE_ROUND_DG_ITEM_HEIGHT : MOBILE_ROUND_LG_ITEM_HEIGHT;
@@ -130,29 +128,6 @@ namespace Classic.dialogs
         }
 
 
-        protected override double TotalDialogHeight
-        {
-            get
-            {
-                // Flagged as not expected to be reached in this mobile layout.
-                AssertTool.ShouldNotBeCalled();
-                return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 20;
-            }
-        }
-
-        protected override double TotalRoundsGridHeight
-        {
-            get
-            {
-                AssertTool.ShouldNotBeCalled();
-                return base.TotalRoundsGridHeight + (RowsNumber - 1) * ROUNDS_ROW_SPACING + (IsGameEnded ? 53 : 0);
-            }
-        }
-
-        /// <summary>
-        /// Recap height is the row heights plus the spacing between rows. With 11 recap rows: 33 *
-        /// 11 + 4 * 10 = 403.
-        /// </summary>
         private int RecapHeight => RECAP_ROW_HEIGHT * GameSumupRowsNumber + RECAP_ROW_SPACING * (GameSumupRowsNumber - 1);
         /// <summary>
         /// Total height of the rounds grid: one row per displayed round, plus one or two closing
@@ -291,12 +266,12 @@ namespace Classic.dialogs
         {
             switch (playerState)
             {
-                case GameResultPlayerState.DRAW: return "dg_draw_icon";
-                case GameResultPlayerState.WON: return "dg_won_icon";
+                case GameResultPlayerState.EQUALITY: return "dg_draw_icon";
+                case GameResultPlayerState.WIN: return "dg_won_icon";
                 case GameResultPlayerState.FORFEIT: return "mobile_forfeit_icon";
                 // No icon makes CreateRecapItem fall back to a plain bold label.
-                case GameResultPlayerState.NONE: return null;
-                // Any state other than the four handled ones throws, so a new result state must be
+                case GameResultPlayerState.DEFAULT: case GameResultPlayerState.LOSS: return null;
+                // Any state other than the handled ones throws, so a new result state must be
                 // mapped here first.
                 default: throw new ArgumentOutOfRangeException(nameof(playerState), playerState, null);
             }

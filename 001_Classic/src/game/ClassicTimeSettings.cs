@@ -10,10 +10,14 @@ namespace Classic.game
     [Serializable]
     public class ClassicTimeSettings : TimeSettings
     {
-        public ClassicTimeSettings(int playerTime, bool isChronoEnabled) : base(isChronoEnabled)
+        public ClassicTimeSettings(int playerTime, bool isChronoEnabled)
         {
             PlayerTime = playerTime;
+            IsChronoEnabled = isChronoEnabled;
         }
+
+        [JsonProperty("is_chrono_enabled")]
+        public bool IsChronoEnabled { get; }
 
         /// <summary>
         /// Builds a new instance on each read.
@@ -43,7 +47,7 @@ namespace Classic.game
         public int PlayerTime { get; }
 
         [JsonIgnore]
-        public override int Time => PlayerTime;
+        public int Time => PlayerTime;
 
         [JsonIgnore]
         public string Abbreviation
@@ -70,7 +74,7 @@ namespace Classic.game
         /// with it.
         /// </summary>
         [JsonIgnore]
-        public override string DisplayExplanation
+        public string DisplayExplanation
         {
             get
             {
@@ -97,7 +101,7 @@ namespace Classic.game
         /// time, so an untimed setting with a nonzero PlayerTime still reads as custom.
         /// </summary>
         [JsonIgnore]
-        public override bool IsCustom
+        public bool IsCustom
         {
             get
             {
@@ -121,7 +125,7 @@ namespace Classic.game
         }
 
         [JsonIgnore]
-        public override int TimeModeMaxLinesNumber
+        public int TimeModeMaxLinesNumber
         {
             get
             {
@@ -176,7 +180,7 @@ namespace Classic.game
         }
 
         [JsonIgnore]
-        public override string DisplayName
+        public string DisplayName
         {
             get
             {
@@ -225,7 +229,7 @@ namespace Classic.game
         /// compareTimeEvenIfChronoDisabled false, two untimed settings are equal whatever times
         /// they hold.
         /// </summary>
-        public override bool Equals(object o, bool compareTimeEvenIfChronoDisabled)
+        public bool Equals(object o, bool compareTimeEvenIfChronoDisabled)
         {
             if (this == o)
             {
@@ -276,7 +280,10 @@ namespace Classic.game
         /// chrono is off.
         /// </summary>
         [JsonIgnore]
-        public override int AlertTimeFromEnd
+        public int AlertTime => AlertTimeFromEnd;
+
+        [JsonIgnore]
+        public int AlertTimeFromEnd
         {
             get
             {

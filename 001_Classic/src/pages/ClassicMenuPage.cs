@@ -87,7 +87,7 @@ namespace Classic.pages
 			JoinRoomNewButton = CreateNewMenuButton("Rejoindre un match",
 				"ouvert par d'autres joueurs",
 				"mobile_join_match_icon",
-				ConnectedMenu.JoinRoomButton_OnClicked);
+				TalreLia.connection.clientserver.ConnectedMenu.JoinRoomButton_OnClicked);
 
 			RetrieveMatchNewButton = CreateNewMenuButton("Se reconnecter à un match",
 				"ajourné ou terminé",
@@ -180,16 +180,16 @@ namespace Classic.pages
 
 		void DisplayIAmLicencieExplanationDialog()
 		{
-			BaseAskDialog dialog = BaseAskDialog.NewInstance("Je suis licencié(e)",
+			BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Je suis licencié(e)",
 				"Si vous êtes licencié(e), déconnectez-vous de votre compte non-licencié et " +
 				"reconnectez-vous avec les identifiants de votre espace \"Ma Fiche\".", "i_am_licencie_explanation_dialog", false);
 
-			dialog.SetButton(BaseAskDialog.ButtonType.Cancel, "OK", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "OK", () =>
 			{
 				dialog.Dismiss();
 			});
 
-			dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Se déconnecter", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Se déconnecter", () =>
 			{
 				// Disconnecting comes first, so the licencié login can then be done from the
 				// not-identified grid.
@@ -202,15 +202,15 @@ namespace Classic.pages
 
 		void CreateMobileRoomButton_OnClicked(object sender, EventArgs e)
 		{
-			BaseAskDialog dialog = BaseAskDialog.NewInstanceCrossToQuit("Type de partie",
+			BaseAskDialog dialog = SimpleAskDialog.NewInstanceCrossToQuit(this, "Type de partie",
 				"Choisissez si vous voulez jouer une partie en direct ou en différé.", "live_or_delayed_game_dialog", true);
 
-			dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Jouer en différé", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Jouer en différé", () =>
 			{
 				PlayDelayedGameRoomButton_OnClicked(null, null);
 			});
 
-			dialog.SetButton(BaseAskDialog.ButtonType.ButtonCustom, "Jouer en direct", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Jouer en direct", () =>
 			{
 				ConnectedMenu.CreateRoomButton_OnClicked(null, null);
 			});
@@ -418,21 +418,21 @@ namespace Classic.pages
 
 				if (IsRennetoServerInMaintenance)
 				{
-					var dialog = BaseAskDialog.NewInstance("Voulez-vous arrêter la maintenance ?",
+					var dialog = SimpleAskDialog.NewInstance(this, "Voulez-vous arrêter la maintenance ?",
 						"stop_maintenance_dialog", true);
 
-					dialog.SetButton(BaseAskDialog.ButtonType.Cancel, "Retour");
-					dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Arrêter", CancelMaintenance);
+					dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retour");
+					dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Arrêter", CancelMaintenance);
 
 					ShowDialog(dialog);
 				}
 				else if (IsRennetoServerMaintenanceScheduled)
 				{
-					var dialog = BaseAskDialog.NewInstance("Voulez-vous déprogrammer la maintenance prévue ?",
+					var dialog = SimpleAskDialog.NewInstance(this, "Voulez-vous déprogrammer la maintenance prévue ?",
 						"cancel_maintenance_start_dialog", true);
 
-					dialog.SetButton(BaseAskDialog.ButtonType.Cancel, "Retour");
-					dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Annuler", CancelMaintenance);
+					dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retour");
+					dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Annuler", CancelMaintenance);
 
 					ShowDialog(dialog);
 				}
@@ -559,11 +559,11 @@ namespace Classic.pages
 					}
 					else
 					{
-						var dialog = BaseAskDialog.NewInstance($"Voulez-vous programmer la maintenance du //{DateTools.DateToString(startDate.Value, "dd/MM/yyyy HH:mm:ss")}// au //{DateTools.DateToString(endDate.Value, "dd/MM/yyyy HH:mm:ss")}// ?",
+						var dialog = SimpleAskDialog.NewInstance(this, $"Voulez-vous programmer la maintenance du //{DateTools.DateToString(startDate.Value, "dd/MM/yyyy HH:mm:ss")}// au //{DateTools.DateToString(endDate.Value, "dd/MM/yyyy HH:mm:ss")}// ?",
 																"start_maintenance_now_dialog", true);
 
-						dialog.SetButton(BaseAskDialog.ButtonType.Cancel, "Annuler");
-						dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Programmer", () =>
+						dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+						dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Programmer", () =>
 						{
 							// This passes startNow false with both dates set.
 							// DelayMaintenanceStart relies on that when it reads .Value on both.
@@ -577,13 +577,13 @@ namespace Classic.pages
 
 			if (showInvalidFileDialog)
 			{
-				var dialog = BaseAskDialog.NewInstance("Voulez-vous déclencher la maintenance tout de suite ?\n\n" +
+				var dialog = SimpleAskDialog.NewInstance(this, "Voulez-vous déclencher la maintenance tout de suite ?\n\n" +
 					$"Si vous voulez la programmer, éditez le fichier //{ClassicServer.GetServerMaintenanceTextFilePath}// pour " +
 					"qu'il ait deux lignes de la forme //dd/MM/yyyy HH:mm:ss//.",
 																"start_maintenance_now_dialog", true);
 
-				dialog.SetButton(BaseAskDialog.ButtonType.Cancel, "Annuler");
-				dialog.SetButton(BaseAskDialog.ButtonType.Ok, "Démarrer", () =>
+				dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+				dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Démarrer", () =>
 				{
 					// This passes startNow true with null dates. That branch never reads them.
 					validateAction(true, null, null);

@@ -18,6 +18,7 @@ using Classic.connection.serverbackup;
 using Classic.utils;
 using TalreLia.notlicencie;
 using TalreLia.save;
+using TalreLia.ToppingTournament;
 
 namespace Classic.pages
 {
@@ -89,6 +90,75 @@ namespace Classic.pages
 
         private static ClassicServer ClassicServer => (ClassicServer)Server;
         #endregion Local preferences
+
+        /// <summary>
+        /// What the window title of a running server (or server checker) holds, so that another
+        /// instance can find that window by its title.
+        /// </summary>
+        public static string GetServerSideWindowTitlePart(bool isServer, bool isServerChecker) =>
+            isServer ? " - Serveur" + (isServerChecker ? " vérificateur" : "") : "";
+
+        protected override string GetWindowTitle => base.GetWindowTitle + GetServerSideWindowTitlePart(Connector.IsServer, Connector.IsServerChecker);
+
+        private const string LOCAL_BOT_GAME_LOADING_PROGRESS_DIALOG_ID = "local_bot_game_loading_progress_dialog";
+
+        private DelayedGamesListManager DelayedGamesInProgressListManager { get; set; }
+        private DelayedGamesListManager DelayedGamesEndedListManager { get; set; }
+
+        public ClassicMenuPage()
+        {
+            InitializeComponent();
+        }
+
+        public override void Init(bool isFirstInit)
+        {
+            base.Init(isFirstInit);
+            if (isFirstInit)
+            {
+                DelayedGamesInProgressListManager = new DelayedGamesListManager(DelayedGamesInProgressTitleButtonLayoutVar, NoDelayedGamesInProgressLabelVar, DelayedGamesInProgressLayoutVar, false);
+                DelayedGamesEndedListManager = new DelayedGamesListManager(DelayedGamesEndedTitleButtonLayoutVar, NoDelayedGamesEndedLabelVar, DelayedGamesEndedLayoutVar, true);
+            }
+            InitNewDesignButtons(isFirstInit);
+        }
+
+        /// <summary>
+        /// "Je teste gratuitement": the free games against the bots, from the training button.
+        /// </summary>
+        public override void PlayFreely()
+        {
+            SecurityTool.IsUnsubscribedPlayer = true;
+            UpdatePlayerStateChangeUi();
+        }
+
+        /// <summary>
+        /// The player's state (identified, subscribed, connected) changed: the menu shows the
+        /// buttons of the new state.
+        /// </summary>
+        private void UpdatePlayerStateChangeUi()
+        {
+            UpdateNewDesignButtonsLayout();
+        }
+
+        /// <summary>
+        /// The connection changed: the online game buttons follow it.
+        /// </summary>
+        private void UpdateMainMenuContentLayout()
+        {
+            UpdateOnlineGameButtonsEnability();
+        }
+
+        private void DisplayRennetoServerMaintenanceDialog()
+        {
+            ShowDialog(BaseOkDialog.NewInstance(this, "Le serveur est en maintenance : les matchs sont pour l'instant indisponibles.\n\nVeuillez réessayer un peu plus tard.", "renneto_server_maintenance_dialog"));
+        }
+
+        /// <summary>
+        /// The free games are all played: only a subscription unlocks the games again.
+        /// </summary>
+        public static void ShowNoMoreFreeGamesDialog(BasePage basePage)
+        {
+            basePage.ShowDialog(BaseOkDialog.NewInstance(basePage, "Vous avez joué vos " + 10 + " parties gratuites.\n\nAbonnez-vous pour continuer à jouer.", "no_more_free_games_dialog"));
+        }
         #region Buttons
 
         private void HandleConnectInfoButton_OnClicked(object sender, EventArgs e)
@@ -212,7 +282,7 @@ namespace Classic.pages
             {
                 // This progress dialog is dismissed by id in JoinBackupGameFailedMessageReceived
                 // if loading fails.
-                ShowDialog(ProgressDialog.NewInstance("Chargement de la partie", "Veuillez patienter pendant le chargement de la partie...", LOCAL_BOT_GAME_LOADING_PROGRESS_DIALOG_ID));
+                ShowDialog(ProgressDialog.NewInstance(this, "Chargement de la partie", "Veuillez patienter pendant le chargement de la partie...", LOCAL_BOT_GAME_LOADING_PROGRESS_DIALOG_ID));
                 ((ClassicServer)LocalServer).LocalMatchRetrieved(retrievedMatchInfo, botLevel, LocalClient.PlayerId);
             }
             else
@@ -402,7 +472,7 @@ namespace Classic.pages
             }
             else
             {
-                ConnectedMenu.ShowNotConnectedToServerDialog();
+                TalreLia.connection.clientserver.ConnectedMenu.ShowNotConnectedToServerDialog();
             }
         }
 
@@ -414,9 +484,9 @@ namespace Classic.pages
             // from CanStartNewDg.
             if (((ClassicClient)CurrentClient).CanStartNewDg)
             {
-                askDialog = BaseAskDialog.NewInstanceCrossToQuit("Choix de l'adversaire", "Choisissez si vous voulez jouer contre un joueur en particulier, ou bien contre un joueur de votre niveau choisi par le serveur.", "opponent_choice_dialog");
-                ((BaseAskDialog)askDialog).SetButton(BaseAskDialog.ButtonType.CENTER, "Joueur en particulier", ShowDgOpponentsPlayersList);
-                ((BaseAskDialog)askDialog).SetButton(BaseAskDialog.ButtonType.RIGHT, "Choix automatique", ChooseMatchmakingForDelayedGame);
+                askDialog = SimpleAskDialog.NewInstanceCrossToQuit(this, "Choix de l'adversaire", "Choisissez si vous voulez jouer contre un joueur en particulier, ou bien contre un joueur de votre niveau choisi par le serveur.", "opponent_choice_dialog");
+                ((BaseAskDialog)askDialog).SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Joueur en particulier", ShowDgOpponentsPlayersList);
+                ((BaseAskDialog)askDialog).SetButton(BaseAskDialog.ButtonType.POSITIVE, "Choix automatique", ChooseMatchmakingForDelayedGame);
             }
             else
             {
@@ -492,7 +562,7 @@ namespace Classic.pages
             }
             else
             {
-                ConnectedMenu.ShowNotConnectedToServerDialog();
+                TalreLia.connection.clientserver.ConnectedMenu.ShowNotConnectedToServerDialog();
             }
         }
 
@@ -664,11 +734,11 @@ namespace Classic.pages
 
             if (liveMatchInProgressRoomId != null)
             {
-                BaseAskDialog reconnectDialog = BaseAskDialog.NewInstance("Match en cours", $"Vous avez actuellement un match en cours.\nVoulez-vous vous y reconnecter ?", "live_match_in_progress_dialog");
-                reconnectDialog.SetButton(BaseAskDialog.ButtonType.LEFT, "Annuler", null);
+                BaseAskDialog reconnectDialog = SimpleAskDialog.NewInstance(this, "Match en cours", $"Vous avez actuellement un match en cours.\nVoulez-vous vous y reconnecter ?", "live_match_in_progress_dialog");
+                reconnectDialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler", null);
                 // The room id is captured by the lambda. OnlineClient is read again when the
                 // button is pressed and may be null by then, which makes the press do nothing.
-                reconnectDialog.SetButton(BaseAskDialog.ButtonType.RIGHT, "Se reconnecter", () => OnlineClient?.TryJoinRoom(liveMatchInProgressRoomId));
+                reconnectDialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Se reconnecter", () => OnlineClient?.TryJoinRoom(liveMatchInProgressRoomId, false));
                 ShowDialog(reconnectDialog);
             }
 
@@ -678,6 +748,25 @@ namespace Classic.pages
             }
             // Called on every successful connection, local or remote, whatever dialogs were shown.
             ServerCheckerLoginSuccessed();
+        }
+        public override void PasswordRetrieved(PlayerPasswordDialog dialog, TournamentPlayer player, string password, IdentificationType identificationType, TournamentsListDialog tournamentsListDialog = null, DownloadedTournamentInfo tournamentToOpenInfo = null)
+        {
+            TryLogInToGameServer(dialog, player.LicenseNumber, password);
+        }
+
+        protected override bool ShouldCheckForNewAppVersion => true;
+
+        /// <summary>
+        /// A server checker (a guest that only checks that the server answers) is done once logged
+        /// in: it leaves the server again.
+        /// </summary>
+        private void ServerCheckerLoginSuccessed()
+        {
+            if (Connector.IsServerChecker)
+            {
+                Logger.Log("Server check: login OK");
+                Connector.DisconnectFromServer();
+            }
         }
         #endregion Connection
         #region Players room
@@ -691,7 +780,7 @@ namespace Classic.pages
         public override void RoomCantBeJoinedMessageReceived(string errorMessage)
         {
             base.RoomCantBeJoinedMessageReceived(errorMessage);
-            ConnectedMenu.RoomCantBeJoinedMessageReceived();
+            TalreLia.connection.clientserver.ConnectedMenu.RoomCantBeJoinedMessageReceived();
         }
 
         #endregion Players room
@@ -716,7 +805,7 @@ namespace Classic.pages
                 JoinBackupGameSuccessedMessageReceived();
                 // The null first argument and the bot training mode are always passed here,
                 // whatever kind of room was entered.
-                GameLoaded(null, TrainingMode.ALL_VALID_WORDS_WITH_BOT);
+                GameLoaded(null, TrainingMode.CLASSIC);
             }
         }
 
@@ -728,7 +817,7 @@ namespace Classic.pages
             // Dismisses the bot match loading dialog shown in ChooseBot when resuming a local save
             // fails.
             FindDialogById(LOCAL_BOT_GAME_LOADING_PROGRESS_DIALOG_ID)?.Dismiss(null, this);
-            ConnectedMenu.JoinBackupGameFailedMessageReceived();
+            TalreLia.connection.clientserver.ConnectedMenu.JoinBackupGameFailedMessageReceived();
         }
 
         public override void JoinBackupGameSuccessedMessageReceived()

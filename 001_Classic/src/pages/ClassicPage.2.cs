@@ -1,11 +1,9 @@
 using Classic.dialogs;
-using Classic.dialogs.content;
-using Classic.models;
 using Classic.uiutils;
-using TalreLia.models;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
+using IButton = TalreLia.uiutils.IButton;
 using SkiaSharp.Views.Maui;
 using SkiaSharp.Views.Maui.Controls;
 using Microsoft.Maui.Controls;
@@ -26,14 +24,14 @@ namespace Classic.pages
         /// This is the base-class controls stack. The classic button row below is kept private to
         /// this page.
         /// </summary>
-        protected override StackLayout ControlsLayout { get { return ControlsLayoutVar; } }
+        protected override Grid ControlsLayout { get { return ControlsLayoutVar; } }
 		private CustomStackLayout ClassicControlButtonsLayout { get { return ClassicControlButtonsLayoutVar; } }
 
 		#region Control stack
 
 		#region HandLetters
 
-		protected override CustomStackLayout HandLettersControlButtons { get { return HandLettersControlButtonsVar; } }
+		protected override Grid HandLettersControlButtons { get { return HandLettersControlButtonsVar; } }
 		protected override Image BelowHandLettersImage { get { return BelowHandLettersImageVar; } }
 		/// <summary>
 		/// Unlike the markup-backed properties, this one is an auto-property. It is null until code
@@ -45,9 +43,9 @@ namespace Classic.pages
 
         #region ControlButton
 
-        protected override CustomImageButton SortLettersButton { get { return SortLettersButtonVar; } }
-		protected override CustomImageButton ShuffleLettersButton { get { return ShuffleLettersButtonVar; } }
-		protected override CustomImageButton TakeBackLastLetterButton { get { return TakeBackLastLetterButtonVar; } }
+        protected override CustomImageGridButton SortLettersButton { get { return SortLettersButtonVar; } }
+		protected override CustomImageGridButton ShuffleLettersButton { get { return ShuffleLettersButtonVar; } }
+		protected override CustomImageGridButton TakeBackLastLetterButton { get { return TakeBackLastLetterButtonVar; } }
 
 		#endregion
 
@@ -55,12 +53,12 @@ namespace Classic.pages
 
 		#region Round
 
-		protected override CustomStackLayout ScoreTimeLayout
+		protected override Grid ScoreTimeLayout
 		{
 			get { return ScoreTimeLayoutVar; }
 		}
 
-		protected override StackLayout UserScoreViewLayout
+		protected override Grid UserScoreViewLayout
 		{
 			get { return UserScoreViewLayoutVar; }
 		}
@@ -115,7 +113,7 @@ namespace Classic.pages
         /// Every read builds a new button that is never placed in the page. Settings or handlers
         /// applied through one read are not seen by the next, and nothing appears on screen.
         /// </summary>
-        protected override CustomImageButton ReplayLeftButton { get { return new CustomImageButton(); } }
+        protected override CustomImageGridButton ReplayLeftButton { get { return new CustomImageGridButton(); } }
 
         #endregion
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Classic.components.servergames;
 using Classic.connection;
 using Classic.dialogs;
-using Classic.game.online;
 using Classic.tools;
 using Classic.uiutils;
 using Classic.utils;
@@ -13,7 +11,6 @@ using TalreLia.board;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
-using TalreLia.texts;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
@@ -183,14 +180,14 @@ namespace Classic.pages
         private TchatNewRoundButton CreateTchatNewRoundButton()
         {
             var tchatButton = new TchatNewRoundButton();
-            tchatButton.Clicked += TchatButton_OnClicked;
+            tchatButton.Clicked += ChatButton_OnClicked;
             return tchatButton;
         }
 
         private LastWordMobileButton CreateLastWordMobileButton()
         {
             var lastWordMobileButton = new LastWordMobileButton();
-            lastWordMobileButton.Clicked += delegate { TryShowGameSumupDialog(); };
+            lastWordMobileButton.Clicked += delegate { TryShowRoadMapDialog(); };
             return lastWordMobileButton;
         }
 

@@ -4,31 +4,19 @@ using Classic.connection;
 using Classic.connection.serverbackup;
 using Classic.dialogs;
 using Classic.game;
-using Classic.layout.grid;
 using Classic.uiutils;
-using Classic.uiutils.panels;
 using Classic.utils;
-using Classic.utils.language;
-using Classic.utils.vocabulary;
 using TalreLia.board;
 using TalreLia.connection;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.drivengame;
 using TalreLia.game;
-using TalreLia.images;
-using TalreLia.layout.grid;
-using TalreLia.layout.state;
-using TalreLia.notification;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
-using TalreLia.uiutils.bubble;
-using TalreLia.uiutils.panels;
 using TalreLia.utils;
 using TalreLia.utils.bubble;
-using TalreLia.utils.language;
-using TalreLia.utils.vocabulary;
 using Plugin.Maui.Audio;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
@@ -332,7 +320,7 @@ namespace Classic.pages
 						{
 							// pour le cas où le player a mis en pause juste avant de recevoir la réponse pour l'annulation de la partie
 							if (ClassicClient.DidIAskForDgCancel)
-								ShowDialog(AskCancelGameProgressDialog.NewInstance(ClassicClient.IsDelayedGame));
+								ShowDialog(AskCancelGameProgressDialog.NewInstance());
 							else
 								ShowAskCancelGameDialog(); // pour le cas où le MaxRound a été réduit alors que le player était en pause, et recoit la réponse "pause acceptée" (donc faut afficher le dialog pour demander de confirmer la fin de partie)
 						}
@@ -576,7 +564,7 @@ namespace Classic.pages
 			}
 		}
 
-		protected override TrainingMode CurrentTrainingMode => TrainingMode.Classic;
+		protected override TrainingMode CurrentTrainingMode => TrainingMode.CLASSIC;
 
 		public override bool IncreaseHandLettersSize => PlatformTool.IsMobile || base.IncreaseHandLettersSize;
 

@@ -11,6 +11,7 @@ using TalreLia.drivengame;
 using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.uiutils;
+using IButton = TalreLia.uiutils.IButton;
 using TalreLia.utils;
 using TalreLia.utils.bubble;
 using Microsoft.Maui.Controls.Xaml;
@@ -163,7 +164,7 @@ namespace Classic.pages
 
         protected override void BeginGame()
         {
-            BeginGame(null, (IGameContainer)ClassicClient.CurrentContainer, false);
+            BeginGame(null, (IGameContainer)ClassicClient.CurrentContainer, false, null);
         }
 
         public override void BeginGame(DrivenGame drivenGame, IGameContainer gameContainer = null, bool quietly = false,
@@ -263,7 +264,7 @@ namespace Classic.pages
             FindDialogById("ask_new_game_progress_dialog")?.Dismiss();
             FindDialogById("set_hand_dialog")?.Dismiss();
             TryHideRoadMapDialog();
-            TryHideGameSumupDialog();
+            TryHideRoadMapDialog();
             // The new game is started before the layouts below are refreshed from it.
             StartNewGame(true);
             UpdateCheckWordButtonImage();

@@ -186,11 +186,11 @@ namespace Classic.pages
 				{
 					if (!IsDialogDisplayed)
 					{
-						TryShowGameSumupDialog();
+						TryShowRoadMapDialog();
 					}
 					else
 					{
-						TryHideGameSumupDialog();
+						TryHideRoadMapDialog();
 					}
 				}
 			}
@@ -198,9 +198,9 @@ namespace Classic.pages
 			return consumed;
 		}
 
-		public override void KeyPressed(char letter, bool isShiftKeyPressed, bool isCtrlKeyPressed)
+		public override void KeyPressed(char letter, bool isShiftKeyPressed)
 		{
-			base.KeyPressed(letter, isShiftKeyPressed, isCtrlKeyPressed);
+			base.KeyPressed(letter, isShiftKeyPressed);
 			CurrentSetHandDialog?.KeyPressed(letter);
 		}
 
@@ -725,13 +725,13 @@ namespace Classic.pages
 			// Any pending confirmation of this player's own new-game request is closed so that
 			// only the incoming request stays open.
 			FindDialogById(ASK_NEW_GAME_CONFIRMATION_DIALOG_ID)?.Dismiss();
-			BaseAskDialog dialog = BaseAskDialog.NewInstance("Nouvelle partie", GetOnlinePlayerFromId(playerId).CompleteName + " vous propose de jouer une nouvelle partie.\nSi vous déclinez, vous pourrez proposer une nouvelle partie plus tard.", "ask_new_game_dialog");
-			dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Décliner", () =>
+			BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Nouvelle partie", GetOnlinePlayerFromId(playerId).CompleteName + " vous propose de jouer une nouvelle partie.\nSi vous déclinez, vous pourrez proposer une nouvelle partie plus tard.", "ask_new_game_dialog");
+			dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Décliner", () =>
 			{
 				ClassicClient.DeclineNewGame();
 				dialog.Dismiss(">NegativeButton");
 			});
-			dialog.SetButton(BaseAskDialog.ButtonType.Positive, "Accepter", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Accepter", () =>
 			{
 				ClassicClient.AcceptNewGame();
 				dialog.Dismiss(">PositiveButton");
@@ -782,20 +782,20 @@ namespace Classic.pages
 			// buttons.
 			string text = (opponentName ?? "Un joueur") + (ClassicClient.IsSpectating ? "" : " vous") + " propose d'annuler la partie.\n" + (ClassicClient.IsSpectating ? "En attente de la réponse de l'autre joueur..." : "Aucun vainqueur ne sera déclaré.");
 			string dialogId = ClassicClient.IsSpectating ? ASK_CANCEL_GAME_SPEC_DIALOG_ID : "ask_cancel_game_dialog";
-			BaseAskDialog dialog = BaseAskDialog.NewInstance("Annulation de la partie", text, dialogId, false);
+			BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Annulation de la partie", text, dialogId, false);
 			if (ClassicClient.IsSpectating)
 			{
-				dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Retourner au menu", ClosePage);
+				dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retourner au menu", ClosePage);
 			}
 			else
 			{
-				dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Décliner", () =>
+				dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Décliner", () =>
 				{
 					ClassicClient.DeclineCancelGame();
 					dialog.Dismiss(">NegativeButton");
 				});
 
-				dialog.SetButton(BaseAskDialog.ButtonType.Positive, "Accepter", () =>
+				dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Accepter", () =>
 				{
 					ClassicClient.AcceptCancelGame();
 					dialog.Dismiss(">PositiveButton");

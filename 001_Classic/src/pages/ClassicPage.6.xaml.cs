@@ -5,7 +5,6 @@ using TalreLia.board;
 using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.pages;
-using TalreLia.preferences;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
@@ -43,19 +42,19 @@ namespace Classic.pages
             var message = $"{(playerId != null ? GetOnlinePlayerFromId(playerId).CompleteName : "Un joueur")}{(ClassicClient.IsSpectating ? "" : " vous")} propose d'ajourner la partie.\n" +
                 $"La partie sera ainsi mise en pause, et pourra être reprise sous {72.ToString()}h.";
             var dialogId = ClassicClient.IsSpectating ? ASK_ADJOURN_GAME_SPEC_DIALOG_ID : "ask_adjourn_game_dialog";
-            var dialog = BaseAskDialog.NewInstance("Ajournement de la partie", message, dialogId);
+            var dialog = SimpleAskDialog.NewInstance(this, "Ajournement de la partie", message, dialogId);
             if (ClassicClient.IsSpectating)
             {
-                dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Retourner au menu", ClosePage);
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retourner au menu", ClosePage);
             }
             else
             {
-                dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Décliner", () =>
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Décliner", () =>
                 {
                     ClassicClient.DeclineAdjournGame();
                     dialog.Dismiss(">NegativeButton");
                 });
-                dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, "Accepter", () =>
+                dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Accepter", () =>
                 {
                     ClassicClient.AcceptAdjournGame();
                     dialog.Dismiss(">PositiveButton");
@@ -606,7 +605,7 @@ namespace Classic.pages
             return UserWordsListSource.NewInstance(wordsList, hasTemporaryUserWord);
         }
 
-        protected override void UpdateValidateButtonState()
+        public override void UpdateValidateButtonState()
         {
             base.UpdateValidateButtonState();
             UpdatePlayButtonState();
@@ -635,9 +634,9 @@ namespace Classic.pages
             // time already spent in the current round along with the forfeit.
             if (TryDisplayMaintenanceMessage(ClassicClient.Settings.IsRanked, GlobalMatchAction.LEAVE_GAME, ClassicClient.IsDelayedGame, true))
             {
-                var dialog = BaseAskDialog.NewInstance("Êtes-vous sûr de vouloir abandonner ?\nVotre adversaire gagnera la partie et vous reviendrez au menu principal.", "ask_forfeit_dialog", true);
-                dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Annuler");
-                dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, "Abandonner", () =>
+                var dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de vouloir abandonner ?\nVotre adversaire gagnera la partie et vous reviendrez au menu principal.", "ask_forfeit_dialog", true);
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+                dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Abandonner", () =>
                 {
                     var roundTimeMs = (int)(TimeUtils.CurrentTickTimeMillis() - RoundStartTimeMs);
                     AbandonGame(roundTimeMs);
@@ -648,9 +647,9 @@ namespace Classic.pages
 
         protected override void TryCancelPreviousClassicRound()
         {
-            BaseAskDialog dialog = BaseAskDialog.NewInstance("Êtes-vous sûr de vouloir annuler le coup précédent ?", "ask_cancel_previous_round_dialog", true);
-            dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Retour");
-            dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, "Annuler le coup préc.", CancelPreviousClassicRound);
+            BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de vouloir annuler le coup précédent ?", "ask_cancel_previous_round_dialog", true);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retour");
+            dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Annuler le coup préc.", CancelPreviousClassicRound);
             ShowDialog(dialog);
         }
 
@@ -662,9 +661,9 @@ namespace Classic.pages
 
         protected override void TryMakeOpponentAbandonGame()
         {
-            BaseAskDialog dialog = BaseAskDialog.NewInstance("Êtes-vous sûr de forcer l'abandon de votre adversaire ?\nVous gagnerez par forfait.", "ask_make_opponent_ff_dialog", true);
-            dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Annuler");
-            dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, "Forcer l'abandon", MakeOpponentAbandonGame);
+            BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de forcer l'abandon de votre adversaire ?\nVous gagnerez par forfait.", "ask_make_opponent_ff_dialog", true);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+            dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Forcer l'abandon", MakeOpponentAbandonGame);
             ShowDialog(dialog);
         }
 
@@ -691,9 +690,9 @@ namespace Classic.pages
                 {
                     message = $"Êtes-vous sûr de vouloir annuler la partie ?\n\n{FreeGamesQuitOrCancelText}";
                 }
-                BaseAskDialog dialog = BaseAskDialog.NewInstance(message, ASK_CANCEL_GAME_CONFIRMATION_DIALOG_ID, true);
-                dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Retour");
-                dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, Connector.IsPlayingFreeGames ? "Annuler la partie" : "Proposer", AskCancelGame);
+                BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, message, ASK_CANCEL_GAME_CONFIRMATION_DIALOG_ID, true);
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retour");
+                dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, Connector.IsPlayingFreeGames ? "Annuler la partie" : "Proposer", AskCancelGame);
                 ShowDialog(dialog);
             }
         }
@@ -721,10 +720,10 @@ namespace Classic.pages
 
         protected override void TryAskAdjournGame()
         {
-            BaseAskDialog dialog = BaseAskDialog.NewInstance($"Êtes-vous sûr de vouloir proposer l'ajournement de la partie ?\nLa partie sera ainsi mise en pause, et vous pourrez la reprendre sous " +
+            BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, $"Êtes-vous sûr de vouloir proposer l'ajournement de la partie ?\nLa partie sera ainsi mise en pause, et vous pourrez la reprendre sous " +
                 $"{72.ToString()}h.", ASK_ADJOURN_GAME_CONFIRMATION_DIALOG_ID, true);
-            dialog.SetButton(BaseAskDialog.ButtonType.NegativeButton, "Annuler");
-            dialog.SetButton(BaseAskDialog.ButtonType.NeutralButton, "Proposer", AskAdjournGame);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+            dialog.SetButton(BaseAskDialog.ButtonType.NEUTRAL, "Proposer", AskAdjournGame);
             ShowDialog(dialog);
         }
 
@@ -764,7 +763,7 @@ namespace Classic.pages
             ShowDialog(BaseOkDialog.NewInstanceWide("Raccourcis clavier", msg, "shortcuts_explanation_dialog"));
         }
 
-        public override void SavingDone()
+        public override void SavingDone(bool isRoundEnd)
         {
             // nothing to do
         }

@@ -12,6 +12,7 @@ using TalreLia.uiutils;
 using TalreLia.utils.bubble;
 using TalreLia.utils;
 using Plugin.Maui.Audio;
+using TalreLia.Code.uiutils;
 using System;
 using System.Linq;
 using Microsoft.Maui.Controls;
@@ -227,13 +228,13 @@ namespace Classic.pages
             else
                 message += "Voulez-vous terminer la partie (vous serez déclaré vainqueur) " + (isUnrankedGame ? "ou l'ajourner (elle pourra être reprise sous " + (72.ToString()) + "h) " : "") + "?";
 
-            var dialog = BaseAskDialog.NewInstance("Déconnexion d'un joueur", message, dialogId);
+            var dialog = SimpleAskDialog.NewInstance(this, "Déconnexion d'un joueur", message, dialogId);
             if (ClassicClient.IsSpectating)
-                dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Retourner au menu", ClosePage);
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retourner au menu", ClosePage);
             else
             {
                 // End game
-                dialog.SetButton(BaseAskDialog.ButtonType.Negative, "Terminer", () =>
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Terminer", () =>
                 {
                     // Time between the round start and the pause, in ms, is added to the game
                     // duration. For example, a start at 10000 and a pause at 25000 adds 15000. The
@@ -247,7 +248,7 @@ namespace Classic.pages
                 if (isUnrankedGame)
                 {
                     // Without this button, ranked games show only "Terminer".
-                    dialog.SetButton(BaseAskDialog.ButtonType.Positive, "Ajourner", () =>
+                    dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Ajourner", () =>
                     {
                         AdjournGameAfterDisconnection();
                         dialog.Dismiss(">PositiveButton", null);
@@ -397,7 +398,7 @@ namespace Classic.pages
             MobileTopWordsLayoutVar.IsVisible = true;
             // Chat and top words share the mobile screen, so an open chat is collapsed.
             if (IsTchatExpanded)
-                ClickOnTchatButton();
+                ClickOnChatButton();
 
             AdjustReliquatePopupHeightAndLocation();
         }
@@ -427,8 +428,8 @@ namespace Classic.pages
         /// The sound players are static, so every instance of this page shares them and each sound
         /// is loaded only once.
         /// </summary>
-        private static IAudioPlayer MyTurnPlayer { get; set; }
-        private static IAudioPlayer NoMoreLettersPlayer { get; set; }
+        private static CustomAudioPlayer MyTurnPlayer { get; set; }
+        private static CustomAudioPlayer NoMoreLettersPlayer { get; set; }
 
         protected override void InitAudioPlayers()
         {
@@ -436,10 +437,10 @@ namespace Classic.pages
 
             // The sound is loaded only when no earlier page has loaded it.
             if (MyTurnPlayer == null)
-                MyTurnPlayer = PlatformDependant.TryLoadSound("my_turn.mp3");
+                MyTurnPlayer = CustomAudioPlayer.Create("my_turn.mp3");
 
             if (NoMoreLettersPlayer == null)
-                NoMoreLettersPlayer = PlatformDependant.TryLoadSound("no_more_letters.mp3");
+                NoMoreLettersPlayer = CustomAudioPlayer.Create("no_more_letters.mp3");
         }
 
         private static void PlayMyTurnSound()
@@ -592,7 +593,7 @@ namespace Classic.pages
             DisplayWordInfo(TirageToCheck, BaseWordToCheck);
         }
 
-        public override void ClickOnTchatButton()
+        public override void ClickOnChatButton()
         {
             var shouldGoOn = true;
             if (PlatformTool.IsMobile)
@@ -611,7 +612,7 @@ namespace Classic.pages
                 }
                 else
                 {
-                    // The local flag is toggled before base.ClickOnTchatButton, so IsTchatExpanded
+                    // The local flag is toggled before base.ClickOnChatButton, so IsTchatExpanded
                     // already reads the new state below.
                     IsMobileTchatExpanded = !IsMobileTchatExpanded;
                 }
@@ -624,7 +625,7 @@ namespace Classic.pages
                 if (PlatformTool.IsMobile && IsTchatExpanded && IsMobileTopWordsLayoutDisplayed)
                     HideMobileReplayTopWords(false);
 
-                base.ClickOnTchatButton();
+                base.ClickOnChatButton();
 
                 if (PlatformTool.IsMobile == false)
                     ((TalreLia.uiutils.TchatLayout)TchatLayout).UpdateTchatVisibility(IsTchatExpanded);
@@ -741,27 +742,27 @@ namespace Classic.pages
             }
         }
 
-        protected override StackLayout MainLeftLayout => MainLeftLayoutVar;
+        protected override Grid MainLeftLayout => MainLeftLayoutVar;
         protected override Grid BoardLayoutContainer => BoardLayoutContainerVar;
         protected override StackLayout BoardLayout => BoardLayoutVar;
         protected override Grid BoardContainerGrid => BoardMainGridVar;
         protected override BoxView BoardRightSeparatorView => BoardRightSeparatorViewVar;
         protected override BoxView BoardTopSeparatorView => BoardTopSeparatorViewVar;
         protected override BoxView ControlsTopSeparatorView => ControlsTopSeparatorViewVar;
-        protected override StackLayout RightButtonsLayout => RightButtonsLayoutVar;
+        protected override Grid RightButtonsLayout => RightButtonsLayoutVar;
         /// <summary>
         /// This page supplies no find-words button. Validation goes through
         /// TryClickOnValidateButton instead.
         /// </summary>
         protected override CustomImageButton FindWordsButton => null;
-        protected override CustomImageButton CheckWordOrOptionsButton => CheckWordOrOptionsButtonVar;
+        protected override CustomImageGridButton CheckWordOrOptionsButton => CheckWordOrOptionsButtonVar;
         /// <summary>
         /// This page supplies no separate chat button.
         /// </summary>
-        protected override CustomImageButton ChatButton => null;
-        protected override CustomImageButton MoreButton => MoreButtonVar;
-        protected override CustomImageButton HideWordsListLeftButton => HideWordsListLeftButtonVar;
-        protected override CustomImageButton HideWordsListRightButton => HideWordsListRightButtonVar;
+        protected override CustomImageGridButton ChatButton => null;
+        protected override CustomImageGridButton MoreButton => MoreButtonVar;
+        protected override CustomImageGridButton HideWordsListLeftButton => HideWordsListLeftButtonVar;
+        protected override CustomImageGridButton HideWordsListRightButton => HideWordsListRightButtonVar;
         protected override BestWordsListView BestWordsListView => BestWordsListViewVar;
     }
 }

@@ -18,12 +18,5 @@ namespace Classic.pages
             // throws if the letter is absent.
             return HandLetters.IndicesOf(usedLetter) [0];
         }
-
-        private enum MobilePlaySkipButtonState
-        {
-            PLAY = 0,
-            SKIP = 1,
-            RESTART = 2,
-        }
     }
 }

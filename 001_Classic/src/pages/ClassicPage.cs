@@ -8,10 +8,8 @@ using Classic.tools;
 using Classic.uiutils;
 using Classic.uiutils.wpf;
 using Classic.utils;
-using Classic.wordpicker;
 using TalreLia.board;
 using TalreLia.connection.clientserver;
-using TalreLia.dataaccess;
 using TalreLia.dawg;
 using TalreLia.dialogs;
 using TalreLia.game;
@@ -19,6 +17,7 @@ using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
 using TalreLia.utils;
+using Colors = TalreLia.utils.Colors;
 using SkiaSharp.Views.Maui;
 using SkiaSharp.Views.Maui.Controls;
 using Microsoft.Maui.Controls;
@@ -77,7 +76,7 @@ namespace Classic.pages
 			SpecTopWordsListView.ItemTemplate = new DataTemplate(typeof(TopWordsListViewCell));
 			// RowHeight is an int, so the computed item height is truncated, for example 37.8
 			// becomes 37.
-			SpecTopWordsListView.RowHeight = (int) LayoutTool.GetWordsListViewItemHeight(true);
+			SpecTopWordsListView.RowHeight = (int) LayoutTool.GetWordsListViewItemHeight();
 			ClearSpecTopWordsList(false);
 		}
 
@@ -424,8 +423,8 @@ namespace Classic.pages
 				msg += "\n    - ODS " + ClassicClient.OdsNum;
 			}
 			
-			BaseAskDialog dialog = BaseAskDialog.NewInstance("Mode de jeu", msg, "dg_game_settings_info_dialog", false);
-			dialog.SetButton(BaseAskDialog.ButtonType.OK, "OK", () => dialog.Dismiss("", null), false);
+			BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Mode de jeu", msg, "dg_game_settings_info_dialog", false);
+			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "OK", () => dialog.Dismiss("", null), false);
 			ShowDialog(dialog);
 		}
 		
@@ -445,10 +444,10 @@ namespace Classic.pages
 				msg += "\n    - ODS " + ClassicClient.OdsNum;
 			}
 
-			BaseAskDialog dialog = BaseAskDialog.NewInstanceCrossToQuit("Mode de jeu", msg, "mobile_start_game_settings_info_dialog", false);
+			BaseAskDialog dialog = SimpleAskDialog.NewInstanceCrossToQuit(this, "Mode de jeu", msg, "mobile_start_game_settings_info_dialog", false);
 			// Delayed games label the button "Jouer". In live games it confirms readiness, and the
 			// matching argument to BeginGameFromStartDialog is true.
-			dialog.SetButton(BaseAskDialog.ButtonType.OK, ClassicClient.IsDelayedGame ? "Jouer" : "Je suis prêt·e", () =>
+			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, ClassicClient.IsDelayedGame ? "Jouer" : "Je suis prêt·e", () =>
 			{
 				dialog.Dismiss("", null);
 				BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, CurrentClient.ChronoOptions, false, !ClassicClient.IsDelayedGame, null);

@@ -1,10 +1,8 @@
 using TalreLia;
-using TalreLia.connection.request_classes;
 using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.uiutils;
 using TalreLia.utils;
-using Classic.adapters;
 using Classic.connection;
 using Classic.dialogs;
 using Classic.uiutils;

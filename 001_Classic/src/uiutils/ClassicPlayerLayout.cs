@@ -345,8 +345,8 @@ namespace Classic.uiutils
         }
 
         /// <summary>
-        /// A game result takes precedence; the connection state picks an icon only while the result
-        /// is Playing. The icon is hidden whenever no icon is chosen.
+        /// A game result takes precedence; the connection state picks an icon only while there is no
+        /// result (DEFAULT) or a lost one. The icon is hidden whenever no icon is chosen.
         /// </summary>
         public void UpdatePlayerState(PlayerGameState playerState,
             DesktopRoadMapDialog.GameResultPlayerState playerResultState)
@@ -354,27 +354,28 @@ namespace Classic.uiutils
             string iconToUse = null;
             switch (playerResultState)
             {
-                case DesktopRoadMapDialog.GameResultPlayerState.Won:
+                case DesktopRoadMapDialog.GameResultPlayerState.WIN:
                     iconToUse = PlatformTool.IsMobile ? "dg_won_icon" : "trophy_icon";
                     break;
-                case DesktopRoadMapDialog.GameResultPlayerState.Forfeit:
+                case DesktopRoadMapDialog.GameResultPlayerState.FORFEIT:
                     iconToUse = PlatformTool.IsMobile ? "mobile_forfeit_icon" : "forfeit_icon";
                     break;
-                case DesktopRoadMapDialog.GameResultPlayerState.Draw:
+                case DesktopRoadMapDialog.GameResultPlayerState.EQUALITY:
                     iconToUse = PlatformTool.IsMobile ? "dg_draw_icon" : "draw_icon";
                     break;
-                case DesktopRoadMapDialog.GameResultPlayerState.Playing:
+                case DesktopRoadMapDialog.GameResultPlayerState.DEFAULT:
+                case DesktopRoadMapDialog.GameResultPlayerState.LOSS:
                     switch (playerState)
                     {
-                        case PlayerGameState.Disconnected:
+                        case PlayerGameState.LEFT_ROOM:
                             iconToUse = PlatformTool.IsMobile ? "mobile_disconnected_icon" : "disconnected_icon";
                             break;
-                        case PlayerGameState.Forfeit:
+                        case PlayerGameState.FORFEIT:
                             iconToUse = PlatformTool.IsMobile ? "mobile_forfeit_icon" : "forfeit_icon";
                             break;
-                        // Connected and Playing players get no icon.
-                        case PlayerGameState.Connected:
-                        case PlayerGameState.Playing:
+                        // Players still in the room, playing or at the end of the game, get no icon.
+                        case PlayerGameState.ENDED_GAME:
+                        case PlayerGameState.STARTED_GAME:
                             break;
                         default:
                             AssertTool.NotImplemented();

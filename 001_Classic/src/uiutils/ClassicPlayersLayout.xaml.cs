@@ -143,7 +143,7 @@ namespace Classic.uiutils
                         {
                             ClassicPlayerLayout newLayout = new ClassicPlayerLayout(
                                 player.Id,
-                                ClassicClient.GetScore(player.Id, -1),
+                                (int)ClassicClient.GetScore(player.Id, -1),
                                 ClassicClient.GetPlayerColor(player.Id),
                                 ClassicClient.PersistentGamePlayersInfos[player.Id].PlayerGameState,
                                 DesktopRoadMapDialog.GetGameResultPlayerState(winnerPlayerIds, player.Id,

@@ -11,7 +11,7 @@ namespace Classic.uiutils
         /// Row of a fixed-size icon and a single-line label; isBold and isFancy together pick one
         /// of four label types.
         /// </summary>
-        public Hug(string text, Color textColor, int fontSize, string iconName, bool isBold, bool isFancy)
+        public Hug(string text, Color textColor, int fontSize, string iconName, bool isBold = false, bool isFancy = false)
         {
             ColumnSpacing = 3;
             ColumnDefinitions = new ColumnDefinitionCollection

@@ -17,6 +17,22 @@ namespace Classic.uiutils
         {
             BasePage.PlatformDependant.SetShadow(this, false, 5, 16);
         }
+        /// <summary>
+        /// A rounded, borderless menu button heightRequest high and widthRequest wide (-1: sized by
+        /// its layout), on backgroundColor or, when null, the menu buttons' colour; hasShadow lifts
+        /// it with the platform shadow.
+        /// </summary>
+        public MainMenuNewButton(string title, string text, string iconName, double heightRequest = -1, double widthRequest = -1,
+            bool hasShadow = false, Color? backgroundColor = null)
+            : base(true, true, backgroundColor ?? Colors.mainMenuNewButtonBackgroundColor, null, false, RADIUS)
+        {
+            HeightRequest = heightRequest;
+            WidthRequest = widthRequest;
+            if (hasShadow)
+                InitShadow();
+            InitButtonContent(title, text, iconName);
+        }
+
         private Label Title { get; set; }
         private Label Label { get; set; }
 

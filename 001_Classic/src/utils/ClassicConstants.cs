@@ -75,9 +75,9 @@ namespace Classic.utils
 		//-----------------
 		
 		// Server check
-		public static readonly int ServerCheckIntervalTimeMs = TimeTool.MinToMs(1);
-		public static readonly int ServerCheckTimeBetweenTwoAlertsEmailMs = TimeTool.HourToMs(12);
-		public static readonly int ServerCheckTimeoutTimeMs = TimeTool.SecToMs(30);
+		public static readonly int ServerCheckIntervalTimeMs = (int)TimeTool.MinToMs(1);
+		public static readonly int ServerCheckTimeBetweenTwoAlertsEmailMs = (int)TimeTool.HourToMs(12);
+		public static readonly int ServerCheckTimeoutTimeMs = (int)TimeTool.SecToMs(30);
 		//--------------------
 		
 		private static int GetPort(ClassicOptions.Port port)

@@ -13,6 +13,6 @@ namespace Classic.utils
 		{
 		}
 
-		public override PreciseTrainingMode PreciseTrainingMode => PreciseTrainingMode.ClassicDictionary;
+		public override PreciseTrainingMode PreciseTrainingMode => PreciseTrainingMode.CLASSIC;
 	}
 }

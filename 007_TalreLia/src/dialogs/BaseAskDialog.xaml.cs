@@ -195,13 +195,19 @@ namespace TalreLia.dialogs
                 for (var i = 0; i < buttonsNumber; i++)
                 {
                     // Equal shares: three buttons get 1/3* each. With zero buttons, the grid has
-                    // one row and no columns.
-                    ButtonsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1d / buttonsNumber, GridUnitType.Star) });
+                    // one row and no columns. The positive button, last across, is scaled.
+                    var scale = i == buttonsNumber - 1 && DoesButtonExist(ButtonType.POSITIVE) ? PositiveButtonWidthScale : 1d;
+                    ButtonsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(scale / buttonsNumber, GridUnitType.Star) });
                 }
             }
         }
 
         protected virtual double ButtonsGridHeight { get; } = 40;
+
+        /// <summary>
+        /// Width of the positive button against the others across (1.5: half as wide again).
+        /// </summary>
+        public virtual double PositiveButtonWidthScale => 1d;
 
         public override void Dismiss(BasePage? page = null)
         {

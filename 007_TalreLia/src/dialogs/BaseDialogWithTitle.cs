@@ -35,6 +35,11 @@ public abstract partial class BaseDialogWithTitle : BaseDialog
     }
 
     /// <summary>
+    /// For the longer explanations under a title (Classic's lists): two points below the message.
+    /// </summary>
+    public static int GetTinyMessageFontSize() => GetMessageFontSize() - 2;
+
+    /// <summary>
     /// The title is kept to one line and cut at the end. UpdateTitleUi runs after the label is
     /// styled so that its visibility matches Title.
     /// </summary>

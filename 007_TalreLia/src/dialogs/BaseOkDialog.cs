@@ -46,6 +46,11 @@ public class BaseOkDialog : SimpleAskDialog
         return baseOkDialog;
     }
 
+    /// <summary>
+    /// The older form (Classic's), on the current page.
+    /// </summary>
+    public static BaseOkDialog NewInstance(string message, string dialogId, bool cancelable = true) => NewInstance(BasePage, message, dialogId, cancelable);
+
     public static BaseOkDialog NewInstanceWide(BasePage basePage, string title, string message, string dialogId)
     {
         var baseOkDialog = new BaseOkDialog(title, message, dialogId) { IsWide = true};

@@ -17,7 +17,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     /// Built through NewInstance, which runs Init and AdjustSize after construction; isInvitation
     /// picks the title here and, later, which branch a tapped player takes.
     /// </summary>
-    protected ConnectedPlayersDialog(IEnumerable<RoomPlayerInfo> roomPlayerInfos, bool isInvitation) : base(
+    protected ConnectedPlayersDialog(IEnumerable<IRoomPlayerInfo> roomPlayerInfos, bool isInvitation) : base(
         isInvitation ? "Inviter des joueurs" : "Joueurs connectés", DIALOG_ID, true, LeftOrRight.DEFAULT)
     {
         InitializeComponent();
@@ -30,7 +30,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     /// Static, so the latest list passed to Update or the constructor is shared by every instance;
     /// PlayersNumber and PlayersInArenaNumber read this same shared list.
     /// </summary>
-    private static IEnumerable<RoomPlayerInfo> RoomPlayerInfos { get; set; }
+    private static IEnumerable<IRoomPlayerInfo> RoomPlayerInfos { get; set; }
     /// <summary>
     /// Fraction of the default screen height given to the list and its placeholder: 1/3 on a phone,
     /// 2/3 elsewhere. On a 2400 px tall screen at density 3 (800 dp), that is about 267 dp on a
@@ -38,7 +38,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     /// </summary>
     private static double ListViewHeightScale => (PlatformTool.IsPhone ? 1.0 : 2.0) / 3;
 
-    private List<RoomPlayerInfo> FilteredPlayerInfos { get; } = new();
+    private List<IRoomPlayerInfo> FilteredPlayerInfos { get; } = new();
 
     protected override DialogManager.DialogWidth DialogWidth => DialogManager.DialogWidth.MID_WIDE;
 
@@ -75,9 +75,9 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     private void UpdateFilteredPlayersListView(string searchString)
     {
         FilteredPlayerInfos.Clear();
-        foreach (RoomPlayerInfo info in RoomPlayerInfos)
+        foreach (IRoomPlayerInfo info in RoomPlayerInfos)
         {
-            OnlinePlayer onlinePlayer = info.Player;
+            OnlinePlayer onlinePlayer = (OnlinePlayer)info.GetPlayer;
             if (onlinePlayer.Id.Equals(BasePage.Client.PlayerId))
             {
                 continue;
@@ -94,7 +94,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
 
         // Ordinal comparison on "LastName FirstName", so uppercase sorts before lowercase and
         // accented letters come after plain ones.
-        FilteredPlayerInfos.Sort(new PlayerSortComparer());
+        FilteredPlayerInfos.Sort(new ConnectedPlayersListSortComparer());
         UpdateFilteredPlayersListView();
 
         return;
@@ -102,7 +102,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         // Case-insensitive match on any field. Diacritics are stripped from both sides for names,
         // club, ranking and room name, so "eleonore" finds "Éléonore". The id is only lowercased,
         // without that stripping. RoomName is the only field checked for null.
-        bool RoomPlayerInfoMatchesString(OnlinePlayer onlinePlayer, RoomPlayerInfo info, string forSearchString)
+        bool RoomPlayerInfoMatchesString(OnlinePlayer onlinePlayer, IRoomPlayerInfo info, string forSearchString)
             => onlinePlayer.Id.ToLower().Contains(forSearchString.ToLower())
                || TextTool.RemoveDiacritics(onlinePlayer.FirstName.ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()))
@@ -118,9 +118,15 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
 
     private void UpdateFilteredPlayersListView()
     {
-        PlayersListViewVar.ItemsSource = OnlinePlayersListSource.NewInstance(FilteredPlayerInfos);
+        PlayersListViewVar.ItemsSource = CreatePlayersListSource(FilteredPlayerInfos);
         DisplayListView(FilteredPlayerInfos.Count > 0);
     }
+
+    /// <summary>
+    /// The list rows; Classic's dialog gives its own rows (deferred games labelled and coloured).
+    /// </summary>
+    protected virtual OnlinePlayersListSource CreatePlayersListSource(List<IRoomPlayerInfo> playerInfos)
+        => OnlinePlayersListSource.NewInstance(playerInfos);
 
     protected override void Init(BasePage basePage = null)
     {
@@ -207,7 +213,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
             return;
         }
 
-        RoomPlayerInfo onlineInfo = model.RoomPlayerInfo;
+        IRoomPlayerInfo onlineInfo = model.RoomPlayerInfo;
         bool canReconnect = onlineInfo.CanReconnect(BasePage.Client.PlayerId);
         if (!IsInvitation)
         {
@@ -304,10 +310,10 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         }
     }
 
-    private void AskInvite(RoomPlayerInfo roomPlayerInfo)
+    private void AskInvite(IRoomPlayerInfo roomPlayerInfo)
     {
         string askToInviteMessage =
-            $"Voulez-vous inviter //{roomPlayerInfo.Player.CompleteName}// à jouer\u00A0?"
+            $"Voulez-vous inviter //{roomPlayerInfo.GetPlayer.CompleteName}// à jouer\u00A0?"
             + (BasePage.Client.IsInRoom
                     ? ""
                     : ("\nL'invitation sera envoyée une fois "
@@ -327,7 +333,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
             "Inviter",
             () =>
             {
-                BasePage.Client.InvitePlayerToPlay(roomPlayerInfo.Player);
+                BasePage.Client.InvitePlayerToPlay((OnlinePlayer)roomPlayerInfo.GetPlayer);
                 // Dismiss also unsubscribes from player-list updates, so the dialog stops
                 // receiving them once an action is chosen.
                 Dismiss(null);
@@ -335,7 +341,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         BaseDialog.BasePage.ShowDialog(inviteDialog);
     }
 
-    private void AskJoin(RoomPlayerInfo roomPlayerInfo, bool canReconnect)
+    private void AskJoin(IRoomPlayerInfo roomPlayerInfo, bool canReconnect)
     {
         // Preconditions ensured by the checks in PlayersListView_OnItemTapped; callers must keep
         // them, or the dialog could offer no usable button.
@@ -355,7 +361,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         if (canReconnect)
         {
             askToJoinMessage =
-                $"//{roomPlayerInfo.Player.CompleteName}// est dans {BasePage.Connector.TheRoomString} //{roomPlayerInfo.RoomName}//.\nVoulez-vous vous reconnecter à "
+                $"//{roomPlayerInfo.GetPlayer.CompleteName}// est dans {BasePage.Connector.TheRoomString} //{roomPlayerInfo.RoomName}//.\nVoulez-vous vous reconnecter à "
                 + (BasePage.Connector.IsRoomNameArena ? "cette arène" : "ce match")
                 + "\u00A0?";
 
@@ -376,7 +382,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         }
 
         askToJoinMessage =
-            "//" + roomPlayerInfo.Player.CompleteName + "// est dans "
+            "//" + roomPlayerInfo.GetPlayer.CompleteName + "// est dans "
             + (
                 BasePage.Connector.IsRoomNameArena
                     ? "l'arène"     // dans l'arène
@@ -442,7 +448,7 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
         DelayTool.DelayUiThreadAction(500, () => SearchEntryVar.Focus());
     }
 
-    public void Update(IEnumerable<RoomPlayerInfo> roomPlayerInfos)
+    public void Update(IEnumerable<IRoomPlayerInfo> roomPlayerInfos)
     {
         RoomPlayerInfos = roomPlayerInfos;
         ConnectedPlayersListUpdated();
@@ -463,19 +469,4 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
 
     protected override Microsoft.Maui.Controls.Grid CrossToQuitLayout => TitleLayoutVar;
 
-    private class PlayerSortComparer : IComparer<RoomPlayerInfo>
-    {
-        public int Compare(RoomPlayerInfo playerInfo1, RoomPlayerInfo playerInfo2)
-        {
-            // Null entries should never reach Sort; the list holds only items taken from
-            // RoomPlayerInfos.
-            AssertTool.AssertNotNull(playerInfo1);
-            AssertTool.AssertNotNull(playerInfo2);
-
-            return string.Compare(
-                playerInfo1.Player.LastName + " " + playerInfo1.Player.FirstName,
-                playerInfo2.Player.LastName + " " + playerInfo2.Player.FirstName,
-                System.StringComparison.Ordinal);
-        }
-    }
 }

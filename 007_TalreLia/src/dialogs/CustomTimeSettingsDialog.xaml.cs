@@ -19,7 +19,16 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
         /// </summary>
         protected CustomTimeSettingsDialog(GameStartDialog gameStartDialog, TimeSettings timeSettings,
                 ChronoOptions chronoOptions, bool isTournamentMode) :
-                        base("Configuration du chronomètre", null,
+                        this("Configuration du chronomètre", gameStartDialog, timeSettings, chronoOptions, isTournamentMode)
+        {
+        }
+
+        /// <summary>
+        /// The form with its own title (Classic's "Temps personnalisé").
+        /// </summary>
+        protected CustomTimeSettingsDialog(string title, GameStartDialog gameStartDialog, TimeSettings timeSettings,
+                ChronoOptions chronoOptions, bool isTournamentMode = false) :
+                        base(title, null,
                                 "custom_time_settings" + (gameStartDialog == null ? "_from_menu" : "") + "_dialog")
         {
                 InitializeComponent();
@@ -49,14 +58,18 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
     /// </summary>
     private static IGameStartDialogPage GameStartDialogPage => (IGameStartDialogPage)BasePage;
 
-    private void ClickOnValidateButton()
+    /// <summary>
+    /// Reads both entries and checks them, a toast telling what is wrong; true when they can be
+    /// kept.
+    /// </summary>
+    protected virtual bool TryValidateTime(out int firstAlarmTime, out int roundTime)
     {
         // An empty entry counts as 0; parsing runs only on non-empty text.
-        var firstAlarmTime =
+        firstAlarmTime =
             FirstAlarmTimeEntryVar.Text.Any()
                 ? int.Parse(FirstAlarmTimeEntryVar.Text)
                 : 0;
-        var roundTime =
+        roundTime =
             RoundTimeEntryVar.Text.Any()
                 ? int.Parse(RoundTimeEntryVar.Text)
                 : 0;
@@ -89,7 +102,12 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
                 canValidate = true;
         }
 
-        if (canValidate)
+        return canValidate;
+    }
+
+    private void ClickOnValidateButton()
+    {
+        if (TryValidateTime(out var firstAlarmTime, out var roundTime))
         {
                 // Options are built even when the chronometer is off, keeping the alarm flags and
                 // first-alarm time.
@@ -141,15 +159,16 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
         var labelFontSize = PlatformTool.IsPhone ? 16 : 18;
 
         // The chronometer toggle is hidden in tournament mode and when opened from the menu.
-        ChronoEnablingCheckBoxVar.IsVisible = !IsTournamentMode && GameStartDialog != null;
-        FirstAlarmLayoutVar.IsVisible = !IsTournamentMode;
+        ChronoEnablingCheckBoxVar.IsVisible = ShouldDisplayChronoEnablingCheckBox;
+        FirstAlarmLayoutVar.IsVisible = ShouldDisplayFirstAlarmLayout;
         SecondAlarmLayoutVar.IsVisible = true;
-        SecondAlarmCheckBoxVar.IsVisible = !IsTournamentMode;
+        SecondAlarmCheckBoxVar.IsVisible = !IsTournamentMode && ShouldDisplaySecondAlarmCheckBox;
         ChronoEnablingLabelVar.FontSize = labelFontSize;
         FirstAlarmMainLabelVar.Text = PlatformTool.IsPhone ? "1ère sonn. :" : "Première sonnerie :";
-        RoundTimeMainLabelVar.Text = PlatformTool.IsPhone ? "Tps/tour :" : "Temps par tour :";
+        RoundTimeMainLabelVar.Text = RoundTimeMainLabelText;
+        RoundTimeSecondsLabelVar.Text = RoundTimeSecondaryLabelText;
         FirstAlarmMainLabelVar.WidthRequest = PlatformTool.IsPhone ? 100 : 170;
-        RoundTimeMainLabelVar.WidthRequest = PlatformTool.IsPhone ? 100 : 170;
+        RoundTimeMainLabelVar.WidthRequest = RoundTimeMainLabelWidth;
         FirstAlarmTimeEntryVar.WidthRequest = PlatformTool.IsPhone ? 45 : 60;
         RoundTimeEntryVar.WidthRequest = PlatformTool.IsPhone ? 45 : 60;
         FirstAlarmMainLabelVar.FontSize = labelFontSize;
@@ -165,7 +184,7 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
         // time.
         FirstAlarmTimeEntryVar.Text = FirstAlarmRoundTime.ToString();
         FirstAlarmTimeEntryVar.TextChanged += FirstAlarmEntry_OnTextChanged;
-        RoundTimeEntryVar.Text = SecondAlarmRoundTime.ToString();
+        RoundTimeEntryVar.Text = RoundTimeEntryValue.ToString();
         RoundTimeEntryVar.TextChanged += SecondAlarmEntry_OnTextChanged;
     }
 
@@ -275,6 +294,15 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
         FirstAlarmCheckBoxVar.Opacity = IsFirstAlarmCheckBoxEnabled ? 1 : 0.4;
         SecondAlarmCheckBoxVar.Opacity = IsChronoEnabled ? 1 : 0.4;
     }
+
+    // What the round-time row and the checkboxes show; Classic's dialog asks minutes only.
+    protected virtual bool ShouldDisplaySecondAlarmCheckBox => true;
+    public virtual int RoundTimeEntryValue => SecondAlarmRoundTime;
+    public virtual double RoundTimeMainLabelWidth => PlatformTool.IsPhone ? 100 : 170;
+    public virtual string RoundTimeMainLabelText => PlatformTool.IsPhone ? "Tps/tour :" : "Temps par tour :";
+    public virtual string RoundTimeSecondaryLabelText => "s.";
+    public virtual bool ShouldDisplayFirstAlarmLayout => !IsTournamentMode;
+    public virtual bool ShouldDisplayChronoEnablingCheckBox => !IsTournamentMode && GameStartDialog != null;
 
     private bool IsChronoCheckBoxEnabled => !IsTournamentMode;
 

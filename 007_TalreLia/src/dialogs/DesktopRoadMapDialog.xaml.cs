@@ -44,12 +44,24 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
     public const double ADDITIONAL_TEXT_VIEW_HEIGHT = 40;
     public static readonly Thickness AdditionalTextMargin = new Thickness(10, 8, 0, 0);
 
-    protected enum GameResultPlayerState
+    public enum GameResultPlayerState
     {
-        DEFAULT,
+        DEFAULT, // No result yet (the game goes on), or none to show.
         WIN,
-        FORFEIT
+        FORFEIT,
+        EQUALITY, // A drawn game (Classic's match sheet): no icon.
+        LOSS
     }
+
+    /// <summary>
+    /// A player's result from the winners' ids (null while the game goes on): the only winner
+    /// wins, a player who gave up forfeits, several winners draw, anyone else loses.
+    /// </summary>
+    public static GameResultPlayerState GetGameResultPlayerState(List<string> winnerPlayerIds, string playerId, bool isForfeit)
+        => winnerPlayerIds != null && winnerPlayerIds.Count == 1 && winnerPlayerIds.Contains(playerId) ? GameResultPlayerState.WIN
+            : isForfeit ? GameResultPlayerState.FORFEIT
+            : winnerPlayerIds == null ? GameResultPlayerState.DEFAULT
+            : winnerPlayerIds.Count > 1 ? GameResultPlayerState.EQUALITY : GameResultPlayerState.LOSS;
 
     protected enum LabelType
     {
@@ -132,13 +144,30 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
 
     private void InitLayout()
     {
+        InitRoundsLayout();
+
+        // The summary label is refreshed even with zero rounds. In that case it shows the no-move
+        // text instead of the sum-up.
+        AdditionalRoadMapLabelVar.IsVisible = ShouldAdditionalRoadMapLabelBeVisible;
+        AdditionalRoadMapLabelVar.FontSize = ItemFontSize;
+        AdditionalRoadMapLabelVar.FormattedText = TextTool.MakeBold(RoundsNumber == 0
+            ? "//Aucun coup joué//"
+            : GetSumUpText(), ItemFontSize);
+    }
+
+    /// <summary>
+    /// Builds the rounds table and puts it above the summary label; a road map laid out otherwise
+    /// (Classic's phone one) builds its own view and hands it to AddRoundsView.
+    /// </summary>
+    protected virtual void InitRoundsLayout()
+    {
         // There is at least two rounds (initial word and one move)
         if (RoundsNumber > 0)
         {
             var resultsGrid = new Grid
             {
                 ColumnDefinitions = GetColumnDefinitions(),
-                RowDefinitions = GetRowDefinitions(RoundsNumber),
+                RowDefinitions = GetRowDefinitions(),
                 ColumnSpacing = 0,
                 RowSpacing = 0,
                 HeightRequest = TotalRoundsGridHeight,
@@ -173,21 +202,18 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
                 };
             }
 
-            var rounds = RoundsLayoutVar;
-            // Insert at index 0 so the table comes before the summary label declared in XAML.
-            rounds.Insert(0, roundMapFrame);
+            AddRoundsView(roundMapFrame);
         }
-
-        // The summary label is refreshed even with zero rounds. In that case it shows the no-move
-        // text instead of the sum-up.
-        AdditionalRoadMapLabelVar.IsVisible = ShouldAdditionalRoadMapLabelBeVisible;
-        AdditionalRoadMapLabelVar.FontSize = ItemFontSize;
-        AdditionalRoadMapLabelVar.FormattedText = TextTool.MakeBold(RoundsNumber == 0
-            ? "//Aucun coup joué//"
-            : GetSumUpText(), ItemFontSize);
     }
 
-    private Color RoadmapBackgroundColor => Colors.desktopRoadMapBackgroundColor;
+    protected void AddRoundsView(View roundsView)
+    {
+        var rounds = RoundsLayoutVar;
+        // Insert at index 0 so the table comes before the summary label declared in XAML.
+        rounds.Insert(0, roundsView);
+    }
+
+    protected virtual Color RoadmapBackgroundColor => Colors.desktopRoadMapBackgroundColor;
 
     protected virtual bool ShouldAdditionalRoadMapLabelBeVisible => true;
 
@@ -268,6 +294,12 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
         return new Pair<long, int>(0, 4);
     }
 
+    /// <summary>
+    /// The rows of the table; a table with other header rows (Classic's match sheet) builds its
+    /// own.
+    /// </summary>
+    protected virtual RowDefinitionCollection GetRowDefinitions() => GetRowDefinitions(RoundsNumber);
+
     private static RowDefinitionCollection GetRowDefinitions(int roundsNumber)
     {
         // Two header rows always come first, then one row per round, all the same height as
@@ -312,6 +344,13 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
         grid.Add(resultRow, columnIndex, rowIndex);
     }
 
+    /// <summary>
+    /// The form of the older tables (Classic's): the shared Alignment, start by default, and a
+    /// separator under every row.
+    /// </summary>
+    protected static void AddItemColumn(Grid grid, FormattedString text, LabelType labelType, int columnIndex, int rowIndex, Alignment alignment = Alignment.START)
+        => AddItemColumn(grid, text, labelType, columnIndex, rowIndex, AlignmentHelper.GetTextAlignment(alignment), false);
+
     protected static void AddTitleColumn(Grid grid, FormattedString text, int columnIndex, int columnSpan = 0, bool isOverTitle = false,
         bool mergeWithOverTitle = false, Color textColor = null, GameResultPlayerState gameResultPlayerState = GameResultPlayerState.DEFAULT,
         bool isBold = false)
@@ -323,7 +362,7 @@ public abstract partial class DesktopRoadMapDialog: BaseRoadMapDialog
         label.VerticalTextAlignment = TextAlignment.Center;
         View labelWrapper;
         // A winning or forfeiting player gets the same icon on both sides of the name.
-        if (gameResultPlayerState != GameResultPlayerState.DEFAULT)
+        if (gameResultPlayerState is GameResultPlayerState.WIN or GameResultPlayerState.FORFEIT)
         {
             var firstImageView = new CustomImage
             {

@@ -57,7 +57,8 @@ namespace TalreLia.dialogs
         protected const int MARGIN_BETWEEN_PICKER_LAYOUTS = 10;
 
         protected static bool IsCreatingRoom => IsInOnlineMode && !Client.IsInRoom;
-        private IEnumerable<OnlinePlayer> PlayersToInvite { get; }
+        protected IEnumerable<OnlinePlayer> PlayersToInvite { get; }
+        protected bool IsDelayedGame { get; }
 
         protected abstract OnlineGameSettings CurrentSelectedSettings { get; }
 
@@ -75,7 +76,17 @@ namespace TalreLia.dialogs
             PlayersToInvite = playersToInvite;
         }
 
-        private void NegativeButtonAction()
+        /// <summary>
+        /// The online form (Classic's rooms, shown from the menu): no page, no driven game. A
+        /// delayed game is played turn by turn. The client in use is BasePage's Client.
+        /// </summary>
+        protected GameStartDialog(string title, string message, string dialogId, int botLevel, IClient client, bool isDelayedGame, params IOnlinePlayer[] playersToInvite) :
+            this(null, title, null, dialogId, playersToInvite.Cast<OnlinePlayer>().ToArray())
+        {
+            IsDelayedGame = isDelayedGame;
+        }
+
+        protected virtual void NegativeButtonAction()
         {
             if(IsInOnlineMode)
             {
@@ -100,14 +111,14 @@ namespace TalreLia.dialogs
         }
 
         private static BoardPage BoardPage => (BoardPage) BasePage;
-        protected static IGameStartDialogPage GameStartDialogPage => (IGameStartDialogPage) BasePage;
+        protected static IGameStartDialogPage GameStartDialogPage => BasePage as IGameStartDialogPage;
 
         protected DrivenGame DrivenGame { get; set; }
         private bool UserManuallyReplayedGame { get; set; }
 
         protected GameSettings CurrentSelectedGameSettings => GameSettingsPickerLayout.CurrentSelectedGameSettings ?? TemporaryCustomGameSettings;
-        protected TimeSettings CurrentSelectedTimeSettings => TimeSettingsPickerLayout.CurrentSelectedTimeSettings ?? TemporaryCustomTimeSettings;
-        private ChronoOptions CurrentChronoOptions => TimeSettingsPickerLayout.IsCustomTimeSettingsButtonChecked
+        protected TimeSettings CurrentSelectedTimeSettings => TimeSettingsPickerLayout?.CurrentSelectedTimeSettings ?? TemporaryCustomTimeSettings;
+        private ChronoOptions CurrentChronoOptions => TimeSettingsPickerLayout?.IsCustomTimeSettingsButtonChecked == true
             ? TemporaryCustomChronoOptions
             : ChronoOptions.BuildDefaultFromTimeSettings(CurrentSelectedTimeSettings);
 
@@ -135,7 +146,9 @@ namespace TalreLia.dialogs
         protected virtual string InModeText => "";
         protected virtual bool ShouldSelectLetters => false;
 
-        protected virtual string OkButtonText => IsInOnlineMode ? (IsCreatingRoom ? "Créer " + BasePage.Connector.TheRoomString : (!Client.IsSpectating ? "Je suis prêt" : "En attente des joueurs...")) : "Valider";
+        protected virtual string FindOrCreateRoomButtonText => "Créer " + BasePage.Connector.TheRoomString;
+        protected virtual string GetReadyText => "Je suis prêt";
+        protected virtual string OkButtonText => IsInOnlineMode ? (IsCreatingRoom ? FindOrCreateRoomButtonText : (!Client.IsSpectating ? GetReadyText : "En attente des joueurs...")) : "Valider";
 
         protected virtual bool ShouldPreventClickOkButtonAgain => CurrentSelectedOdsNum == 9 && CanStartGame(out _);
 
@@ -153,7 +166,7 @@ namespace TalreLia.dialogs
 
             InitOdsAndJokerLayout();
             InitControlsLayout(page);
-            page.UpdateTimerBaseTime(CurrentSelectedTimeSettings);
+            page?.UpdateTimerBaseTime(CurrentSelectedTimeSettings);
 
             BestScoreLabel.IsVisible = false;
             SetButton(ButtonType.NEGATIVE, NegativeButtonText, NegativeButtonAction, false);
@@ -173,7 +186,7 @@ namespace TalreLia.dialogs
             LastOdsVersionPickerLayout.ApplyFontSize(titleFontSize, subtitleFontSize);
             JokerPickerLayout.ApplyFontSize(titleFontSize, subtitleFontSize);
             SpectatePickerLayout?.ApplyFontSize(titleFontSize, subtitleFontSize);
-            TimeSettingsPickerLayout.ApplyFontSize(titleFontSize, subtitleFontSize);
+            TimeSettingsPickerLayout?.ApplyFontSize(titleFontSize, subtitleFontSize);
             GameSettingsPickerLayout.ApplyFontSize(titleFontSize, subtitleFontSize);
             PrivateRoomPickerLayout?.ApplyFontSize(titleFontSize, subtitleFontSize);
             PlayInTeamPickerLayout?.ApplyFontSize(titleFontSize, subtitleFontSize);
@@ -193,7 +206,7 @@ namespace TalreLia.dialogs
 
         protected virtual Pair<double, double> UpdatePickerButtonsSize(double contentWidth)
         {
-            const int odsButtonsNumber = 2;
+            int odsButtonsNumber = GetOdsAndJokerLayoutButtonsNumber;
             int odsButtonsWidth = (int)((contentWidth - (odsButtonsNumber - 1)*MARGIN_BETWEEN_PICKER_LAYOUTS) / odsButtonsNumber);
             int jokerButtonsWidth = odsButtonsWidth;
             int spectateButtonsWidth = odsButtonsWidth;
@@ -209,8 +222,9 @@ namespace TalreLia.dialogs
             }
 
             //for time settings, button width will be different from other pickers : give number of buttons width to the global layout
-            fontSizes = UpdateButtonsSize(TimeSettingsPickerLayout,
-                (int)(contentWidth / TimeSettingsPickerLayout.ChildrenNumber), fontSizes);
+            if (TimeSettingsPickerLayout != null)
+                fontSizes = UpdateButtonsSize(TimeSettingsPickerLayout,
+                    (int)(contentWidth / DisplayedTimeModeValuesNumber), fontSizes);
 
             //for game settings, button width will be different from other pickers : give number of buttons width to the global layout
             fontSizes = UpdateButtonsSize(GameSettingsPickerLayout,
@@ -220,6 +234,9 @@ namespace TalreLia.dialogs
 
             return fontSizes;
         }
+
+        protected virtual int GetOdsAndJokerLayoutButtonsNumber => 2;
+        protected virtual int DisplayedTimeModeValuesNumber => TimeSettingsPickerLayout.ChildrenNumber;
 
         protected virtual Pair<double, double> UpdatePrivateRoomAndTeamLayoutButtonsWidth(int buttonsWidth, Pair<double, double> fontSizes)
         {
@@ -275,7 +292,7 @@ namespace TalreLia.dialogs
                     roomMessage = "Erreur lors du chargement de la partie";
                 }
                 UpdateMessage(roomMessage);
-                page.SetSelectLetters(false);
+                page?.SetSelectLetters(false);
 
                 rightButtonType = RightButtonType.NONE;
             }
@@ -362,7 +379,16 @@ namespace TalreLia.dialogs
         {
             //INIT GLOBAL
             UpdateMargin(GameSettingsLayout);
+            GameSettingsLayout.IsVisible = ShouldShowGameSettingsPicker;
         }
+
+        protected virtual bool ShouldShowGameSettingsPicker => true;
+
+        /// <summary>
+        /// Game types that cannot be picked here (Classic's delayed games of a given style); none
+        /// by default.
+        /// </summary>
+        protected virtual IEnumerable<GameSettingsPickerLayout.GameSettingsButtonType> DisabledGameSettings => Enumerable.Empty<GameSettingsPickerLayout.GameSettingsButtonType>();
 
         private void InitOdsAndJokerLayout()
         {
@@ -373,16 +399,18 @@ namespace TalreLia.dialogs
 
         private void InitControlsLayout(IGameStartDialogPage page)
         {
-            GameSettings currentGameSettings = ForcedGameSettings?.GameSettings ?? page.StoredGameSettings;
-            bool isJokerGame = ForcedGameSettings?.IsJokerGame ?? page.StoredIsJokerGame;
-            int odsNum = ForcedGameSettings?.OdsNum ?? page.StoredOdsNum;
+            // Without a game page (an online dialog shown from the menu) the client's settings stand.
+            GameSettings currentGameSettings = ForcedGameSettings?.GameSettings ?? page?.StoredGameSettings ?? Client.GameSettings;
+            bool isJokerGame = ForcedGameSettings?.IsJokerGame ?? page?.StoredIsJokerGame ?? Client.IsJokerGame;
+            int odsNum = ForcedGameSettings?.OdsNum ?? page?.StoredOdsNum ?? Client.OdsNum;
 
             InitTimeSettingsPickerLayout(page);
 
             GameSettingsPickerLayout.Init(ClickOnGameSettingsPicker,
                 currentGameSettings,
                 TemporaryCustomGameSettings,
-                IsInOnlineMode ? AreOnlineModeSettingsLocked : ForcedGameSettings != null);
+                IsInOnlineMode ? AreOnlineModeSettingsLocked : ForcedGameSettings != null,
+                DisabledGameSettings);
 
             JokerPickerLayout.Init(ClickOnJokerGamePicker, isJokerGame, IsInOnlineMode ? AreOnlineModeSettingsLocked : ForcedGameSettings != null);
 
@@ -400,17 +428,18 @@ namespace TalreLia.dialogs
             UpdateControlsLayoutHeight();
         }
 
-        private void InitTimeSettingsPickerLayout(IGameStartDialogPage page)
+        protected virtual void InitTimeSettingsPickerLayout(IGameStartDialogPage page)
         {
             TimeSettingsPickerLayout.Init(ClickOnTimeSettingsPicker,
-                page.StoredTimeSettings,
+                page?.StoredTimeSettings ?? Client.BaseTimeSettings,
                 TemporaryCustomTimeSettings,
-                page.StoredChronoOptions,
+                page?.StoredChronoOptions ?? Client.ChronoOptions,
                 TemporaryCustomChronoOptions,
                 IsInOnlineMode && AreOnlineModeSettingsLocked);
         }
 
         protected static bool AreOnlineModeSettingsLocked => !IsCreatingRoom && !Client.IsRoomMaster;
+        protected static bool IsRankedGameSettingLocked => AreOnlineModeSettingsLocked;
 
         public void UpdateSpectatePickerLayout()
         {
@@ -419,7 +448,7 @@ namespace TalreLia.dialogs
 
         private void UpdateControlsLayoutHeight()
         {
-            TimeSettingsLayout.HeightRequest = GetDoubleLineLayoutHeight();
+            TimeSettingsLayout?.HeightRequest = GetDoubleLineLayoutHeight();
             GameSettingsLayout.HeightRequest = GetDoubleLineLayoutHeight();
         }
 
@@ -462,9 +491,11 @@ namespace TalreLia.dialogs
 
                     UpdateMargin(PrivateRoomAndTeamLayout);
                 }
-                PrivateRoomAndTeamLayout.IsVisible = IsInOnlineMode;
+                PrivateRoomAndTeamLayout.IsVisible = ShouldShowPrivateRoomAndTeamLayout;
             }
         }
+
+        protected virtual bool ShouldShowPrivateRoomAndTeamLayout => IsInOnlineMode;
 
         protected virtual double GetPrivateRoomAndTeamLayoutHeight => PlatformTool.IsPhone ? 45 : 50;
 
@@ -482,7 +513,7 @@ namespace TalreLia.dialogs
 
         protected static void UpdateMargin(View view)
         {
-            view.Margin = PlatformTool.IsPhone ? 5 : MARGIN_BETWEEN_PICKER_LAYOUTS;
+            view?.Margin = PlatformTool.IsPhone ? 5 : MARGIN_BETWEEN_PICKER_LAYOUTS;
         }
 
         private static double GetDoubleLineLayoutHeight()
@@ -498,7 +529,7 @@ namespace TalreLia.dialogs
         {
             if (sender == TimeSettingsPickerLayout.CustomTimeSettingsButton)
             {
-                ClickOnCustomTimeSettingsButton();
+                ClickOnCustomTimeSettingsButton((View) sender);
             }
             else
             {
@@ -506,15 +537,15 @@ namespace TalreLia.dialogs
             }
         }
 
-        private void ClickOnCustomTimeSettingsButton()
+        protected virtual void ClickOnCustomTimeSettingsButton(View button)
         {
             ShowCustomTimeSettingsDialog();
         }
 
-        private void ClickOnPredefinedTimeSettingsButton(View button)
+        protected virtual void ClickOnPredefinedTimeSettingsButton(View button)
         {
             TimeSettingsPickerLayout.OnClick(button);
-            GameStartDialogPage.UpdateTimerBaseTime(CurrentSelectedTimeSettings);
+            GameStartDialogPage?.UpdateTimerBaseTime(CurrentSelectedTimeSettings);
             TryBroadcastTimeSettingsAndChrono();
         }
 
@@ -827,11 +858,20 @@ namespace TalreLia.dialogs
 
         protected abstract void TryStartGame();
 
-        private void PositiveButtonAction()
+        protected virtual bool ShouldShowOdsHint() => CurrentSelectedOdsNum < 9;
+
+        /// <summary>
+        /// True when a maintenance message stands in the way (shown if displayDialog); none by
+        /// default.
+        /// </summary>
+        protected virtual bool TryDisplayMaintenanceMessage(bool displayDialog) => false;
+
+        protected virtual void PositiveButtonAction()
         {
+            if (TryDisplayMaintenanceMessage(true)) return;
             if (IsCreatingRoom)
             {
-                if(CurrentSelectedOdsNum < 9)
+                if(ShouldShowOdsHint())
                 {
                     TryShowPlayWithLastOdsDialogHint(() =>
                     {
@@ -845,7 +885,7 @@ namespace TalreLia.dialogs
             }
             else
             {
-                if (CurrentSelectedOdsNum < 9 && DrivenGame == null)
+                if (ShouldShowOdsHint() && DrivenGame == null)
                 {
                     TryShowPlayWithLastOdsDialogHint(() =>
                     {
@@ -924,14 +964,14 @@ namespace TalreLia.dialogs
             StoreBooleanInPrefs("stored_play_in_team_key", IsPlayInTeamEnabled);
         }
 
-        private void CreateRoomAction()
+        protected virtual void CreateRoomAction()
         {
             StoreOnlineModeSettings();
             AskCreateRoom();
             Dismiss();
         }
 
-        private void AskCreateRoom()
+        protected virtual void AskCreateRoom()
         {
             Client.AskCreateRoom(null, CurrentSelectedGameSettings, CurrentSelectedIsJokerGame, CurrentSelectedTimeSettings, CurrentChronoOptions,
                 CurrentSelectedOdsNum, CurrentSelectedVocLevel, CurrentSelectedSettings, PlayersToInvite);
@@ -953,6 +993,11 @@ namespace TalreLia.dialogs
         {
             return true;
         }
+
+        /// <summary>
+        /// Whether the game is played against the clock (Classic's delayed games are not).
+        /// </summary>
+        protected virtual bool UseChrono => true;
 
         protected static IClient Client => BasePage.Client;
 

@@ -49,7 +49,7 @@ namespace TalreLia.dialogs {
         /// and AdjustSize, in that order, so the entries and checkbox are set up before the dialog
         /// is sized.
         /// </summary>
-        public static MobileAccountLoginDialog NewInstance(string email) {
+        public static MobileAccountLoginDialog NewInstance(string email = null) {
             var dialog = new MobileAccountLoginDialog(email);
             dialog.SetButton(ButtonType.NEGATIVE, "Retour", () => { dialog.Dismiss(); }, false);
             dialog.SetButton(ButtonType.NEUTRAL,

@@ -10,6 +10,10 @@ namespace TalreLia.dialogs;
 
 public partial class PlayerPasswordDialog : BaseAskDialog
 {
+	/// <summary>
+	/// Set when the player leaves the server on purpose (Classic's menu), before disconnecting.
+	/// </summary>
+	public static bool IsManuallyDisconnectedFromServer { get; set; }
 	private IChoosePlayerHandler ChoosePlayerHandler { get; }
 	private TournamentPlayer Player { get; }
 	private IdentificationType IdentificationType { get; }

@@ -256,6 +256,15 @@ public abstract class BasePage : ContentPage
     }
 
     /// <summary>
+    /// Closes the open menu of the page, then runs dismissAction if any; a page without menus only
+    /// runs it.
+    /// </summary>
+    public virtual void CloseMenuLayout(Action dismissAction = null)
+    {
+        dismissAction?.Invoke();
+    }
+
+    /// <summary>
     /// The right panel over the page and the grid it is shown in; null on pages without one.
     /// </summary>
     protected virtual Grid? RightMenuPanelOverallGrid => null;
@@ -650,6 +659,30 @@ public abstract class BasePage : ContentPage
     /// The delayed games changed; a page that lists them shows them again.
     /// </summary>
     protected virtual void UpdateDelayedGamesLayout() { }
+    public virtual void MatchIdMessageReceived() { }
+    public virtual void RoomErrorMessageReceived(string errorMessage) { }
+    public virtual void ModifyPlayerTimeReceived(int msOffset) { }
+    public virtual void StartNextRoundReceived(int fromTimeMs, bool isServerWaitingForUsToBeReady, bool canPlaySound) => StartNextRoundReceived(fromTimeMs, isServerWaitingForUsToBeReady);
+    public virtual void DrawnLettersReceived(string playerId) { }
+    public virtual void GameEndedReceived(bool endedJustNow) => GameEndedReceived();
+    public virtual void RoundEndedMessageReceived(bool wasMyTurnToPlay, int endedRoundNum) => RoundEndedMessageReceived(endedRoundNum);
+    public virtual void InvitationDgDeclinedMessageReceived(bool isInMatch, string opponentName, bool toInviter) { }
+    public virtual void InvitationDgAcceptedMessageReceived(bool isInMatch, int matchId, bool didIAccept, string opponentName) { }
+    public virtual void EloUpdatedMessageReceived() { }
+    public virtual void CancelPreviousRoundMessageReceived(BaseRoundResult cancelledRoundResult) { }
+    public virtual void ContestResultMessageReceived(int previousRoundNum) { }
+    public virtual void AdditionalMinuteInfoMessageReceived(string playerId) { }
+    public virtual void AskNewGameMessageReceived(string playerId) { }
+    public virtual void DeclineNewGameMessageReceived(string playerId) { }
+    public virtual void AskCancelGameMessageReceived(string opponentName) { }
+    public virtual void DeclineCancelGameMessageReceived(string playerId) { }
+    public virtual void AskCancelDgMessageReceived(bool isInMatch, int matchId, string opponentName) { }
+    public virtual void DeclineCancelDgMessageReceived(bool isInMatch, string playerId) { }
+    public virtual void DgCanceledMessageReceived() { }
+    public virtual void AskAdjournGameMessageReceived(string playerId) { }
+    public virtual void DeclineAdjournGameMessageReceived(string playerId) { }
+    public virtual void AdjournGameMessageReceived() { }
+    public virtual void NewGameStartsSoonMessageReceived() { }
     /// <summary>
     /// The connection to the server is lost: the player is told, then the page acts.
     /// </summary>
@@ -702,5 +735,5 @@ public abstract class BasePage : ContentPage
     /// <summary>
     /// Asks the top ranking or the player's own; only a mode with rankings answers.
     /// </summary>
-    public virtual void RetrieveRanking(bool topRanking) { }
+    public virtual void RetrieveRanking(bool topRanking = false) { }
 }

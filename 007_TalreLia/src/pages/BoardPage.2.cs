@@ -189,7 +189,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
       enteredWord is null || enteredWord.Length == 1 ? null : enteredWord));
   }
 
-  private void UiUpdateAfterLetterAdd(IEnumerable<Square> squaresToUpdate, bool droppingLetter)
+  protected virtual void UiUpdateAfterLetterAdd(IEnumerable<Square> squaresToUpdate, bool droppingLetter)
   {
     TryShow8LettersInvalidMessage();
     UpdateHandLettersControlButtons();

@@ -76,7 +76,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// Alert threshold in ms from the end of the round: with Time 120 and StoredAlarmTime 30, (120
     /// - 30 + 1) * 1000 = 91000, so alerts fire once fewer than 91 s remain.
     /// </summary>
-    protected int GetAlertTimeMsFromEnd => (StoredTimeSettings.Time - StoredAlarmTime + 1) * 1000;
+    protected virtual int GetAlertTimeMsFromEnd => (StoredTimeSettings.Time - StoredAlarmTime + 1) * 1000;
 
     /// <summary>
     /// A zero or negative alarm time maps to 0; otherwise 120 - 30 gives 90.
@@ -178,6 +178,14 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ShowDialog(d);
     }
 
+    /// <summary>
+    /// Leaves the replay for the game as it stands now.
+    /// </summary>
+    public virtual void QuitReplay()
+    {
+        QuitReplay(true);
+    }
+
     protected virtual void QuitReplay(bool goToLastRound)
     {
         if (goToLastRound)
@@ -248,7 +256,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         HandReliquateLabel.Text = DisplayableReliquate;
     }
 
-    public List<char> GetStillLetters()
+    public virtual List<char> GetStillLetters()
     {
         // Spectators and players waiting for a new game have no hand of their own, so an empty
         // hand of the configured size is used in place of BaseHandLetters.
@@ -279,7 +287,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// <summary>
     /// action is always null except to go back to previous menu while browsing the menus.
     /// </summary>
-    protected void CloseMenuLayout(Action dismissAction = null)
+    public override void CloseMenuLayout(Action dismissAction = null)
     {
         MoreMenuOverallGrid.IsVisible = false;
         SettingsMenuOverallGrid.IsVisible = false;
@@ -567,7 +575,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ClickOnChatButton();
     }
 
-    protected virtual void ClickOnChatButton()
+    public virtual void ClickOnChatButton()
     {
         StoredIsChatExpanded = !StoredIsChatExpanded;
         UnreadTchatMessage = false;
@@ -609,7 +617,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
 
-    protected void TryUpdateHistoryLayout()
+    protected virtual void TryUpdateHistoryLayout()
     {
         // Key 0 holds the single best-words layout, used only when no round history is shown; keys
         // 1..MaxHistoryRoundNumToDisplay hold one layout per round, and the two sets are never
@@ -770,7 +778,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
 
-    protected void ClickOnSpecHistorySwitchButton()
+    protected virtual void ClickOnSpecHistorySwitchButton()
     {
         if (IsSpectatingPlayers)
         {
@@ -784,7 +792,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         UpdateSpectateLayoutVisibility();
     }
 
-    private void UpdateSpectateLayoutVisibility()
+    protected virtual void UpdateSpectateLayoutVisibility()
     {
         var isSpecLayoutVisible = IsInOnlineMode && Client.IsGameInProgress && Client.IsSpectatingOrWaitingForNewGame && !IsInReplay;
         var isSpecPlayersLayoutVisible = IsInOnlineMode && Client.IsSpectatingOrWaitingForNewGame && IsSpectatingPlayers && !TrainingManager.IsGameEnded;

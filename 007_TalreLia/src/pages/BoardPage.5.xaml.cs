@@ -475,6 +475,15 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     // ROUND ////
 
+    /// <summary>
+    /// A page that lets the player choose the first hand (Classic) takes it here; the game begins
+    /// as BeginGame does.
+    /// </summary>
+    public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer, bool quietly, HandLetters? chosenHandLetters)
+    {
+        BeginGame(drivenGame, gameContainer, quietly);
+    }
+
     public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer = null, bool quietly = false)
     {
         // If game hasn't been started through start dialog, it hasn't a reference game container

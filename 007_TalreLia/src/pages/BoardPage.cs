@@ -163,7 +163,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
     
-    private void UpdateTchatHeight()
+    protected virtual void UpdateTchatHeight()
     {
         // Expanded chat is 250 high, collapsed is 42; the minimum height is set too so the layout
         // cannot shrink below the chosen size.
@@ -175,7 +175,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// Room master buttons come first and the team chooser second; the whole menu is rebuilt each
     /// init in online mode.
     /// </summary>
-    private void InitOnlineMenuLayout(bool isFirstInit)
+    protected virtual void InitOnlineMenuLayout(bool isFirstInit)
     {
         if (IsInOnlineMode)
         {
@@ -245,11 +245,16 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ShowOnlineModeStartDialog();
     }
 
+    /// <summary>
+    /// The dialog opens with an empty player list and fills once the subscription delivers updates.
+    /// </summary>
+    protected virtual BaseDialog CreateConnectedPlayersDialog() => ConnectedPlayersDialog.NewInstance(this, new List<RoomPlayerInfo>(), true);
+
     protected void InvitePlayersButton_OnClicked(object sender, EventArgs e)
     {
         // The dialog opens with an empty player list and fills once the subscription below
         // delivers updates.
-        ShowDialog(ConnectedPlayersDialog.NewInstance(this, new List<RoomPlayerInfo>(), true));
+        ShowDialog(CreateConnectedPlayersDialog());
         Client.SubscribeToRoomPlayerInfosListUpdate();
     }
     
@@ -740,7 +745,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ResetTimerText(TalreLia.utils.Colors.disabledTimerTextColor);
     }
     
-    protected void ResetTimerText(Color textColor)
+    protected virtual void ResetTimerText(Color textColor)
     {
         int totalMs = GetTimerTotalMs();
         // The timer ticks once per second, so without the extra second the display would read one

@@ -146,7 +146,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// <summary>
     /// Replay round numbers start at 1; 0 means the page is not in replay.
     /// </summary>
-    protected bool IsInReplay => ReplayRoundNumber > 0;
+    public bool IsInReplay => ReplayRoundNumber > 0;
 
     public void SetSelectLetters(bool selectLetters)
     {

@@ -173,7 +173,7 @@ public abstract partial class HandLettersPage : BasePage
         return HandLettersLayout.Children.IndexOf(handTileLayout);
     }
 
-    private void UpdateHandLettersLayout()
+    protected virtual void UpdateHandLettersLayout()
     {
         var overallHandLettersLayoutWidthRequest = GetOverallHandLettersLayoutWidthRequest();
 

@@ -1215,10 +1215,10 @@ public abstract partial class TrainingPage : BoardPage
     /// <summary>
     /// A normal game without joker still shows its display name. With joker only "Joker" is shown.
     /// </summary>
-    public static string GetGameModeCompleteDisplayText(GameSettings gameSettings, bool isJokerGame)
+    public static string GetGameModeCompleteDisplayText(GameSettings gameSettings, bool isJokerGame, bool compact = false, bool feminine = true)
     {
         string spaceOnlyIfOtherMode = !gameSettings.IsNormalGame && isJokerGame ? " " : "";
-        return (gameSettings.IsNormalGame && isJokerGame ? "" : gameSettings.GetDisplayName(false, true)) + spaceOnlyIfOtherMode + (isJokerGame ? "Joker" : "");
+        return (gameSettings.IsNormalGame && isJokerGame ? "" : gameSettings.GetDisplayName(compact, feminine)) + spaceOnlyIfOtherMode + (isJokerGame ? "Joker" : "");
     }
 
     /// <summary>

@@ -96,6 +96,38 @@ public abstract class PlatformDependant
     public abstract void HideNotification();
 
     /// <summary>
+    /// A drop shadow under a view, cast to the left instead of the right when inverseHorizontal.
+    /// </summary>
+    public virtual void SetShadow(BindableObject bindableObject, bool inverseHorizontal = false, int offset = 5, int radius = 16)
+    {
+        if (bindableObject is VisualElement view)
+            view.Shadow = new Shadow { Brush = Microsoft.Maui.Graphics.Colors.Black, Opacity = 0.5f, Radius = radius, Offset = new Point(inverseHorizontal ? -offset : offset, offset) };
+    }
+
+    public virtual void RemoveShadow(BindableObject bindableObject)
+    {
+        if (bindableObject is VisualElement view)
+            view.Shadow = null;
+    }
+
+    /// <summary>
+    /// Classic's subscription offer; a platform without store purchases does nothing.
+    /// </summary>
+    public virtual void AskPurchaseAnnualSubscription(BasePage basePage)
+    {
+    }
+
+    /// <summary>
+    /// Classic's server tells a player's devices about a delayed game; a platform without push
+    /// messaging sends nothing.
+    /// </summary>
+    public virtual void SendDgNotificationPush(TalreLia.connection.clientserver.IServer server, TalreLia.connection.DgNotificationType type,
+        string playerId, IEnumerable<string> tokens, int matchId, string opponentName, TalreLia.connection.clientserver.GlobalGameSettings settings,
+        TalreLia.connection.GameResultType? result, bool? forfeit, bool? isMyTurn = null)
+    {
+    }
+
+    /// <summary>
     /// This runs from the base constructor, before any derived constructor body. Overrides of
     /// MachineGuid and UniqueId must therefore not depend on fields that a subclass sets in its own
     /// constructor.
@@ -170,9 +202,9 @@ public abstract class PlatformDependant
 
     public static void UpdateCurrentPage(BasePage? page = null)
     {
-        // Without an argument this uses the shell's current page. It throws when the main page is
-        // not an AppShell or the current page is not a BasePage.
-        StaticCurrentPage = (BasePage) (page ?? ((AppShell) Application.Current!.MainPage).CurrentPage);
+        // Without an argument this uses the shell's (or, in Classic, the navigation page's) current
+        // page. It throws when the current page is not a BasePage.
+        StaticCurrentPage = (BasePage) (page ?? (Application.Current!.MainPage is Shell shell ? shell.CurrentPage : ((NavigationPage) Application.Current.MainPage).CurrentPage));
     }
 
     /// <summary>

@@ -57,6 +57,11 @@ public abstract class SecurityTool
 	public static bool StillFreeGamesToPlay => FreeGameToPlayNum <= 10;
 
 	/// <summary>
+	/// Free games left from the counter: 10 before the first, 0 once the tenth has started.
+	/// </summary>
+	public static int StillFreeGamesToPlayNumber => 11 - FreeGameToPlayNum;
+
+	/// <summary>
 	/// Returns null when the stored token is usable, otherwise a user-facing message. The ref
 	/// outputs are set only on success, and a visitor key returns before jti, license or clubCode
 	/// are filled.

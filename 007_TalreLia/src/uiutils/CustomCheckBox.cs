@@ -12,6 +12,8 @@ public class CustomCheckBox : SimpleGridButton
 {
     private CustomImage CheckBoxImage { get; }
 
+    private CustomLabel TextLabel { get; }
+
     private bool isChecked;
     public bool IsChecked
     {
@@ -47,6 +49,8 @@ public class CustomCheckBox : SimpleGridButton
             VerticalOptions = LayoutOptions.Center, Text = text, TextColor = Colors.defaultTextColor, FontSize = fontSize, Margin = new Thickness(0, 0, 5, 0)
         };
 
+        TextLabel = label;
+
         var white = new Grid
         {
             ColumnDefinitions = new ColumnDefinitionCollection { new ColumnDefinition { Width = GridLength.Auto }, new ColumnDefinition { Width = GridLength.Star } }
@@ -55,6 +59,27 @@ public class CustomCheckBox : SimpleGridButton
         white.Add(label,1);
 
         Add(white);
+    }
+
+    /// <summary>
+    /// Sets the state without calling the click callback.
+    /// </summary>
+    public void SetChecked(bool isChecked)
+    {
+        IsChecked = isChecked;
+    }
+
+    public void SetText(string text)
+    {
+        TextLabel.Text = text;
+    }
+
+    /// <summary>
+    /// Faded to 0.3 while disabled, as the other disabled views.
+    /// </summary>
+    public void UpdateOpacity(bool enabled)
+    {
+        Opacity = enabled ? 1 : 0.3;
     }
 
     private void OnClicked(object sender, EventArgs args, EventHandler onClicked)

@@ -4,25 +4,25 @@ namespace TalreLia.uiutils;
 
 public class OnlinePlayerInfosListViewItemViewModel : ObservableProperty
 {
-	public string Name => RoomPlayerInfo.Player.LastName + " " + RoomPlayerInfo.Player.FirstName;
+	public string Name => RoomPlayerInfo.GetPlayer.LastName + " " + RoomPlayerInfo.GetPlayer.FirstName;
 
-	public string Rank => RoomPlayerInfo.Player.Ranking;
+	public string Rank => RoomPlayerInfo.GetPlayer.RankStr;
 
-	public string Club => RoomPlayerInfo.Player.Club;
+	public string Club => RoomPlayerInfo.GetPlayer.Club;
 
 	/// <summary>
 	/// Players outside a room show an empty room name.
 	/// </summary>
-	public string RoomName => !RoomPlayerInfo.IsInRoom ? "" : RoomPlayerInfo.RoomName;
+	public virtual string RoomName => !RoomPlayerInfo.IsInRoom ? "" : RoomPlayerInfo.RoomName;
 
 	/// <summary>
 	/// Black when not in a room, otherwise the in-progress colour while playing and the idle colour
 	/// while waiting.
 	/// </summary>
-	public Color Color => !RoomPlayerInfo.IsInRoom ? Colors.Black : (RoomPlayerInfo.IsPlayingGame ? utils.Colors.inProgressRoomColor : utils.Colors.playerIdleRoomColor);
+	public virtual Color Color => !RoomPlayerInfo.IsInRoom ? Colors.Black : (RoomPlayerInfo.IsPlayingGame ? utils.Colors.inProgressRoomColor : utils.Colors.playerIdleRoomColor);
 
-	private RoomPlayerInfo roomPlayerInfo;
-	public RoomPlayerInfo RoomPlayerInfo
+	private IRoomPlayerInfo roomPlayerInfo;
+	public IRoomPlayerInfo RoomPlayerInfo
 	{
 		get => roomPlayerInfo;
 		set

@@ -9,9 +9,9 @@ namespace TalreLia.uiutils;
 /// </summary>
 public class OnlinePlayersListSource:ObservableCollection<OnlinePlayerInfosListViewItemViewModel>
 {
-	private List<RoomPlayerInfo> PlayerInfos { get; }
+	private IEnumerable<IRoomPlayerInfo> PlayerInfos { get; }
 
-	private OnlinePlayersListSource(List<RoomPlayerInfo> playerInfos)
+	protected OnlinePlayersListSource(IEnumerable<IRoomPlayerInfo> playerInfos)
 	{
 		PlayerInfos = playerInfos;
 	}
@@ -20,18 +20,21 @@ public class OnlinePlayersListSource:ObservableCollection<OnlinePlayerInfosListV
 	/// Factory so the collection is filled right after construction, with one view model per entry
 	/// in order.
 	/// </summary>
-	public static OnlinePlayersListSource NewInstance(List<RoomPlayerInfo> playerInfos)
+	public static OnlinePlayersListSource NewInstance(IEnumerable<IRoomPlayerInfo> playerInfos)
 	{
 		var source = new OnlinePlayersListSource(playerInfos);
 		source.Init();
 		return source;
 	}
 
-	private void Init()
+	protected void Init()
 	{
-		foreach (RoomPlayerInfo roomPlayerInfo in PlayerInfos)
+		foreach (IRoomPlayerInfo roomPlayerInfo in PlayerInfos)
 		{
-			Add(new OnlinePlayerInfosListViewItemViewModel{RoomPlayerInfo = roomPlayerInfo});
+			Add(CreateOnlinePlayerInfosListViewItemViewModel(roomPlayerInfo));
 		}
 	}
+
+	protected virtual OnlinePlayerInfosListViewItemViewModel CreateOnlinePlayerInfosListViewItemViewModel(IRoomPlayerInfo playerInfo)
+		=> new OnlinePlayerInfosListViewItemViewModel{RoomPlayerInfo = playerInfo};
 }

@@ -1,6 +1,5 @@
 using System;
 using Classic.utils;
-using Xamarin.Forms;
 
 namespace TalreLia.uiutils
 {
@@ -44,7 +43,7 @@ namespace TalreLia.uiutils
 			};
 			Clicked += OnClicked;
 
-			BackgroundColor = Color.Transparent;
+			BackgroundColor = Colors.Transparent;
 
 			var customStackLayout = new CustomStackLayout
 			{
@@ -67,7 +66,7 @@ namespace TalreLia.uiutils
 		public void SetChecked(bool isChecked, bool doAction)
 		{
 			IsChecked = isChecked;
-			BackgroundColor = isChecked ? ClassicColors.highlightPaleYellowColor : Color.Transparent;
+			BackgroundColor = isChecked ? ClassicColors.highlightPaleYellowColor : Colors.Transparent;
 
 			if (doAction)
 			{

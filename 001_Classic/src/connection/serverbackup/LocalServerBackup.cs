@@ -26,7 +26,7 @@ namespace Classic.connection.serverbackup
         /// Recomputed on each access, so the folder may be recreated if it was deleted between
         /// calls.
         /// </summary>
-        private static string GetBackupDbFolder => System.IO.Path.Combine(TalreLia.pages.BasePage.FileTool.BaseAppDataSystemFolder, "server", "bot_backup");
+        private static string GetBackupDbFolder => System.IO.Path.Combine(TalreLia.tools.FileTool.BaseAppDataSystemFolder, "server", "bot_backup");
 
         #region StartGame
 
@@ -67,10 +67,10 @@ namespace Classic.connection.serverbackup
             foreach (string playerId in playersOrder)
             {
                 PersistentPlayerInfo<ClassicOnlinePlayer> playerInfo = playersInfos[playerId];
-                PlayerInfoInBackupJson playerInfoInToStore =
+                PlayerInfoInBackupJson playerInfoIn =
                     PlayerInfoBackupJson.NewInstance(playerInfo.Id, playerInfo.HexaColor, playersHandLetters[playerInfo.Id].HandLettersStringQuestionMark)
                         .BuildPlayerInfoIn(playerInfo.Player.FirstName, playerInfo.Player.LastName, 0, 0, 0);
-                playerInfoInToStore.Add(playerInfoInToStore);
+                playerInfoInToStore.Add(playerInfoIn);
             }
 
             return playerInfoInToStore;
@@ -373,19 +373,12 @@ namespace Classic.connection.serverbackup
                 MatchState state = (MatchState)localMatchTable.State;
                 // A match saved with no pending action is shown as adjourned so that it can be
                 // resumed.
-                if (state == MatchState.NO_ACTION) state = MatchState.ADJOURNED;
+                if (state == MatchState.IN_PROGRESS) state = MatchState.ADJOURNED;
                 // Finished or cancelled matches expose no game context, so they cannot be resumed.
                 GameContextBackupJson gameContext = state == MatchState.ENDED || state == MatchState.CANCELED ? null : localMatchTable.GameContext;
                 var playersInfoInBackupJson = localMatchTable.PlayersInfosIn;
                 var matchSettingsBackupJson = localMatchTable.MatchSettings;
                 var gameSettingsWithRoundSettingsBackupJson = localMatchTable.GameSettingsWithRounds;
-                foreach (var playerInfoInBackupJson in playersInfoInBackupJson)
-                {
-                    // A joker-used state is restored as a plain played state; the joker status is
-                    // not kept across a reload.
-                    if (playerInfoInBackupJson.PlayerState == PlayerGameState.JOKER_USED)
-                        playerInfoInBackupJson.PlayerStateInt = (int)PlayerGameState.JOUE;
-                }
                 RetrievedClassicMatchInfo<GameWithRoundSettingsBackupJson> result = new RetrievedClassicMatchInfo<GameWithRoundSettingsBackupJson>(
                     startDate, endDate, state, 0, 0, null,
                     gameContext, playersInfoInBackupJson, matchSettingsBackupJson, gameSettingsWithRoundSettingsBackupJson, localMatchTable.CumulsList);

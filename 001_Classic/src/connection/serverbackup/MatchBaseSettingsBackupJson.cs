@@ -1,4 +1,3 @@
-using TalreLia.pages.settings;
 using Newtonsoft.Json;
 using System;
 

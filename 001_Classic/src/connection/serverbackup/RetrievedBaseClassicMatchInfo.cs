@@ -1,5 +1,4 @@
 using TalreLia.connection.clientserver;
-using TalreLia.pages.settings;
 using Classic.game;
 using TalreLia.connection.clientserver.serverbackup;
 using System;
@@ -60,7 +59,7 @@ namespace Classic.connection.serverbackup
     }
 
     public class RetrievedClassicMatchInfo<Gsb> : RetrievedBaseClassicMatchInfo<Gsb,
-        MatchSettingsBackupJson, ClassicSettings>, IRetrievedClassicMatchInfo
+        MatchSettingsBackupJson, ClassicSettings>
         where Gsb : GameSettingsInBackupJson
     {
         public RetrievedClassicMatchInfo(DateTime startDate, DateTime? endDate, MatchState state, int matchId,
@@ -75,7 +74,7 @@ namespace Classic.connection.serverbackup
     }
 
     public class RetrievedDgClassicMatchInfo<Gsb> : RetrievedBaseClassicMatchInfo<Gsb,
-        MatchDgSettingsBackupJson, ClassicDgSettings>, IRetrievedDgClassicMatchInfo where Gsb : GameSettingsInBackupJson
+        MatchDgSettingsBackupJson, ClassicDgSettings> where Gsb : GameSettingsInBackupJson
     {
         public RetrievedDgClassicMatchInfo(DateTime startDate, DateTime? endDate, MatchState state, int matchId,
            DateTime? adjournmentDate, GameContextBackupJson gameContext,

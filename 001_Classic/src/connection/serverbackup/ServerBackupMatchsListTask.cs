@@ -16,7 +16,7 @@ namespace Classic.connection.serverbackup
     {
         public ServerBackupMatchsListTask()
         {
-            ProgressDialog = ProgressDialog.NewInstance("Chargement des matchs",
+            ProgressDialog = ProgressDialog.NewInstance(PlatformDependant.CurrentPage, "Chargement des matchs",
                 "Veuillez patienter pendant le chargement de vos matchs...", "retrieve_matchs_list_progress_dialog", null, null);
         }
 
@@ -25,7 +25,7 @@ namespace Classic.connection.serverbackup
         /// throws InvalidCastException.
         /// </summary>
         private static ClassicMenuPage ClassicMenuPage =>
-             (ClassicMenuPage)BasePage.PlatformDependant.CurrentPage;
+             (ClassicMenuPage)PlatformDependant.CurrentPage;
 
         private ProgressDialog ProgressDialog { get; }
 

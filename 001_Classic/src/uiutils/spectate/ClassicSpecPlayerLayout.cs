@@ -1,6 +1,8 @@
 using Classic.connection;
 using Classic.utils;
+using TalreLia.board;
 using TalreLia.connection.clientserver;
+using TalreLia.uiutils;
 using TalreLia.uiutils.spectate;
 using Microsoft.Maui.Controls;
 
@@ -9,9 +11,25 @@ namespace Classic.uiutils.spectate
 	public class ClassicSpecPlayerLayout : BaseSpecPlayerLayout<ClassicSpecPlayerInfo>
 	{
 		private bool IsHighlighted { get; set; }
+
+		private CustomBoldLabel HandLettersLabel { get; }
 		
 		public ClassicSpecPlayerLayout(OnlinePlayer player) : base(player)
 		{
+			// The player's rack follows the name, jokers shown as '?'.
+			HandLettersLabel = new CustomBoldLabel
+			{
+				VerticalOptions = LayoutOptions.Center,
+				VerticalTextAlignment = TextAlignment.Center,
+				TextColor = TalreLia.utils.Colors.defaultTextColor,
+				FontSize = ItemFontSize
+			};
+			PlayerLayout.Children.Add(HandLettersLabel);
+		}
+
+		public void UpdateHandLetters(HandLetters handLetters)
+		{
+			HandLettersLabel.Text = handLetters.HandLettersStringQuestionMark;
 		}
 		
 		/// <summary>

@@ -24,7 +24,7 @@ namespace TalreLia.connection.clientserver
         /// This cast throws unless the current page implements IConnectedMenuPage, so these
         /// handlers are only usable from such a page.
         /// </summary>
-        private static IConnectedMenuPage ConnectedMenuPage =>
+        protected static IConnectedMenuPage ConnectedMenuPage =>
             (IConnectedMenuPage)PlatformDependant.CurrentPage;
         private CustomStackLayout CreateRoomButtonLayout { get; set; }
         private CustomStackLayout ConnectedPlayersButton { get; set; }
@@ -130,7 +130,7 @@ namespace TalreLia.connection.clientserver
             ConnectedMenuPage.ShowDialog(dialog);
         }
 
-        private void CreateRoomButton_OnClicked(object? sender, EventArgs e)
+        public void CreateRoomButton_OnClicked(object? sender, EventArgs e)
         {
             // A click while another click is still being handled shows the same "not connected"
             // dialog as a missing connection.
@@ -152,6 +152,25 @@ namespace TalreLia.connection.clientserver
         {
             ConnectedMenuPage.ShowDialog(CreateRoomSettingsDialog(ConnectedMenuPage, playersToInvite));
         }
+
+        /// <summary>
+        /// Classic's form: the room settings dialog for a client, a bot level (0: none), a delayed or
+        /// matchmaking game.
+        /// </summary>
+        public void ShowGameStartDialog(IClient client, int botLevel, bool isDelayedGame, bool isMatchmakingGame, params IOnlinePlayer[] playersToInvite)
+        {
+            ConnectedMenuPage.ShowDialog(CreateRoomSettingsDialog(client, botLevel, isDelayedGame, isMatchmakingGame, playersToInvite));
+        }
+
+        /// <summary>
+        /// Modes without bots or delayed games show their usual settings dialog.
+        /// </summary>
+        protected virtual BaseDialog CreateRoomSettingsDialog(IClient client, int botLevel, bool isDelayedGame = false, bool isMatchmakingGame = false, params IOnlinePlayer[] playersToInvite)
+            => CreateRoomSettingsDialog(ConnectedMenuPage, playersToInvite.OfType<OnlinePlayer>().ToArray());
+
+        public void ClickOnConnectedPlayersButton() => ShowPlayersDialog(false);
+
+        public void ClickOnWordVerifButton() => ((BasePage)ConnectedMenuPage).ShowCheckWordDialog();
 
         private static void ConnectedPlayersButton_OnClicked(object? sender, EventArgs e)
         {
@@ -179,13 +198,13 @@ namespace TalreLia.connection.clientserver
             ShowNotConnectedToServerDialog();
         }
 
-        private static void ShowNotConnectedToServerDialog()
+        public static void ShowNotConnectedToServerDialog()
         {
             ConnectedMenuPage.ShowDialog(BaseOkDialog.NewInstance((BasePage)ConnectedMenuPage, 
                 "Vous n'êtes pas connecté au serveur.", "not_connected_to_server_dialog"));
         }
 
-        private static void JoinRoomButton_OnClicked(object? sender, EventArgs e)
+        public static void JoinRoomButton_OnClicked(object? sender, EventArgs e)
         {
             if (ConnectedMenuPage.IsClicking || !IsClientConnected)
             {

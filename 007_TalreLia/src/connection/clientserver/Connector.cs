@@ -101,6 +101,15 @@ public abstract class Connector
     /// </summary>
     public AccountInfo? AccountInfo { get; set; }
     public bool IsNotLicencieIdentified => AccountInfo != null && AccountInfo.StoredIsNotLicencie;
+    // Classic's entitlements: a licencié logged in with an account, a subscribed not-licencié, or a
+    // licencié whose activation key stored the licence number; anyone else plays the free games.
+    public bool IsMobileLicencieIdentified => AccountInfo != null && !AccountInfo.StoredIsNotLicencie;
+    public bool IsNotLicencieSubscribed => AccountInfo?.SubscriptionState == pages.MenuPage.SubscriptionState.Subscribed;
+    public bool IsActivationKeyLicencieIdentified => AccountInfo == null && tools.SecurityTool.CurrentPlayerLicenseNumber != null;
+    public bool IsPlayingFreeGames => !IsMobileLicencieIdentified && !(IsNotLicencieIdentified && IsNotLicencieSubscribed) && !IsActivationKeyLicencieIdentified;
+    public bool IsAutoConnectToServerEnabled { get; set; } = true;
+    public bool IsTryingToConnectToServer { get; set; }
+    public bool IsTryingToUnlockApp { get; set; }
 
     public abstract string IpAddress { get; }
     public abstract int Port { get; }

@@ -45,6 +45,8 @@ public interface IServer
     public void TrySendMessage(string playerId, Message message) => TrySendMessage(message, new[] { playerId });
 
     public int? GetPlayerElo(string playerId) => null;
+
+    public bool EnableRennetoServerBackup => false;
 }
 
 /// <summary>

@@ -12,6 +12,14 @@ namespace TalreLia.uiutils.GameStartDialog
     /// </summary>
     public class GameSettingsPickerLayout : CustomPickerLayout
 	{
+		/// <summary>
+		/// The buttons in the order they are shown: BaseGameMode's Normal, _7_On_8 and _7_And_8,
+		/// then the custom one, so a value is its button's index.
+		/// </summary>
+		public enum GameSettingsButtonType { NORMAL, CAN_NOT_PLAY_DIAG, BOTH, ORIGINAL }
+
+		private IEnumerable<GameSettingsButtonType> DisabledButtons { get; set; } = Enumerable.Empty<GameSettingsButtonType>();
+
 		public bool IsCustomGameSettingsButtonChecked => CustomGameSettingsButton.IsOverallChecked;
 
 		public CustomPickerButton CustomGameSettingsButton => (CustomPickerButton)Children.Last();
@@ -38,9 +46,11 @@ namespace TalreLia.uiutils.GameStartDialog
             }
         }
 
-        public void Init(EventHandler clicked, GameSettings baseSelectedGameSettings, GameSettings customGameSettings, bool isLocked)
+        public void Init(EventHandler clicked, GameSettings baseSelectedGameSettings, GameSettings customGameSettings, bool isLocked,
+            IEnumerable<GameSettingsButtonType> disabledButtons = null)
 		{
 			Reset();
+			DisabledButtons = disabledButtons ?? Enumerable.Empty<GameSettingsButtonType>();
 			bool gotChecked = false;
 			foreach (GameSettings gameSettings in GetDisplayedGameSettingsValues())
 			{
@@ -64,6 +74,18 @@ namespace TalreLia.uiutils.GameStartDialog
             {
                 GetButtonAt(0).Update(true, isLocked);
             }
+            DisableButtons();
+		}
+
+		/// <summary>
+		/// Init and Update unlock the buttons, so the disabled ones are disabled again after them.
+		/// </summary>
+		private void DisableButtons()
+		{
+			foreach (GameSettingsButtonType buttonType in DisabledButtons)
+			{
+				GetButtonAt((int)buttonType).IsButtonEnabled = false;
+			}
 		}
 
 		public override int ChildrenNumber => GetDisplayedGameSettingsValues().Count() + 1;
@@ -82,6 +104,7 @@ namespace TalreLia.uiutils.GameStartDialog
 			// unchecked otherwise.
 			UpdateButtonState(CustomGameSettingsButton, baseSelectedGameSettings, customGameSettings, isLocked,
                 !gotChecked);
+			DisableButtons();
 		}
 
 		public static IEnumerable<GameSettings> GetDisplayedGameSettingsValues()

@@ -19,6 +19,16 @@ public class GameContextBackupJson
         RoundTimeSpentMs = roundTimeSpentMs;
     }
     
+    /// <summary>
+    /// Classic's form: the initial pull and the index of the player asking to cancel (-1: nobody).
+    /// </summary>
+    public GameContextBackupJson(int playerIndex, bool hasAdditionalMinuteBeenTriggered, int roundNum, string lettersPull, string baseLettersPull, int roundTimeSpentMs, int playerAskingForCancelIndex)
+        : this(playerIndex, hasAdditionalMinuteBeenTriggered, roundNum, lettersPull, roundTimeSpentMs)
+    {
+        BaseLettersPull = baseLettersPull;
+        PlayerAskingForCancelIndex = playerAskingForCancelIndex;
+    }
+
     #region Serialized fields
 
     /// <summary>
@@ -44,6 +54,9 @@ public class GameContextBackupJson
 
     [Newtonsoft.Json.JsonProperty("temps")]
     public int RoundTimeSpentMs { get; set; }
+
+    [Newtonsoft.Json.JsonProperty("index_joueur_annulation")]
+    public int PlayerAskingForCancelIndex { get; set; } = -1;
     
     #endregion
 }

@@ -25,6 +25,14 @@ public abstract class PlayerInfoBackupJson
     #endregion
 
     /// <summary>
+    /// The record kind follows the id: a bot, a licencié or a not-licencié account.
+    /// </summary>
+    public static PlayerInfoBackupJson NewInstance(string playerId, string hexaColor, string handLetters) =>
+        OnlineBotHelper.IsBot(playerId) ? new BotPlayerInfoBackupJson(playerId, hexaColor, handLetters)
+        : OnlinePlayer.IsPlayerLicencie(playerId) ? new LicenciePlayerInfoBackupJson(playerId, hexaColor, handLetters)
+        : new NotLicenciePlayerInfoBackupJson(playerId, hexaColor, handLetters);
+
+    /// <summary>
     /// The full record (names, state, team, forfeit round) for the same player.
     /// </summary>
     public abstract PlayerInfoInBackupJson BuildPlayerInfoIn(string firstName, string lastName, int playerStateInt, int teamId, int forfeitRoundNum);
