@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Microsoft.Maui.Controls;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
@@ -63,10 +62,7 @@ namespace TalreLia.Tests
         /// </summary>
         private static void StartHost()
         {
-            var stubs = typeof(UIKit.UIApplication).Assembly;
-            var loopType = stubs.GetType("UIKit.MainLoop")!;
-            var loop = Activator.CreateInstance(loopType, true);
-            stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
+            UIKit.MacHost.StartInBackground();
             DependencyService.Register<TalreLia.Code.MacOsDependant>();
             DependencyService.Register<TalreLia.Code.MacOsScreenTool>();
         }

@@ -37,7 +37,7 @@ namespace TalreLia.Tests
 
         private readonly string data = Directory.CreateTempSubdirectory().FullName;
         private readonly FederationServer server;
-        private readonly byte[] keptPlist;
+        private readonly byte[] keptPlist, keptBaseUrl;
 
         static ServersTests()
         {
@@ -66,6 +66,7 @@ namespace TalreLia.Tests
             server = new FederationServer(data);
             server.Start();
             Directory.CreateDirectory(tools.FileTool.BaseAppDataSystemFolder);
+            keptBaseUrl = File.Exists(BaseUrlFile) ? File.ReadAllBytes(BaseUrlFile) : null;
             File.WriteAllText(BaseUrlFile, server.BaseUrl);
             keptPlist = File.Exists(Plist) ? File.ReadAllBytes(Plist) : null;
             Directory.CreateDirectory(Path.GetDirectoryName(Plist)!);
@@ -75,7 +76,8 @@ namespace TalreLia.Tests
         public void Dispose()
         {
             server.Stop();
-            File.Delete(BaseUrlFile);
+            if (keptBaseUrl != null) File.WriteAllBytes(BaseUrlFile, keptBaseUrl);
+            else File.Delete(BaseUrlFile);
             if (keptPlist != null) File.WriteAllBytes(Plist, keptPlist);
             else File.Delete(Plist);
             BasePage.TournamentDataHandler = null;

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
@@ -41,11 +40,7 @@ namespace TalreLia.Tests
         static UiTests()
         {
             // The host's platform services (device, preferences, main thread), as UIApplication.Main installs them.
-            var stubs = typeof(UIKit.UIApplication).Assembly;
-            var loopType = stubs.GetType("UIKit.MainLoop")!;
-            var loop = Activator.CreateInstance(loopType, true);
-            stubs.GetType("UIKit.MacHost")!.GetMethod("InstallPlatformServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { loop });
-            new Thread(() => loopType.GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(loop, null)) { IsBackground = true }.Start();
+            UIKit.MacHost.StartInBackground();
             // The Mac platform tools, as AppDelegate.CreateMauiApp registers them.
             DependencyService.Register<MacOsDependant>();
             DependencyService.Register<MacOsScreenTool>();

@@ -69,13 +69,17 @@ public partial class FederationServer : IDisposable
 
 	public void Dispose() => Stop();
 
-	/// <summary>Console entry: FederationServer DATA_FOLDER [PORT]; runs until Enter is pressed.</summary>
+	/// <summary>
+	/// Console entry: FederationServer DATA_FOLDER [PORT]; runs until Enter is pressed, or until
+	/// stopped when it has no console input.
+	/// </summary>
 	public static void Run(string[] args)
 	{
 		using var server = new FederationServer(args.Length > 0 ? args[0] : "federation-data");
 		server.Start(args.Length > 1 ? int.Parse(args[1]) : 8080);
 		Console.WriteLine($"Federation API replacement on {server.BaseUrl} (data: {Path.GetFullPath(server.DataFolder)}); Enter stops it.");
-		Console.ReadLine();
+		if (Console.ReadLine() == null)
+			Thread.Sleep(Timeout.Infinite);
 	}
 
 	private async Task Loop()

@@ -203,6 +203,16 @@ public partial class FederationServer
 		switch (action)
 		{
 			case "creer_match":
+				try
+				{
+					_ = JsonNode.Parse(Field(fields, "reglages_match"))!.AsObject();
+					_ = JsonNode.Parse(Field(fields, "reglages_jeu"))!.AsObject();
+					_ = JsonNode.Parse(Field(fields, "joueurs"))!.AsArray();
+				}
+				catch (Exception)
+				{
+					return Refuse("Les réglages ou les joueurs du match ne sont pas valides.");
+				}
 				fields["id_match"] = newId.ToString();
 				Record("match:creer_match", fields);
 				return Ok(new JsonObject { ["id_match"] = newId, ["elo"] = EloOf(Ranks(matches), Field(fields, "joueur1"), Field(fields, "joueur2")) });

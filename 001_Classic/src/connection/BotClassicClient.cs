@@ -574,11 +574,11 @@ namespace Classic.connection
                 if (otherNotSpectatingPlayers.Any())
                 {
                     var areOtherPlayersAllReady =
-                        otherNotSpectatingPlayers.All(player => player.State == PlayerState.Ready);
+                        otherNotSpectatingPlayers.All(player => player.State == PlayerState.READY_TO_PLAY);
 
                     if (areOtherPlayersAllReady)
                     {
-                        if (this.GameRoomPlayers[this.PlayerId].State == PlayerState.NotReady)
+                        if (this.GameRoomPlayers[this.PlayerId].State == PlayerState.NOT_READY)
                         {
                             this.SendReadyToStartGame(null);
                         }
@@ -710,7 +710,7 @@ namespace Classic.connection
 
             this.AskCreateRoom(botRoomName, botGameSettings, false, botClassicTimeSettings,
                 ChronoOptions.BuildDefaultFromTimeSettings(botClassicTimeSettings), Constants.DefaultUsedOdsVersion,
-                VocLevel.Pro, ClassicSettings.StoredOnlineBotClassicSettings, new List<ClassicOnlinePlayer>(),
+                VocLevel.ADULT, ClassicSettings.StoredOnlineBotClassicSettings, new List<ClassicOnlinePlayer>(),
                 botLevel, false);
         }
 
@@ -1075,7 +1075,7 @@ namespace Classic.connection
                 var botWordLevel = OnlineBotHelper.GetBotWordLevel(IsTrainingBot, botLevel);
                 var botIsLeadingByFar = this.IsBotLeadingByFar;
 
-                var result = solutions.SortSolutions(false, LettersPullMode.None, this.IsJokerGame, lBoard,
+                var result = solutions.SortSolutions(false, LettersPullMode.NO_RULE, this.IsJokerGame, lBoard,
                     playerHand, handPull, null, this.OdsNum, bonusTrigger, bonusTrigger, botWordLevel,
                     botIsLeadingByFar);
 

@@ -67,10 +67,7 @@ namespace Classic.connection
 
         public bool AdditionalMinuteCurrentlyTriggered { get; set; }
 
-        public bool IsGameEnded { get; private set; }
         public bool IsGameAdjourned { get; set; }
-
-        public bool IsGameInProgressAndNotEnded => IsGameInProgress && !IsGameEnded;
 
         private CancellationTokenSource ReconnectionTimeCancelToken { get; set; }
 
@@ -130,7 +127,7 @@ namespace Classic.connection
 
                         ConnectPlayer(classicPlayerConnectionOkPayload.Players, classicPlayerConnectionOkPayload.LiveMatchInProgressRoomId,
                             classicPlayerConnectionOkPayload.IsMatchEnabled, classicPlayerConnectionOkPayload.IsRankedMatchEnabled,
-                            classicPlayerConnectionOkPayload.IsFfscServerInMaintenance, classicPlayerConnectionOkPayload.InfoMessage);
+                            classicPlayerConnectionOkPayload.IsRennetoServerInMaintenance, classicPlayerConnectionOkPayload.InfoMessage);
                     }
                     break;
                 case MessageType.BackupDgErrorMessage:
@@ -301,7 +298,7 @@ namespace Classic.connection
                                             throw new Exception("RoundsResults should contain previousRoundNum");
 
                                         var roundResult = RoundsResults[previousRoundNum];
-                                        roundResult.ContestState = contestResultPayload.Contested ? ContestState.Contested : ContestState.NotContested;
+                                        roundResult.ContestState = contestResultPayload.Contested ? ContestState.CONTESTED : ContestState.NOT_CONTESTED;
 
                                         // A rightly contested invalid word is taken back, so the
                                         // player gets the hand they held before the move.
@@ -427,7 +424,7 @@ namespace Classic.connection
                         // match list entry.
                         PlayerAskingForCancelIndex = -1;
                         var matchId = matchIdAndPlayerIdPayload.MatchId;
-                        AskingGameFutureState = AskingOnlineGameFutureState.None;
+                        AskingGameFutureState = AskingOnlineGameFutureState.NONE;
                         DelayedGamesInfo[matchId].State = MatchState.IN_PROGRESS;
                         DelayedGamesInfo[matchId].PlayerIdAskingForCancel = null;
 
@@ -772,11 +769,11 @@ namespace Classic.connection
         {
             base.MaintenanceMessageReceived(payload);
 
-            var maintenanceActivated = !IsFfscServerInMaintenance && payload.IsFfscServerInMaintenance;
+            var maintenanceActivated = !IsRennetoServerInMaintenance && payload.IsRennetoServerInMaintenance;
 
             IsMatchEnabled = payload.IsMatchEnabled; 
             IsRankedMatchEnabled = payload.IsRankedMatchEnabled; 
-            IsFfscServerInMaintenance = payload.IsFfscServerInMaintenance;
+            IsRennetoServerInMaintenance = payload.IsRennetoServerInMaintenance;
 
             if (maintenanceActivated)
             {
@@ -902,7 +899,7 @@ namespace Classic.connection
                         var roundResult = new ClassicRoundResult(playerId, null,
                             word, handLetters, lettersOnBoardYetIndices,
                             lettersToSwitch,
-                            timeMs, invalidWords, IsContestManual ? ContestState.NotReadyYet : ContestState.CantBeContested,
+                            timeMs, invalidWords, IsContestManual ? ContestState.CAN_BE_CONTESTED : ContestState.CANT_BE_CONTESTED,
                             AdditionalMinuteCurrentlyTriggered, hasTimeExpired,
                             forfeitPlayerIds);
 
@@ -996,7 +993,7 @@ namespace Classic.connection
                                 var newLastRoundResult = RoundsResults[CurrentPlayedRoundNum - 1];
                                 if (IsContestManual && newLastRoundResult.HasWordBeenValidated && !newLastRoundResult.HasBeenRightlyContested)
                                 {
-                                    newLastRoundResult.ContestState = ContestState.NotReadyYet;
+                                    newLastRoundResult.ContestState = ContestState.CAN_BE_CONTESTED;
                                 }
                             }
 
@@ -1243,7 +1240,7 @@ namespace Classic.connection
 
                 if (previousRoundResult.CanBeContested)
                 {
-                    previousRoundResult.ContestState = ContestState.NotContested;
+                    previousRoundResult.ContestState = ContestState.NOT_CONTESTED;
                     HandleEndRoundContestStuffUiUpdate();
                 }
             }
@@ -1551,7 +1548,7 @@ namespace Classic.connection
         {
             base.PlayersStateUpdated(spectateUpdateType);
 
-            if (spectateUpdateType == SpectateUpdateType.PlayerLeaveCurrent || spectateUpdateType == SpectateUpdateType.PlayerForfeitCurrent)
+            if (spectateUpdateType == SpectateUpdateType.PLAYER_LEAVE_CURRENT || spectateUpdateType == SpectateUpdateType.PLAYER_FORFEIT_CURRENT)
             {
                 // The local player who leaves or forfeits no longer has a running time.
                 PlayersLeftTimeMs.TryRemove(PlayerId, out int _);
@@ -1963,7 +1960,7 @@ namespace Classic.connection
             PlayerAbandonTryInfo = null;
             ResetPlayOrderAndTimesLeft();
             PlayerAskingForCancelIndex = -1;
-            AskingGameFutureState = AskingOnlineGameFutureState.None;
+            AskingGameFutureState = AskingOnlineGameFutureState.NONE;
         }
 
         /// <summary>
@@ -2008,7 +2005,7 @@ namespace Classic.connection
 
         protected override void UpdateGameSettings(GameSettingsPayload gameSettingsPayload)
         {
-            base.UpdateGameSettings(gameSettingsPayload.GameSettings, gameSettingsPayload.IsJokerGame, gameSettingsPayload.OdsNum, VocLevel.Medium);
+            base.UpdateGameSettings(gameSettingsPayload.GameSettings, gameSettingsPayload.IsJokerGame, gameSettingsPayload.OdsNum, VocLevel.ADULT);
         }
 
         protected override void ClientErrorWhileListeningMessagesUiUpdate()
@@ -2648,7 +2645,7 @@ namespace Classic.connection
 
         public static bool IsForfeit(string playerId, ConcurrentDictionary<string, PersistentPlayerInfo<ClassicOnlinePlayer>> persistentGamePlayersInfos)
         {
-            return persistentGamePlayersInfos.ContainsKey(playerId) && persistentGamePlayersInfos[playerId].PlayerGameState == PlayerGameState.Forfeited;
+            return persistentGamePlayersInfos.ContainsKey(playerId) && persistentGamePlayersInfos[playerId].PlayerGameState == PlayerGameState.FORFEIT;
         }
 
         public bool AmIForfeit => IsForfeit(PlayerId);
@@ -2697,10 +2694,10 @@ namespace Classic.connection
         public bool CanCancelGame => IsGameInProgress && !IsSpectatingOrWaitingForNewGame &&
                                     (!IsDelayedGame || IsDgInState(MatchState.IN_PROGRESS) || IsDgInState(MatchState.REMIND_TO_PLAY));
 
-        public bool CanAbandonGame => IsGameInProgressAndNotEnded && !IsSpectatingOrWaitingForNewGame && PersistentGamePlayersInfos[PlayerId].PlayerGameState == PlayerGameState.Playing &&
+        public bool CanAbandonGame => IsGameInProgressAndNotEnded && !IsSpectatingOrWaitingForNewGame && PersistentGamePlayersInfos[PlayerId].PlayerGameState == PlayerGameState.STARTED_GAME &&
                                     (!IsDelayedGame || IsDgInState(MatchState.IN_PROGRESS) || IsDgInState(MatchState.REMIND_TO_PLAY) || IsDgInState(MatchState.CAN_FORCE_OPP_ABANDON));
 
-        public bool CanCancelPreviousRound => !IsLocal && IsGameInProgressAndNotEnded && !IsSpectatingOrWaitingForNewGame && PersistentGamePlayersInfos[PlayerId].PlayerGameState == PlayerGameState.Playing && !IsDelayedGame;
+        public bool CanCancelPreviousRound => !IsLocal && IsGameInProgressAndNotEnded && !IsSpectatingOrWaitingForNewGame && PersistentGamePlayersInfos[PlayerId].PlayerGameState == PlayerGameState.STARTED_GAME && !IsDelayedGame;
 
         private bool IsDgInState(MatchState state)
         {
@@ -2831,9 +2828,9 @@ namespace Classic.connection
                 // On desktop the two classic player colors are swapped for the battle colors at
                 // the same index.
                 if (ClassicBaseGameRoom<MatchSettingsBackupJson, ClassicSettings>.ClassicPlayerColors[0].Equals(playerColor))
-                    playerColor = BattleGameRoom.BattlePlayerColors[0];
+                    playerColor = BattleGameRoom.PlayerColors[0];
                 else if (ClassicBaseGameRoom<MatchSettingsBackupJson, ClassicSettings>.ClassicPlayerColors[1].Equals(playerColor))
-                    playerColor = BattleGameRoom.BattlePlayerColors[1];
+                    playerColor = BattleGameRoom.PlayerColors[1];
             }
 
             return playerColor;
@@ -2897,7 +2894,7 @@ namespace Classic.connection
                 }
             }
 
-            return Color.Black;
+            return Microsoft.Maui.Graphics.Colors.Black;
         }
 
         /// <summary>
@@ -3180,7 +3177,7 @@ namespace Classic.connection
                 // DidIAskForDgCancel compares by index.
                 PlayerAskingForCancelIndex = PlayersPlayOrder.First(player => player.Value.Equals(PlayerId)).Key;
 
-                AskingGameFutureState = AskingOnlineGameFutureState.MoveToNewRoom;
+                AskingGameFutureState = AskingOnlineGameFutureState.ASKING_CANCEL;
                 // MatchId must be set and the match listed, otherwise this throws.
                 DelayedGamesInfo[MatchId.Value].State = MatchState.WAIT_FOR_CANCEL;
                 DelayedGamesInfo[MatchId.Value].PlayerIdAskingForCancel = PlayerId;
@@ -3237,12 +3234,12 @@ namespace Classic.connection
                 {
                     Logger.TryLogLockInfo("c - PersistentGamePlayersInfos 4", false);
                     bestScore = (from player in PersistentGamePlayersInfos.Values
-                                 where player.PlayerGameState == PlayerGameState.Finished
+                                 where player.PlayerGameState == PlayerGameState.ENDED_GAME
                                  select (int)GetScore(player.Id)
                         ).Concat(new[] { bestScore }).Max();
 
                     winnersIds.AddRange(from player in PersistentGamePlayersInfos.Values
-                                        where player.PlayerGameState == PlayerGameState.Finished
+                                        where player.PlayerGameState == PlayerGameState.ENDED_GAME
                                         where bestScore == (int)GetScore(player.Id)
                                         select player.Id);
                 }

@@ -27,9 +27,9 @@ namespace Classic.connection
                     return new CreateClassicRoomPayload(payloadJson);
                 case MessageType.CREATE_CLASSIC_DG_MATCH:
                     return new CreateClassicDgMatchPayload(payloadJson);
-                case MessageType.JOIN_CLASSIC_ROOM:
+                case MessageType.SE_JOINED_CLASSIC_ROOM_SUCCESS:
                     return new JoinClassicRoomPayload(payloadJson);
-                case MessageType.JOIN_CLASSIC_DG_ROOM:
+                case MessageType.CLASSIC_DG_JOIN_ROOM_SUCCESSFUL:
                     return new JoinClassicDgRoomPayload(payloadJson);
                 case MessageType.DECLINE_DG_INVITATION:
                     return new InvitationDgDeclinedPayload(payloadJson);
@@ -197,7 +197,7 @@ namespace Classic.connection
                     // CLASSIC_ROUND_RESULT is grouped with the connection types because its body
                     // has the same shape: one classic player.
                     return new OnlinePlayerPayload<ClassicOnlinePlayer>(payloadJson);
-                case MessageType.MATCH_ENABLED:
+                case MessageType.PLAYER_CONNECTION_OK:
                     // MATCH_ENABLED gets the connection-ok body. It adds the DG list and any live
                     // match id to the base connection fields.
                     return new ClassicPlayerConnectionOkPayload(payloadJson);
@@ -216,6 +216,11 @@ namespace Classic.connection
                     return new PlayersListRequestResponsePayload(payloadJson);
                 case MessageType.PLAYERS_LIST_KO:
                     return new ErrorMessagePayload(payloadJson);
+                case MessageType.TRY_CONNECT_AS_PLAYER:
+                case MessageType.FORCE_CONNECT_AS_PLAYER:
+                    return new ConnectAsNotLicenciePayload(payloadJson);
+                case MessageType.ROOM_PLAYER_INFOS_LIST:
+                    return new RoomPlayerInfosPayload<ClassicOnlinePlayer>(payloadJson);
                 default:
                     // Types not listed here fall back to the shared mapping in PayloadHelper. A
                     // type listed here takes precedence over that mapping.

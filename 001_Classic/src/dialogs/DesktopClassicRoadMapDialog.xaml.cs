@@ -765,9 +765,9 @@ namespace Classic.dialogs
 
 		protected int GetContestsNumber(string playerId)
 		{
-			// Counts the opponent's rounds whose contest state is Wrong; rounds played by this
+			// Counts the opponent's rounds that were wrongly contested; rounds played by this
 			// player never count here.
-			return RoundResults.Values.Count((ClassicRoundResult roundResult) => !roundResult.PlayerId.Equals(playerId) && roundResult.ContestState == ContestState.Wrong);
+			return RoundResults.Values.Count((ClassicRoundResult roundResult) => !roundResult.PlayerId.Equals(playerId) && roundResult.HasBeenWronglyContested);
 		}
 
 		protected int GetPenaltiesAmount(string playerId, bool isDelayedGame)

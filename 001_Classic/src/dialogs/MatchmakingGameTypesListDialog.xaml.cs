@@ -74,7 +74,7 @@ namespace Classic.dialogs
             // The default bonus values are compared against this game's MaxPlayedLettersNumber, so
             // the "Primes" line only appears when the bonuses differ from the default.
             if (!gameSettings.GameSettings.ScrabbleBonusValues.Equals(ScrabbleBonusValues.DefaultAllBonusValue, gameSettings.GameSettings.MaxPlayedLettersNumber))
-               gameTypeLabel += "\nPrimes : " + gameSettings.GameSettings.ScrabbleBonusValues.ToDisplayableString(gameSettings.GameSettings.MaxPlayedLettersNumber);
+               gameTypeLabel += "\nPrimes : " + gameSettings.GameSettings.ScrabbleBonusValues.GetBonusText(gameSettings.GameSettings.MaxPlayedLettersNumber);
 
             var gameTypeLabelView = new CustomSpannableLabel
             {
@@ -155,7 +155,7 @@ namespace Classic.dialogs
       /// </summary>
       private static void SelectButton_OnClicked(MatchmakingGameSettings gameSettings)
       {
-         ClassicMatchmakingStartDialog.TryFindMatchmakingGame(MatchmakingGameType.FIND_GAME, gameSettings);
+         ClassicMatchmakingStartDialog.TryFindMatchmakingGame(MatchmakingGameType.INDIFFERENT, gameSettings, false);
       }
 
       private void NewGameButton_OnClicked()
@@ -163,7 +163,7 @@ namespace Classic.dialogs
          // Any open start dialog is closed first so only one dialog with that id is shown; ?.
          // covers the case where none is open.
          ClassicMenuPage.FindDialogById("classic_matchmaking_start_dialog")?.Dismiss();
-         ClassicMenuPage.ShowDialog(ClassicMatchmakingStartDialog.NewInstance(BasePage.CurrentClient, MatchmakingGameType.FIND_GAME));
+         ClassicMenuPage.ShowDialog(ClassicMatchmakingStartDialog.NewInstance(BasePage.CurrentClient, MatchmakingGameType.INDIFFERENT));
 
          Dismiss();
       }

@@ -252,7 +252,6 @@ namespace Classic.pages
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
-                Padding = LayoutTool.mainMenuNotConnectedLayoutPadding,
                 RowSpacing = 20
             };
             NotIdentifiedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 140 });
@@ -264,7 +263,6 @@ namespace Classic.pages
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
-                Padding = LayoutTool.mainMenuNotConnectedLayoutPadding,
                 RowSpacing = 20
             };
             NotConnectedNewDesignButtonsGridVar.RowDefinitions.Add(new RowDefinition { Height = 120 });
@@ -275,7 +273,6 @@ namespace Classic.pages
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
-                Padding = LayoutTool.mainMenuLayoutPadding,
                 ColumnSpacing = 20,
                 RowSpacing = 20
             };

@@ -159,8 +159,8 @@ namespace Classic.pages
         /// <summary>
         /// The public result members are read from outside the page to fill in round results.
         /// </summary>
-        public CustomStackLayout BestEnteredWordLayout { get { return BestEnteredWordLayoutVar; } }
-        public CustomStackLayout BestEnteredWordLayoutContent { get { return BestEnteredWordLayoutContentVar; } }
+        public Grid BestEnteredWordLayout { get { return BestEnteredWordLayoutVar; } }
+        public Grid BestEnteredWordLayoutContent { get { return BestEnteredWordLayoutContentVar; } }
 
         public CustomStackLayout LastEnteredWordLayout { get { return LastEnteredWordLayoutVar; } }
 
@@ -172,14 +172,14 @@ namespace Classic.pages
         /// The interface names a last-round result layout, and this page answers it with its
         /// Classic-named controls.
         /// </summary>
-        public CustomStackLayout LastRoundResultLayout { get { return ClassicLastRoundResultLayoutVar; } }
+        public Grid LastRoundResultLayout { get { return ClassicLastRoundResultLayoutVar; } }
         
         /// <summary>
         /// The Topping-named members are required by IToppingAndClassicLayout. In this page they
         /// map to the Classic word and score layouts.
         /// </summary>
-        public CustomStackLayout ToppingLastRoundWordLayout { get { return ClassicLastRoundWordLayoutVar; } }
-        public CustomStackLayout ToppingLastRoundScoreLayout { get { return ClassicLastRoundScoreLayoutVar; } }
+        public Grid ToppingLastRoundWordLayout { get { return ClassicLastRoundWordLayoutVar; } }
+        public HorizontalStackLayout ToppingLastRoundScoreLayout { get { return ClassicLastRoundScoreLayoutVar; } }
 
         public Label LastEnteredWordTitleLabel { get { return LastEnteredWordTitleLabelVar; } }
         public CustomSpannableLabel LastEnteredWordWordLabel { get { return LastEnteredWordWordLabelVar; } }
@@ -188,19 +188,19 @@ namespace Classic.pages
         public Grid LastEnteredWordValidityInfoContainer { get { return LastEnteredWordValidityInfoContainerVar; } }
         public Label LastEnteredWordValidityInfoLabel { get { return LastEnteredWordValidityInfoLabelVar; } }
         public Label BestEnteredWordTitleLabel { get { return BestEnteredWordTitleLabelVar; } }
-        public CustomImageButton LastEnteredWordInfoButton { get { return LastEnteredWordInfoButtonVar; } }
+        public CustomImageGridButton LastEnteredWordInfoButton { get { return LastEnteredWordInfoButtonVar; } }
 
         public CustomSpannableLabel ClassicScoreResultLabel { get { return ClassicScoreResultLabelVar; } }
         /// <summary>
         /// Always null, so code reading this through IToppingAndClassicLayout has to allow for a
         /// missing info button.
         /// </summary>
-        public CustomImageButton ClassicScoreResultInfoButton { get { return null; } }
+        public CustomImageGridButton ClassicScoreResultInfoButton { get { return null; } }
 
         public CustomSpannableLabel ClassicWordResultWordLabel { get { return ClassicWordResultWordLabelVar; } }
         public Label ClassicWordResultPositionLabel { get { return ClassicWordResultPositionLabelVar; } }
         public Label ClassicWordResultScoreLabel { get { return ClassicWordResultScoreLabelVar; } }
-        public CustomImageButton ClassicWordResultInfoButton { get { return ClassicWordResultInfoButtonVar; } }
+        public CustomImageGridButton ClassicWordResultInfoButton { get { return ClassicWordResultInfoButtonVar; } }
 
         #endregion
 

@@ -72,29 +72,27 @@ namespace Classic.pages
 
 		private void InitSpecTopWordsList()
 		{
-			SpecTopWordsListView.ItemTapped += SpecTopWordsListView_OnItemTapped;
+			SpecTopWordsListView.SelectionChanged += SpecTopWordsListView_OnItemTapped;
 			SpecTopWordsListView.ItemTemplate = new DataTemplate(typeof(TopWordsListViewCell));
-			// RowHeight is an int, so the computed item height is truncated, for example 37.8
-			// becomes 37.
-			SpecTopWordsListView.RowHeight = (int) LayoutTool.GetWordsListViewItemHeight();
 			ClearSpecTopWordsList(false);
 		}
 
 		private void InitHistoryList()
 		{
 			SpecHistoryListView.ItemTemplate = new DataTemplate(typeof(HistoryListViewCell));
-			SpecHistoryListView.RowHeight = (int) LayoutTool.GetHistoryListViewItemHeight();
 			ClearHistoryList();
 		}
 
-		private void SpecTopWordsListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+		private void SpecTopWordsListView_OnItemTapped(object sender, SelectionChangedEventArgs e)
 		{
 			if (PlatformTool.IsWpf) RemoveFocus();
 			// A null item means the tap hit the element that builds the list rather than a word
-			// row, so it is ignored.
-			if (e.Item != null) //Else click on the item who creates the list
+			// row (or the selection was just cleared), so it is ignored.
+			if (e.CurrentSelection.FirstOrDefault() != null) //Else click on the item who creates the list
 			{
-				BestWordListViewItemViewModel elem = e.Item as BestWordListViewItemViewModel;
+				BestWordListViewItemViewModel elem = e.CurrentSelection.FirstOrDefault() as BestWordListViewItemViewModel;
+				// Cleared, so that the same word can be tapped again.
+				((CollectionView)sender).SelectedItem = null;
 				AssertTool.AssertNotNull(elem);
 				int itemClickedIndex = elem.Index;
 

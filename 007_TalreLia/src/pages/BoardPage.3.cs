@@ -90,7 +90,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         AlertPlayed = false;
     }
 
-    private ReliquateDialog CurrentReliquateDialog
+    protected ReliquateDialog CurrentReliquateDialog
         => DisplayedDialogs.Select(d => d as ReliquateDialog).FirstOrDefault(d => d != null);
 
     protected void UpdateButtonsState()
@@ -712,7 +712,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         specPlayerLayout.Update(Client.GetSpecPlayerInfo(player.Id), Client.IsSpecFollowedPlayer(player.Id));
     }
 
-    private void ChangeFollowedPlayer(string playerId)
+    protected void ChangeFollowedPlayer(string playerId)
     {
         // Clicking the player already followed stops following them.
         UpdateSpecFollowedPlayerId(Client.IsSpecFollowedPlayer(playerId) ? null : playerId);

@@ -168,7 +168,7 @@ namespace TalreLia.pages
             UpdateHandLettersControlButtons();
         }
 
-        private void UpdateHandLettersControlButtons()
+        protected void UpdateHandLettersControlButtons()
         {
             // The take-back-last-letter button is hidden on desktop, and online it is hidden while
             // the player is spectating or waiting for a new game.

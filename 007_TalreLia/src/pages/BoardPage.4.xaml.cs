@@ -99,7 +99,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ControlsTopSeparatorView.IsVisible = TrainingPage.AreLettersAboveBoard;
     }
 
-    private void UpdateBoardLayout(bool updateTiles = false)
+    protected void UpdateBoardLayout(bool updateTiles = false)
     {
         double boardSide = LayoutTool.GetBoardSide(false);
         BoardContainerGrid.WidthRequest = boardSide;
@@ -586,7 +586,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         SetMenuBackgroundOpacityViewVisible(true);
     }
 
-    private void OpenOptionsMenu()
+    protected void OpenOptionsMenu()
     {
         double menuHeight = UpdateOptionsMenuLayout();
         AdjustMenuLocation(OptionsMenuOverallGrid, OptionsMenuGrid, MoreButton, menuHeight);

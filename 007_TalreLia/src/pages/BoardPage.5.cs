@@ -270,7 +270,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     //--- Tchat
 
-    private bool UnreadTchatMessage { get; set; }
+    protected bool UnreadTchatMessage { get; set; }
     
     protected TchatLayout TchatLayout { get; set; }
 

@@ -55,7 +55,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         Board = new Board();
     }
 
-    private void ResetHandLettersLayout()
+    protected void ResetHandLettersLayout()
     {
         // Cleaning everything
         int lettersNumber = StoredPulledLettersNumber;

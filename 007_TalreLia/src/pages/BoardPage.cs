@@ -307,7 +307,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         UpdateControlButtons();
     }
     
-    private void UpdateTchatButton()
+    protected void UpdateTchatButton()
     {
         if (ChatButton != null)
         {

@@ -85,7 +85,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// Together with the round start time, used to shift the round's timing by the length of a
     /// pause.
     /// </summary>
-    private long RoundStartPauseTimeMs { get; set; } = 0;
+    protected long RoundStartPauseTimeMs { get; set; } = 0;
     /// <summary>
     /// A word can be typed while a round runs, and in duplicate tournament mode also during the
     /// pause between two rounds.

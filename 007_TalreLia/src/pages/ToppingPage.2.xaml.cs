@@ -428,7 +428,7 @@ public partial class ToppingPage : IToppingAndClassicLayout
         base.DropLetterOnBoard(letterToDrop, joker, boardSquare);
     }
 
-    private static void HandleAddLettersWordsLayouts(IToppingAndClassicLayout toppingAndClassicLayout, bool isFirstRound = false)
+    public static void HandleAddLettersWordsLayouts(IToppingAndClassicLayout toppingAndClassicLayout, bool isFirstRound = false)
     {
         LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastRoundResultLayout, toppingAndClassicLayout.AddLetterLastRoundResultLayoutVisibility(isFirstRound));
         LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.BestEnteredWordLayout, toppingAndClassicLayout.AddLetterBestEnteredWordLayoutVisibility(isFirstRound));

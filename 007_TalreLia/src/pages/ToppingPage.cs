@@ -161,7 +161,7 @@ namespace TalreLia.pages
         /// Static so other layouts that implement the topping and classic interface can share it; a
         /// null top word clears the result labels.
         /// </summary>
-        private static void UpdateLastRoundResult(IToppingAndClassicLayout toppingAndClassicLayout, string message, NewWord topWord, bool showLastRoundResult = true)
+        public static void UpdateLastRoundResult(IToppingAndClassicLayout toppingAndClassicLayout, string message, NewWord topWord, bool showLastRoundResult = true)
         {
             LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.LastRoundResultLayout, showLastRoundResult ? VisibilityType.VISIBLE : VisibilityType.GONE);
             LayoutTool.SetLayoutVisibility(toppingAndClassicLayout.BestEnteredWordLayout, VisibilityType.GONE);

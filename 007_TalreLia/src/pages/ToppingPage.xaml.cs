@@ -255,7 +255,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
 
     private static int ToppingResultInfoFontSize => ScreenTool.IsTinyScreen() ? 16 : 18;
 
-    private static void InitBestAndLastEnteredWordLayout(IToppingAndClassicLayout battleAndToppingLayout)
+    public static void InitBestAndLastEnteredWordLayout(IToppingAndClassicLayout battleAndToppingLayout)
     {
         battleAndToppingLayout.LastEnteredWordInfoButton.ImageSourceName = "information_button_background";
         SetLayoutVisibility(battleAndToppingLayout.LastEnteredWordLayout, VisibilityType.GONE);

@@ -7,6 +7,7 @@ using TalreLia.battle;
 using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.game;
+using TalreLia.notlicencie;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
@@ -36,14 +37,14 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	private object TimeSettingsLock { get; } = new();
 	protected object SpecLock { get; } = new();
 
-	protected BaseClient(string clientId, PayloadHelper payloadHelper) : base(payloadHelper)
+	protected BaseClient(string clientId, PayloadHelper payloadHelper, bool isLocal = false) : base(payloadHelper, isLocal)
 	{
 		// With the debug license option, a random suffix from 100 to 998 is added so that several
 		// instances with the same id can connect at once.
 		PlayerId = clientId + (BasePage.Connector.UseDebugLicenseNumber ? "-" + ThreadSafeRandom.GetInt(100, 999) : "");
 		ConnectedPlayers = new ConcurrentDictionary<string, OnlinePlayer>();
 		GameRoomPlayers = new ConcurrentDictionary<string, GameRoomPlayer>();
-		PersistentGamePlayersInfos = new ConcurrentDictionary<string, PersistentPlayerInfo>();
+		PersistentGamePlayersInfos = new ConcurrentDictionary<string, PersistentPlayerInfo<Op>>();
 		RoundsResults = new ConcurrentDictionary<int, Rr>();
 		SpecPlayersInfo = new ConcurrentDictionary<string, Spi>();
 		TchatMessages = new ConcurrentQueue<TchatMessage>();
@@ -115,7 +116,10 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	private Socket Socket { get; set; }
 
     public ConcurrentDictionary<string, OnlinePlayer> ConnectedPlayers { get; }
-    public ConcurrentDictionary<string, PersistentPlayerInfo> PersistentGamePlayersInfos { get; }
+    public ConcurrentDictionary<string, PersistentPlayerInfo<Op>> PersistentGamePlayersInfos { get; }
+	// The shared interface reads the infos with plain online players: a copy of the current ones.
+	ConcurrentDictionary<string, PersistentPlayerInfo> IClient.PersistentGamePlayersInfos => new(PersistentGamePlayersInfos.ToDictionary(info => info.Key,
+		info => new PersistentPlayerInfo(info.Value.Player, info.Value.PlayerGameState, info.Value.TeamId, info.Value.Color, info.Value.TimeMsSpentInCurrentRound)));
     public ConcurrentDictionary<int, Rr> RoundsResults { get; }
 
     public ConcurrentQueue<TchatMessage> TchatMessages { get; }
@@ -141,12 +145,12 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public override string Id => PlayerId;
 
-	public int CurrentPlayedRoundNum { get; private set; }
+	public int CurrentPlayedRoundNum { get; protected set; }
 	public long? StartRoundTimeMs { get; protected set; }
 	public bool IsConnectedAsPlayer => IsConnectedAsClient && ConnectedPlayers.ContainsKey(PlayerId);
 	public bool IsConnectedAsClient => Socket != null && IsSocketConnected(Socket);
 
-	private bool UiReadyForNextRound { get; set; }
+	protected bool UiReadyForNextRound { get; set; }
 	private bool EndRoundInfoReceived { get; set; }
 
 	public bool IsWaitingForNewGame => GameRoomPlayers[PlayerId].IsWaitingForNewGame;
@@ -199,7 +203,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void DisconnectFromServer()
+	public virtual void DisconnectFromServer()
 	{
 		DisconnectSocket(Socket);
 		CancelMessageSending();
@@ -211,6 +215,14 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		{
 			case MessageType.KEEP_ALIVE:
 				KeepAliveMessageReceived(message);
+				break;
+			case MessageType.MAINTENANCE:
+				if (message.Payload is MaintenanceStateChangePayload maintenancePayload) MaintenanceMessageReceived(maintenancePayload);
+				else throw new Exception("Bad MaintenanceStateChangePayload");
+				break;
+			case MessageType.SERVER_UPDATE:
+				if (message.Payload is ServerUpdatePayload serverUpdatePayload) ServerUpdateMessageReceivedUiUpdate(serverUpdatePayload.DelayTimeMs);
+				else throw new Exception("Bad ServerUpdatePayload");
 				break;
 			case MessageType.NOT_WHITELISTED_PLAYER:
 			{
@@ -261,7 +273,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				if (message.Payload is WrongVersionPayload payload)
 				{
 					DisconnectFromServer();
-					WrongBattleVersionMessageReceivedUiUpdate(payload.ClientVersion, payload.ServerVersion);
+					WrongOnlineVersionMessageReceivedUiUpdate(payload.ClientVersion, payload.ServerVersion);
 				}
 				else
 				{
@@ -280,7 +292,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 						// only when the connector enables them.
 						if (BasePage.Connector.SendKeepAliveMessages) Task.Run(StartSendingKeepAliveMessages);
 
-						ConnectionToServerOkMessageReceivedUiUpdate();
+						ConnectionToServerOkMessageReceivedUiUpdate(null, IsRennetoServerInMaintenance, null);
 					}
 				else
 				{
@@ -432,7 +444,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			}
 			case MessageType.ROOM_PLAYER_INFOS_LIST:
 			{
-				if (message.Payload is RoomPlayerInfosPayload payload)
+				if (message.Payload is Rpip payload)
 				{
 					RoomPlayerInfosMessageReceivedUiUpdate(payload.RoomPlayerInfos);
 				}
@@ -457,34 +469,10 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				break;
 			}
 			case MessageType.JOIN_ROOM_SUCCESS:
+			case MessageType.SE_JOINED_CLASSIC_ROOM_SUCCESS:
 			{
 				if (message.Payload is Jrp payload)
-					lock (GameRoomPlayers)
-					{
-						lock (GameRoomPlayers)
-						{
-							// Room players and game infos are refreshed before settings and round
-							// data. The room id and name are set last, just before RoomJoined
-							// runs.
-							UpdateGameRoomPlayers(payload.RoomPlayers);
-							RefreshPersistentGamePlayersInfos(payload.PersistentGamePlayersInfos);
-						}
-
-						UpdateGameSettings(payload.GameSettings, payload.IsJokerGame, payload.OdsNum, payload.VocLevel);
-						ResetTchatMessages();
-
-						lock (GameStateChangeLock)
-						{
-							CurrentPlayedRoundNum = payload.CurrentGameRoundNum;
-						}
-
-						HandleJoinRoomPayload(payload);
-						JoinRoomHandleSpecInfo(payload);
-						GameRoomId = payload.GameRoomId;
-						GameRoomName = payload.GameRoomName;
-						
-						RoomJoined(payload);
-					}
+					JoinRoomSuccess(payload);
 				else
 				{
 					Type type = typeof(Jrp);
@@ -542,7 +530,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 							GameRoomPlayers[newRoomMasterId].IsRoomMaster = true;
 							var amINewRoomMaster = !wasRoomMaster && IsRoomMaster;
 
-							PlayerLeftRoomMessageReceivedUiUpdate(payload.Player, amINewRoomMaster);
+							PlayerLeftRoomMessageReceivedUiUpdate(payload.Player, amINewRoomMaster, PersistentGamePlayersInfos.ContainsKey(leftPlayerId));
 						}
 					}
 					else
@@ -732,7 +720,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 							// or skipped round number throws.
 							if (payload.RoundNum == CurrentPlayedRoundNum + 1)
 							{
-								GoToNextRoundReceived(payload);
+								GoToNextRoundReceived(payload, null);
 							}
 							else
 							{
@@ -765,7 +753,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 								// same rule as GO_TO_NEXT_ROUND.
 								if (payload.RoundNum == CurrentPlayedRoundNum + 1)
 								{
-									GameEndedReceived(payload);
+									GameEndedReceived(payload, null);
 								}
 								else
 								{
@@ -877,7 +865,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			}
 			case MessageType.UPDATE_PERSISTENT_PLAYERS_INFOS:
 			{
-				if (message.Payload is PersistentGamePlayersInfosPayload payload)
+				if (message.Payload is PersistentGamePlayersInfosPayload<Op> payload)
 				{
 					UpdatePersistentGamePlayersInfos(payload.PersistentGamePlayersInfos);
 				}
@@ -910,7 +898,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			{
 				if (message.Payload is ErrorMessagePayload payload)
 				{
-					BackupGameProblemMessageReceivedUiUpdate(payload.ErrorMessage);
+					BackupGameErrorMessageReceivedUiUpdate(payload.ErrorMessage);
 				}
 				else
 				{
@@ -929,6 +917,36 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			case MessageType.ADJOURN_GAME:
 			case MessageType.STARTING_PLAYER_CANT_BE_UPDATED:
 				break;
+		}
+	}
+
+	protected void JoinRoomSuccess(Jrp payload)
+	{
+		lock (GameRoomPlayers)
+		{
+			lock (GameRoomPlayers)
+			{
+				// Room players and game infos are refreshed before settings and round
+				// data. The room id and name are set last, just before RoomJoined
+				// runs.
+				UpdateGameRoomPlayers(payload.RoomPlayers);
+				RefreshPersistentGamePlayersInfos(GetPersistentGamePlayersInfos(payload));
+			}
+
+			UpdateGameSettings(payload.GameSettings, payload.IsJokerGame, payload.OdsNum, payload.VocLevel);
+			HandleJoinRoomTchatMessages(payload);
+
+			lock (GameStateChangeLock)
+			{
+				CurrentPlayedRoundNum = payload.CurrentGameRoundNum;
+			}
+
+			HandleJoinRoomPayload(payload);
+			JoinRoomHandleSpecInfo(payload);
+			GameRoomId = payload.GameRoomId;
+			GameRoomName = payload.GameRoomName;
+			
+			RoomJoined(payload);
 		}
 	}
 
@@ -982,21 +1000,21 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	protected virtual void GameEndedReceived(Nrp gameEndedPayload)
+	protected virtual void GameEndedReceived(Nrp gameEndedPayload, bool? wasMyTurnToPlay)
 	{
 		IsGameEnded = true;
 		ResetSpecPlayersInfo();
 		// At the end of a game the round number moves one past the last round played, and no round
 		// start time is set.
 		ResetGameState(CurrentPlayedRoundNum + 1);
-		GameEndedMessageReceivedUiUpdate();
+		GameEndedMessageReceivedUiUpdate(wasMyTurnToPlay, CurrentPlayedRoundNum);
 	}
 
-	protected virtual void GoToNextRoundReceived(Nrp goToNextRoundPayload)
+	protected virtual void GoToNextRoundReceived(Nrp goToNextRoundPayload, bool? wasMyTurnToPlay)
 	{
 		ResetSpecPlayersInfo(forNewRound: true);
 		ResetGameState(CurrentPlayedRoundNum + 1, TimeUtils.CurrentTickTimeMillis());
-		GoToNextRoundMessageReceivedUiUpdate();
+		GoToNextRoundMessageReceivedUiUpdate(wasMyTurnToPlay, CurrentPlayedRoundNum);
 	}
 
 	private void TimeSettingsRetrieved(Message message)
@@ -1017,21 +1035,34 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
+	protected abstract IEnumerable<PersistentPlayerInfo<Op>> GetPersistentGamePlayersInfos(Jrp joinRoomPayload);
+	protected abstract List<Rr> GetRoundResults(Jrp joinRoomPayload);
+
+	protected virtual void HandleJoinRoomTchatMessages(Jrp joinRoomPayload)
+	{
+		ResetTchatMessages();
+	}
+
+	protected virtual void UpdateChronoOptions(Jrp joinRoomPayload)
+	{
+		ChronoOptions = joinRoomPayload.ChronoOptions;
+	}
+
 	protected virtual void HandleJoinRoomPayload(Jrp joinRoomPayload)
 	{
-		IsGameEnded = joinRoomPayload.IsGameEnded;
-		ChronoOptions = joinRoomPayload.ChronoOptions;
+		UpdateChronoOptions(joinRoomPayload);
 		AskingGameFutureState = joinRoomPayload.AskingGameFutureState;
 		lock (RoundsResults)
 		{
 			RoundsResults.Clear();
 
-			if (joinRoomPayload.RoundsResults != null)
+			var roundsResults = GetRoundResults(joinRoomPayload);
+			if (roundsResults != null)
 			{
 				// Round results are keyed from 1. List index 0 becomes round 1, so a list of 3
 				// results fills keys 1, 2 and 3. A duplicate key throws.
-				for (int i = 1; i <= joinRoomPayload.RoundsResults.Count; i++)
-					if (!RoundsResults.TryAdd(i, joinRoomPayload.RoundsResults[i - 1]))
+				for (int i = 1; i <= roundsResults.Count; i++)
+					if (!RoundsResults.TryAdd(i, roundsResults[i - 1]))
 						throw new Exception("RoundResults was not added to RoundsResults");
 			}
 		}
@@ -1090,7 +1121,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		SpecPlayersInfo.TryRemove(playerId, out _);
 	}
 
-	private void RefreshPersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo> playerInfos)
+	private void RefreshPersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo<Op>> playerInfos)
 	{
 		ResetPersistentGamePlayersInfos();
 
@@ -1104,10 +1135,17 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			}
 	}
 
-	private void UpdatePersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo> infos)
+	private void UpdatePersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo<Op>> infos)
 	{
 		string? forfeitedPlayerId = null;
 		var isSomePlayerJustReconnected = false;
+		var resetScores = false;
+		UpdatePersistentGamePlayersInfos(infos, ref forfeitedPlayerId, ref isSomePlayerJustReconnected, ref resetScores);
+		PersistentGamePlayersInfosMessageReceivedUiUpdate(forfeitedPlayerId, resetScores);
+	}
+
+	protected virtual void UpdatePersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo<Op>> infos, ref string forfeitedPlayerId, ref bool isSomePlayerJustReconnected, ref bool resetScores)
+	{
 
 		lock (PersistentGamePlayersInfos)
 		{
@@ -1143,8 +1181,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			// PersistentGamePlayersInfos is held.
 			SomePlayerJustReconnected();
 		}
-
-		PersistentGamePlayersInfosMessageReceivedUiUpdate(forfeitedPlayerId);
 	}
 
 	protected virtual void PlayerJustForfeited(string forfeitedPlayerId)
@@ -1363,7 +1399,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.RoomsListMessageReceived(roomsList));
 	}
 	
-	protected virtual void RoomPlayerInfosMessageReceivedUiUpdate(List<RoomPlayerInfo> roomPlayerInfos)
+	protected virtual void RoomPlayerInfosMessageReceivedUiUpdate(List<RoomPlayerInfo<Op>> roomPlayerInfos)
 	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.RoomPlayersInfosMessageReceived(roomPlayerInfos));
@@ -1376,16 +1412,26 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.RoomCantBeJoinedMessageReceived(errorMessage));
 	}
 
-	protected virtual void GoToNextRoundMessageReceivedUiUpdate()
+	protected virtual void GoToNextRoundMessageReceivedUiUpdate(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.StartNextRoundReceived(-1));
+			GoToNextRoundMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum));
+	}
+
+	protected virtual void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
+	{
+		BasePage.StartNextRoundReceived(-1);
 	}
 	
-	protected virtual void GameEndedMessageReceivedUiUpdate()
+	protected virtual void GameEndedMessageReceivedUiUpdate(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.GameEndedReceived());
+			GameEndedMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum));
+	}
+
+	protected virtual void GameEndedMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
+	{
+		BasePage.GameEndedReceived();
 	}
 	
 	protected virtual void StartGameMessageReceivedUiUpdate()
@@ -1447,16 +1493,16 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.PlayerConnectionKoUiUpdate(playerId));
 	}
 
-	protected virtual void WrongBattleVersionMessageReceivedUiUpdate(string clientVersion, string serverVersion)
+	protected virtual void WrongOnlineVersionMessageReceivedUiUpdate(string clientVersion, string serverVersion)
 	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.WrongBattleVersionUiUpdate(clientVersion, serverVersion));
 	}
 
-	protected virtual void ConnectionToServerOkMessageReceivedUiUpdate()
+	protected virtual void ConnectionToServerOkMessageReceivedUiUpdate(string liveMatchInProgressRoomId, bool isRennetoServerInMaintenance, string infoMessage)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.ConnectionToServerOkUiUpdate());
+			BasePage.ConnectionToServerOkUiUpdate(IsLocal, liveMatchInProgressRoomId, isRennetoServerInMaintenance, infoMessage));
 	}
 
 	protected virtual void NewRoomPlayerAddedMessageReceivedUiUpdate(OnlinePlayer player)
@@ -1465,13 +1511,18 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.NewRoomPlayerAddedUiUpdate(player));
 	}
 
-	protected virtual void PlayerLeftRoomMessageReceivedUiUpdate(OnlinePlayer player, bool amINewRoomMaster)
+	protected virtual void PlayerLeftRoomMessageReceivedUiUpdate(OnlinePlayer player, bool amINewRoomMaster, bool startWaitingReconnection = false)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.PlayerLeftRoomUiUpdate(player, amINewRoomMaster));
+			UiThreadPlayerLeftRoom(player, amINewRoomMaster, startWaitingReconnection));
 	}
 
-	protected virtual void PlayerEnteredInGameRoomUiUpdate(string gameRoomName)
+	protected virtual void UiThreadPlayerLeftRoom(OnlinePlayer player, bool amINewRoomMaster, bool startWaitingReconnection)
+	{
+		BasePage.PlayerLeftRoomUiUpdate(player, amINewRoomMaster);
+	}
+
+	protected virtual void PlayerEnteredInGameRoomUiUpdate(string gameRoomName, bool movedToCloneRoom = false)
 	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.PlayerEnteredInGameRoom(gameRoomName));
@@ -1513,7 +1564,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.TchatMessageReceived(message));
 	}
 
-	protected virtual void PersistentGamePlayersInfosMessageReceivedUiUpdate(string? forfeitedPlayerId)
+	protected virtual void PersistentGamePlayersInfosMessageReceivedUiUpdate(string? forfeitedPlayerId, bool resetScores)
 	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.PersistentGamePlayersInfosMessageReceived(forfeitedPlayerId));
@@ -1531,11 +1582,112 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			BasePage.JoinBackupGameSuccessedMessageReceived());
 	}
 
-	protected virtual void BackupGameProblemMessageReceivedUiUpdate(string errorMessage)
+	protected virtual void BackupGameErrorMessageReceivedUiUpdate(string errorMessage)
 	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.BackupGameProblemMessageReceived(errorMessage));
 	}
+
+	public bool IsMatchEnabled { get; protected set; }
+	public bool IsRankedMatchEnabled { get; protected set; }
+	public bool IsRennetoServerInMaintenance { get; protected set; }
+
+	/// <summary>
+	/// The server accepted the player: the connected players and the server's state are taken from its answer.
+	/// </summary>
+	protected virtual void ConnectPlayer(IEnumerable<Op> players, string liveMatchInProgressRoomId, bool isMatchEnabled, bool isRankedMatchEnabled,
+		bool isRennetoServerInMaintenance, string infoMessage)
+	{
+		lock (ConnectedPlayers)
+		{
+			UpdateConnectedPlayers(players);
+			IsMatchEnabled = isMatchEnabled;
+			IsRankedMatchEnabled = isRankedMatchEnabled;
+			IsRennetoServerInMaintenance = isRennetoServerInMaintenance;
+			if (BasePage.Connector.SendKeepAliveMessages && !IsLocal) Task.Run(StartSendingKeepAliveMessages);
+
+			ConnectionToServerOkMessageReceivedUiUpdate(liveMatchInProgressRoomId, isRennetoServerInMaintenance, infoMessage);
+		}
+	}
+
+	protected virtual void MaintenanceMessageReceived(MaintenanceStateChangePayload payload)
+	{
+	}
+
+	protected virtual void MaintenanceStateChangeMessageReceivedUiUpdate(bool isRennetoServerInMaintenance)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.MaintenanceStateChangeMessageReceived(isRennetoServerInMaintenance));
+	}
+
+	protected virtual void ServerUpdateMessageReceivedUiUpdate(int timeDelayMs)
+	{
+	}
+
+	protected virtual void StartGameProblemMessageReceivedUiUpdate(string errorMessage)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.RoomErrorMessageReceived(errorMessage));
+	}
+
+	protected virtual void TchatBackupReceivedUiUpdate()
+	{
+	}
+
+	protected virtual void DrawnLettersReceivedUiUpdate(string playerId)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.DrawnLettersReceived(playerId));
+	}
+
+	protected virtual void CancelPreviousRoundMessageReceivedUiUpdate(Rr cancelledRoundResult)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.CancelPreviousRoundMessageReceived(cancelledRoundResult));
+	}
+
+	protected virtual void InvitationDgDeclinedMessageReceivedUiUpdate(bool isInMatch, string opponentName, bool toInviter)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.InvitationDgDeclinedMessageReceived(isInMatch, opponentName, toInviter));
+	}
+
+	protected virtual void InvitationDgAcceptedMessageReceivedUiUpdate(bool isInMatch, int matchId, bool didIAccept, string opponentName)
+	{
+		PlatformDependant.RunOnUiThread(() =>
+			BasePage.InvitationDgAcceptedMessageReceived(isInMatch, matchId, didIAccept, opponentName));
+	}
+
+	/// <summary>
+	/// The server a local client (a training game) or a bot sends to, in-process.
+	/// </summary>
+	protected virtual IServer LocalDstServer => BasePage.Connector.LocalServer!;
+
+	protected override void AddMessageToQueue(Socket socket, Message message, string dstId)
+	{
+		if (IsLocal || OnlineBotHelper.IsBot(PlayerId))
+		{
+			((MessagesHandler)LocalDstServer).LocalMessageReceived(CloneMessage(message, PayloadHelper));
+		}
+		else
+		{
+			base.AddMessageToQueue(socket, message, dstId);
+		}
+	}
+
+	public virtual void StoreLastReadTchatTimestamp()
+	{
+	}
+
+	public virtual DateTime? GetLastReadTchatTimestamp() => null;
+
+	public virtual void RetrieveRanking(bool topRanking)
+	{
+	}
+
+	public virtual string WindowTitleMatchText => GameRoomName;
+
+	protected virtual Payload CreateOnlinePlayerPayload(Op player) => new OnlinePlayerPayload<Op>(player);
 
 	protected virtual void KeepAliveMessageReceived(Message message)
 	{
@@ -1558,6 +1710,11 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	{
 		ResetGame();
 
+		NewGameStartingUiUpdate();
+	}
+
+	protected virtual void NewGameStartingUiUpdate()
+	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.NewGameStartingReceived());
 	}
@@ -1593,7 +1750,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	private void OnlineSettingsRetrieved(Message message)
+	protected void OnlineSettingsRetrieved(Message message)
 	{
 		if (message.Payload is Bsp payload)
 		{
@@ -1686,7 +1843,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		BasePage.RoundEndedMessageReceived(currentRoundNum);
 	}
 
-	private void TrySendReadyForNextRoundMessage()
+	protected virtual void TrySendReadyForNextRoundMessage()
 	{
 		// The ready message is sent only once both the UI and the end-of-round info are ready,
 		// whichever of the two arrives last. ResetGameState clears both flags for the next round.
@@ -1696,7 +1853,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void SendTryConnectAsPlayer(bool forceConnection)
+	public void SendTryConnectAsPlayer(bool forceConnection = false)
 	{
 		SendTryConnectAsPlayer(PlayerId, forceConnection);
 	}
@@ -1705,13 +1862,18 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	{
 		// The flag selects between the two connection message types. The online mode version is
 		// sent so the server can compare versions.
+		// A licence number is all digits; anyone else gives the name stored for the account.
+		var version = BasePage.PlatformDependant.OnlineModeVersion;
 		var message = new Message(
 			forceConnection ? MessageType.FORCE_CONNECT_AS_PLAYER : MessageType.TRY_CONNECT_AS_PLAYER, playerId,
-			OnlineModeVersionPayload.Build(BasePage.PlatformDependant.OnlineModeVersion));
+			OnlinePlayer.IsPlayerLicencie(playerId) ? new ConnectAsLicenciePayload(version, null, null, forceConnection)
+				: new ConnectAsNotLicenciePayload(version, null, null, forceConnection, AccountInfo.StoredNotLicencieFirstName, AccountInfo.StoredNotLicencieLastName));
 		AddMessageToQueue(message);
 	}
 
-	public void SendReadyToStartGame()
+	public void SendReadyToStartGame() => SendReadyToStartGame(null);
+
+	public virtual void SendReadyToStartGame(HandLetters? chosenHandLetters = null)
 	{
 		var message = new Message(MessageType.PLAYER_READY_TO_START_GAME, PlayerId, GameRoomIdPayload.Build(GameRoomId));
 		AddMessageToQueue(message);
@@ -1769,7 +1931,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public void AcceptInvitation(OnlinePlayer inviterPlayer)
 	{
-		var message = new Message(MessageType.ACCEPT_INVITATION, PlayerId, new OnlinePlayerPayload(inviterPlayer));
+		var message = new Message(MessageType.ACCEPT_INVITATION, PlayerId, CreateOnlinePlayerPayload((Op)inviterPlayer));
 		AddMessageToQueue(message);
 	}
 
@@ -1803,7 +1965,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		AddMessageToQueue(message);
 	}
 
-	public Color GetPlayerColor(string playerId)
+	public virtual Color GetPlayerColor(string playerId)
 	{
 		Color? c = null;
 
@@ -1821,7 +1983,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		return c ?? Colors.Gray;
 	}
 
-	public abstract Color GetSquareTileColor(int lineIndex, int colIndex);
+	public abstract Color? GetSquareTileColor(int lineIndex, int colIndex, int replayRoundNum = 0);
+	Color IClient.GetSquareTileColor(int lineIndex, int colIndex) => GetSquareTileColor(lineIndex, colIndex);
 	
 	public string? CurrentTeamId => GameRoomPlayers[PlayerId].TeamId;
 
@@ -1882,7 +2045,9 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		return listText;
 	}
 
-	public OnlinePlayer? GetOnlinePlayerFromId(string playerId)
+	OnlinePlayer IClient.GetOnlinePlayerFromId(string playerId) => GetOnlinePlayerFromId(playerId);
+
+	public virtual Op? GetOnlinePlayerFromId(string playerId)
 	{
 		// Lookup order: game infos first, then connected players. Null if neither contains the id.
 		if (PersistentGamePlayersInfos.ContainsKey(playerId))
@@ -1891,7 +2056,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 		if (ConnectedPlayers.ContainsKey(playerId))
 		{
-			return ConnectedPlayers[playerId];
+			return ConnectedPlayers[playerId] as Op;
 		}
 		return null;
 	}
@@ -1965,9 +2130,11 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		BroadcastSettings((Ogs)settings);
 	}
 
+	protected virtual MessageType GetSettingsMessageType() => MessageType.SETTINGS;
+
 	private void BroadcastSettings(Ogs settings)
 	{
-		var message = new Message(MessageType.SETTINGS, PlayerId, CreateSettingsPayload(settings));
+		var message = new Message(GetSettingsMessageType(), PlayerId, CreateSettingsPayload(settings));
 		AddMessageToQueue(message);
 	}
 
@@ -2023,7 +2190,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public abstract string CanEnterWord { get; }
 
-	public void TrySendSpecCurrentWord(OnlineWord word, SquareMove? currentSquare)
+	public virtual void TrySendSpecCurrentWord(OnlineWord word, SquareMove? currentSquare)
 	{
 		// Current-word updates are sent only when some room member is spectating or waiting for a
 		// new game. Best-word updates do not depend on that.
@@ -2035,7 +2202,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void TrySendSpecBestWord(OnlineWord word, int wordFoundTimeMs)
+	public virtual void TrySendSpecBestWord(OnlineWord word, int wordFoundTimeMs)
 	{
 		if (!IsSpectatingOrWaitingForNewGame)
 		{
@@ -2140,18 +2307,26 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	protected abstract Gsp CreateGameSettingsPayload(GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel);
 	protected abstract BestWordPayload CreateBestWordUpdatePayload(OnlineWord word, int wordFoundTimeMs);
 
-	public void AskCreateRoom(string roomName, GameSettings gameSettings, bool isJokerGame, TimeSettings timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, OnlineGameSettings settings, IEnumerable<OnlinePlayer> playerToInviteIds)
+	void IClient.AskCreateRoom(string roomName, GameSettings gameSettings, bool isJokerGame, TimeSettings timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, OnlineGameSettings settings, IEnumerable<OnlinePlayer> playerToInviteIds)
+		=> AskCreateRoom(roomName, gameSettings, isJokerGame, timeSettings, chronoOptions, odsNum, vocLevel, settings, playerToInviteIds);
+
+	public virtual void AskCreateRoom(string roomName, GameSettings gameSettings, bool isJokerGame, TimeSettings timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, OnlineGameSettings settings,
+		IEnumerable<IOnlinePlayer> playerToInviteIds, int botLevel = 0, bool isDelayedGame = false)
 	{
-		var message = new Message(MessageType.CREATE_ROOM, PlayerId, CreateCreateRoomPayload(roomName, gameSettings, isJokerGame, (Ts)timeSettings, chronoOptions, odsNum, vocLevel, (Ogs)settings, playerToInviteIds));
+		var message = new Message(GetCreateRoomMessageType(isDelayedGame), PlayerId, CreateCreateRoomPayload(roomName, gameSettings, isJokerGame, (Ts)timeSettings, chronoOptions, odsNum, vocLevel, (Ogs)settings,
+			playerToInviteIds.Select(player => (Op)player), botLevel, isDelayedGame));
 		AddMessageToQueue(message);
 	}
 
-	protected abstract Payload CreateCreateRoomPayload(string roomName, GameSettings gameSettings, bool isJokerGame, Ts timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, Ogs settings, IEnumerable<OnlinePlayer> playerToInviteIds);
+	protected virtual MessageType GetCreateRoomMessageType(bool isDelayedGame) => MessageType.CREATE_ROOM;
+
+	protected abstract Payload CreateCreateRoomPayload(string roomName, GameSettings gameSettings, bool isJokerGame, Ts timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, Ogs settings,
+		IEnumerable<Op> playerToInviteIds, int botLevel = 0, bool isDelayedGame = false);
 	public abstract Dictionary<string, float> GetRoundPoints(int roundNum);
 	public abstract float GetScore(string playerId, int untilRoundNum = -1);
 	public abstract float GetTeamScore(string teamId);
 
-	public void JoinBackupGame(int matchId)
+	public void JoinBackupGame(int matchId, bool isDg = false)
 	{
 		var message = new Message(MessageType.JOIN_BACKUP_GAME, PlayerId, new MatchIdPayload(matchId));
 		AddMessageToQueue(message);

@@ -188,6 +188,62 @@ namespace TalreLia.connection.clientserver
 
         protected abstract RoomPlayerInfo<Op> InstantiateRoomPlayerInfo(OnlinePlayer player, string roomId, string roomName, bool isPlayingGame, bool isRoomPublic, bool isRoomFullOfPlayers, bool isRoomFullOfSpecs, IEnumerable<string> persistentGamePlayerIds, bool isDelayedGame);
 
+        /// <summary>
+        /// Messages every mode shares: log-in, keep-alive, lists, room creation, joining and leaving.
+        /// </summary>
+        protected override void MessageReceived(Socket srcSocket, Message message)
+        {
+            UpdateLastActivityTime(message.SenderId);
+            switch (message.Payload)
+            {
+                case ConnectAsLicenciePayload connectPayload when message.MessageType == MessageType.TRY_CONNECT_AS_PLAYER || message.MessageType == MessageType.FORCE_CONNECT_AS_PLAYER:
+                    // A licence number is all digits; anyone else connects under a name.
+                    if (OnlinePlayer.IsPlayerLicencie(message.SenderId) || "local_player".Equals(message.SenderId) || OnlineBotHelper.IsBot(message.SenderId))
+                        TryConnectAsLicencie(srcSocket, message.SenderId, connectPayload);
+                    else
+                        TryConnectAsNotLicencie(srcSocket, message.SenderId, (ConnectAsNotLicenciePayload)connectPayload);
+                    break;
+                case LatencyPayload latencyPayload when message.MessageType == MessageType.KEEP_ALIVE:
+                    TrySendMessage(message.SenderId, new Message(MessageType.KEEP_ALIVE, Id, latencyPayload));
+                    break;
+                case Crp crp when IsPlayerConnectedToServer(message.SenderId, out ServerPlayerInfo<Op> creatorInfo):
+                    if (IsInRoom(message.SenderId)) throw new Exception("Player should not be in a room yet");
+                    var roomName = GetRoomName(crp.RoomName, crp.BotLevel);
+                    var errorMessage = roomName == null ? "Aucun nom de salle n'est disponible." : HandleGameRoomCreation(CreateGameRoom(crp, roomName), creatorInfo);
+                    if (errorMessage != null)
+                        SendRoomCreationFailureMessage(message.SenderId, errorMessage);
+                    else
+                        foreach (var invitedPlayer in crp.PlayersToInvite ?? Enumerable.Empty<Op>())
+                            InviteToPlay(message.SenderId, invitedPlayer);
+                    break;
+                case TryJoinRoomPayload joinPayload when message.MessageType == MessageType.TRY_JOIN_ROOM:
+                    TryJoinRoom(message.SenderId, joinPayload.GameRoomId, joinPayload.AsSpectator);
+                    break;
+                case GameRoomIdPayload leavePayload when message.MessageType == MessageType.LEAVE_GAME_ROOM:
+                    if (IsPlayerConnectedToServer(message.SenderId, out ServerPlayerInfo<Op> leavingInfo) && leavePayload.GameRoomId.Equals(GetRoomId(message.SenderId)))
+                    {
+                        RemovePlayerFromGameRoom(leavingInfo);
+                        SendPlayerLeftRoomMessage(message.SenderId, leavePayload.GameRoomId);
+                    }
+                    break;
+                default:
+                    if (IsPlayerConnectedToServer(message.SenderId, out ServerPlayerInfo<Op> subscriberInfo))
+                    {
+                        if (message.MessageType == MessageType.SUBSCRIBE_TO_ROOMS_LIST_UPDATE || message.MessageType == MessageType.UNSUBSCRIBE_FROM_ROOMS_LIST_UPDATE)
+                        {
+                            subscriberInfo.IsSubscribedToRoomsListUpdate = message.MessageType == MessageType.SUBSCRIBE_TO_ROOMS_LIST_UPDATE;
+                            if (subscriberInfo.IsSubscribedToRoomsListUpdate) RoomsListUpdated(message.SenderId);
+                        }
+                        else if (message.MessageType == MessageType.SUBSCRIBE_TO_ROOM_PLAYER_INFOS_LIST_UPDATE || message.MessageType == MessageType.UNSUBSCRIBE_FROM_ROOM_PLAYER_INFOS_LIST_UPDATE)
+                        {
+                            subscriberInfo.IsSubscribedToRoomPlayerInfosListUpdate = message.MessageType == MessageType.SUBSCRIBE_TO_ROOM_PLAYER_INFOS_LIST_UPDATE;
+                            if (subscriberInfo.IsSubscribedToRoomPlayerInfosListUpdate) RoomPlayerInfosUpdated(message.SenderId);
+                        }
+                    }
+                    break;
+            }
+        }
+
         protected override void AddMessageToQueue(Socket socket, Message message, string dstId)
         {
             if (OnlineBotHelper.IsBot(dstId))

@@ -168,7 +168,13 @@ namespace TalreLia.connection.clientserver
         protected virtual BaseDialog CreateRoomSettingsDialog(IClient client, int botLevel, bool isDelayedGame = false, bool isMatchmakingGame = false, params IOnlinePlayer[] playersToInvite)
             => CreateRoomSettingsDialog(ConnectedMenuPage, playersToInvite.OfType<OnlinePlayer>().ToArray());
 
-        public void ClickOnConnectedPlayersButton() => ShowPlayersDialog(false);
+        public void ClickOnConnectedPlayersButton() => ShowPlayersDialog(false, CreateConnectedPlayersDialogInstance);
+
+        /// <summary>
+        /// The list a mode shows for its connected players; it starts empty.
+        /// </summary>
+        protected virtual ConnectedPlayersDialog CreateConnectedPlayersDialogInstance(bool invitation) =>
+            ConnectedPlayersDialog.NewInstance((BasePage)ConnectedMenuPage, new List<RoomPlayerInfo>(), invitation);
 
         public void ClickOnWordVerifButton() => ((BasePage)ConnectedMenuPage).ShowCheckWordDialog();
 
@@ -180,14 +186,14 @@ namespace TalreLia.connection.clientserver
         /// <summary>
         /// Opens the list with no entries; the entries come from the updates requested just after.
         /// </summary>
-        private static void ShowPlayersDialog(bool invitation)
+        private static void ShowPlayersDialog(bool invitation, Func<bool, ConnectedPlayersDialog>? createDialog = null)
         {
             if (!ConnectedMenuPage.IsClicking && IsClientConnected)
             {
                 // Si 'invitation' est 'true', cela signifie que la demande a été faite
                 // depuis le dialogue 'GameStartDialog' sinon (false),
                 // depuis le 'MenuPage' (via le bouton 'joueurs connectés').
-                ConnectedMenuPage.ShowDialog(ConnectedPlayersDialog.NewInstance((BasePage)ConnectedMenuPage, 
+                ConnectedMenuPage.ShowDialog(createDialog?.Invoke(invitation) ?? ConnectedPlayersDialog.NewInstance((BasePage)ConnectedMenuPage, 
                     new List<RoomPlayerInfo>(), invitation));
                 // The subscription is made after the dialog is shown, so the updates have an open
                 // dialog to fill.

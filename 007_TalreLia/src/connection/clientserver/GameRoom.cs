@@ -20,7 +20,7 @@ public abstract class GameRoom<Ogs, Ts, Rpi, Rr, Spi, Bwup, Gsp>
     where Bwup : BestWordPayload
     where Gsp : GameSettingsPayload
 {
-    private static readonly List<Color> PlayerColors = [
+    public static readonly List<Color> PlayerColors = [
     // Colors https://www.c-el.com/fr/color
     Color.FromArgb("#3760A8"), // Blue - Pantone 19-4051 TCX, Medieval Blue
     Color.FromArgb("#B53D19"), // Red - Pantone 18-1950 TCX, Valiant Poppy

@@ -39,6 +39,11 @@ public abstract class MessagesHandler
 
     protected abstract void MessageReceived(Socket srcSocket, Message message);
 
+    /// <summary>
+    /// A message handed over in-process (training game, bots), with no socket.
+    /// </summary>
+    public void LocalMessageReceived(Message message) => MessageReceived(null, message);
+
     protected MessagesHandler(PayloadHelper payloadHelper)
     {
         PayloadHelper = payloadHelper;

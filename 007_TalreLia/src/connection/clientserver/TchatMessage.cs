@@ -22,4 +22,12 @@ public class TchatMessage
         // The time is the local receive time, not when the sender wrote the message.
         return new TchatMessage(tchatMessagePayload.Player, tchatMessagePayload.Text, DateTime.Now, canBeDisplayed);
     }
+
+    /// <summary>
+    /// A line of a match's stored tchat; its timestamp is written "yyyy-MM-dd HH:mm:ss".
+    /// </summary>
+    public static TchatMessage BuildFromTchatLine(OnlinePlayer sender, string text, string timestamp, bool canBeDisplayed)
+    {
+        return new TchatMessage(sender, text, TalreLia.tools.DateTools.ConvertToDateTime(timestamp, "yyyy-MM-dd HH:mm:ss"), canBeDisplayed);
+    }
 }
