@@ -155,6 +155,7 @@ namespace Classic.connection
                     OnlineSettingsRetrieved(message);
                     break;
                 case MessageType.UpdateStartingPlayer:
+                case MessageType.CLASSIC_STARTING_PLAYER_CHANGED:
                     StartingPlayerRetrieved(message);
                     break;
                 case MessageType.StartingPlayerCantBeUpdated:
@@ -224,6 +225,7 @@ namespace Classic.connection
                     }
                     break;
                 case MessageType.DrawnLetters:
+                case MessageType.CLASSIC_DRAW_LETTERS:
                     {
                         var drawnLettersPayload = message.Payload as ClassicDrawnLettersPayload;
 
@@ -432,6 +434,7 @@ namespace Classic.connection
                     }
                     break;
                 case MessageType.DeclineCancelGame:
+                case MessageType.DECLINE_CANCEL_GAME:
                     {
                         var declineCancelOrNewGamePayload = message.Payload as DeclineCancelAdjournOrNewGamePayload;
 

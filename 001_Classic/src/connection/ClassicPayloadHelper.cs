@@ -71,8 +71,9 @@ namespace Classic.connection
                 case MessageType.MODIFY_CLASSIC_TIME_SETTINGS:
                     return new ClassicTimeSettingsPayload(payloadJson);
                 case MessageType.CHOOSE_STARTING_PLAYER:
+                case MessageType.CLASSIC_STARTING_PLAYER_CHANGED:
                     return new ClassicChooseStartingPlayerPayload(payloadJson);
-                case MessageType.START_GAME:
+                case MessageType.CLASSIC_START_GAME:
                     return new ClassicStartGamePayload(payloadJson);
                 case MessageType.GAME_SETTINGS:
                     return new GameSettingsPayload(payloadJson);
@@ -119,6 +120,8 @@ namespace Classic.connection
                 case MessageType.RETRIEVE_RANKING:
                     return new RetrieveRankingPayload(payloadJson);
                 case MessageType.CLASSIC_ROUND_DRAWN_LETTERS:
+                case MessageType.DRAW_LETTERS:
+                case MessageType.CLASSIC_DRAW_LETTERS:
                     return new ClassicDrawnLettersPayload(payloadJson);
 
                 case MessageType.NOTIFICATION_TOKEN:
@@ -148,6 +151,8 @@ namespace Classic.connection
                 // OLD:
                 case MessageType.GO_TO_NEXT_ROUND: // @deprecated
                 case MessageType.GO_TO_NEXT_ROUND_PLAYER_REFUSED_NEW_ROUND:
+                case MessageType.CLASSIC_GO_TO_NEXT_ROUND:
+                case MessageType.CLASSIC_GAME_ENDED_READY_TO_NEW_GAME:
                     // The non-CLASSIC round change types share this class. The
                     // GO_TO_NEXT_CLASSIC_ROUND variants below map to the DG class, so the two
                     // groups must not be swapped.

@@ -320,7 +320,7 @@ namespace Classic.pages
 						{
 							// pour le cas où le player a mis en pause juste avant de recevoir la réponse pour l'annulation de la partie
 							if (ClassicClient.DidIAskForDgCancel)
-								ShowDialog(AskCancelGameProgressDialog.NewInstance());
+								ShowDialog(AskCancelGameProgressDialog.NewInstance(ClassicClient.IsDelayedGame));
 							else
 								ShowAskCancelGameDialog(); // pour le cas où le MaxRound a été réduit alors que le player était en pause, et recoit la réponse "pause acceptée" (donc faut afficher le dialog pour demander de confirmer la fin de partie)
 						}

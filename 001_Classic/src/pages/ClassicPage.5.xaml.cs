@@ -51,6 +51,18 @@ namespace Classic.pages
 			}
 		}
 
+		/// <summary>
+		/// The player's clock ran out: the word being placed is dropped and the server is told, so
+		/// the turn passes; showMessage tells the player, unless they were told already.
+		/// </summary>
+		public void TimeExpired(bool showMessage)
+		{
+			TryCancelCurrentWordInsertion();
+			ClassicClient.TimeExpired();
+			if (showMessage)
+				ShowToast("Votre temps est écoulé : votre tour est passé", false);
+		}
+
 		protected override void ResetTimerUi(bool forceReset = false, bool resetTopTimeBar = true)
 		{
 			// Without forceReset, only the text is greyed; the shown time stays.

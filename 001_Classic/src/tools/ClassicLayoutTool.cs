@@ -2,7 +2,7 @@ using Classic.pages;
 using Classic.uiutils;
 using TalreLia.pages;
 using TalreLia.tools;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace Classic.tools
 {
@@ -32,7 +32,7 @@ namespace Classic.tools
             // One more gap than buttons: a gap sits on each side of every button.
             int numberOfRoundButtonsColumnsWithSpacingOnMobile = isGameEnded ? 7 : 5;
             
-            return (int) ((BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) 
+            return (int) ((ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) 
                             - LayoutTool.insideMobileMainLayoutPadding.HorizontalThickness - numberOfRoundButtonsOnMobile * 38
                             - 70 - 1) / numberOfRoundButtonsColumnsWithSpacingOnMobile);
         }
@@ -41,7 +41,7 @@ namespace Classic.tools
         {
             // 100 and 8 are fixed; the rest is a hand tile width in play or the room-master
             // buttons otherwise.
-            return 100 + 8 + (isGameInProgress ? LayoutTool.GetHandTileWidth(false, false) : ROOM_MASTER_BUTTONS_HEIGHT);
+            return 100 + 8 + (isGameInProgress ? LayoutTool.GetHandTileWidth() : ROOM_MASTER_BUTTONS_HEIGHT);
         }
 
         public static Point GetAbsoluteReliquatePopupLayoutLeftBottomMargin(
@@ -67,8 +67,8 @@ namespace Classic.tools
             // On tablet the popup sits left of the board, clearing it and the side columns; on
             // mobile it sits right of the first round button and one gap.
             return PlatformTool.IsTablet
-                ? BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 10 - 38 - 10 - 
-                  LayoutTool.GetBoardContainerSide(false) - 10 - 70
+                ? ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 10 - 38 - 10 - 
+                  LayoutTool.GetBoardContainerSide() - 10 - 70
                 : LayoutTool.insideMobileMainLayoutPadding.Left + 38 + GetMobileRoundButtonsColumnSpacing(isGameEnded);
         }
         
@@ -88,13 +88,13 @@ namespace Classic.tools
         public static double GetAbsoluteSpecsPopupLayoutLeftMargin()
         {
             return PlatformTool.IsTablet
-                ? BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 10 - 38 - 10 - 
-                  LayoutTool.GetBoardContainerSide(false) - 10 - 70 - 10 - 70
-                : BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) * 2.5 / 5;
+                ? ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) - 10 - 38 - 10 - 
+                  LayoutTool.GetBoardContainerSide() - 10 - 70 - 10 - 70
+                : ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Width) * 2.5 / 5;
         }
 
         public static double TabletTchatHeight => 
-            BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - 38 - 10 - 38 - 10 - 10 - 38 - 10;
+            ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - 38 - 10 - 38 - 10 - 10 - 38 - 10;
 
         public static double MatchLayoutHeight => ROOM_MASTER_BUTTONS_HEIGHT;
 
@@ -108,14 +108,14 @@ namespace Classic.tools
             
             // Full screen height minus every stacked block; each flag removes or keeps the height
             // of one optional block. The result may go negative on short screens.
-            return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 1 - 
+            return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 1 - 
                    ClassicPlayersLayout.AroundMargin - 10 - 70 - 10 - ClassicPlayersLayout.AroundMargin - 
                    (isLastWordLayoutDisplayed ? 90 + otherPlayerInfoMargin.VerticalThickness : 0) -
-                   ((isMatchLayoutDisplayed ? MatchLayoutHeight : 0) + LayoutTool.onlineModeScoresLayoutPadding.VerticalThickness) - 
-                   LayoutTool.onlineModeLayoutMargin.VerticalThickness -
+                   ((isMatchLayoutDisplayed ? MatchLayoutHeight : 0) + LayoutTool.OnlineModeScoresLayoutPadding.VerticalThickness) - 
+                   LayoutTool.OnlineModeLayoutMargin.VerticalThickness -
                    (isGameEnded | isSpectatingOrInReplay ? SwitchButtonsMargin.VerticalThickness : 0) -
                    (isSpectatingOrInReplay ? SwitchButtonsHeight : 0) - 
-                   ((boardPage.IsTchatExpanded ? 250 : 42) + ClassicPage.TchatAroundMarginStatic.VerticalThickness) - 
+                   ((BoardPage.IsTchatExpanded ? 250 : 42) + ClassicPage.TchatAroundMarginStatic.VerticalThickness) - 
                    (isGameEnded ? PLAYERS_LAYOUT_HEIGHT + ClassicActionButtonsLayout.MarginAround.VerticalThickness : 0) -
                    ((2 * 65) + ClassicActionButtonsLayout.MarginAround.VerticalThickness) - 10;
         }
@@ -123,11 +123,11 @@ namespace Classic.tools
         private static double GetMobileTopWordsListViewHeight(BoardPage boardPage)
         {
             if (PlatformTool.IsPhone)
-                return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - PLAYERS_LAYOUT_HEIGHT - 10 - 38 - 10 -
-                                LayoutTool.GetBoardSide(boardPage, false) - 10 - LayoutTool.GetHandLettersContainerHeight() -
+                return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - PLAYERS_LAYOUT_HEIGHT - 10 - 38 - 10 -
+                                LayoutTool.GetBoardSide(false) - 10 - LayoutTool.GetHandLettersContainerHeight() -
                                 10 - 38 - 10 - 10;
 
-            return BasePage.ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - 38 - 10 - 38 - 10 - 10 - 38;
+            return ScreenTool.PxToDp(BasePage.ScreenTool.GetDefaultResolutionPx().Height) - 10 - 38 - 10 - 38 - 10 - 10 - 38;
         }
     }
 }

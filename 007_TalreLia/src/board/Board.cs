@@ -642,6 +642,18 @@ namespace TalreLia.board
         }
 
         /// <summary>
+        /// Lays the one word a classic round kept, recorded as a list of that word so the round
+        /// counter moves on, then rebuilds the cross checks for the given vocabulary level.
+        /// Returns the hand left.
+        /// </summary>
+        public HandLetters? AddClassicWord(NewWord word, HandLetters? handLetters, int odsNum, ISet<Square>? squaresToUpdate, VocLevel vocLevel)
+        {
+            HandLetters? newHand = AddWord(handLetters, new SolutionsList { word }, true, odsNum, squaresToUpdate);
+            UpdateAllCrossChecks(odsNum, vocLevel);
+            return newHand;
+        }
+
+        /// <summary>
         /// Counts jokers only when asked for ' ', and never counts a joker under the letter it
         /// shows.
         /// </summary>

@@ -430,6 +430,22 @@ public sealed class SolutionsList : ICollection<WeightedSolution>
 		return sortSolutionsResult;
 	}
 
+	/// <summary>
+	/// The bots' form: first leaves aside the botWordLevel best scores (one more while the bot
+	/// leads by far), always keeping the moves of the lowest score, so the bot plays below its
+	/// best; then ranks what is left as above.
+	/// </summary>
+	public SortSolutionsResult SortSolutions(bool canOptimizeFirstRoundPlaces, LettersPullMode lettersPullMode, bool isJokerGame, Board board, HandLetters baseHandLetters, List<char> lettersPull, DrivenGameWord drivenSelectedWord, int odsNum, VocLevel baseVocLevel, VocLevel roundVocLevel, int botWordLevel, bool botIsLeadingByFar)
+	{
+		for (int i = botWordLevel + (botIsLeadingByFar ? 1 : 0); i > 0 && Solutions.Any(solution => solution.NewWord.Points < BestScore.first); i--)
+		{
+			int topScore = BestScore.first;
+			Solutions.RemoveAll(solution => solution.NewWord.Points == topScore);
+		}
+
+		return SortSolutions(canOptimizeFirstRoundPlaces, lettersPullMode, isJokerGame, board, baseHandLetters, lettersPull, drivenSelectedWord, odsNum, baseVocLevel, roundVocLevel);
+	}
+
 	private bool CanSomeJokerBeReplaced(NewWord word, ICollection<char> lettersPull)
 	{
 		// True when at least one letter a joker stands for is still in the pull.

@@ -25,6 +25,14 @@ namespace TalreLia.game
 
         [JsonIgnore] public static GameSettings DefaultClassicValue => DefaultValue;
 
+        /// <summary>
+        /// The settings a bot's room is created with, whatever these settings are.
+        /// </summary>
+        public GameSettings BuildBotValue(bool isLocal, int botLevel)
+        {
+            return connection.clientserver.OnlineBotHelper.GetBotGameSettings(isLocal, botLevel);
+        }
+
         [JsonProperty("pulled_letters_number")]
         public int PulledLettersNumber { get; set; }
 

@@ -683,6 +683,16 @@ public abstract class BasePage : ContentPage
     public virtual void DeclineAdjournGameMessageReceived(string playerId) { }
     public virtual void AdjournGameMessageReceived() { }
     public virtual void NewGameStartsSoonMessageReceived() { }
+    public virtual void PlayersListResponseMessageReceived(IEnumerable<SimpleEloPlayer> players) { }
+    public virtual void UpdateDgMessageReceived() { }
+    public virtual void UpdateOutOfRoomNextRoundMessageReceived(int matchId, bool isWaitingForMyAcceptation, string opponentName, GameResultType? gameResult, bool forfeit) { }
+    public virtual void RemindToPlayDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
+    public virtual void CanMakeOpponentAbandonDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
+    public virtual void AcceptDgErrorMessageReceived(string errorMessage) { }
+    public virtual void BackupDgErrorMessageReceived(string errorMessage) { }
+    public virtual void PlayersRankingMessageReceived(List<PlayerRank> playerRanks, bool isTopRanking, string askerPlayerId, string errorMessage) { }
+    public virtual void PlayersRankingErrorMessageReceived(string errorMessage) { }
+    public virtual void ChooseDgOpponentErrorMessageReceived(string errorMessage) { }
     /// <summary>
     /// The connection to the server is lost: the player is told, then the page acts.
     /// </summary>

@@ -58,6 +58,11 @@ namespace TalreLia.tools
 		public static readonly Thickness DialogContentPadding = 10f;
 		public static readonly Thickness OnlineModeLayoutMargin = new Thickness(3, 20, 3, 0);
 		public static readonly Thickness OnlineModeScoresLayoutPadding = 5f;
+		/// <summary>
+		/// Padding inside Classic's mobile main layout (ClassicPage's MobileMainLayoutVar), which no page
+		/// pads: none.
+		/// </summary>
+		public static readonly Thickness insideMobileMainLayoutPadding = 0;
 
 		private static ScreenTool ScreenTool => DependencyService.Get<ScreenTool>();
 
@@ -131,7 +136,7 @@ namespace TalreLia.tools
 		public static double AboutDialogLogosHeight => IsTablet ? 60 : (IsDesktop ? DESKTOP_MAX_BOARD_TILE_SIDE : 60);
 
 
-		private static double GetBoardContainerSide()
+		public static double GetBoardContainerSide()
 		{
 			TalreLia.utils.Size resolutionPx = ScreenTool.GetDefaultResolutionPx();
 			// The board is square, so it takes the shorter screen side, 30 dp less when the board

@@ -41,6 +41,12 @@ public abstract class PlatformDependant
     protected virtual AppType AppTypeOfApp => AppType.TALRELIA;
 
     /// <summary>
+    /// Player id and match id of a match notification the app was opened from, kept until the
+    /// client connects and joins that match (then set back to null).
+    /// </summary>
+    public Pair<string, int> MatchIdNotificationInfo { get; set; }
+
+    /// <summary>
     /// Reads the stored launch count each time and falls back to 0 when nothing is stored yet.
     /// </summary>
     public static long LaunchesNumber => 

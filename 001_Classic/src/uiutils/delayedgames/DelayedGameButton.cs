@@ -133,7 +133,7 @@ namespace Classic.uiutils.delayedgames
             // The bonus values are shown only when they differ from the default set for this
             // maximum number of played letters, keeping the usual case short.
             if (!gameSettings.ScrabbleBonusValues.Equals(ScrabbleBonusValues.DefaultAllBonusValue, gameSettings.MaxPlayedLettersNumber)) {
-                gameTypeLabel += " ("+ gameSettings.ScrabbleBonusValues.ToDisplayableString(gameSettings.MaxPlayedLettersNumber) +")";
+                gameTypeLabel += " ("+ gameSettings.ScrabbleBonusValues.GetBonusText(gameSettings.MaxPlayedLettersNumber) +")";
             }
 
             return gameTypeLabel;
@@ -249,9 +249,9 @@ namespace Classic.uiutils.delayedgames
             else if (PlatformTool.IsMobile && dgInfo.IsWaitingForMyAcceptation(myId))
             {
                 var inviterPlayerId = dgInfo.Players[0];
-                var dialog = BaseAskDialog.NewInstanceCrossToQuit("Invitation reçue", "Acceptez ou déclinez l'invitation.", "accept_or_decline_dg_inviation_dialog", true);
-                dialog.SetButton(BaseAskDialog.ButtonType.MIDDLE, "Accepter", () => {AcceptGameButton_OnClicked(dgInfo.MatchId, inviterPlayerId);});
-                dialog.SetButton(BaseAskDialog.ButtonType.DELETE, "Décliner", () => {DeclineGameButton_OnClicked(dgInfo.MatchId, inviterPlayerId);});
+                var dialog = SimpleAskDialog.NewInstanceCrossToQuit(BasePage, "Invitation reçue", "Acceptez ou déclinez l'invitation.", "accept_or_decline_dg_inviation_dialog", true);
+                dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Accepter", () => {AcceptGameButton_OnClicked(dgInfo.MatchId, inviterPlayerId);});
+                dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Décliner", () => {DeclineGameButton_OnClicked(dgInfo.MatchId, inviterPlayerId);});
                 BasePage.ShowDialog(dialog);
             }
             else
@@ -275,7 +275,7 @@ namespace Classic.uiutils.delayedgames
         {
             // The progress dialog is shown before the accept request is sent, so it is already up
             // whatever the client does on reply.
-            BasePage.ShowDialog(JoinBackupGameProgressDialog.NewInstance(true));
+            BasePage.ShowDialog(JoinBackupGameProgressDialog.NewInstance());
             BasePage.CloseMenuLayout();
             ClassicClient.AcceptDgInvitation(matchId, inviterPlayerId);
         }

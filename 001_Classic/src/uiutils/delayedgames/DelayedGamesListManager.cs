@@ -109,7 +109,7 @@ namespace Classic.uiutils.delayedgames
 
         private void InitLabels()
         {
-            NoDelayedGamesLabel.UpdateFontFamily(TextTool.CustomFontWeight.MEDIUM, true);
+            NoDelayedGamesLabel.UpdateFontFamily(TextTool.CustomFontWeight.REGULAR, true);
 
             if (PlatformTool.IsMobile)
             {

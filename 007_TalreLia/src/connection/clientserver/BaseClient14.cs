@@ -163,7 +163,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	public bool IsGameRoomFullOfPlayers => GameRoomPlayers.Values.Count(player => !player.IsSpectating) >= BasePage.Connector.MaxPlayersNumber;
 	public bool IsGameRoomFullOfSpecs => GameRoomPlayers.Values.Count(player => player.IsSpectating) >= BasePage.Connector.MaxSpecsNumber;
 	public bool IsGameRoomFull => GameRoomPlayers.Count >= BasePage.Connector.MaxRoomPlayersAndSpecsNumber;
-	private bool IsInGameRoom => GameRoomId != null;
 	private bool IsReadyToStartNewGame => !IsGameInProgress && GameRoomPlayers[PlayerId].State == PlayerState.READY_TO_PLAY;
 
 	public bool AreTeamsValid
@@ -693,6 +692,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				goto case MessageType.GAME_DATA;
 			}
 			case MessageType.START_GAME:
+			case MessageType.CLASSIC_START_GAME:
 			{
 				if (message.Payload is Sgp payload)
 					lock (GameRoomPlayers)
@@ -709,6 +709,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				goto case MessageType.GAME_DATA;
 			}
 			case MessageType.GO_TO_NEXT_ROUND:
+			case MessageType.CLASSIC_GO_TO_NEXT_ROUND:
 			{
 				if (message.Payload is Nrp payload)
 					lock (GameRoomPlayers)
@@ -737,6 +738,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				goto case MessageType.GAME_DATA;
 			}
 			case MessageType.GAME_ENDED:
+			case MessageType.CLASSIC_GAME_ENDED_READY_TO_NEW_GAME:
 			{
 				lock (GameRoomPlayers)
 				{
@@ -2026,25 +2028,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public abstract IComparer<OnlinePlayer> BuildSpectateLayoutPlayersComparer();
 
-	public string GetRoomPlayersListText()
-	{
-		var roomMasterPlayerId = GameRoomHelper.GetRoomMasterPlayerId(GameRoomPlayers, OnlineMode);
-		// The room master's line is written first and is then skipped in the loop. The current
-		// player's name is wrapped in "//" markers.
-		string listText = "Joueurs :\n    " + (IsRoomMaster ? "//" : "") + GetOnlinePlayerFromId(roomMasterPlayerId)!.CompleteName + (IsRoomMaster ? "//" : "") + " (maître)" + (GameRoomPlayers[roomMasterPlayerId].IsSpectating ? " (spec.)" : "");
-
-		foreach (var player in GameRoomPlayers.Values)
-		{
-			if (!player.IsRoomMaster)
-			{
-				var isMe = PlayerId.Equals(player.PlayerId);
-				listText += "\n    " + (isMe ? "//" : "") + GetOnlinePlayerFromId(player.PlayerId)!.CompleteName + (isMe ? "//" : "") + (player.IsSpectating ? " (spec.)" : "");
-			}
-		}
-
-		return listText;
-	}
-
 	OnlinePlayer IClient.GetOnlinePlayerFromId(string playerId) => GetOnlinePlayerFromId(playerId);
 
 	public virtual Op? GetOnlinePlayerFromId(string playerId)
@@ -2059,45 +2042,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			return ConnectedPlayers[playerId] as Op;
 		}
 		return null;
-	}
-
-	public string GetTeamsInfoText()
-	{
-		List<string> team1Ids = new();
-		List<string> team2Ids = new();
-
-		foreach (var roomPlayer in GameRoomPlayers.Values)
-		{
-			if (roomPlayer.TeamId != null)
-			{
-				if (roomPlayer.TeamId.Equals(((int)TeamPosition.LEFT).ToString()))
-					team1Ids.Add(roomPlayer.PlayerId);
-				else if (roomPlayer.TeamId.Equals(((int)TeamPosition.BOTTOM).ToString()))
-					team2Ids.Add(roomPlayer.PlayerId);
-			}
-		}
-
-		var teamsInfoText = "Équipe bleue :";
-		if (team1Ids.Any())
-			foreach (var id in team1Ids)
-			{
-				var isMe = PlayerId.Equals(id);
-				teamsInfoText += "\n    " + (isMe ? "//" : "") + GetOnlinePlayerFromId(id)!.CompleteName + (isMe ? "//" : "");
-			}
-		else
-			teamsInfoText += "\n    &&Aucun joueur&&";
-
-		teamsInfoText += "\nÉquipe rouge :";
-		if (team2Ids.Any())
-			foreach (var id in team2Ids)
-			{
-				var isMe = PlayerId.Equals(id);
-				teamsInfoText += "\n    " + (isMe ? "//" : "") + GetOnlinePlayerFromId(id)!.CompleteName + (isMe ? "//" : "");
-			}
-		else
-			teamsInfoText += "\n    &&Aucun joueur&&";
-
-		return teamsInfoText;
 	}
 
 	public void TrySendGameEnded()
@@ -2343,21 +2287,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				AssertTool.NotImplemented();
 				return null!;
 		}
-	}
-
-	public IEnumerable<string> GetTeamPlayerIds(string teamId)
-	{
-		IList<string> teamMembers = new List<string>();
-		
-		foreach ((var playerId, GameRoomPlayer? gameRoomPlayer) in GameRoomPlayers)
-		{
-			if (teamId.Equals(gameRoomPlayer.TeamId))
-			{
-				teamMembers.Add(playerId);
-			}
-		}
-
-		return teamMembers;
 	}
 
 	public bool IsPlayerPlaying(string playerId)

@@ -1,5 +1,0 @@
-namespace TalreLia.dialogs;
-
-public partial class FreeTrainingMobileRoadMapDialog : MobileRoadMapDialog, IRoadMapDialog
-{
-}
