@@ -189,9 +189,10 @@ namespace TalreLia.board
         /// A space in the word removes the tile under it. With makeChecks, occupied squares are
         /// skipped and only the new letters are placed, then only the anchors around the word get
         /// their cross checks refreshed; without it every letter is written and all cross checks
-        /// are rebuilt. Returns the hand table with the placed letters taken out.
+        /// are rebuilt. Returns the hand table with the placed letters taken out. The cross checks
+        /// keep the words of vocLevel.
         /// </summary>
-        public Dictionary<char, int> AddWord(NewWord word, Dictionary<char, int> handLetters, bool makeChecks, ISet<Square>? updatedSquares, bool updateCrossChecks, int odsNum)
+        public Dictionary<char, int> AddWord(NewWord word, Dictionary<char, int> handLetters, bool makeChecks, ISet<Square>? updatedSquares, bool updateCrossChecks, int odsNum, VocLevel vocLevel = VocLevel.ADULT)
         {
             string wordEx = word.Word;
             SquareMove curSquare = new(word.StartingSquare);
@@ -233,10 +234,10 @@ namespace TalreLia.board
                 // word now belongs to.
                 AddNewParallAnchors(curSquare.GoBack(), squaresToUpdateCrossCheck);
                 if (updateCrossChecks)
-                    UpdateCrossChecks(squaresToUpdateCrossCheck, odsNum);
+                    UpdateCrossChecks(squaresToUpdateCrossCheck, odsNum, vocLevel);
             }
             else if (updateCrossChecks)
-                UpdateAllCrossChecks(odsNum);
+                UpdateAllCrossChecks(odsNum, vocLevel);
 
             return handLetters;
         }
@@ -541,13 +542,13 @@ namespace TalreLia.board
             }
         }
 
-        private void UpdateCrossChecks(IEnumerable<SquareMove> squares, int odsNum)
+        private void UpdateCrossChecks(IEnumerable<SquareMove> squares, int odsNum, VocLevel vocLevel = VocLevel.ADULT)
         {
             foreach (var square in squares)
             {
                 // Remove existing cross checks
                 CrossChecks.RemoveCrossCheckAt(square, square.Direction);
-                UpdateCrossCheck(square.LineIndex, square.ColIndex, square.Direction, odsNum);
+                UpdateCrossCheck(square.LineIndex, square.ColIndex, square.Direction, odsNum, vocLevel);
             }
         }
 

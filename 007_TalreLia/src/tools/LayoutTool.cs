@@ -63,6 +63,11 @@ namespace TalreLia.tools
 		/// pads: none.
 		/// </summary>
 		public static readonly Thickness insideMobileMainLayoutPadding = 0;
+		/// <summary>
+		/// Padding of Classic's mobile players-and-menu grid (ClassicPage's MobilePlayersAndMenuLayoutVar),
+		/// which no page pads: none.
+		/// </summary>
+		public static readonly Thickness mobilePlayersAndMenuLayoutPadding = 0;
 
 		private static ScreenTool ScreenTool => DependencyService.Get<ScreenTool>();
 

@@ -394,6 +394,44 @@ public abstract class SecurityTool
 		Use = "sig"
 	};
 
+	/// <summary>
+	/// Checks an account's stored token: with isNotLicencie, the token of this not-licencié
+	/// account, which lasts as long as its subscription, so only a token signed with the key above
+	/// and not expired gives Subscribed; otherwise the licence key's token (CheckProtection), which
+	/// is no subscription. first is null or a user-facing message.
+	/// </summary>
+	public static Pair<string, MenuPage.SubscriptionState> CheckLicencieOrNotLicencieProtection(string identifier, bool isNotLicencie)
+	{
+		if (!isNotLicencie)
+		{
+			string license = null, clubCode = null, jti = null;
+			int type = 0;
+			return new(BasePage.SecurityTool.CheckProtection(ref license, ref clubCode, ref jti, ref type), MenuPage.SubscriptionState.NONE);
+		}
+
+		var jwt = BasePage.FileTool.GetNotLicencieStoredJwt(identifier);
+		if (string.IsNullOrEmpty(jwt))
+		{
+			return new("Aucun abonnement n'est enregistré pour ce compte.", MenuPage.SubscriptionState.NONE);
+		}
+
+		try
+		{
+			new JwtSecurityTokenHandler().ValidateToken(jwt, BasePage.SecurityTool.validationParameters, out _);
+		}
+		catch (SecurityTokenExpiredException)
+		{
+			return new("L'abonnement a expiré.", MenuPage.SubscriptionState.NONE);
+		}
+		catch (Exception ex)
+		{
+			Logger.Log(ex.ToString());
+			return new("Jeton invalide : " + ex.Message, MenuPage.SubscriptionState.NONE);
+		}
+
+		return new(null, MenuPage.SubscriptionState.Subscribed);
+	}
+
 	public static bool CanCreateTournamentFile()
 	{
 		var license = CurrentPlayerLicenseNumber;

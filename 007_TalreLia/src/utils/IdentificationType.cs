@@ -9,6 +9,9 @@ namespace TalreLia.utils
         BATTLE,
         CLASSIC,
         ONLINE_GAME,
-        TOURNAMENT
+        TOURNAMENT,
+        // Classic: the "Je suis licencié(e)" login, and the server checker's guest login.
+        MyLicencie,
+        GUEST_SERVER_CHECKER
     }
 }
