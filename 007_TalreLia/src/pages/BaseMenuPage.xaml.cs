@@ -44,6 +44,22 @@ public abstract partial class BaseMenuPage : BasePage, ILoadingGamePage
         }
     }
 
+    /// <summary>
+    /// Only the two training modes open a page; any other mode loads nothing.
+    /// </summary>
+    protected void LoadTrainingGamePage(IGameStorage gameStorage, TrainingMode mode)
+    {
+        switch (mode)
+        {
+            case TrainingMode.FREE_TRAINING:
+                LoadPage(new FreeTrainingPage { BindingContext = gameStorage });
+                break;
+            case TrainingMode.TOPPING:
+                LoadPage(new ToppingPage { BindingContext = gameStorage });
+                break;
+        }
+    }
+
     public void GameLoadingFailed()
     {
         HideLoadGameDialog(this);

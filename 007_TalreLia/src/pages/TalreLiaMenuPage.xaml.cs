@@ -278,15 +278,7 @@ public partial class TalreLiaMenuPage : MenuPage
 
 		try
 		{
-            switch (mode)
-            {
-                case TrainingMode.FREE_TRAINING:
-                    LoadPage(new FreeTrainingPage { BindingContext = gameStorage });
-                    break;
-                case TrainingMode.TOPPING:
-                    LoadPage(new ToppingPage { BindingContext = gameStorage });
-                    break;
-            }
+            LoadTrainingGamePage(gameStorage, mode);
 		}
 		catch { } // May happen when going to fast between pages, ignore it
 	}

@@ -46,16 +46,7 @@ public partial class ToppingTournamentMenuPage : BaseMenuPage
     public override void GameLoaded(IGameStorage gameStorage, TrainingMode mode)
     {
         base.GameLoaded(gameStorage, mode);
-        // Only the two training modes open a page; any other mode loads nothing.
-        switch (mode)
-        {
-            case TrainingMode.FREE_TRAINING:
-                LoadPage(new FreeTrainingPage { BindingContext = gameStorage });
-                break;
-            case TrainingMode.TOPPING:
-                LoadPage(new ToppingPage { BindingContext = gameStorage });
-                break;
-        }
+        LoadTrainingGamePage(gameStorage, mode);
     }
 
     protected override void OnAppearing()
