@@ -1,16 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
+using System.Linq;
 using Classic.connection;
-using Microsoft.Maui.Controls;
-using SQLite;
-using TalreLia.Code;
+using Classic.game;
+using Classic.pages;
+using Microsoft.Maui.ApplicationModel;
+using TalreLia.board;
 using TalreLia.connection.clientserver;
+using TalreLia.dawg;
+using TalreLia.pages;
 using TalreLia.tools;
-using TalreLia.ToppingTournament;
+using TalreLia.utils;
 using Xunit;
 
 namespace TalreLia.Tests
@@ -19,79 +20,156 @@ namespace TalreLia.Tests
     /// Classic's server and clients over loopback, as the program joins them: a Classic connector
     /// starts the server on a free port and the clients reach it through TALRELIA_SERVER_IP.
     /// </summary>
-    public class ClassicConnectionTests : IDisposable
+    public abstract class ClassicLoopbackTests : LoopbackTests
     {
-        private class LoopbackApp : Application, IApp
+        /// <summary>
+        /// A contesting player's match page, its round clock still running.
+        /// </summary>
+        protected class MatchPage : ClassicPage
         {
-            public Connector Connector { get; } = new ClassicConnector();
+            public override long ComputeEndRoundTimeMs => long.MaxValue;
         }
 
-        private class LoopbackFileTool : MacOsFileTool
+        /// <summary>
+        /// The outside servers' address points at a closed loopback port: the match backups and
+        /// ranks the server asks for fail at once, as when their server is down.
+        /// </summary>
+        protected ClassicLoopbackTests() : base(new ClassicConnector())
         {
-            public static readonly string Db = Path.Combine(Path.GetTempPath(), "classijeu-conn-" + Guid.NewGuid() + ".db");
-            public override string LicensedPlayersEditableFilePath => Db;
+            LoadTwoLetterWords();
+            LoopbackFileTool.BaseUrl = "http://127.0.0.1:" + FreePort() + "/";
         }
 
-        private readonly ClassicConnector connector = new();
-        private readonly int port;
+        protected ClassicClient LogIn(ClassicConnector clientConnector, string playerId) => LogIn<ClassicClient>(clientConnector, playerId);
 
-        static ClassicConnectionTests()
+        /// <summary>
+        /// Two players log in, one creates a live match (no chrono: no match page counts the time), the
+        /// other joins and both start it.
+        /// </summary>
+        protected (ClassicClient first, ClassicClient second) StartLiveMatch(ClassicSettings settings = null)
         {
-            UIKit.MacHost.StartInBackground();
-            if (Application.Current is not IApp)
-                Application.Current = new LoopbackApp();
-            DependencyService.Register<MacOsDependant>();
-            DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
-            using var db = new SQLiteConnection(LoopbackFileTool.Db);
-            db.CreateTable<LicensedPlayer>();
-            foreach (var id in new[] { "2001", "2002" })
-                db.Insert(new LicensedPlayer { LicenseNumber = id, FirstName = "P" + id, LastName = "Test", Federation = "BE", Season = 1 });
-            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
+            var first = LogIn((ClassicConnector)connector, "2001");
+            var second = LogIn(new ClassicConnector(), "2002");
+            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, new ClassicTimeSettings(first.TimeSettings.PlayerTime, false), first.ChronoOptions,
+                first.OdsNum, first.VocLevel, settings ?? first.Settings, new List<IOnlinePlayer>());
+            WaitFor(() => first.GameRoomId != null);
+            second.TryJoinRoom(first.GameRoomId!, false);
+            WaitFor(() => first.GameRoomId == second.GameRoomId && first.GameRoomPlayers.Count == 2);
+            first.SendReadyToStartGame();
+            second.SendReadyToStartGame();
+            WaitFor(() => first.IsGameInProgress && second.IsGameInProgress);
+            return (first, second);
         }
 
-        public ClassicConnectionTests()
+        /// <summary>
+        /// The best move the program's word finder gives for the hand on an empty board.
+        /// </summary>
+        protected static NewWord FindWord(ClassicClient client) =>
+            FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, new Board(), client.CurrentPersonalHandLetters.NewHandTable,
+                client.GameSettings, false, client.OdsNum, client.VocLevel).GetIsoWords().First();
+
+        /// <summary>
+        /// Both players ready for the next round once the previous one ended, as their pages do.
+        /// </summary>
+        protected static void NextRound(ClassicClient first, ClassicClient second, int roundNum)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            connector.InitServer(port);
-            WaitFor(() =>
-            {
-                try { using var probe = new TcpClient(); probe.Connect(IPAddress.Loopback, port); return true; }
-                catch (SocketException) { return false; }
-            });
+            WaitFor(() => first.RoundsResults.ContainsKey(roundNum) && second.RoundsResults.ContainsKey(roundNum));
+            first.PlayerReadyForNextRound();
+            second.PlayerReadyForNextRound();
+            WaitFor(() => first.CurrentPlayedRoundNum == roundNum + 1 && second.CurrentPlayedRoundNum == roundNum + 1);
         }
+    }
 
-        public void Dispose()
+    /// <summary>
+    /// Classic's live matches and training game, as the program plays them over loopback.
+    /// </summary>
+    [Collection("Loopback")]
+    public class ClassicConnectionTests : ClassicLoopbackTests
+    {
+        [Fact]
+        public void TwoPlayersPlayAWordAPassAndASwapInALiveMatch()
         {
-            connector.OnlineServer!.IsBeingManuallyDestructed = true;
-            connector.DestroyServer();
-        }
+            var (first, second) = StartLiveMatch();
+            var player = first.IsMyTurnToPlay ? first : second;
+            var opponent = player == first ? second : first;
 
-        private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
+            var word = FindWord(player);
+            player.ValidateWord(word, 3000);
+            NextRound(first, second, 1);
+            Assert.Equal(word.Points, opponent.RoundsResults[1].ComputeScore(player.PlayerId, opponent.Settings, false));
+            Assert.True(word.Points > 0);
 
-        private ClassicClient LogIn(ClassicConnector clientConnector, string playerId)
-        {
-            clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
-            var client = (ClassicClient)clientConnector.OnlineClient!;
-            client.SendTryConnectAsPlayer(false);
-            WaitFor(() => client.IsConnectedAsPlayer);
-            return client;
+            Assert.True(opponent.IsMyTurnToPlay);
+            opponent.SkipRound(2000);
+            NextRound(first, second, 2);
+            Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
+
+            var hand = player.CurrentPersonalHandLetters.ToString();
+            player.SwitchLetters(hand.Substring(0, 2), 2000);
+            NextRound(first, second, 3);
+            Assert.Equal(hand.Substring(0, 2), string.Concat(opponent.RoundsResults[3].SwitchedLetters));
         }
 
         [Fact]
-        public void TwoPlayersLogInAndMeetInALiveRoom()
+        public void AWordOfLettersNotInTheHandIsRefusedAndThePlayerTold()
         {
-            var first = LogIn(connector, "2001");
-            var second = LogIn(new ClassicConnector(), "2002");
+            var (first, second) = StartLiveMatch();
+            var player = first.IsMyTurnToPlay ? first : second;
+            var letter = "ABCDEFGHIJKLMNOPQRSTUVWXYZ".First(c => !player.CurrentPersonalHandLetters.ToString().Contains(c));
+            var word = new NewWord(letter + "A", new SquareMove(7, 7, DirectionHelper.Direction.HORIZONTAL), 4, new List<int>(), 2, new List<int>());
 
-            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, first.TimeSettings, first.ChronoOptions,
-                first.OdsNum, first.VocLevel, first.Settings, new List<IOnlinePlayer>());
-            WaitFor(() => first.GameRoomId != null);
-            second.TryJoinRoom(first.GameRoomId!, false);
+            player.ValidateWord(word, 3000);
 
-            WaitFor(() => first.GameRoomId == second.GameRoomId && first.GameRoomPlayers.Count == 2);
+            WaitFor(() => hostPage.RoomError != null);
+            Assert.Equal("La main ne contient pas de [" + letter + "].", hostPage.RoomError);
+            Assert.Empty(player.RoundsResults);
+        }
+
+        [Fact]
+        public void AWordNotInTheListIsRefusedOnContest()
+        {
+            var (first, second) = StartLiveMatch();
+            var player = first.IsMyTurnToPlay ? first : second;
+            var opponent = player == first ? second : first;
+            var hand = player.CurrentPersonalHandLetters.ToString().Replace(" ", "");
+            var notAWord = new NewWord(hand.Substring(0, 3), new SquareMove(7, 7, DirectionHelper.Direction.HORIZONTAL), 12, new List<int>(), 3, new List<int>());
+            Assert.False(WordsList.DoesWordExist(notAWord.Word, player.OdsNum));
+
+            player.ValidateWord(notAWord, 3000, new List<string> { notAWord.Word });
+            NextRound(first, second, 1);
+            PlatformDependant.UpdateCurrentPage(MainThread.InvokeOnMainThreadAsync(() => (BasePage)new MatchPage()).GetAwaiter().GetResult());
+            opponent.EndContestTime(true);
+
+            WaitFor(() => player.RoundsResults[1].ContestState == ContestState.CONTESTED);
+            Assert.True(player.RoundsResults[1].HasBeenRightlyContested);
+            Assert.Equal(0, player.RoundsResults[1].ComputeScore(player.PlayerId, player.Settings, false));
+        }
+
+        [Fact]
+        public void TheBotAnswersWithAMoveInALocalTrainingGame()
+        {
+            var classicConnector = (ClassicConnector)connector;
+            Assert.Null(classicConnector.InitLocalClientServer());
+            var client = (ClassicClient)classicConnector.LocalClient!;
+            // Logged in once the local server's answer lists the player.
+            WaitFor(() => client.ConnectedPlayers.ContainsKey(client.PlayerId));
+            // The training game's settings, the bot playing at once (instant play); level 3 knows
+            // every word of the list (the lower levels only a child's or a teenager's words).
+            var settings = new ClassicSettings(true, false, false, 0, false, 0, false, false, true);
+            client.AskCreateRoom(null, client.GameSettings, client.IsJokerGame, client.TimeSettings, client.ChronoOptions,
+                client.OdsNum, client.VocLevel, settings, new List<IOnlinePlayer>(), botLevel: 3);
+            WaitFor(() => client.GameRoomId != null && client.GameRoomPlayers.Count == 2);
+            client.SendReadyToStartGame();
+            WaitFor(() => client.IsGameInProgress);
+            if (client.IsMyTurnToPlay)
+            {
+                client.SkipRound(1000);
+                WaitFor(() => client.RoundsResults.ContainsKey(1));
+                client.PlayerReadyForNextRound();
+            }
+
+            WaitFor(() => client.RoundsResults.Values.Any(result => result.PlayerId != client.PlayerId && result.HasWordBeenValidated));
+            classicConnector.DisconnectFromLocalServer();
         }
     }
 }

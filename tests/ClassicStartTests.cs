@@ -61,6 +61,8 @@ namespace TalreLia.Tests
         public void TrainingWithoutALicenceOrSubscriptionOffersTheBotsOfTheFreeGames()
         {
             var page = Start();
+            // No free game played yet (the counter is shared with the other tests).
+            PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
 
             OnLoop(() =>
             {

@@ -1,65 +1,103 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using SQLite;
 using TalreLia.Code;
 using TalreLia.connection.clientserver;
+using TalreLia.dawg;
+using TalreLia.dawg.builder;
+using TalreLia.pages;
 using TalreLia.tools;
+using TalreLia.uiutils;
 using TalreLia.ToppingTournament;
 using Xunit;
 
 namespace TalreLia.Tests
 {
     /// <summary>
-    /// The Battle server and clients talking over loopback, as the program joins them: a Battle
-    /// connector starts the server on a free port and the clients reach it through the address
-    /// setting (TALRELIA_SERVER_IP) instead of the fixed one.
+    /// The loopback tests share the application, its connector and the current page: they run one
+    /// at a time, after the other tests.
     /// </summary>
-    public class ConnectionTests : IDisposable
+    [CollectionDefinition("Loopback", DisableParallelization = true)]
+    public class LoopbackCollection { }
+
+    /// <summary>
+    /// A server started by a connector on a free loopback port, its clients reaching it through the
+    /// address setting (TALRELIA_SERVER_IP) instead of the fixed one: shared by the Battle and the
+    /// Classic connection tests, which run one at a time (one application, one licence register).
+    /// </summary>
+    public abstract class LoopbackTests : IDisposable
     {
         private class LoopbackApp : Application, IApp
         {
-            public Connector Connector { get; } = new BattleConnector();
+            public Connector Connector { get; set; } = new BattleConnector();
         }
 
         /// <summary>
-        /// The Mac file tool with the licence register moved to a throw-away file.
+        /// The Mac file tool with the licence register moved to a throw-away file, and the outside
+        /// servers' address given by the test instead of base_url.txt.
         /// </summary>
-        private class LoopbackFileTool : MacOsFileTool
+        protected class LoopbackFileTool : MacOsFileTool
         {
             public static readonly string Db = Path.Combine(Path.GetTempPath(), "talrelia-conn-" + Guid.NewGuid() + ".db");
+            public static string BaseUrl;
             public override string LicensedPlayersEditableFilePath => Db;
+            public override string GetStoredBaseUrl() => BaseUrl ?? base.GetStoredBaseUrl();
         }
 
-        private readonly Connector connector;
-        private readonly int port;
-
-        static ConnectionTests()
+        /// <summary>
+        /// The page the clients report to: a plain page, no match page open, that keeps the last
+        /// room error it is told.
+        /// </summary>
+        protected class HostPage : BasePage
         {
+            protected override MainLayout MainLayout => null;
+            protected override Grid MainGrid { get; } = new Grid();
+            public string RoomError;
+            public override void RoomErrorMessageReceived(string errorMessage) => RoomError = errorMessage;
+        }
+
+        protected readonly HostPage hostPage = MainThread.InvokeOnMainThreadAsync(() => new HostPage()).GetAwaiter().GetResult();
+
+        protected readonly Connector connector;
+        protected readonly int port;
+        private readonly List<IClient> clients = new();
+
+        static LoopbackTests()
+        {
+            // Every server room, client and sending queue keeps a pool thread waiting on its socket
+            // or queue: enough threads at once, or a room's backup callbacks start seconds late.
+            ThreadPool.SetMinThreads(64, 64);
             UIKit.MacHost.StartInBackground();
-            if (Application.Current is not IApp)
+            if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
             DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
             db.CreateTable<LicensedPlayer>();
-            foreach (var id in new[] { "1001", "1002" })
+            foreach (var id in new[] { "1001", "1002", "2001", "2002" })
                 db.Insert(new LicensedPlayer { LicenseNumber = id, FirstName = "P" + id, LastName = "Test", Federation = "BE", Season = 1 });
             Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
         }
 
-        public ConnectionTests()
+        /// <summary>
+        /// The connector given is also the application's, as the program has one.
+        /// </summary>
+        protected LoopbackTests(Connector connector)
         {
-            connector = new BattleConnector();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            this.connector = connector;
+            ((LoopbackApp)Application.Current!).Connector = connector;
+            PlatformDependant.UpdateCurrentPage(hostPage);
+            port = FreePort();
             connector.InitServer(port);
             // The server listens from a background task: wait until it accepts a connection.
             WaitFor(() =>
@@ -69,22 +107,75 @@ namespace TalreLia.Tests
             });
         }
 
+        /// <summary>
+        /// The server closes; its listener, then its clients' listeners, reset the application's
+        /// connector (this test's) before the next test's connector becomes the application's.
+        /// </summary>
         public void Dispose()
         {
             connector.Server!.IsBeingManuallyDestructed = true;
-            connector.DestroyServer();
+            connector.Server.Destroy();
+            WaitFor(() => connector.IsServerNull && clients.All(client => !client.IsConnectedAsClient));
+            LoopbackFileTool.BaseUrl = null;
         }
 
-        private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
+        /// <summary>
+        /// A word list of every two-letter word: any hand has a move, no longer word is valid.
+        /// </summary>
+        protected static void LoadTwoLetterWords()
+        {
+            var builder = new DawgBuilder();
+            for (var a = 'A'; a <= 'Z'; a++)
+                for (var b = 'A'; b <= 'Z'; b++)
+                    builder.Add("" + a + b);
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            string Store(bool reverse)
+            {
+                var path = Path.Combine(dir, reverse ? "reverse" : "front");
+                builder.Build(reverse).Store(path);
+                return path;
+            }
+            string front = Store(false), reverse = Store(true);
+            WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
+        }
 
-        private BattleClient LogIn(Connector clientConnector, string playerId)
+        protected static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return freePort;
+        }
+
+        protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
+
+        protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
             clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
-            var client = (BattleClient)clientConnector.Client!;
+            var client = (T)clientConnector.Client!;
+            clients.Add(client);
             client.SendTryConnectAsPlayer(false);
             WaitFor(() => client.IsConnectedAsPlayer);
             return client;
         }
+    }
+
+    /// <summary>
+    /// The Battle server and clients talking over loopback, as the program joins them.
+    /// </summary>
+    [Collection("Loopback")]
+    public class ConnectionTests : LoopbackTests
+    {
+        /// <summary>
+        /// The shipped word list, loaded as the program starts: the server draws whole games from it.
+        /// </summary>
+        public ConnectionTests() : base(new BattleConnector())
+        {
+            ((Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
+        }
+
+        private BattleClient LogIn(Connector clientConnector, string playerId) => LogIn<BattleClient>(clientConnector, playerId);
 
         [Fact]
         public void TwoPlayersPlayARoundInAnArena()

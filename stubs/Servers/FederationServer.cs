@@ -4,7 +4,7 @@
 // records what it is sent in a journal there and answers from what it recorded. Licence keys are
 // always refused; the password checks accept only the made-up players and accounts it holds.
 //
-// Data folder: players.txt ("licence;password" a line), accounts.txt ("login;password;first name;
+// Data folder: players.txt ("licence;password[;first name;last name]" a line), accounts.txt ("login;password;first name;
 // last name;civility;email"), games/<id>.db + <id>.json (an online game file, <id> its public id, made by the
 // program's generator and its list entry: id_interne, numero, date yyyy-MM-dd, joker, niveau_voc,
 // nb_tirees, nb_jouees, optional mode_jeu, rythme1, nb_coups_tronque, synchronise, role,

@@ -45,7 +45,9 @@ public partial class FederationServer
 				var gameSettings = JsonNode.Parse((string)entry["reglages_jeu"]!)!;
 				var matchSettings = JsonNode.Parse((string)entry["reglages_match"]!)!;
 				var isDelayed = matchSettings["differe"] != null && (bool)matchSettings["differe"]!;
-				var second = (string?)entry["joueur2"] ?? "";
+				// A matchmaking match waits for an opponent: its second player is a placeholder
+				var isMatchmaking = matchSettings["matchmaking"] != null && (bool)matchSettings["matchmaking"]!;
+				var second = isMatchmaking ? "" : (string?)entry["joueur2"] ?? "";
 				matches[id] = new JsonObject
 				{
 					["id_match"] = id,
@@ -59,7 +61,7 @@ public partial class FederationServer
 					["derniere_action"] = (string?)entry["heure"],
 					["reglages_match"] = (string?)entry["reglages_match"],
 					["reglages_jeu"] = (string?)entry["reglages_jeu"],
-					["joueurs"] = JsonNode.Parse((string)entry["joueurs"]!),
+					["joueurs"] = new JsonArray(JsonNode.Parse((string)entry["joueurs"]!)!.AsArray().Select(p => (JsonNode)Known(p!.DeepClone().AsObject())).ToArray()),
 					["contexte"] = new JsonObject
 					{
 						["index_joueur"] = 0, ["minute_additionnelle"] = false, ["numero_coup"] = 1,
@@ -85,8 +87,23 @@ public partial class FederationServer
 		return matches;
 	}
 
+	/// <summary>
+	/// A player of a match as the backend keeps it: as sent, with the name the backend knows the
+	/// player by (its licensed players and accounts, the id itself otherwise) and the player's state.
+	/// </summary>
+	private JsonObject Known(JsonObject player)
+	{
+		var id = (string?)(player["licence"] ?? player["login"] ?? player["bot"]) ?? "";
+		var name = Lines("players.txt").Concat(Lines("accounts.txt")).FirstOrDefault(l => l.Length > 3 && l[0] == id);
+		player["prenom"] = name?[2] ?? id;
+		player["nom"] = name?[3] ?? "";
+		player["etat"] = 0;
+		player["abandon_coup"] = 0;
+		return player;
+	}
+
 	/// <summary>One event of a match, as the match-backup client sends it.</summary>
-	private static void Apply(JsonObject match, string action, JsonObject entry)
+	private void Apply(JsonObject match, string action, JsonObject entry)
 	{
 		var context = match["contexte"]!.AsObject();
 		var players = match["joueurs"]!.AsArray();
@@ -135,9 +152,14 @@ public partial class FederationServer
 			case "minute_additionnelle": context["minute_additionnelle"] = true; break;
 			case "ajourner": match["etat"] = ADJOURNED; match["ajournement"] = (string?)entry["heure"]; break;
 			case "continuer": match["etat"] = IN_PROGRESS; match["ajournement"] = null; break;
-			case "deconnexion": if (Text("temps") != "") context["temps"] = Int(entry["temps"]); break;
+			case "deconnexion":
+				Player()["etat"] = 1;
+				if (Text("temps") != "") context["temps"] = Int(entry["temps"]);
+				break;
+			case "reconnexion": Player()["etat"] = 0; break;
 			case "abandon":
 				Player()["abandon_coup"] = Int(context["numero_coup"]);
+				Player()["etat"] = 3;
 				if (Text("sac") != "") context["sac"] = Text("sac");
 				match["etat"] = ENDED;
 				match["fin"] = (string?)entry["heure"];
@@ -158,7 +180,11 @@ public partial class FederationServer
 			case "accepter_differe": match["etat"] = IN_PROGRESS; break;
 			case "refuser_differe":
 			case "nettoyage": match["etat"] = CANCELED; match["fin"] = (string?)entry["heure"]; break;
-			case "rejoindre_matchmaking": match["joueur2"] = Text("joueur"); match["etat"] = IN_PROGRESS; break;
+			case "rejoindre_matchmaking":
+				match["joueur2"] = Text("joueur");
+				players[1] = Known(new JsonObject { [Text("joueur").All(char.IsDigit) ? "licence" : "login"] = Text("joueur"), ["couleur"] = players[1]!["couleur"]?.DeepClone(), ["chevalet"] = players[1]!["chevalet"]?.DeepClone() });
+				match["etat"] = IN_PROGRESS;
+				break;
 		}
 	}
 

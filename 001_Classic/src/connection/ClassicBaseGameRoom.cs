@@ -783,7 +783,7 @@ namespace Classic.connection
 
             if (!string.IsNullOrWhiteSpace(checkResults))
             {
-                Message msgFail = new Message(MessageType.PLAYER_STOPPED_PLAYING, server.Id, ErrorMessagePayload.Build(checkResults));
+                Message msgFail = new Message(MessageType.ERROR_MESSAGE, server.Id, ErrorMessagePayload.Build(checkResults));
                 server.TrySendMessage(playerId, msgFail);
             }
             else
@@ -798,7 +798,7 @@ namespace Classic.connection
 
             if (!string.IsNullOrWhiteSpace(checkResults))
             {
-                Message msgFail = new Message(MessageType.PLAYER_STOPPED_PLAYING, server.Id, ErrorMessagePayload.Build(checkResults));
+                Message msgFail = new Message(MessageType.ERROR_MESSAGE, server.Id, ErrorMessagePayload.Build(checkResults));
                 server.TrySendMessage(playerId, msgFail);
             }
             else
@@ -1306,7 +1306,7 @@ namespace Classic.connection
                     {
                         HandlePlayerStoppedPlaying(server, playerId);
                         SpecPlayersInfo.TryRemove(playerId, out _);
-                        PersistentGamePlayersInfos[playerId].PlayerGameState = PlayerGameState.LEFT_ROOM;
+                        PersistentGamePlayersInfos[playerId].PlayerGameState = PlayerGameState.FORFEIT;
                         ForfeitPlayerIds.Add(playerId);
                         BroadcastPersistentGamePlayersInfosUpdateMessage(server);
 

@@ -252,7 +252,7 @@ namespace Classic.connection
         {
             if (!isGameEnded)
             {
-                return MessageType.CLASSIC_GO_TO_NEXT_ROUND;
+                return MessageType.GO_TO_NEXT_CLASSIC_ROUND;
             }
             return MessageType.CLASSIC_GAME_ENDED;
         }

@@ -188,7 +188,11 @@ namespace Classic.dialogs
         /// </summary>
         protected override bool ShouldShowOdsHint() => base.ShouldShowOdsHint() && (Client.IsLocal || !ClassicClient.IsAgainstBot);
 
-        protected override bool TryDisplayMaintenanceMessage(bool displayDialog) => BasePage.TryDisplayMaintenanceMessage(CurrentIsRanked, TalreLia.pages.BasePage.GlobalMatchAction.NextMatch, IsDelayedGame, displayDialog);
+        /// <summary>
+        /// The base asks whether maintenance stands in the way; BasePage's check answers whether
+        /// the action may go on.
+        /// </summary>
+        protected override bool TryDisplayMaintenanceMessage(bool displayDialog) => !TalreLia.pages.BasePage.TryDisplayMaintenanceMessage(CurrentIsRanked, TalreLia.pages.BasePage.GlobalMatchAction.NextMatch, IsDelayedGame, displayDialog);
 
         protected override void NegativeButtonAction()
         {

@@ -32,7 +32,7 @@ namespace Classic.pages
 		#region HandLetters
 
 		protected override Grid HandLettersControlButtons { get { return HandLettersControlButtonsVar; } }
-		protected override Image BelowHandLettersImage { get { return BelowHandLettersImageVar; } }
+		private Image BelowHandLettersImage { get { return BelowHandLettersImageVar; } }
 		/// <summary>
 		/// Unlike the markup-backed properties, this one is an auto-property. It is null until code
 		/// outside this getter assigns it.
@@ -276,11 +276,11 @@ namespace Classic.pages
         protected override CustomStackLayout SpecSwitchButtons { get { return SpecSwitchButtonsVar; } }
         protected override CustomStackLayout SpecPlayersLayout { get { return SpecPlayersLayoutVar; } }
         protected override CustomStackLayout SpecHistoryLayout { get { return SpecHistoryLayoutVar; } }
-        protected override CustomStackLayout SpecTopWordsLayout { get { return SpecTopWordsLayoutVar; } }
+        private CustomStackLayout SpecTopWordsLayout { get { return SpecTopWordsLayoutVar; } }
 
         protected override SimpleGridButton SpecPlayersSwitchButton { get { return SpecPlayersSwitchButtonVar; } }
         protected override SimpleGridButton SpecHistorySwitchButton { get { return SpecHistorySwitchButtonVar; } }
-        protected override SimpleGridButton SpecTopWordsSwitchButton { get { return SpecTopWordsSwitchButtonVar; } }
+        private SimpleGridButton SpecTopWordsSwitchButton { get { return SpecTopWordsSwitchButtonVar; } }
 
         private SpecHistoryListView SpecHistoryListView { get { return SpecHistoryListViewVar; } }
         private Grid SpecHistoryNoRoundLayout { get { return SpecHistoryNoRoundLayoutVar; } }

@@ -266,8 +266,8 @@ namespace Classic.pages
             // RESTART wins whenever training is active. SKIP needs the game in progress, the
             // PLAYING state, no current word and the local player's turn. Every other case falls
             // back to PLAY.
-            return TrainingManager.State == State.TRAINING ? MobilePlaySkipButtonState.RESTART :
-                ClassicClient?.IsGameInProgress == true && TrainingManager.State == State.PLAYING
+            return TrainingManager.State == State.GAME_ENDED ? MobilePlaySkipButtonState.RESTART :
+                ClassicClient?.IsGameInProgress == true && TrainingManager.State == State.SEARCHING_FOR_WORD
                                                         && TrainingManager.CurrentWord == null
                                                         && ClassicClient.IsMyTurnToPlay ? MobilePlaySkipButtonState.SKIP : MobilePlaySkipButtonState.PLAY;
         }
@@ -310,12 +310,11 @@ namespace Classic.pages
         {
             // On macOS these buttons use a font one point smaller.
             var buttonsFontSize = ActionButtonsFontSize - (PlatformTool.IsMacOs ? 1 : 0);
-            // Both buttons get the same size: twice BoardConsts.Size, and a fifth of the big-board
-            // layout width.
-            var invitePlayersButton = new MainMenuButton(PhrasesManager.Get("LABEL_INVITEPLAYERS"), "invite_icon", BoardConsts.Size * 2, MainMenuButton.BigBoardLayoutWidth / 5d, buttonsFontSize) { Margin = 5 };
+            // Both buttons get the same size: the menu button height, and a fifth of the board width.
+            var invitePlayersButton = new MainMenuButton("Inviter des joueurs", "invite_icon", LayoutTool.MainMenuButtonHeight, LayoutTool.GetBoardContainerSide() / 5d, buttonsFontSize) { Margin = 5 };
             invitePlayersButton.Clicked += InvitePlayersButton_OnClicked;
             invitePlayersButton.IsVisible = ShouldDisplayInvitePlayersButton;
-            var arenaSettingsButton = new MainMenuButton(PhrasesManager.Get("LABEL_MATCHSETTINGS"), "settings_wheel_icon", BoardConsts.Size * 2, MainMenuButton.BigBoardLayoutWidth / 5d, buttonsFontSize) { Margin = 5 };
+            var arenaSettingsButton = new MainMenuButton("Paramètres de match", "settings_wheel_icon", LayoutTool.MainMenuButtonHeight, LayoutTool.GetBoardContainerSide() / 5d, buttonsFontSize) { Margin = 5 };
             arenaSettingsButton.Clicked += ArenaSettingsButton_OnClicked;
 
             return new ClassicRoomMasterButtonsLayout(invitePlayersButton, arenaSettingsButton);
@@ -380,7 +379,7 @@ namespace Classic.pages
             // left untouched.
             if (ClassicClient?.UseChrono == true)
             {
-                ClassicPlayersLayout.UpdateTime(ClassicClient.IsDelayedGame, !ClassicClient.IsGameInProgress, playerId, GetScoresLayoutCountdownValueToDisplay(playerId),
+                ClassicPlayersLayout.UpdateTime(ClassicClient.IsDelayedGame, !ClassicClient.IsGameInProgress, playerId, ComputeLeftTimeForPlayerToDisplay(playerId),
                     ClassicClient.HasAdditionalMinuteBeenTriggered(playerId),
                     ClassicClient.IsMyTurnToPlay, ClassicClient.CurrentPlayedRoundNum);
             }
@@ -451,12 +450,35 @@ namespace Classic.pages
 
         private void PlayButton_OnClicked(object sender, EventArgs e)
         {
-           ClickOnFindWordsButton();
+           ClickOnMainButton(false);
         }
 
         private void SkipRoundButton_OnClicked(object sender, EventArgs e)
         {
             AskSkipRound();
+        }
+
+        private void AskSkipRound()
+        {
+            BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de vouloir passer votre tour ?", ASK_SKIP_ROUND_DIALOG_ID, true);
+            dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
+            dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, "Passer", () => SkipRound(null));
+            ShowDialog(dialog);
+        }
+
+        /// <summary>
+        /// Ends our round without a word: a pass, or a swap of the given letters (SwitchHandLettersDialog).
+        /// The letters placed on the board go back to the hand first.
+        /// </summary>
+        public void SkipRound(IEnumerable<char> lettersToSwitch)
+        {
+            ClickOnTakeBackAllLettersButton();
+            var roundTimeMs = (int)(TimeUtils.CurrentTickTimeMillis() - RoundStartTimeMs);
+            if (lettersToSwitch == null)
+                ClassicClient.SkipRound(roundTimeMs);
+            else
+                ClassicClient.SwitchLetters(lettersToSwitch, roundTimeMs);
+            UpdateActionsButtons(false);
         }
 
         private void ContestButton_OnClicked(object sender, EventArgs e)

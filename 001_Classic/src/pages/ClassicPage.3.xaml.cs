@@ -142,7 +142,7 @@ namespace Classic.pages
 
 		protected override void TryLoadInProgressOnlineModeGame() => TryLoadInProgressClassicGame();
 
-		protected override void ShowOnlineModeStartDialog() => ShowGameStartDialog();
+		protected override void ShowOnlineModeStartDialog() => ShowGameStartDialog(null);
 
 		private void TryLoadInProgressClassicGame() => LoadInProgressClassicGame();
 
@@ -150,7 +150,7 @@ namespace Classic.pages
 		{
 			// The game is rebuilt from the start dialog path before the rounds are replayed onto
 			// it. Delayed games pass false as the last argument.
-			BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, CurrentClient.ChronoOptions, true, !ClassicClient.IsDelayedGame);
+			BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, CurrentClient.ChronoOptions, true);
 			try
 			{
 				LoadClassicRoundsQuietly();
@@ -193,7 +193,7 @@ namespace Classic.pages
 
 					if (ClassicClient.IsGameEnded)
 					{
-						FillHand(true);
+						FillHand(quietly: true);
 						CheckEndGame(">StartNewClassicRoundQuietly", true, false);
 						GameEndedReceived(false);
 					}
@@ -202,11 +202,11 @@ namespace Classic.pages
 						HandleClassicCurrentRoundQuietly();
 					}
 
-					UpdateBoardUi(null);
+					UpdateBoardUi();
 					UpdateHandUi();
 					UpdateMaxScoreUi();
 					UpdateMoreMenuItemsLayout();
-					UpdateHandReliquate();
+					UpdateAboveHandReliquate();
 					ResetPlayersLayout(true);
 				}
 			}
@@ -226,7 +226,7 @@ namespace Classic.pages
 			// Only a validated word that was not rightly contested is put on the board; other
 			// rounds only change the hand.
 			if (roundResult.HasWordBeenValidated && !roundResult.HasBeenRightlyContested)
-				Board.AddClassicWord(roundResult.BuildNewWord, roundResult.HandLetters, StoredOdsNum, null, VocLevel.Easy);
+				Board.AddClassicWord(roundResult.BuildNewWord, roundResult.HandLetters, StoredOdsNum, null, VocLevel.ADULT);
 		}
 
 		private void HandleClassicCurrentRoundQuietly()
@@ -295,14 +295,14 @@ namespace Classic.pages
 					{
 						switch (ClassicClient.AskingGameFutureState)
 						{
-							case AskingOnlineGameFutureState.None:
+							case AskingOnlineGameFutureState.NONE:
 								// rien à faire
 								break;
-							case AskingOnlineGameFutureState.Cancel:
+							case AskingOnlineGameFutureState.ASKING_CANCEL:
 								PauseGame(false);
 								ShowAskCancelGameDialog();
 								break;
-							case AskingOnlineGameFutureState.Adjourn:
+							case AskingOnlineGameFutureState.ASKING_ADJOURN:
 								PauseGame(false);
 								ShowAdjournGameDialog();
 								break;
@@ -316,7 +316,7 @@ namespace Classic.pages
 					{
 						// Only a pending cancel is handled for players here. A pending adjourn
 						// gets no dialog in this branch.
-						if (ClassicClient.AskingGameFutureState == AskingOnlineGameFutureState.Cancel)
+						if (ClassicClient.AskingGameFutureState == AskingOnlineGameFutureState.ASKING_CANCEL)
 						{
 							// pour le cas où le player a mis en pause juste avant de recevoir la réponse pour l'annulation de la partie
 							if (ClassicClient.DidIAskForDgCancel)
@@ -335,7 +335,7 @@ namespace Classic.pages
 
 		protected override double ReliquateLabelFontSize => PlatformTool.IsMacOs ? 14 : 16;
 
-		protected override View CreateOverallHandReliquateLayout(BoxView topSeparator, CustomStackLayout aboveOrBelowHandLayout, GridButton handReliquateLayout)
+		protected override View CreateOverallHandReliquateLayout(BoxView topSeparator, Grid aboveOrBelowHandLayout, GridButton handReliquateLayout)
 		{
 			var overallHandReliquateLayout = new ClassicHandReliquateLayout(aboveOrBelowHandLayout, handReliquateLayout)
 			{
@@ -349,7 +349,7 @@ namespace Classic.pages
 		private void HandReliquateLayout_OnClicked(object sender, EventArgs e)
 		{
 			IsHandReliquateExpanded = !IsHandReliquateExpanded;
-			UpdateHandReliquate();
+			UpdateAboveHandReliquate();
 		}
 
 		protected override LineBreakMode ReliquateLineBreakMode => LineBreakMode.TailTruncation;
@@ -395,7 +395,16 @@ namespace Classic.pages
 			}
 		}
 
-		public override bool IsTopTimeBarViewEnabled => false;
+		private void AttachTopTimeBarView(Grid layout)
+		{
+			if (TopTimeBarView.Parent != layout)
+			{
+				((Grid)TopTimeBarView.Parent)?.Remove(TopTimeBarView);
+				layout.Add(TopTimeBarView, 0, 0);
+			}
+		}
+
+		public bool IsTopTimeBarViewEnabled => false;
 
 		private static ClassicClient ClassicClient => (ClassicClient) CurrentClient;
 
@@ -475,13 +484,13 @@ namespace Classic.pages
 		protected override bool StoredCustomIsSecondAlarmEnabled => PreferencesHelper.GetBooleanFromPrefs(CustomIsSecondAlarmEnabledKey, true);
 		#endregion
 
-		protected override bool IsTheEndOfGame => ClassicClient?.IsGameEnded ?? false;
+		protected bool IsTheEndOfGame => ClassicClient?.IsGameEnded ?? false;
 
 		protected override int MinDisplayedWordsNumber => 0;
 
 		protected override bool CanRequestStartNewGame => base.CanRequestStartNewGame && CurrentClient != null && !CurrentClient.IsSpectating && ClassicClient.IsGameEnded;
 
-		public override bool ShouldDisplayAlphanumeric => PlatformTool.IsDesktop && base.ShouldDisplayAlphanumeric;
+		public new bool ShouldDisplayAlphanumeric => PlatformTool.IsDesktop && BoardPage.ShouldDisplayAlphanumeric;
 
 		protected override bool CanQuitGame => CanLeaveGame;
 
@@ -495,7 +504,7 @@ namespace Classic.pages
 		{
 		}
 
-		protected override BubbleType CurrentBubbleType => BubbleType.Classic;
+		protected override BubbleType CurrentBubbleType => BubbleType.CLASSIC;
 
 		protected override void OnAppearing()
 		{
@@ -566,14 +575,14 @@ namespace Classic.pages
 
 		protected override TrainingMode CurrentTrainingMode => TrainingMode.CLASSIC;
 
-		public override bool IncreaseHandLettersSize => PlatformTool.IsMobile || base.IncreaseHandLettersSize;
+		public new bool IncreaseHandLettersSize => PlatformTool.IsMobile || BoardPage.IncreaseHandLettersSize;
 
 		protected override void UpdateHandLettersLayout()
 		{
 			base.UpdateHandLettersLayout();
 			if (PlatformTool.IsMobile)
 			{
-				var handTileWidth = LayoutTool.GetHandTileWidth(false);
+				var handTileWidth = LayoutTool.GetHandTileWidth();
 				// On mobile, the hand row is as tall as one hand tile is wide.
 				MobileHandLettersLayoutVar.HeightRequest = handTileWidth;
 				if (PlatformTool.IsTablet)
@@ -587,16 +596,16 @@ namespace Classic.pages
 
 		public override int HandReliquateLayoutHeight => LayoutTool.ClassicHandReliquateLayoutHeight;
 
-		public override Thickness HandLettersAndReliquateLayoutPadding => ClassicHandLettersAndReliquateLayout.GetPadding(AreLettersAboveBoard);
+		public new Thickness HandLettersAndReliquateLayoutPadding => ClassicHandLettersAndReliquateLayout.GetPadding(AreLettersAboveBoard);
 
-		public override Thickness HandLettersAndReliquateLayoutInsidePadding => ClassicHandLettersAndReliquateLayout.InsidePadding;
+		public new Thickness HandLettersAndReliquateLayoutInsidePadding => ClassicHandLettersAndReliquateLayout.InsidePadding;
 
-		public override bool AreLettersAboveOrBelowBoard => true;
-		public override bool AreLettersAboveBoard => IsOptionEnabled(OptionsMenuItem.ClassicLettersAboveBoard);
+		public bool AreLettersAboveOrBelowBoard => true;
+		public bool AreLettersAboveBoard => IsOptionEnabled(OptionsMenuItem.LETTERS_ABOVE_BOARD);
 
-		public override bool AreLettersDefaultAboveBoard => false;
+		public bool AreLettersDefaultAboveBoard => false;
 
-		public override ControlButtonsLayout GetControlButtonsLayoutValues()
+		public ControlButtonsLayout GetControlButtonsLayoutValues()
 		{
 			// Half of the 130 units left after the padding and row spacing gives the size of one
 			// button, since two rows share the height.
@@ -604,30 +613,43 @@ namespace Classic.pages
 			return new ControlButtonsLayout((int)(buttonSize * LayoutTool.GetControlButtonsScale()), buttonSize, 0, true);
 		}
 
-		public override List<char> GetClassicLettersPull(HandLetters newHandLetters)
+		public List<char> GetClassicLettersPull(HandLetters newHandLetters)
 		{
 			// Letters already held by every player and the new hand are excluded from the letters
 			// left to draw.
 			var allPlayersLetters = ClassicClient.GetAllPlayersLetters(true);
 			allPlayersLetters.AddRange(newHandLetters.GetEnumerableLetters);
-			return BaseLettersPull.GetLettersPull(Board, allPlayersLetters);
+			return GetLettersPullWithout(allPlayersLetters);
 		}
 
 		public List<char> GetClassicLettersPull()
 		{
 			var letters = ClassicClient.GetAllPlayersLetters(false);
-			return BaseLettersPull.GetLettersPull(Board, letters);
+			return GetLettersPullWithout(letters);
+		}
+
+		/// <summary>
+		/// The bag: every letter not on the board, less one copy of each given letter.
+		/// </summary>
+		private List<char> GetLettersPullWithout(IEnumerable<char> letters, bool dontRemoveUserLetters = false)
+		{
+			var pull = dontRemoveUserLetters ? BaseLettersPull.GetLettersPullSpecial(Board, new HandLetters(StoredGameSettings.PulledLettersNumber)) : BaseLettersPull.GetLettersPull(Board);
+			foreach (var letter in letters)
+			{
+				pull.Remove(letter);
+			}
+			return pull;
 		}
 
 		protected override int GetEachHandSideLayoutsNumber => 0;
 
-		protected override bool ShouldAddDelayedGamesMenuItem => ClassicClient.IsDelayedGame;
+		protected bool ShouldAddDelayedGamesMenuItem => ClassicClient.IsDelayedGame;
 
-		protected override bool ShouldAddOptionsInMoreMenu => PlatformTool.IsMobile;
+		protected bool ShouldAddOptionsInMoreMenu => PlatformTool.IsMobile;
 
-		protected override bool CanMakeOpponentAbandonGame => ClassicClient.CanMakeOpponentAbandonGame;
+		protected bool CanMakeOpponentAbandonGame => ClassicClient.CanMakeOpponentAbandonGame;
 
-		protected override bool CanCancelPreviousClassicRound => false;
+		protected bool CanCancelPreviousClassicRound => false;
 
 		protected override string StartNewGameMenuText => !PlatformTool.IsMobile
 			                                                  ? ClassicClient.IsDelayedGame
@@ -641,13 +663,13 @@ namespace Classic.pages
 		/// Adjourning is for live, unranked online games against people only, once the other player
 		/// has drawn letters.
 		/// </summary>
-		protected override bool CanAdjournGame => IsInOnlineMode
+		protected bool CanAdjournGame => IsInOnlineMode
 		                                          && !CurrentClient.IsLocal
 		                                          && !CurrentClient.IsAgainstBot
 		                                          && !ClassicClient.IsDelayedGame
 		                                          && !ClassicClient.Settings.IsRanked
 		                                          && CurrentClient.IsGameInProgress
-		                                          && TrainingManager.State != TalreLia.board.State.Complete
+		                                          && TrainingManager.State != TalreLia.board.State.GAME_ENDED
 		                                          && !IsGameInPause
 		                                          && !CurrentClient.IsSpectatingOrWaitingForNewGame
 		                                          && ClassicClient.HasOtherPlayerDrawnLetters;
@@ -655,9 +677,9 @@ namespace Classic.pages
 		/// <summary>
 		/// Cancelling is allowed in local games, and online only when not against a bot.
 		/// </summary>
-		protected override bool CanCancelGame => IsInOnlineMode
+		protected bool CanCancelGame => IsInOnlineMode
 		                                         && (CurrentClient.IsLocal || !CurrentClient.IsAgainstBot)
-		                                         && TrainingManager.State != TalreLia.board.State.Complete
+		                                         && TrainingManager.State != TalreLia.board.State.GAME_ENDED
 		                                         && !IsGameInPause
 		                                         && ClassicClient.CanCancelGame;
 	}

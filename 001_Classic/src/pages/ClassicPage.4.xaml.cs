@@ -109,6 +109,11 @@ namespace Classic.pages
             }
         }
 
+        private void UpdateMobileWordInfoLayout(ClassicRoundResult roundResult)
+        {
+            LastWordMobileButton?.UpdateWord(TrainingManager.CurrentWord, roundResult, ClassicClient.PlayerId, ClassicClient.IsGameEnded && !IsInReplay);
+        }
+
         protected override void TryDisplayBubbleAgain(BubbleStepInfoContainer bubbleContainer)
         {
             base.TryDisplayBubbleAgain(bubbleContainer);
@@ -126,12 +131,12 @@ namespace Classic.pages
         /// <summary>
         /// On mobile the board is dimmed to 0.7 while a client exists but no game is in progress.
         /// </summary>
-        protected override double BoardOpacity =>
+        protected double BoardOpacity =>
             PlatformTool.IsMobile && CurrentClient != null && !CurrentClient.IsGameInProgress
                 ? 0.7
-                : base.BoardOpacity;
+                : 1;
 
-        protected override void FillHand(bool quietly = false)
+        protected override void FillHand(HandLetters userSelectedHandLetters = null, Action endAction = null, bool quietly = false, bool isRoundInProgress = false)
         {
             // The hand is replaced only when the client's hand holds different letters, so an
             // unchanged hand is not re-dealt.
@@ -140,6 +145,17 @@ namespace Classic.pages
             {
                 HandLettersChanged(ClassicClient.CurrentPersonalHandLetters, quietly);
             }
+            endAction?.Invoke();
+        }
+
+        /// <summary>
+        /// The hand received from the server becomes the base hand and the hand shown.
+        /// </summary>
+        private void HandLettersChanged(HandLetters newHandLetters, bool quietly)
+        {
+            BaseHandLetters = new HandLetters(newHandLetters);
+            TrainingManager.UpdateBaseHandLetters(newHandLetters);
+            SetHandLettersAndUpdateUi(new HandLetters(newHandLetters), !quietly);
         }
 
         protected override void UpdateHideListButtonState()
@@ -149,7 +165,7 @@ namespace Classic.pages
             GetHideListButtonToHide(ShouldShowRightHideListButton).IsVisible = false;
         }
 
-        protected override void TryCancelCurrentWordInsertionFromEscapeKey()
+        private void TryCancelCurrentWordInsertionFromEscapeKey()
         {
             // Escape cancels the insertion offline, or online only for an active player, so
             // spectators and waiting players keep the board as received.
@@ -159,7 +175,7 @@ namespace Classic.pages
             }
         }
 
-        protected override bool IsInInGameReplay => false;
+        private bool IsInInGameReplay => false;
         private bool IsInGameReplayLocked => ReplayLockButton.IsChecked;
 
         protected override void BeginGame()
@@ -184,7 +200,7 @@ namespace Classic.pages
             ReplayLockButton.SetChecked(true, false);
             if (IsInOnlineMode)
             {
-                BeginOnlineGame(quietly, chosenHandLetters);
+                BeginOnlineGame(quietly);
             }
         }
 
@@ -217,13 +233,13 @@ namespace Classic.pages
             return base.GetSureToQuitGameMessage(forceCloseApp);
         }
 
-        protected override string GetSureToQuitPositiveButtonText(bool forceCloseApp)
+        private string GetSureToQuitPositiveButtonText(bool forceCloseApp)
         {
             if (!forceCloseApp && ClassicClient != null && ClassicClient.IsDelayedGame)
             {
                 return "Retour au menu";
             }
-            return base.GetSureToQuitPositiveButtonText(forceCloseApp);
+            return "Oui";
         }
 
         protected override void DoBeforeFinish(bool closeApp = false)
@@ -266,7 +282,7 @@ namespace Classic.pages
             TryHideRoadMapDialog();
             TryHideRoadMapDialog();
             // The new game is started before the layouts below are refreshed from it.
-            StartNewGame(true);
+            StartNewGame(true, null);
             UpdateCheckWordButtonImage();
             UpdateActionsButtons(false, true);
             UpdateSpectateLayoutVisibility();
@@ -293,7 +309,7 @@ namespace Classic.pages
         public override bool CanConsultAdditionalDictionaryInfo => !IsInOnlineMode || !ClassicClient.IsGameInProgressAndNotEnded ||
                                             ClassicClient.IsSpectatingOrWaitingForNewGame;
 
-        public override void TryUnlockAppAfterFreeGames()
+        public void TryUnlockAppAfterFreeGames()
         {
             Connector.IsTryingToUnlockApp = true;
             ClosePage();
@@ -335,7 +351,7 @@ namespace Classic.pages
             {
                 if (dialog == null)
                 {
-                    BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, ClassicClient.ChronoOptions, false, true);
+                    BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, ClassicClient.ChronoOptions, false);
                 }
                 else
                 {
@@ -424,11 +440,11 @@ namespace Classic.pages
                     // Snapshot of the hand as drawn, taken after FillHand and before any letter is
                     // placed.
                     BaseHandLetters = new HandLetters(HandLetters);
-                    TrainingManager.Init(true, null, HandLetters, StoredMaxPlayedLettersNumber,
-                        TrainingManager.UpdateWordType.SkipRoundOrOpponentPlay,
+                    TrainingManager.Init(true, HandLetters, null, StoredMaxPlayedLettersNumber,
+                        TrainingManager.UpdateWordType.NONE,
                         IsFirstRound
-                        && !Connector.IsClassic ? TrainingManager.PreviouslySelectedSquareState.LoadAll
-                        : TrainingManager.PreviouslySelectedSquareState.KeepInDictionaryWords);
+                        && !Connector.IsClassic ? TrainingManager.PreviouslySelectedSquareState.FIRST_ROUND
+                        : TrainingManager.PreviouslySelectedSquareState.IDLE);
                 }
                 UpdateOnlineModeScoresLayout();
                 UpdateStartRoundActionButtons();
@@ -436,7 +452,7 @@ namespace Classic.pages
                 SetHandLettersControlButtonsVisible(true);
                 UpdateHandLettersControlButtons();
                 UpdateMoreMenuItemsLayout();
-                UpdateHandReliquate();
+                UpdateAboveHandReliquate();
                 UpdateCheckWordButtonImage();
                 UpdateButtonsState();
             }
@@ -473,12 +489,12 @@ namespace Classic.pages
                 } while (squareMove.IsValid && idx < TemporarySavedWord.Word.Length && match);
                 if (match)
                 {
-                    IEnumerable<char> lettersToRemove = TrainingManager.InitFromWord(Board, HandLetters.LettersNumber, -1, TemporarySavedWord,
-                        HandLetters, StoredGameSettings, StoredOdsNum, TrainingManager.UpdateWordType.LoadOldWord);
+                    IEnumerable<char> lettersToRemove = TrainingManager.InitFromWord(this, Board, -1, TemporarySavedWord,
+                        HandLetters, StoredGameSettings, StoredOdsNum, TrainingManager.UpdateWordType.SPEC_SEND_UPDATE, ShouldOptimizeFirstRoundScore);
                     // The letters the reloaded word uses come out of the hand, so each hand letter
                     // is never both placed and held.
                     HandLetters.RemoveLetters(lettersToRemove);
-                    UiUpdateAfterLetterAdd(TrainingManager.UpdatedSquares);
+                    UiUpdateAfterLetterAdd(TrainingManager.UpdatedSquares, false);
                 }
             }
         }
@@ -596,18 +612,14 @@ namespace Classic.pages
             }
         }
 
-        protected override void UpdateOnlineModeScoresLayout(bool reset = false)
+        protected override void UpdateOnlineModeScoresLayout()
         {
             bool matchLayoutDisplayed = IsMatchLayoutDisplayed;
             OnlineModeScoresLayout.IsVisible = matchLayoutDisplayed;
-            if (reset)
-            {
-                ResetPlayersLayout();
-            }
             // Update players infos (names and scores)
             if (matchLayoutDisplayed)
             {
-                base.UpdateOnlineModeScoresLayout(reset);
+                base.UpdateOnlineModeScoresLayout();
             }
 
             // Winners exist only once the game has ended; before that, the state is computed with
@@ -638,7 +650,7 @@ namespace Classic.pages
                 }
             }
         }
-        protected override IOnlinePlayer GetOnlineModeMatchLayoutPlayerFromId(string playerId)
+        protected override OnlinePlayer GetOnlineModeMatchLayoutPlayerFromId(string playerId)
         {
             // "virtual_mm" is the placeholder id for the matchmaking opponent, added to the list
             // in GetOnlineModeScoresSortedPlayingPlayers.
@@ -658,26 +670,12 @@ namespace Classic.pages
                 return base.GetOnlineLayoutPlayerState(playerId);
             }
             // In delayed games every player is shown as Playing.
-            return PlayerState.Playing;
+            return PlayerState.READY_TO_PLAY;
         }
 
-        public override IOnlinePlayer GetOnlinePlayerFromId(string playerId)
+        public IOnlinePlayer GetOnlinePlayerFromId(string playerId)
         {
             return ClassicClient.GetOnlinePlayerFromId(playerId);
-        }
-
-        protected override void AddLeftRoomPlayersLayout(double itemFontSize)
-        {
-            Logger.TryLogLockInfo("ClassicClient.PersistentGamePlayersInfos", true);
-            // Ensure concurrent exceptions on persistent infos read/write
-            lock (ClassicClient.PersistentGamePlayersInfos)
-            {
-                Logger.TryLogLockInfo("ClassicClient.PersistentGamePlayersInfos", false);
-                foreach (PersistentPlayerInfo<ClassicOnlinePlayer> hash in ClassicClient.PersistentGamePlayersInfos.Values)
-                {
-                    AddLeftRoomPlayerLayout(hash, itemFontSize);
-                }
-            }
         }
 
         protected override IEnumerable<string> GetOnlineModeScoresSortedPlayingPlayers
@@ -768,7 +766,7 @@ namespace Classic.pages
             // outside a running game, or when the current word is illegal.
             bool enable = !IsInOnlineMode || ClassicClient.Settings.CanConsultDictionary
                                         || CurrentClient.IsSpectatingOrWaitingForNewGame
-                                        || !CurrentClient.IsGameInProgress || TrainingManager.State == State.IllegalWord;
+                                        || !CurrentClient.IsGameInProgress;
             if (PlatformTool.IsMobile)
             {
                 CheckWordMobileButton.IsButtonEnabled = enable;
@@ -813,14 +811,14 @@ namespace Classic.pages
         private ISwitchLettersActionButton GetSwitchLettersButton =>
             !PlatformTool.IsMobile ? (ISwitchLettersActionButton)SwitchLettersButton : SwitchLettersMobileButton;
 
-        protected override IButton GetShuffleLettersButton => !PlatformTool.IsMobile ?
-            base.GetShuffleLettersButton : ShuffleLettersMobileButton;
+        private IButton GetShuffleLettersButton => !PlatformTool.IsMobile ?
+            ShuffleLettersButton : ShuffleLettersMobileButton;
 
-        protected override IButton GetSortLettersButton => !PlatformTool.IsMobile ?
-            base.GetSortLettersButton : SortLettersMobileButton;
+        private IButton GetSortLettersButton => !PlatformTool.IsMobile ?
+            SortLettersButton : SortLettersMobileButton;
 
-        protected override IButton GetTakeBackLastLetterButton => !PlatformTool.IsMobile ?
-            base.GetTakeBackLastLetterButton : TakeBackLastLetterMobileButton;
+        private IButton GetTakeBackLastLetterButton => !PlatformTool.IsMobile ?
+            TakeBackLastLetterButton : TakeBackLastLetterMobileButton;
 
         private static void EnableActionButton(IActionButton button, bool enable)
         {

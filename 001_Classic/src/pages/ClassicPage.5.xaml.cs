@@ -63,17 +63,10 @@ namespace Classic.pages
 				ShowToast("Votre temps est écoulé : votre tour est passé", false);
 		}
 
-		protected override void ResetTimerUi(bool forceReset = false, bool resetTopTimeBar = true)
+		protected override void ResetTimerUi()
 		{
-			// Without forceReset, only the text is greyed; the shown time stays.
-			if (forceReset)
-			{
-				base.ResetTimerUi(true, resetTopTimeBar);
-			}
-			else
-			{
-				SetTimerViewTextColor(disabledTimerTextColor);
-			}
+			// Only the text is greyed; the shown time stays.
+			SetTimerViewTextColor(disabledTimerTextColor);
 		}
 
 		protected override void ResetTimerText(Color textColor)
@@ -130,7 +123,7 @@ namespace Classic.pages
 						// never end the contest time themselves.
 						if (!ClassicClient.IsSpectatingOrWaitingForNewGame)
 						{
-							ClassicClient.EndContestTime();
+							ClassicClient.EndContestTime(false);
 						}
 					}
 					else
@@ -194,7 +187,7 @@ namespace Classic.pages
 			// returned value still reflects the base handler only.
 			if (!consumed)
 			{
-				if (key == KeyPressedType.Enter)
+				if (key == KeyPressedType.ENTER)
 				{
 					if (!IsDialogDisplayed)
 					{
@@ -230,6 +223,15 @@ namespace Classic.pages
 
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// The match sheet: both players' road maps side by side.
+		/// </summary>
+		public void TryShowGameSumupDialog()
+		{
+			var players = ClassicClient.GamePlayersSortedByTurnToPlay.ToList();
+			ShowDialog(CreateClassicRoadMapDialog(players.FirstOrDefault(), players.ElementAtOrDefault(1), true));
 		}
 
 		public override void TryShowRoadMapDialog(string playerId = null)
@@ -490,7 +492,7 @@ namespace Classic.pages
 					// When it was not this player's turn, the word in progress is kept and its
 					// letters are taken back before the validated word is placed on the board.
 					TemporarySavedWord = TrainingManager.CurrentWord;
-					addedClassicWordSquaresSet = TakeBackAllLetters(null);
+					addedClassicWordSquaresSet = TakeBackAllLetters(null, TrainingManager.UpdateWordType.NONE).ToHashSet();
 					GoToNextStep();
 				}
 				else
@@ -505,7 +507,7 @@ namespace Classic.pages
 
 				if (roundResult.HasWordBeenValidated)
 				{
-					HandLetters hL = Board.AddClassicWord(roundResult.BuildNewWord, ClassicClient.GetHandLettersAtRound(endedRoundNum), StoredOdsNum, addedClassicWordSquaresSet, VocLevel.Bot);
+					HandLetters hL = Board.AddClassicWord(roundResult.BuildNewWord, ClassicClient.GetHandLettersAtRound(endedRoundNum), StoredOdsNum, addedClassicWordSquaresSet, VocLevel.ADULT);
 					if (wasMyTurnToPlay)
 					{
 						// The hand returned by the board replaces this player's hand only when the
@@ -555,7 +557,7 @@ namespace Classic.pages
 
 				NotInvasiveToastContainer.IsVisible = false;
 				UpdateMoreMenuItemsLayout();
-				UpdateHandReliquate();
+				UpdateAboveHandReliquate();
 				UpdateHideListButtonState();
 				UpdateNewMoveUi(addedClassicWordSquaresSet);
 				UpdateWordBoardScore();
@@ -584,7 +586,7 @@ namespace Classic.pages
 			{
 				TouchableHandTileView.CancelCurrentWordInsertionAction();
 				TouchableBoardTileView.CancelCurrentWordInsertionAction();
-				ISet<Square> addedClassicWordSquaresSet = TakeBackAllLetters(null);
+				ISet<Square> addedClassicWordSquaresSet = TakeBackAllLetters(null, TrainingManager.UpdateWordType.NONE).ToHashSet();
 
 				ClassicRoundResult currentLastRoundResult = (ClassicRoundResult)cancelledRoundResult;
 				// A word that was rightly contested has already been removed when the contest
@@ -608,14 +610,14 @@ namespace Classic.pages
 				ShowToast("Le coup précédent a été annulé", false);
 
 				// The clock restarts from the restored turn with no pause carried over.
-				StopTimer(ShouldResetTimerAtUserPlayEnd, true);
+				StopTimer();
 				UpdateRoundStartTimeMs();
 				RoundStartPauseTimeMs = 0;
 				StartTimer();
 
 				UpdateMoreMenuItemsLayout();
 				UpdateClassicLastRoundResult();
-				UpdateHandReliquate();
+				UpdateAboveHandReliquate();
 				UpdateHideListButtonState();
 				UpdateNewMoveUi(addedClassicWordSquaresSet);
 				UpdateWordBoardScore();
@@ -645,7 +647,7 @@ namespace Classic.pages
 
 				ClassicRoundResult roundResult = ClassicClient.GetRoundResult(previousRoundNum);
 				bool needsToDismissDialogsAndUpdateHand = false;
-				if (roundResult.ContestState == ContestState.PROCESSED)
+				if (roundResult.ContestState == ContestState.CONTESTED)
 				{
 					if (roundResult.IsInvalid)
 					{
@@ -697,7 +699,7 @@ namespace Classic.pages
 
 					NotInvasiveToastContainer.IsVisible = false;
 					UpdateMoreMenuItemsLayout();
-					UpdateHandReliquate();
+					UpdateAboveHandReliquate();
 					UpdateHideListButtonState();
 					UpdateButtonsState();
 					UpdateOnlineModeResultsLayout();
@@ -707,7 +709,7 @@ namespace Classic.pages
 
 				// The contested player also redraws the hand as soon as the contest is received,
 				// before it is processed.
-				if (needsToDismissDialogsAndUpdateHand || (roundResult.PlayerId.Equals(CurrentClient.PlayerId) && roundResult.ContestState == ContestState.RECEIVED))
+				if (needsToDismissDialogsAndUpdateHand || (roundResult.PlayerId.Equals(CurrentClient.PlayerId) && roundResult.ContestState == ContestState.CONTESTED))
 				{
 					UpdateHandUi();
 				}
@@ -768,7 +770,7 @@ namespace Classic.pages
 			// state, and declining resumes live games only.
 			if (!ClassicClient.IsDelayedGame)
 			{
-				PauseGame();
+				PauseGame(false);
 			}
 			FindDialogById(ASK_CANCEL_GAME_CONFIRMATION_DIALOG_ID)?.Dismiss();
 			ShowAskCancelGameDialog(opponentName);
@@ -824,7 +826,7 @@ namespace Classic.pages
 			if (!ClassicClient.IsDelayedGame)
 			{
 				AssertTool.AssertIsTrue(IsGameInPause);
-				ResumeGame();
+				ResumeGame(false);
 			}
 
 			if (!ClassicClient.PlayerId.Equals(playerId))

@@ -26,7 +26,7 @@ namespace Classic.pages
             // sent to the server.
             AssertTool.AssertIsTrue(!IsGameInPause);
             AssertTool.AssertIsTrue(!ClassicClient.IsDelayedGame);
-            PauseGame(false, false);
+            PauseGame(false);
             // Our own pending proposal dialog is closed first, so that only the opponent's request
             // is left on screen.
             FindDialogById(ASK_ADJOURN_GAME_CONFIRMATION_DIALOG_ID)?.Dismiss();
@@ -73,7 +73,7 @@ namespace Classic.pages
             FindDialogById("ask_adjourn_game_progress_dialog")?.Dismiss();
             FindDialogById(ASK_ADJOURN_GAME_SPEC_DIALOG_ID)?.Dismiss();
             AssertTool.AssertIsTrue(IsGameInPause);
-            ResumeGame(false, false);
+            ResumeGame(false);
             if (!ClassicClient.PlayerId.Equals(playerId))
             {
                 ShowToast($"{GetOnlinePlayerFromId(playerId).TruncatedName} a refusé l'ajournement de la partie");
@@ -114,33 +114,25 @@ namespace Classic.pages
             // passed.
             base.PlayerEnteredInGameRoom(gameRoomName, true);
             JoinBackupGameSuccessedMessageReceived();
-            Init();
-        }
-
-        protected override void ShowEnteredInGameRoomToast(string gameRoomName, bool movedToCloneRoom)
-        {
-            if (!ClassicClient.IsDelayedGame)
-            {
-                base.ShowEnteredInGameRoomToast(gameRoomName, movedToCloneRoom);
-            }
+            Init(false);
         }
 
         /// <summary>
         /// A full pause, one that stops more than the clock, also disables the action buttons.
         /// ResumeGame restores them the same way.
         /// </summary>
-        protected override void PauseGame(bool onlyTime, bool sendToServer = false)
+        protected override void PauseGame(bool onlyTime)
         {
-            base.PauseGame(onlyTime, sendToServer);
+            base.PauseGame(onlyTime);
             if (!onlyTime)
             {
                 UpdateActionsButtons(false);
             }
         }
 
-        protected override void ResumeGame(bool onlyTime, bool sendToServer = false)
+        protected override void ResumeGame(bool onlyTime)
         {
-            base.ResumeGame(onlyTime, sendToServer);
+            base.ResumeGame(onlyTime);
             if (!onlyTime)
             {
                 UpdateStartRoundActionButtons();
@@ -159,7 +151,7 @@ namespace Classic.pages
             base.UpdateEndGameUi();
             HandleClassicControlButtonsLayoutVisibility(false);
             UpdateActionsButtons(false, !ClassicClient.IsSpectatingOrWaitingForNewGame);
-            ResetScoresLayoutHighlight();
+            ClassicPlayersLayout.HighlightPlayer(null);
             UpdateReplayLayoutVisibility();
             ToppingPage.SwitchBestWordLayoutStyle(this, true);
         }
@@ -188,12 +180,12 @@ namespace Classic.pages
             if (ReplayLockButton != null) ReplayLockButton.IsVisible = false;
         }
 
-        public override double HandLettersIncreasedScale => 1.4;
-        public override double HandLettersBaseScale => 1.1;
+        public new double HandLettersIncreasedScale => 1.4;
+        public new double HandLettersBaseScale => 1.1;
         
-        public override void UpdateHandReliquate()
+        public override void UpdateAboveHandReliquate()
         {
-            base.UpdateHandReliquate();
+            base.UpdateAboveHandReliquate();
             OverallHandReliquateLayout.IsVisible = IsReliquateAlwaysDisplayed;
             TopLeftAndHandAndTopRightContainerLayout.SetBagReliquateButtonVisible(!IsReliquateAlwaysDisplayed);
             if (PlatformTool.IsMobile)
@@ -332,7 +324,7 @@ namespace Classic.pages
             UpdateHandUi();
             UpdateMoreMenuItemsLayout();
             UpdateReplayTopLeftAndRightValues();
-            UpdateHandReliquate();
+            UpdateAboveHandReliquate();
             UpdateReplayButtons();
             UpdateOnlineModeScoresLayout();
             UpdateReplayPlayersTimeUi();
@@ -456,7 +448,7 @@ namespace Classic.pages
             // The letters still to draw depend on the replayed round, so they match the position
             // being shown in a replay.
             IEnumerable<char> lettersToRemove = ClassicClient.GetLettersPullLettersToRemoveFromPov(ReplayRoundNumber);
-            return BaseLettersPull.GetLettersPull(Board, lettersToRemove, true);
+            return GetLettersPullWithout(lettersToRemove, true);
         }
 
         protected override void GoToReplayRoundNumber(bool goToNextRound, bool updateChosenWord, bool doEndUpdate, bool isLeavingReplay)
@@ -493,9 +485,8 @@ namespace Classic.pages
             }
         }
 
-        protected override void ReplayRoundUpdated()
+        private void ReplayRoundUpdated()
         {
-            base.ReplayRoundUpdated();
             ClearAndTryUpdateSpecTopWordsList();
             ClearAndTryUpdateHistoryList();
         }
@@ -543,7 +534,7 @@ namespace Classic.pages
             }
             else
             {
-                ClickOnTakeBackAllLettersButton(null, TrainingManager.UpdateWordType.UNTOUCHED);
+                ClickOnTakeBackAllLettersButton(null, TrainingManager.UpdateWordType.NONE);
             }
         }
 
@@ -570,7 +561,7 @@ namespace Classic.pages
                     {
                         // HandLetters still holds the previous round's hand at this point, because
                         // it is replaced with roundRes.HandLetters only after the board update.
-                        Board.AddWord(roundRes2.BuildNewWord, HandLetters != null ? HandLetters.NewHandTable : new Dictionary<char, int>(), false, squaresToUpdate, false, StoredOdsNum, VocLevel.CLASSIC);
+                        Board.AddWord(roundRes2.BuildNewWord, HandLetters != null ? HandLetters.NewHandTable : new Dictionary<char, int>(), false, squaresToUpdate, false, StoredOdsNum, VocLevel.ADULT);
                     }
                     UpdateLastRoundResult(roundRes2);
                 }
@@ -596,7 +587,7 @@ namespace Classic.pages
             HandLetters = new HandLetters(roundResult.HandLetters);
             if (roundResult.HasWordBeenValidated && !roundResult.HasBeenRightlyContested)
             {
-                Board.AddWord(roundResult.BuildNewWord, HandLetters != null ? HandLetters.NewHandTable : new Dictionary<char, int>(), false, squaresToUpdate, false, StoredOdsNum, VocLevel.CLASSIC);
+                Board.AddWord(roundResult.BuildNewWord, HandLetters != null ? HandLetters.NewHandTable : new Dictionary<char, int>(), false, squaresToUpdate, false, StoredOdsNum, VocLevel.ADULT);
             }
         }
 
@@ -628,7 +619,46 @@ namespace Classic.pages
             return TrainingManager.CurrentWord != null ? "validate_button_background" : "validate_without_word_button_background";
         }
 
-        protected override void TryAbandonGame()
+        /// <summary>
+        /// Classic's own entries of the in-game menu, each shown when its action is possible.
+        /// </summary>
+        protected override void AddAdditionalMoreMenuItems(List<Pair<MoreMenuItem, string>> items)
+        {
+            if (IsInOnlineMode && ClassicClient.CanAbandonGame)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.ABANDON_GAME, "Abandonner la partie"));
+            if (IsInOnlineMode && CanMakeOpponentAbandonGame)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.MAKE_OPPONENT_ABANDON_GAME, "Forcer l'abandon de l'adversaire"));
+            if (CanCancelGame)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.CANCEL_GAME, "Proposer l'annulation de la partie"));
+            if (CanAdjournGame)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.ADJOURN_GAME, "Proposer l'ajournement de la partie"));
+            if (CanCancelPreviousClassicRound)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.CANCEL_PREVIOUS_ROUND, "Annuler le coup précédent"));
+            if (IsInOnlineMode && ShouldAddDelayedGamesMenuItem)
+                items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.DELAYED_GAMES, "Parties en différé"));
+        }
+
+        protected override EventHandler GetMoreMenuButtonClickEvent(MoreMenuItem moreMenuItem)
+        {
+            switch (moreMenuItem)
+            {
+                case MoreMenuItem.ABANDON_GAME:
+                    return (sender, args) => TryAbandonGame();
+                case MoreMenuItem.MAKE_OPPONENT_ABANDON_GAME:
+                    return (sender, args) => TryMakeOpponentAbandonGame();
+                case MoreMenuItem.CANCEL_GAME:
+                    return (sender, args) => TryAskCancelGame();
+                case MoreMenuItem.ADJOURN_GAME:
+                    return (sender, args) => TryAskAdjournGame();
+                case MoreMenuItem.CANCEL_PREVIOUS_ROUND:
+                    return (sender, args) => TryCancelPreviousClassicRound();
+                case MoreMenuItem.DELAYED_GAMES:
+                    return (sender, args) => TryDisplayDelayedGamesDialog();
+            }
+            return base.GetMoreMenuButtonClickEvent(moreMenuItem);
+        }
+
+        private void TryAbandonGame()
         {
             // Proceeds only if the maintenance check lets the player leave. Confirming sends the
             // time already spent in the current round along with the forfeit.
@@ -645,7 +675,7 @@ namespace Classic.pages
             }
         }
 
-        protected override void TryCancelPreviousClassicRound()
+        private void TryCancelPreviousClassicRound()
         {
             BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de vouloir annuler le coup précédent ?", "ask_cancel_previous_round_dialog", true);
             dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Retour");
@@ -659,7 +689,7 @@ namespace Classic.pages
             ClassicClient.CancelPreviousRound();
         }
 
-        protected override void TryMakeOpponentAbandonGame()
+        private void TryMakeOpponentAbandonGame()
         {
             BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, "Êtes-vous sûr de forcer l'abandon de votre adversaire ?\nVous gagnerez par forfait.", "ask_make_opponent_ff_dialog", true);
             dialog.SetButton(BaseAskDialog.ButtonType.NEGATIVE, "Annuler");
@@ -670,7 +700,7 @@ namespace Classic.pages
         private void AbandonGame(int roundTimeMs)
         {
             CloseMenuLayout();
-            ClassicClient.TryAbandonGame(ClassicClient.PlayerId, roundTimeMs);
+            ClassicClient.TryAbandonGame(ClassicClient.PlayerId, roundTimeMs, false);
         }
 
         private void MakeOpponentAbandonGame()
@@ -679,7 +709,7 @@ namespace Classic.pages
             ClassicClient.MakeOpponentAbandonGame();
         }
 
-        protected override void TryAskCancelGame()
+        private void TryAskCancelGame()
         {
             if (TryDisplayMaintenanceMessage(ClassicClient.Settings.IsRanked, GlobalMatchAction.LEAVE_GAME, ClassicClient.IsDelayedGame, true))
             {
@@ -713,12 +743,12 @@ namespace Classic.pages
             AssertTool.AssertIsTrue(!IsGameInPause);
             if (!ClassicClient.IsDelayedGame)
             {
-                PauseGame(false, false);
+                PauseGame(false);
             }
             ClassicClient.AskCancelGame();
         }
 
-        protected override void TryAskAdjournGame()
+        private void TryAskAdjournGame()
         {
             BaseAskDialog dialog = SimpleAskDialog.NewInstance(this, $"Êtes-vous sûr de vouloir proposer l'ajournement de la partie ?\nLa partie sera ainsi mise en pause, et vous pourrez la reprendre sous " +
                 $"{72.ToString()}h.", ASK_ADJOURN_GAME_CONFIRMATION_DIALOG_ID, true);
@@ -735,12 +765,12 @@ namespace Classic.pages
         {
             AssertTool.AssertIsTrue(!IsGameInPause);
             AssertTool.AssertIsTrue(!ClassicClient.IsDelayedGame);
-            PauseGame(false, false);
+            PauseGame(false);
             ShowDialog(AskAdjournGameProgressDialog.NewInstance());
             ClassicClient.AskAdjournGame();
         }
 
-        protected override void TryDisplayDelayedGamesDialog()
+        private void TryDisplayDelayedGamesDialog()
         {
             ShowDialog(DelayedGamesListDialog.NewInstance());
         }
@@ -760,7 +790,7 @@ namespace Classic.pages
             msg += $"      //F9// pour ouvrir la feuille de route\n";
             msg += $"      //F10// pour ouvrir la feuille de match\n";
             msg += $"      //Tab// pour poser à nouveau sur le plateau le meilleur mot trouvé\n";
-            ShowDialog(BaseOkDialog.NewInstanceWide("Raccourcis clavier", msg, "shortcuts_explanation_dialog"));
+            ShowDialog(BaseOkDialog.NewInstanceWide(this, "Raccourcis clavier", msg, "shortcuts_explanation_dialog"));
         }
 
         public override void SavingDone(bool isRoundEnd)
@@ -777,11 +807,11 @@ namespace Classic.pages
             {
                 if (TrainingManager.IsEnteringWord && TrainingManager.CurrentWord != null)
                 {
-                    TryClickOnValidateButton(isCtrlKeyPressed);
+                    TryClickOnMainButton(isCtrlKeyPressed);
                 }
                 else
                 {
-                    TryClickOnValidateButton(isCtrlKeyPressed);
+                    TryClickOnMainButton(isCtrlKeyPressed);
                 }
                 consumed = true;
             }

@@ -33,11 +33,58 @@ namespace Classic.pages
                 TryDisplaySaveWordBubble();
         }
 
-        protected override void TryClickOnValidateButton(bool isCtrlKeyPressed)
+        protected override void TryClickOnMainButton(bool isCtrlKeyPressed)
         {
             // Validation goes through only when no menu is open and the play button is enabled.
             if (IsSomeMenuDisplayed == false && GetPlayButton.IsButtonEnabled)
-                ClickOnFindWordsButton(true, isCtrlKeyPressed);
+                ClickOnMainButton(true, isCtrlKeyPressed);
+        }
+
+        /// <summary>
+        /// Plays the word placed on the board. Placement, jokers and length are checked here; a word
+        /// not in the list is sent too, with the list of such words, for the opponent to contest.
+        /// Once the game has ended the button proposes a new game.
+        /// </summary>
+        protected override bool ClickOnMainButton(bool fromEnterKey, bool isCtrlKeyPressed = false)
+        {
+            bool handled = base.ClickOnMainButton(fromEnterKey, isCtrlKeyPressed);
+            if (!handled && TrainingManager.State == State.GAME_ENDED)
+            {
+                TryStartNewGame();
+            }
+            else if (!handled && TrainingManager.State == State.SEARCHING_FOR_WORD)
+            {
+                if (!ClassicClient.IsMyTurnToPlay)
+                    ShowNotYourTurnToPlayDialog();
+                else if (TrainingManager.CurrentWord == null && !TrainingManager.IsDroppingLetters)
+                    ShowToast("Vous n'avez posé aucun mot", false);
+                else if (!TrainingManager.IsCorrectlyAnchored(Board.FirstRound))
+                    ShowToast("Votre mot n'est pas placé correctement", false);
+                else if (TrainingManager.CurrentWord == null)
+                    ShowToast("Votre mot est malformé", false);
+                else if (TrainingManager.CurrentWord.ContainsNotSetJoker())
+                    ShowToast("La lettre d'au moins un joker n'est pas spécifiée", false);
+                else if (TrainingManager.IsLettersNumberInvalid(StoredGameSettings.MaxPlayedLettersNumber, TrainingManager.CurrentWord))
+                    ShowToast("Mots de plus de " + StoredMaxPlayedLettersNumber + " lettres interdits en partie " + StoredGameSettings.GetDisplayName(false, false), false);
+                else
+                {
+                    var roundTimeMs = (int)(TimeUtils.CurrentTickTimeMillis() - RoundStartTimeMs);
+                    ClassicClient.ValidateWord(TrainingManager.CurrentWord, roundTimeMs, TrainingManager.NotExistingWords.ToList());
+                    UpdateActionsButtons(false);
+                    handled = true;
+                }
+            }
+            return handled;
+        }
+
+        private void ShowSwitchLettersDialog()
+        {
+            ShowDialog(SwitchHandLettersDialog.NewInstance(HandLetters));
+        }
+
+        private void ShowNotYourTurnToPlayDialog()
+        {
+            ShowDialog(BaseOkDialog.NewInstance("Ce n'est pas votre tour de jouer.", "not_your_turn_to_play_dialog"));
         }
 
         public override void ClickOnGameEndedLabel()
@@ -102,13 +149,13 @@ namespace Classic.pages
             }
         }
 
-        protected override void TryGoToNextReplayRoundRightArrow()
+        protected override void TryGoToNextReplayRound()
         {
             if (ReplayForwardButton.IsButtonEnabled)
                 ReplayNextRoundButton_OnClicked(null, EventArgs.Empty);
         }
 
-        protected override void TryGoToPreviousReplayRoundLeftArrow()
+        protected override void TryGoToPreviousReplayRound()
         {
             if (ReplayBackwardButton.IsButtonEnabled)
                 ReplayPreviousRoundButton_OnClicked(null, EventArgs.Empty);
@@ -158,7 +205,7 @@ namespace Classic.pages
             // A validated word takes precedence over a switch, and a switch over a skip. A result
             // with none of these returns null.
             if (roundResult.HasWordBeenValidated)
-                text = "Joué par " + playerName + roundDurationSentence + (roundResult.ContestState == ContestState.Refused ? " //(contesté)//" : "");
+                text = "Joué par " + playerName + roundDurationSentence + (roundResult.HasBeenWronglyContested ? " //(contesté)//" : "");
             else if (roundResult.HasLettersBeenSwitched)
             {
                 var switchedLettersNumber = roundResult.SwitchedLetters.Count();
@@ -176,29 +223,29 @@ namespace Classic.pages
             get
             {
                 if (LastRoundResultLayout.IsVisible == false)
-                    return LayoutTool.VisibilityType.Hidden;
+                    return LayoutTool.VisibilityType.INVISIBLE;
                 else
-                    return LayoutTool.VisibilityType.Visible;
+                    return LayoutTool.VisibilityType.VISIBLE;
             }
         }
 
         public LayoutTool.VisibilityType AddLetterBestEnteredWordLayoutVisibility(bool isFirstRound)
         {
             if (isFirstRound == true)
-                return LayoutTool.VisibilityType.Hidden;
+                return LayoutTool.VisibilityType.INVISIBLE;
             else
-                return LayoutTool.VisibilityType.Visible;
+                return LayoutTool.VisibilityType.VISIBLE;
         }
 
         public LayoutTool.VisibilityType AddLetterLastRoundResultLayoutVisibility(bool isFirstRound)
         {
             if (isFirstRound == true)
-                return LayoutTool.VisibilityType.Visible;
+                return LayoutTool.VisibilityType.VISIBLE;
             else
-                return LayoutTool.VisibilityType.Gone;
+                return LayoutTool.VisibilityType.GONE;
         }
 
-        public LayoutTool.VisibilityType InitSpectateLayoutBestEnteredWordLayoutVisibility => LayoutTool.VisibilityType.Hidden;
+        public LayoutTool.VisibilityType InitSpectateLayoutBestEnteredWordLayoutVisibility => LayoutTool.VisibilityType.INVISIBLE;
 
         public bool IsTalreLiaTopping => false;
 
@@ -357,15 +404,15 @@ namespace Classic.pages
             // The fallback is null here, so an unknown rack leaves the hand empty.
             if (handLetters != null)
                 HandLettersChanged(handLetters, false);
-            UpdateHandReliquate();
+            UpdateAboveHandReliquate();
         }
 
         protected override bool ShouldOptimizeFirstRoundScore => false;
 
-        public override bool IsTchatExpanded
+        public new bool IsTchatExpanded
         {
             // On mobile the chat state is held by this page. Other platforms use the base state.
-            get { return PlatformTool.IsMobile ? IsMobileTchatExpanded : base.IsTchatExpanded; }
+            get { return PlatformTool.IsMobile ? IsMobileTchatExpanded : BoardPage.IsTchatExpanded; }
         }
 
         private bool IsMobileTchatExpanded { get; set; }
@@ -445,13 +492,13 @@ namespace Classic.pages
 
         private static void PlayMyTurnSound()
         {
-            if (IsOptionEnabled(OptionsMenuItem.PlayMatchSounds))
+            if (IsOptionEnabled(OptionsMenuItem.ENABLE_ALERTS_SOUND))
                 MyTurnPlayer.Play();
         }
 
         private static void PlayNoMoreLettersSound()
         {
-            if (IsOptionEnabled(OptionsMenuItem.PlayMatchSounds))
+            if (IsOptionEnabled(OptionsMenuItem.ENABLE_ALERTS_SOUND))
                 NoMoreLettersPlayer.Play();
         }
 
@@ -482,7 +529,9 @@ namespace Classic.pages
 
         private void SpecPlayersSwitchButton_OnClicked(object sender, EventArgs e)
         {
+            SpectateTab = SpectateTabType.PLAYERS;
             ClickOnSpecPlayersSwitchButton();
+            UpdateSpectateLayoutVisibility();
         }
 
         private void SpecHistorySwitchButton_OnClicked(object sender, EventArgs e)
@@ -499,20 +548,54 @@ namespace Classic.pages
         {
             // The history is rebuilt only when switching to this tab from another one. Staying on
             // the tab keeps the current list.
-            if (SpectateTab != SpectateTabType.History)
+            if (SpectateTab != SpectateTabType.HISTORY)
             {
                 ClearHistoryList();
                 TryUpdateHistoryLayout();
             }
 
+            SpectateTab = SpectateTabType.HISTORY;
             base.ClickOnSpecHistorySwitchButton();
+            UpdateSpectateLayoutVisibility();
         }
 
-        protected override void ClearSpecTopWordsList(bool isSearching)
+        /// <summary>
+        /// The spectate tabs: BoardPage shows the players or the history; Classic adds the top words
+        /// of the followed position.
+        /// </summary>
+        private enum SpectateTabType { PLAYERS, HISTORY, TOP_WORDS }
+
+        private SpectateTabType SpectateTab { get; set; } = SpectateTabType.PLAYERS;
+
+        private void ClickOnSpecTopWordsSwitchButton()
+        {
+            if (SpectateTab != SpectateTabType.TOP_WORDS)
+            {
+                SpectateTab = SpectateTabType.TOP_WORDS;
+                ClearSpecTopWordsList(true);
+                StartUpdateSpecTopWordsList();
+                UpdateSpectateLayoutVisibility();
+            }
+        }
+
+        /// <summary>
+        /// The words are searched off the UI thread, then shown.
+        /// </summary>
+        private void StartUpdateSpecTopWordsList()
+        {
+            System.Threading.Tasks.Task.Run(FindSpecWords).ContinueWith(task => PlatformDependant.RunOnUiThread(() => UpdateSpecTopWordsList(task.Result, false)));
+        }
+
+        private void UpdateSpecTopWordsListHeight()
+        {
+            SpecTopWordsListView.UpdateHeight();
+        }
+
+        private void ClearSpecTopWordsList(bool isSearching)
         {
             // The selection is reset before the list is cleared.
             ResetSpecTopWordsSelectedIndex();
-            base.ClearSpecTopWordsList(isSearching);
+            UpdateSpecTopWordsList(new TalreLia.board.SolutionsList(), isSearching);
         }
 
         private void ClearHistoryList()
@@ -525,7 +608,7 @@ namespace Classic.pages
             UpdateSpecTopWordsSelectedIndex(-1);
         }
 
-        protected override TalreLia.board.SolutionsList FindSpecWords()
+        private TalreLia.board.SolutionsList FindSpecWords()
         {
             // We display the words on the board, without the pulled letter
             var board = new TalreLia.board.Board(Board);
@@ -535,29 +618,39 @@ namespace Classic.pages
             // The fallback rack is empty and sized to PulledLettersNumber, so the search still
             // runs when no replay rack is known.
             var rackLetters = ReplayRoundNumber > 0 ? ClassicClient.TryGetHandLettersAtRoundNum(spectatedPlayerId, ReplayRoundNumber, new TalreLia.board.HandLetters(StoredGameSettings.PulledLettersNumber)) : ClassicClient.GetCurrentHandLetters(spectatedPlayerId);
-            return FindWordsHelper.FindWords(board, rackLetters, StoredGameSettings, StoredOdsNum);
+            return FindWordsHelper.FindWords(board, rackLetters, StoredGameSettings, StoredIsJokerGame, StoredOdsNum);
         }
 
         /// <summary>
         /// The spectate layout needs the base condition and either an ended game or a game in
         /// progress being spectated or waited on.
         /// </summary>
-        protected override bool ShouldDisplaySpecLayout => base.ShouldDisplaySpecLayout && (ClassicClient.IsGameEnded || (CurrentClient.IsSpectatingOrWaitingForNewGame && CurrentClient.IsGameInProgress));
+        private bool ShouldDisplaySpecLayout => IsInOnlineMode && (ClassicClient.IsGameEnded || (CurrentClient.IsSpectatingOrWaitingForNewGame && CurrentClient.IsGameInProgress));
 
         protected override void UpdateSpectateLayoutVisibility()
         {
             // Automatically display history, since user can not replay the math otherwise
             if (PlatformTool.IsDesktop && IsInOnlineMode && IsTheEndOfGame && !IsInReplay)
             {
-                SpectateTab = SpectateTabType.History;
+                SpectateTab = SpectateTabType.HISTORY;
                 ClearHistoryList();
                 TryUpdateHistoryLayout();
             }
 
             base.UpdateSpectateLayoutVisibility();
+            SpecLayout.IsVisible = ShouldDisplaySpecLayout;
+            var isSpecTopWordsLayoutVisible = SpectateTab == SpectateTabType.TOP_WORDS;
+            SpecTopWordsLayout.IsVisible = isSpecTopWordsLayoutVisible;
+            if (isSpecTopWordsLayoutVisible)
+            {
+                SpecPlayersLayout.IsVisible = false;
+                SpecHistoryLayout.IsVisible = false;
+                SpecHistorySwitchButton.UpdateBackgroundColor(Microsoft.Maui.Graphics.Colors.Transparent);
+            }
+            SpecTopWordsSwitchButton.UpdateBackgroundColor(isSpecTopWordsLayoutVisible ? PlatformDependant.SpectateLayoutSelectedTabColor : Microsoft.Maui.Graphics.Colors.Transparent);
         }
 
-        protected override void UpdateSpecTopWordsList(TalreLia.board.SolutionsList words, bool isSearching)
+        private void UpdateSpecTopWordsList(TalreLia.board.SolutionsList words, bool isSearching)
         {
             SpecTopWordsListView.IsVisible = words.Any();
             // The wait layout appears while searching or when there are no words. The label text
@@ -712,21 +805,21 @@ namespace Classic.pages
 
         private void TryDisplaySaveWordBubble(bool forceDisplay = false)
         {
-            if (CanDisplayBubble(BubbleStep.SaveTheWord, forceDisplay))
+            if (CanDisplayBubble(BubbleStep.SAVE_WORD, forceDisplay))
             {
-                DisplayBubble(BubbleStep.SaveTheWord, BestWordsListView, BubblePosition.RightSide, BubbleAlignPosition.Center,
+                DisplayBubble(BubbleStep.SAVE_WORD, BestWordsListView, BubblePosition.RIGHT_OPPOSITE, BubbleAlignPosition.CENTER,
                     "Cliquez sur la disquette à droite du mot" + (PlatformTool.IsDesktop ? " ou sur la touche 'espace' de votre clavier" : "") + " si vous voulez le sauvegarder",
-                    ScreenTool.IsLandscape() ? BubbleHeightType.NormalHeigth : BubbleHeightType.SmallHeight);
+                    ScreenTool.IsLandscape() ? BubbleHeightType.NORMAL : BubbleHeightType.SMALL);
             }
         }
 
         protected override MainLayout MainLayout => MainLayoutVar;
 
-        protected override CustomStackLayout MobileMainLayout => MobileMainLayoutVar;
+        private CustomStackLayout MobileMainLayout => MobileMainLayoutVar;
 
-        protected override CustomStackLayout TabletMainLayout => TabletMainLayoutVar;
+        private CustomStackLayout TabletMainLayout => TabletMainLayoutVar;
 
-        protected override CustomStackLayout DesktopMainLayout => DesktopMainLayoutVar;
+        private CustomStackLayout DesktopMainLayout => DesktopMainLayoutVar;
 
         protected override void UpdateTchatVisibility()
         {
@@ -754,7 +847,7 @@ namespace Classic.pages
         /// This page supplies no find-words button. Validation goes through
         /// TryClickOnValidateButton instead.
         /// </summary>
-        protected override CustomImageButton FindWordsButton => null;
+        protected override CustomImageGridButton MainButton => null;
         protected override CustomImageGridButton CheckWordOrOptionsButton => CheckWordOrOptionsButtonVar;
         /// <summary>
         /// This page supplies no separate chat button.

@@ -111,14 +111,14 @@ namespace Classic.pages
 				{
 					// Letters already on the board go back to the hand first. The squares they
 					// free are kept so the board UI also redraws them.
-					IEnumerable<Square> squares = TakeBackAllLetters(null, TrainingManager.UpdateWordType.NO_UPDATE);
+					IEnumerable<Square> squares = TakeBackAllLetters(null, TrainingManager.UpdateWordType.NONE);
 					NewWord selectedBestWord = bestWordsListSource.GetNewWordAt(itemClickedIndex);
 					AssertTool.AssertNotNull(selectedBestWord);
 
 					// The last argument to InitFromWord is -1. The letters it returns were placed
 					// on the board and are removed from the hand just below.
-					IEnumerable<char> playedLetters = TrainingManager.InitFromWord(Board, HandLetters.LettersNumber, -1, selectedBestWord, HandLetters,
-						StoredGameSettings, StoredOdsNum, TrainingManager.UpdateWordType.UPDATE_ALL, ShouldOptimizeFirstRoundScore);
+					IEnumerable<char> playedLetters = TrainingManager.InitFromWord(this, Board, -1, selectedBestWord, HandLetters,
+						StoredGameSettings, StoredOdsNum, TrainingManager.UpdateWordType.SPEC_SEND_UPDATE, ShouldOptimizeFirstRoundScore);
 					// The redraw set joins the freed squares and the squares the new word fills,
 					// so both old and new cells refresh in one UpdateBoardUi call.
 					squares = squares.Concat(TrainingManager.UpdatedSquares);
@@ -164,6 +164,7 @@ namespace Classic.pages
 				{
 					// Popups and the spec and menu buttons are created only on the first init.
 					// Creating them again would add duplicate children to the same grids.
+					InitBoardLayout();
 					InitReliquatePopup();
 					InitSpecsPopup();
 					InitMobileSpecsButton();
@@ -219,7 +220,7 @@ namespace Classic.pages
 		
 		private void ClickOutsideMenu(object sender, EventArgs e)
 		{
-			base.ClickOutsideMenu(sender, e);
+			CloseMenuLayout(null);
 		}
 		
 		//============= INIT SPECIFIC LAYOUT (POPUPS, ...) =============\\
@@ -285,7 +286,7 @@ namespace Classic.pages
 		{
 			if (isVisible)
 			{
-				ReliquatePopupOverallGrid.ForceLayout();
+				((IView)ReliquatePopupOverallGrid).InvalidateMeasure();
 			}
 		}
 
@@ -299,7 +300,7 @@ namespace Classic.pages
 		{
 			if (isVisible)
 			{
-				SpecsPopupOverallGrid.ForceLayout();
+				((IView)SpecsPopupOverallGrid).InvalidateMeasure();
 			}
 		}
 
@@ -329,7 +330,7 @@ namespace Classic.pages
 		
 		private void MobileMenuButton_OnClicked(object sender, EventArgs e)
 		{
-			OpenRightMenuPanel();
+			OpenMoreMenu();
 		}
 		
 		//WORD AND DICT
@@ -386,9 +387,8 @@ namespace Classic.pages
 		}
 		
 		//called before SetBoardProperties() as we need to initialize the labels before being able to compute the board cell length
-		protected override void InitBoardLayout()
+		private void InitBoardLayout()
 		{
-			base.InitBoardLayout();
 			if (PlatformTool.IsMobile)
 			{
 				MobileBoardLayoutVar.Children.Add(BoardLayoutContainer);
@@ -396,7 +396,7 @@ namespace Classic.pages
 				{
 					// The board column width is fixed, so expanding the chat does not shrink the
 					// cells.
-					TabletMainContentLayoutVar.ColumnDefinitions[1].Width = LayoutTool.GetBoardContainerSide(false); //fix board size to avoid smaller cells when tchat is expanded
+					TabletMainContentLayoutVar.ColumnDefinitions[1].Width = LayoutTool.GetBoardContainerSide(); //fix board size to avoid smaller cells when tchat is expanded
 					TabletCenterLayoutVar.Add(MobileBoardLayoutVar, 0, 0);
 				}
 			}
@@ -412,7 +412,7 @@ namespace Classic.pages
 			// number of played letters.
 			if (!gameSettings.ScrabbleBonusValues.Equals(ScrabbleBonusValues.DefaultAllBonusValue, gameSettings.MaxPlayedLettersNumber))
 			{
-				msg += "\n    - Primes : " + gameSettings.ScrabbleBonusValues.ToDisplayableString(gameSettings.MaxPlayedLettersNumber);
+				msg += "\n    - Primes : " + gameSettings.ScrabbleBonusValues.GetBonusText(gameSettings.MaxPlayedLettersNumber);
 			}
 			// The ODS line is shown whenever the number differs from 9, or before 2024 once the
 			// last ODS addition date has passed.
@@ -435,7 +435,7 @@ namespace Classic.pages
 				+ (ClassicClient.Settings.IsRanked ? "" : "non-") + "classée.";
 			if (!gameSettings.ScrabbleBonusValues.Equals(ScrabbleBonusValues.DefaultAllBonusValue, gameSettings.MaxPlayedLettersNumber))
 			{
-				msg += "\n    - Primes : " + gameSettings.ScrabbleBonusValues.ToDisplayableString(gameSettings.MaxPlayedLettersNumber);
+				msg += "\n    - Primes : " + gameSettings.ScrabbleBonusValues.GetBonusText(gameSettings.MaxPlayedLettersNumber);
 			}
 			if ((DateTime.Now.Year < 2024 && DateTime.Now.Date > Constants.LastOdsVersionAdditionDate) || ClassicClient.OdsNum != 9)
 			{
@@ -448,7 +448,7 @@ namespace Classic.pages
 			dialog.SetButton(BaseAskDialog.ButtonType.POSITIVE, ClassicClient.IsDelayedGame ? "Jouer" : "Je suis prêt·e", () =>
 			{
 				dialog.Dismiss("", null);
-				BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, CurrentClient.ChronoOptions, false, !ClassicClient.IsDelayedGame, null);
+				BeginGameFromStartDialog(null, ClassicClient.CurrentContainer, CurrentClient.ChronoOptions, false);
 			}, false);
 			ShowDialog(dialog);
 		}
@@ -459,7 +459,7 @@ namespace Classic.pages
 		protected override void InitTchatLayout(bool isFirstInit)
 		{
 			// The mobile chat state is reset to the default on every init, not only the first.
-			IsMobileTchatExpanded = IsDefaultTchatExpanded;
+			IsMobileTchatExpanded = PlatformTool.IsDesktop;
 			if (isFirstInit)
 			{
 				if (PlatformTool.IsTablet)
@@ -474,17 +474,6 @@ namespace Classic.pages
 			base.InitTchatLayout(isFirstInit);
 		}
 		
-		protected override ITchatLayout BuildTchatLayout(bool isTchatExpanded, bool unreadTchatMessage)
-		{
-			if (!PlatformTool.IsMobile)
-				return base.BuildTchatLayout(isTchatExpanded, unreadTchatMessage);
-			else
-			{
-				ITchatLayout result = new MobileTchatLayout();
-				return result;
-			}
-		}
-
 		protected override void UpdateTchatHeight()
 		{
 			if (PlatformTool.IsMobile)

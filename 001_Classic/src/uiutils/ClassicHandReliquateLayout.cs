@@ -8,7 +8,7 @@ namespace Classic.uiutils
 {
     public class ClassicHandReliquateLayout : GridButton, IClassicClickableLayout
     {
-        public ClassicHandReliquateLayout(CustomStackLayout aboveOrBelowHandLayout, GridButton handReliquateLayout)
+        public ClassicHandReliquateLayout(View aboveOrBelowHandLayout, GridButton handReliquateLayout)
         {
             // Runs before insideLayout is added, so the background is the first child and sits
             // behind the content.

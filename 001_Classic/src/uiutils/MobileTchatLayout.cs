@@ -102,7 +102,7 @@ namespace Classic.uiutils
             // Unfocusing before toggling the panel keeps the keyboard from staying open once the
             // chat is hidden.
             UnfocusEntry();
-            BoardPage.TchatButton_OnClicked(sender, e);
+            BoardPage.ChatButton_OnClicked(sender, e);
         }
 
         private void InitMessages()

@@ -690,8 +690,22 @@ public abstract class BasePage : ContentPage
     public virtual void CanMakeOpponentAbandonDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
     public virtual void AcceptDgErrorMessageReceived(string errorMessage) { }
     public virtual void BackupDgErrorMessageReceived(string errorMessage) { }
-    public virtual void PlayersRankingMessageReceived(List<PlayerRank> playerRanks, bool isTopRanking, string askerPlayerId, string errorMessage) { }
-    public virtual void PlayersRankingErrorMessageReceived(string errorMessage) { }
+    /// <summary>
+    /// The ranking asked by RetrieveRanking replaces its waiting dialog; errorMessage, when set,
+    /// tells why another ranking than the asked one came.
+    /// </summary>
+    public virtual void PlayersRankingMessageReceived(List<PlayerRank> playerRanks, bool isTopRanking, string askerPlayerId, string errorMessage)
+    {
+        FindDialogById(RetrieveRankingProgressDialog.DIALOG_ID)?.Dismiss();
+        ShowDialog(PlayersRankingDialog.NewInstance(playerRanks, isTopRanking, askerPlayerId));
+        if (errorMessage != null)
+            ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "players_ranking_message_dialog"));
+    }
+    public virtual void PlayersRankingErrorMessageReceived(string errorMessage)
+    {
+        FindDialogById(RetrieveRankingProgressDialog.DIALOG_ID)?.Dismiss();
+        ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "players_ranking_error_dialog"));
+    }
     public virtual void ChooseDgOpponentErrorMessageReceived(string errorMessage) { }
     /// <summary>
     /// The connection to the server is lost: the player is told, then the page acts.
@@ -724,6 +738,15 @@ public abstract class BasePage : ContentPage
     public virtual void GameRetrieved(params string[] progressDialogsToDismissId) { }
     public virtual void BattleGameIsOutdatedRetrieved() { }
     public virtual void ServerErrorWhileListeningIncomingConnections() { }
+    /// <summary>
+    /// A subscription was bought for the account: its state is read again from the account's
+    /// stored token, as the protection check reads it.
+    /// </summary>
+    public virtual void SubscriptionPurchasedUiUpdate(string identifier)
+    {
+        if (Connector.AccountInfo?.Identifier == identifier)
+            Connector.AccountInfo.SubscriptionState = SecurityTool.CheckLicencieOrNotLicencieProtection(identifier, true).second;
+    }
     public virtual void AccountServerTaskFailed(string errorMessage, string identifier, AccountServerTask.AccountTaskType taskType, bool forceDisconnection) { }
     /// <summary>
     /// Keeps the account of a logged in player for the connector.
@@ -735,6 +758,9 @@ public abstract class BasePage : ContentPage
             case AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE:
             case AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE:
                 Connector.AccountInfo = new AccountInfo(identifier, password, firstName, lastName);
+                // A not-licencié account is subscribed while its stored token holds.
+                if (taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE)
+                    Connector.AccountInfo.SubscriptionState = SecurityTool.CheckLicencieOrNotLicencieProtection(identifier, true).second;
                 break;
             case AccountServerTask.AccountTaskType.LOG_OUT:
                 Connector.AccountInfo = null;
@@ -743,7 +769,49 @@ public abstract class BasePage : ContentPage
     }
 
     /// <summary>
-    /// Asks the top ranking or the player's own; only a mode with rankings answers.
+    /// Asks the online client for the top ranking or the player's own; the page waits until
+    /// PlayersRankingMessageReceived (or its error) comes.
     /// </summary>
-    public virtual void RetrieveRanking(bool topRanking = false) { }
+    public virtual void RetrieveRanking(bool topRanking = false)
+    {
+        ShowDialog(RetrieveRankingProgressDialog.NewInstance());
+        OnlineClient!.RetrieveRanking(topRanking);
+    }
+
+    /// <summary>
+    /// Reopens a saved match (adjourned, delayed) from the server's backup: the page waits while
+    /// the client asks to join it.
+    /// </summary>
+    public static void RetrieveMatch(BasePage page, IClient client, int matchId, bool isDg = false)
+    {
+        page.ShowDialog(JoinBackupGameProgressDialog.NewInstance());
+        client.JoinBackupGame(matchId, isDg);
+    }
+
+    /// <summary>
+    /// What the player is about to do while TryDisplayMaintenanceMessage checks the server.
+    /// </summary>
+    public enum GlobalMatchAction { NextMatch, LEAVE_GAME, STOP_RECEIVING, SwitchLetters }
+
+    /// <summary>
+    /// True when nothing blocks the action. While the match server is in maintenance a ranked or
+    /// delayed match, which it records, is blocked, and the player is told (if displayDialog).
+    /// </summary>
+    public static bool TryDisplayMaintenanceMessage(bool isRanked, GlobalMatchAction action, bool isDelayedGame, bool displayDialog = true)
+    {
+        if (!(OnlineClient?.IsRennetoServerInMaintenance ?? false) || !(isRanked || isDelayedGame))
+            return true;
+        if (displayDialog)
+        {
+            var actionText = action switch
+            {
+                GlobalMatchAction.LEAVE_GAME => "de quitter un match classé ou en différé",
+                GlobalMatchAction.STOP_RECEIVING => "de vous reconnecter à un match classé ou en différé",
+                GlobalMatchAction.SwitchLetters => "d'échanger des lettres dans un match classé ou en différé",
+                _ => "de lancer un match classé ou en différé",
+            };
+            PlatformDependant.CurrentPage.ShowDialog(BaseOkDialog.NewInstance(PlatformDependant.CurrentPage, $"Le serveur est en maintenance : il n'est pour l'instant pas possible {actionText}.\n\nVeuillez réessayer un peu plus tard.", "maintenance_blocked_action_dialog"));
+        }
+        return false;
+    }
 }

@@ -48,11 +48,13 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     protected virtual void PlayNotMuchTimeLeftAlert()
     {
-        if (IsAlertSoundEnabled && StoredIsFirstAlarmEnabled)
+        if (CanPlayBell)
         {
             BellPlayer.Play();
         }
     }
+
+    protected virtual bool CanPlayBell => IsAlertSoundEnabled && StoredIsFirstAlarmEnabled;
 
     private static CustomAudioPlayer BellPlayer { get; set; }
 
@@ -193,11 +195,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             // Steps forward one round at a time from the replayed round to the last one; only the
             // first step gets the flag for i == 0, and the board and hand are redrawn once after
             // the loop.
-            int numberOfRoundsToGo = RoundsNumber - ReplayRoundNumber;
-            for (int i = 0; i < numberOfRoundsToGo; i++)
-            {
-                GoToReplayRoundNumber(true, i == 0, false, true);
-            }
+            TryGoToLastReplayRound(RoundsNumber - ReplayRoundNumber);
             UpdateBoardUi();
             UpdateHandUi();
         }
@@ -205,6 +203,14 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         ReplayRoundNumber = 0;
         BestWordsListView.IsVisible = true;
         UpdateQuitReplayUi();
+    }
+
+    protected virtual void TryGoToLastReplayRound(int iterationsNumber)
+    {
+        for (int i = 0; i < iterationsNumber; i++)
+        {
+            GoToReplayRoundNumber(true, i == 0, false, true);
+        }
     }
 
     protected virtual void UpdateQuitReplayUi()
@@ -251,7 +257,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     public static double HandLettersBaseScale => 1;
 
-    public void UpdateAboveHandReliquate()
+    public virtual void UpdateAboveHandReliquate()
     {
         HandReliquateLabel.Text = DisplayableReliquate;
     }
@@ -308,14 +314,16 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     {
         // With forceCloseApp the dialog names the app and closing it closes the app; otherwise it
         // names the online room or the current game and only the page is closed.
-        var sureToQuitMsg = "Voulez-vous vraiment quitter " + (forceCloseApp ? "TalreLia": (IsInOnlineMode ? Connector.TheRoomString: "la partie")) + " ?" +
-            GetTryToQuitMessageEnd();
+        var sureToQuitMsg = GetSureToQuitGameMessage(forceCloseApp);
         ShowSureToQuitDialog(sureToQuitMsg, () => { if (forceCloseApp) { CloseApp(); } else { ClosePage(); } });
         if (forceCloseApp)
         {
             PlatformDependant.BringWindowToFront();
         }
     }
+
+    protected virtual string GetSureToQuitGameMessage(bool forceCloseApp) => "Voulez-vous vraiment quitter " + (forceCloseApp ? "TalreLia": (IsInOnlineMode ? Connector.TheRoomString: "la partie")) + " ?" +
+            GetTryToQuitMessageEnd();
 
     private string GetTryToQuitMessageEnd()
     {

@@ -390,7 +390,7 @@ namespace TalreLia.pages
                 // progress, not by a spectator or someone waiting.
                 if (!IsInOnlineMode || (Client.IsGameInProgress && !(bool)Client.IsSpectatingOrWaitingForNewGame))
                 {
-                    items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.START_NEW_GAME, (IsInOnlineMode ? "Proposer" : "Commencer") + " une nouvelle partie"));
+                    items.Add(new Pair<MoreMenuItem, string>(MoreMenuItem.START_NEW_GAME, StartNewGameMenuText));
                 }
             }
 
@@ -431,7 +431,9 @@ namespace TalreLia.pages
         /// Online only: shown while the user is spectating or waiting, or when no game is in
         /// progress or the game has ended.
         /// </summary>
-        private static bool ShouldShowSwitchToSpectateButton => IsInOnlineMode && ((bool)Client.IsSpectatingOrWaitingForNewGame || (bool)(!Client.IsGameInProgressAndNotEnded));
+        protected virtual bool ShouldShowSwitchToSpectateButton => IsInOnlineMode && ((bool)Client.IsSpectatingOrWaitingForNewGame || (bool)(!Client.IsGameInProgressAndNotEnded));
+
+        protected virtual string StartNewGameMenuText => (IsInOnlineMode ? "Proposer" : "Commencer") + " une nouvelle partie";
 
         protected virtual void AddAdditionalMoreMenuItems(List<Pair<MoreMenuItem, string>> items)
         {

@@ -147,6 +147,11 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     }
 
     protected virtual void UpdateLiveTimeInfo(long currentRoundTimeMs, bool includeDecS = false) {}
+
+    /// <summary>
+    /// Called on each timer tick, with the time left shown.
+    /// </summary>
+    protected virtual void TryUpdateTrainingBotGameTime(long displayedTimeDiffMs) {}
     
     /// <summary>
     /// Rebuilds the whole scores panel from scratch. The order is the title, then team totals when
@@ -178,7 +183,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             }
             foreach (var playerItemId in GetOnlineModeScoresSortedPlayingPlayers)
             {
-                var playerItem = Client.GetOnlinePlayerFromId(playerItemId);
+                var playerItem = GetOnlineModeMatchLayoutPlayerFromId(playerItemId);
                 // Every id in the sorted playing list must resolve to an online player; a missing
                 // one throws instead of drawing an incomplete row.
                 if (playerItem == null)
@@ -186,7 +191,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
                     throw new Exception("UpdateBattleScoresLayout > player should not be null");
                 }
                 // 21 is the font size used for every player row in this panel.
-                AddOnlineModePlayerScoreLayout(playerItem, Client.GameRoomPlayers[playerItemId].State, 21,
+                AddOnlineModePlayerScoreLayout(playerItem, GetOnlineLayoutPlayerState(playerItemId), 21,
                     false);
             }
             AddAdditionalOnlineModePlayerScoreLayout(21);
@@ -221,6 +226,10 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     }
 
     protected virtual void AddAdditionalOnlineModePlayerScoreLayout(double itemFontSize) {}
+
+    protected virtual OnlinePlayer? GetOnlineModeMatchLayoutPlayerFromId(string playerId) => Client.GetOnlinePlayerFromId(playerId);
+
+    protected virtual PlayerState? GetOnlineLayoutPlayerState(string playerId) => Client.GameRoomPlayers[playerId].State;
 
     /// <summary>
     /// The player may be null only in TOPPING mode, as the assertion requires. With a null player

@@ -416,7 +416,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
 
-    private void TryGoToNextReplayRound()
+    protected virtual void TryGoToNextReplayRound()
     {
         // Going forward is gated on the main button being enabled, and going back on the left
         // replay button, so the key follows the same rules as the on-screen buttons.
@@ -426,7 +426,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
 
-    private void TryGoToPreviousReplayRound()
+    protected virtual void TryGoToPreviousReplayRound()
     {
         if (ReplayLeftButton.IsButtonEnabled)
         {

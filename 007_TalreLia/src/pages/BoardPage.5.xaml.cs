@@ -931,6 +931,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         SetTimerViewText(displayTime);
         SetTimerViewTextColor(GetTimerViewTextColor(margin));
         UpdateLiveTimeInfo(currentTime - RoundStartTimeMs, false);
+        TryUpdateTrainingBotGameTime(margin);
 
         if (ShouldUpdateTopTimeBar)
         {

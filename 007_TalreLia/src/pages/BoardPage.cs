@@ -36,7 +36,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         {
             InitTimeBarLayout();
             InitHandReliquateLayout();
-            InitHandContainerLayout();
+            InitHandContainerLayout(isFirstInit);
         }
 		// The base init runs after the layouts above exist and before the word list check, so it
 		// can rely on them whenever the list is loaded.
@@ -315,7 +315,10 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             ChatButton.ImageSourceName = IsTchatExpanded ? "close_chat_button_background" : "open_chat_button_background";
         }
         TchatLayout?.UpdateHideShowButtonImage(IsTchatExpanded, UnreadTchatMessage);
+        UpdateTchatUnreadMessageIndicator();
     }
+
+    protected virtual void UpdateTchatUnreadMessageIndicator() { }
     
     public override void NewRoomPlayerAddedUiUpdate(OnlinePlayer player)
     {
@@ -668,7 +671,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         OverallHandReliquateLayout = CreateOverallHandReliquateLayout(bar, AboveOrBelowHandLayout, HandReliquateLayout);
     }
 
-    private void InitHandContainerLayout()
+    protected virtual void InitHandContainerLayout(bool isFirstInit)
     {
         TopLeftAndHandAndTopRightContainerLayout = new TopLeftAndHandAndTopRightContainerLayout(this);
         InitOverallHandLayoutPosition();

@@ -80,7 +80,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// cancelled; a null source means no timer was ever started.
     /// </summary>
     protected bool IsBetweenRoundsTimerRunning => TimeBetweenRoundsCancellationTokenSource != null && !TimeBetweenRoundsCancellationTokenSource.IsCancellationRequested;
-    protected long RoundStartTimeMs { get; private set; } = 0;
+    protected long RoundStartTimeMs { get; set; } = 0;
     /// <summary>
     /// Together with the round start time, used to shift the round's timing by the length of a
     /// pause.
@@ -418,7 +418,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     /// <summary>
     /// A new game can be started only outside tournaments and only by subscribed players.
     /// </summary>
-    private static bool CanRequestStartNewGame => !IsTournamentSession && !SecurityTool.IsUnsubscribedPlayer;
+    protected virtual bool CanRequestStartNewGame => !IsTournamentSession && !SecurityTool.IsUnsubscribedPlayer;
     /// <summary>
     /// The order matters: an unsubscribed player always gets the next game image, before the
     /// session type is even looked at.

@@ -86,6 +86,7 @@ namespace TalreLia.tools
 		public static int MobileBoardSideOffset { get; set; } = 0;
 
 		public const int TRAINING_HAND_RELIQUATE_LAYOUT_HEIGHT = 20;
+		public const int ClassicHandReliquateLayoutHeight = TRAINING_HAND_RELIQUATE_LAYOUT_HEIGHT;
 		public static double TopLeftOrTopRightLayoutHeight() => GetHandTileWidth();
 		public const double TOP_LEFT_OR_TOP_RIGHT_LAYOUT_WIDTH_HEIGHT_SCALE = 2.6;
 		public static double TopLeftOrTopRightLayoutWidth() => GetHandTileWidth() * TOP_LEFT_OR_TOP_RIGHT_LAYOUT_WIDTH_HEIGHT_SCALE;

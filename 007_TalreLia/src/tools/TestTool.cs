@@ -35,4 +35,9 @@ public static class TestTool
 
 		return false;
 	}
+
+	/// <summary>
+	/// True when the id is one of the test ids above.
+	/// </summary>
+	public static bool IsTestPlayerId(string playerId) => StoredDevices.Exists(pair => pair.second && pair.first == playerId);
 }

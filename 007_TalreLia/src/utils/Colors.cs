@@ -36,7 +36,7 @@ public static class Colors
     public static Color jokerTileTextColor = wordIsNotValidTextColor;
 
     public static readonly Color BoardNormalTileColor = Color.FromArgb("50A264");
-    private static readonly Color BoardNormalTileSmoothColor = Color.FromArgb("E1F0E1");
+    public static readonly Color BoardNormalTileSmoothColor = Color.FromArgb("E1F0E1");
     /// <summary>
     /// AreColorsSmooth is re-read on every access, so toggling it changes the result on the next
     /// read. A value cached by a caller does not follow.
@@ -100,6 +100,16 @@ public static class Colors
     public static Color brownColor = Color.FromArgb("8F5642");
 
     public static Color newVersionButtonBackgroundColor = Color.FromArgb("FF8888");
+    /// <summary>
+    /// Classic's menu buttons (and its highlighted delayed games) wear the letter tiles' cream.
+    /// </summary>
+    public static Color mainMenuNewButtonBackgroundColor = LetterTileColor;
+    /// <summary>
+    /// The round buttons beside the rack are white and go grey when clicked, as Classic's other
+    /// round buttons (ClassicColors.newRoundButtons*).
+    /// </summary>
+    public static Color newRoundLettersButtonsBackgroundColor = Color.FromArgb("FFFFFF");
+    public static Color newRoundLettersButtonsClickedColor = Color.FromArgb("D0D0D0");
     
     public static Color defaultTextColor = Microsoft.Maui.Graphics.Colors.Black; 
     public static Color disabledTextColor = Microsoft.Maui.Graphics.Colors.Gray;

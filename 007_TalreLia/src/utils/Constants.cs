@@ -22,6 +22,10 @@ public static class Constants
     /// </summary>
     public const int LAST_ODS_VERSION = CURRENT_MAX_ODS_NUM;
     public static string LastOdsVersionText => "ODS " + LAST_ODS_VERSION;
+    /// <summary>
+    /// The day the last ODS came into use: the first day of CURRENT_MAX_ODS_NUM_YEAR.
+    /// </summary>
+    public static readonly DateTime LastOdsVersionAdditionDate = new(CURRENT_MAX_ODS_NUM_YEAR, 1, 1);
     public const int FREE_GAMES_NUMBER = 10;
     public const int DEFAULT_PULLED_LETTERS_NUMBER = 7;
     public const int DEFAULT_MAX_PLAYED_LETTERS_NUMBER = 7;

@@ -19,6 +19,12 @@ namespace TalreLia.utils
         TOURNAMENT_GAME_RESULTS,
         CHOOSE_NARRATOR_VOICE,
         TIME_BETWEEN_ROUNDS,
+        ABANDON_GAME,
+        CANCEL_GAME,
+        ADJOURN_GAME,
+        MAKE_OPPONENT_ABANDON_GAME,
+        CANCEL_PREVIOUS_ROUND,
+        DELAYED_GAMES,
         DIVIDER
     }
 }

@@ -52,7 +52,17 @@ namespace TalreLia.utils
                 case MoreMenuItem.CHOOSE_NARRATOR_VOICE:
                     return "voice_icon";
                 case MoreMenuItem.TIME_BETWEEN_ROUNDS:
+                case MoreMenuItem.DELAYED_GAMES:
                     return "chrono_icon";
+                case MoreMenuItem.ABANDON_GAME:
+                case MoreMenuItem.MAKE_OPPONENT_ABANDON_GAME:
+                    return "forfeit_icon";
+                case MoreMenuItem.CANCEL_GAME:
+                    return "cancel_current_round_icon";
+                case MoreMenuItem.ADJOURN_GAME:
+                    return "pause_icon";
+                case MoreMenuItem.CANCEL_PREVIOUS_ROUND:
+                    return "undo_button_background";
             }
 
             AssertTool.ShouldNotBeCalled();

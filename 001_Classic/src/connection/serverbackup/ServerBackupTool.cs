@@ -28,12 +28,14 @@ namespace Classic.connection.serverbackup
         private const string DISABLED_MESSAGE = "La sauvegarde des matchs est désactivée (maintenance).";
 
         /// <summary>
-        /// Sends one request; first is the error message, second the answer when it is ok.
+        /// Sends one request; first is the error message, second the answer when it is ok. It waits
+        /// for the answer, so a room's backup queue (ServerBackupHandler) sends its events one after
+        /// the other, in their order.
         /// </summary>
         private static async Task<Pair<string, JObject>> Send(string action, Dictionary<string, string> urlParams)
         {
             urlParams["action"] = action;
-            JObject reply = await ConnectionTool.SendPostRequest(SUB_URL_API_BACKUP, urlParams);
+            JObject reply = ConnectionTool.SendPostRequest(SUB_URL_API_BACKUP, urlParams).GetAwaiter().GetResult();
             if (reply == null)
                 return new Pair<string, JObject>(ConnectionTool.IsConnectedToTheInternet() ? "Le serveur a retourné une réponse vide." : ConnectionTool.NotConnectedMessage, null);
             if (!reply.TryGetValue("ok", out JToken ok) || !bool.TryParse((string)ok, out bool isOk))
@@ -186,7 +188,7 @@ namespace Classic.connection.serverbackup
                 gameSettings.PulledLetterNumber, gameSettings.OdsNum, gameSettings.ScrabbleBonusValues, rounds);
             var state = (MatchState)(int)match["etat"];
             var context = state == MatchState.ENDED || state == MatchState.CANCELED ? null : match["contexte"].ToObject<GameContextBackupJson>();
-            var players = JsonConvert.DeserializeObject<List<PlayerInfoInBackupJson>>(match["joueurs"].ToString());
+            var players = JsonConvert.DeserializeObject<List<PlayerInfoBackupJson>>(match["joueurs"].ToString(), new PlayerInfoBackupJsonConverter()).Cast<PlayerInfoInBackupJson>().ToList();
             var scores = match["cumuls"].ToObject<List<int>>();
             DateTime startDate = ReadDate(match["debut"]).Value;
             if (isDelayedGame)

@@ -262,7 +262,7 @@ namespace Classic.uiutils.delayedgames
                 if (BasePage is BoardPage boardPage)
                 {
                     if (BoardPage.IsTchatExpanded)
-                        boardPage.ClickOnTchatButton();
+                        boardPage.ClickOnChatButton();
                     if (boardPage.IsInReplay)
                         boardPage.QuitReplay();
                 }

@@ -36,7 +36,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	private object TimeSettingsLock { get; } = new();
 	protected object SpecLock { get; } = new();
 
-	protected BaseClient(string clientId, PayloadHelper payloadHelper) : base(payloadHelper)
+	protected BaseClient(string clientId, PayloadHelper payloadHelper, bool isLocal = false) : base(payloadHelper, isLocal)
 	{
 		// With the debug license option, a random suffix from 100 to 998 is added so that several
 		// instances with the same id can connect at once.
@@ -109,8 +109,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public bool IsBeingManuallyDestructed { get; set; }
 	public string PlayerId { get; }
-	public string? GameRoomId { get; private set; }
-	public string? GameRoomName { get; private set; }
+	public string? GameRoomId { get; protected set; }
+	public string? GameRoomName { get; protected set; }
 	public ConcurrentDictionary<string, GameRoomPlayer> GameRoomPlayers { get; }
 	private Socket Socket { get; set; }
 
@@ -141,12 +141,12 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public override string Id => PlayerId;
 
-	public int CurrentPlayedRoundNum { get; private set; }
+	public int CurrentPlayedRoundNum { get; protected set; }
 	public long? StartRoundTimeMs { get; protected set; }
 	public bool IsConnectedAsPlayer => IsConnectedAsClient && ConnectedPlayers.ContainsKey(PlayerId);
 	public bool IsConnectedAsClient => Socket != null && IsSocketConnected(Socket);
 
-	private bool UiReadyForNextRound { get; set; }
+	protected bool UiReadyForNextRound { get; set; }
 	private bool EndRoundInfoReceived { get; set; }
 
 	public bool IsWaitingForNewGame => GameRoomPlayers[PlayerId].IsWaitingForNewGame;
@@ -159,6 +159,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	public bool IsGameRoomFullOfPlayers => GameRoomPlayers.Values.Count(player => !player.IsSpectating) >= BasePage.Connector.MaxPlayersNumber;
 	public bool IsGameRoomFullOfSpecs => GameRoomPlayers.Values.Count(player => player.IsSpectating) >= BasePage.Connector.MaxSpecsNumber;
 	public bool IsGameRoomFull => GameRoomPlayers.Count >= BasePage.Connector.MaxRoomPlayersAndSpecsNumber;
+	public bool IsAgainstBot => GameRoomPlayers.Keys.Any(OnlineBotHelper.IsBot);
+	public bool IsConnected(string playerId) => ConnectedPlayers.ContainsKey(playerId);
 	private bool IsInGameRoom => GameRoomId != null;
 	private bool IsReadyToStartNewGame => !IsGameInProgress && GameRoomPlayers[PlayerId].State == PlayerState.READY_TO_PLAY;
 
@@ -186,7 +188,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public bool PlayInTeam => Settings.PlayInTeam;
 
-	private void StartSendingKeepAliveMessages()
+	protected void StartSendingKeepAliveMessages()
 	{
 		// Sends one keep-alive every 3 seconds on this worker thread until the socket reports it
 		// is disconnected.
@@ -199,7 +201,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void DisconnectFromServer()
+	public virtual void DisconnectFromServer()
 	{
 		DisconnectSocket(Socket);
 		CancelMessageSending();
@@ -975,7 +977,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		PlayerLeftGameRoomUiUpdate();
 	}
 
-	private void ResetTchatMessages()
+	protected void ResetTchatMessages()
 	{
 		while (TchatMessages.TryDequeue(out _))
 		{
@@ -1090,16 +1092,21 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		SpecPlayersInfo.TryRemove(playerId, out _);
 	}
 
-	private void RefreshPersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo> playerInfos)
+	private void RefreshPersistentGamePlayersInfos(IEnumerable<PersistentPlayerInfo> playerInfos) => RefreshPersistentGamePlayersInfos(PersistentGamePlayersInfos, playerInfos);
+
+	/// <summary>
+	/// The infos' dictionary is given, as a mode whose infos carry its own player type keeps its own.
+	/// </summary>
+	protected void RefreshPersistentGamePlayersInfos<P>(ConcurrentDictionary<string, P> persistentGamePlayersInfos, IEnumerable<P> playerInfos) where P : class, IPersistentPlayerInfo
 	{
 		ResetPersistentGamePlayersInfos();
 
-		lock (PersistentGamePlayersInfos)
+		lock (persistentGamePlayersInfos)
 			foreach (var playerInfo in playerInfos)
 			{
 				// Refresh clears first, so a duplicate id can only come from within the incoming
 				// list, and it throws.
-				if (!PersistentGamePlayersInfos.TryAdd(playerInfo.Id, playerInfo))
+				if (!persistentGamePlayersInfos.TryAdd(playerInfo.Id, playerInfo))
 					throw new Exception("Player was not added to PersistentGamePlayersInfos");
 			}
 	}
@@ -1108,31 +1115,36 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	{
 		string? forfeitedPlayerId = null;
 		var isSomePlayerJustReconnected = false;
+		UpdatePersistentGamePlayersInfos(PersistentGamePlayersInfos, infos, ref forfeitedPlayerId, ref isSomePlayerJustReconnected);
+		PersistentGamePlayersInfosMessageReceivedUiUpdate(forfeitedPlayerId);
+	}
 
-		lock (PersistentGamePlayersInfos)
+	protected void UpdatePersistentGamePlayersInfos<P>(ConcurrentDictionary<string, P> persistentGamePlayersInfos, IEnumerable<P> infos, ref string? forfeitedPlayerId, ref bool isSomePlayerJustReconnected) where P : class, IPersistentPlayerInfo
+	{
+		lock (persistentGamePlayersInfos)
 		{
 			foreach (var info in infos)
 			{
 				// Infos for players not already known are ignored. Only the game state of known
 				// entries is updated.
-				if (PersistentGamePlayersInfos.ContainsKey(info.Id))
+				if (persistentGamePlayersInfos.ContainsKey(info.Id))
 				{
 					// A forfeit is reported only for a player who was playing until now. If
 					// several players forfeit in one message, only the last one is passed to the
 					// UI.
-					if (PersistentGamePlayersInfos[info.Id].IsPlaying && info.PlayerGameState == PlayerGameState.FORFEIT)
+					if (persistentGamePlayersInfos[info.Id].IsPlaying && info.PlayerGameState == PlayerGameState.FORFEIT)
 					{
 						forfeitedPlayerId = info.Id;
 						PlayerJustForfeited(forfeitedPlayerId);
 					}
 					
 					// A switch from LEFT_ROOM to STARTED_GAME counts as a reconnection.
-					if (PersistentGamePlayersInfos[info.Id].PlayerGameState == PlayerGameState.LEFT_ROOM && info.PlayerGameState == PlayerGameState.STARTED_GAME)
+					if (persistentGamePlayersInfos[info.Id].PlayerGameState == PlayerGameState.LEFT_ROOM && info.PlayerGameState == PlayerGameState.STARTED_GAME)
 					{
 						isSomePlayerJustReconnected = true;
 					}
 
-					PersistentGamePlayersInfos[info.Id].PlayerGameState = info.PlayerGameState;
+					persistentGamePlayersInfos[info.Id].PlayerGameState = info.PlayerGameState;
 				}
 			}
 		}
@@ -1143,8 +1155,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			// PersistentGamePlayersInfos is held.
 			SomePlayerJustReconnected();
 		}
-
-		PersistentGamePlayersInfosMessageReceivedUiUpdate(forfeitedPlayerId);
 	}
 
 	protected virtual void PlayerJustForfeited(string forfeitedPlayerId)
@@ -1155,7 +1165,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	{
 	}
 
-	private void ResetSpecPlayersInfo(bool forNewRound = false)
+	protected void ResetSpecPlayersInfo(bool forNewRound = false)
 	{
 		foreach (Spi specPlayerInfo in SpecPlayersInfo.Values)
 		{
@@ -1215,7 +1225,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		return specPlayerInfo;
 	}
 
-	private void UpdateGameRoomPlayers(IReadOnlyCollection<GameRoomPlayer> players)
+	protected void UpdateGameRoomPlayers(IReadOnlyCollection<GameRoomPlayer> players)
 	{
 		// Two passes. The first removes local players who are missing from the new list. The
 		// second adds new players or replaces existing ones with the incoming objects.
@@ -1243,7 +1253,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	private void UpdateConnectedPlayers(IEnumerable<OnlinePlayer> players)
+	protected void UpdateConnectedPlayers(IEnumerable<OnlinePlayer> players)
 	{
 		ConnectedPlayers.Clear();
 		
@@ -1557,7 +1567,11 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	protected virtual void NewGameStarting()
 	{
 		ResetGame();
+		NewGameStartingUiUpdate();
+	}
 
+	protected virtual void NewGameStartingUiUpdate()
+	{
 		PlatformDependant.RunOnUiThread(() =>
 			BasePage.NewGameStartingReceived());
 	}
@@ -1585,7 +1599,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		ResetPlayerTime();
 	}
 
-	private void ResetPersistentGamePlayersInfos()
+	protected virtual void ResetPersistentGamePlayersInfos()
 	{
 		lock (PersistentGamePlayersInfos)
 		{
@@ -1593,7 +1607,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	private void OnlineSettingsRetrieved(Message message)
+	protected void OnlineSettingsRetrieved(Message message)
 	{
 		if (message.Payload is Bsp payload)
 		{
@@ -1686,7 +1700,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		BasePage.RoundEndedMessageReceived(currentRoundNum);
 	}
 
-	private void TrySendReadyForNextRoundMessage()
+	protected virtual void TrySendReadyForNextRoundMessage()
 	{
 		// The ready message is sent only once both the UI and the end-of-round info are ready,
 		// whichever of the two arrives last. ResetGameState clears both flags for the next round.
@@ -1696,7 +1710,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void SendTryConnectAsPlayer(bool forceConnection)
+	public void SendTryConnectAsPlayer(bool forceConnection = false)
 	{
 		SendTryConnectAsPlayer(PlayerId, forceConnection);
 	}
@@ -1707,11 +1721,13 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		// sent so the server can compare versions.
 		var message = new Message(
 			forceConnection ? MessageType.FORCE_CONNECT_AS_PLAYER : MessageType.TRY_CONNECT_AS_PLAYER, playerId,
-			OnlineModeVersionPayload.Build(BasePage.PlatformDependant.OnlineModeVersion));
+			CreateConnectPayload(playerId, forceConnection));
 		AddMessageToQueue(message);
 	}
 
-	public void SendReadyToStartGame()
+	protected virtual Payload CreateConnectPayload(string playerId, bool forceConnection) => OnlineModeVersionPayload.Build(BasePage.PlatformDependant.OnlineModeVersion);
+
+	public virtual void SendReadyToStartGame()
 	{
 		var message = new Message(MessageType.PLAYER_READY_TO_START_GAME, PlayerId, GameRoomIdPayload.Build(GameRoomId));
 		AddMessageToQueue(message);
@@ -1769,9 +1785,11 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public void AcceptInvitation(OnlinePlayer inviterPlayer)
 	{
-		var message = new Message(MessageType.ACCEPT_INVITATION, PlayerId, new OnlinePlayerPayload(inviterPlayer));
+		var message = new Message(MessageType.ACCEPT_INVITATION, PlayerId, CreateOnlinePlayerPayload(inviterPlayer));
 		AddMessageToQueue(message);
 	}
+
+	protected virtual Payload CreateOnlinePlayerPayload(OnlinePlayer player) => new OnlinePlayerPayload(player);
 
 	public void SubscribeToRoomsListUpdate()
 	{
@@ -1803,7 +1821,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		AddMessageToQueue(message);
 	}
 
-	public Color GetPlayerColor(string playerId)
+	public virtual Color GetPlayerColor(string playerId)
 	{
 		Color? c = null;
 
@@ -1833,7 +1851,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public bool AreThereDisconnectedPlayers => DisconnectedPlayersId.Any();
 
-	public List<string> DisconnectedPlayersId => PersistentGamePlayersInfos.Values
+	public virtual List<string> DisconnectedPlayersId => PersistentGamePlayersInfos.Values
 		.Where(playerInfo => playerInfo.PlayerGameState == PlayerGameState.LEFT_ROOM)
 		.Select(playerInfo => playerInfo.Id).ToList();
 
@@ -1882,7 +1900,9 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		return listText;
 	}
 
-	public OnlinePlayer? GetOnlinePlayerFromId(string playerId)
+	public IOnlinePlayer GetGenericOnlinePlayerFromId(string playerId) => GetOnlinePlayerFromId(playerId)!;
+
+	public virtual OnlinePlayer? GetOnlinePlayerFromId(string playerId)
 	{
 		// Lookup order: game infos first, then connected players. Null if neither contains the id.
 		if (PersistentGamePlayersInfos.ContainsKey(playerId))
@@ -1960,6 +1980,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		AddMessageToQueue(message);
 	}
 
+	protected virtual MessageType GetSettingsMessageType() => MessageType.SETTINGS;
+
 	public void BroadcastSettings(OnlineGameSettings settings)
 	{
 		BroadcastSettings((Ogs)settings);
@@ -1967,7 +1989,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	private void BroadcastSettings(Ogs settings)
 	{
-		var message = new Message(MessageType.SETTINGS, PlayerId, CreateSettingsPayload(settings));
+		var message = new Message(GetSettingsMessageType(), PlayerId, CreateSettingsPayload(settings));
 		AddMessageToQueue(message);
 	}
 
@@ -2023,7 +2045,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	public abstract string CanEnterWord { get; }
 
-	public void TrySendSpecCurrentWord(OnlineWord word, SquareMove? currentSquare)
+	public virtual void TrySendSpecCurrentWord(OnlineWord word, SquareMove? currentSquare)
 	{
 		// Current-word updates are sent only when some room member is spectating or waiting for a
 		// new game. Best-word updates do not depend on that.
@@ -2035,7 +2057,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		}
 	}
 
-	public void TrySendSpecBestWord(OnlineWord word, int wordFoundTimeMs)
+	public virtual void TrySendSpecBestWord(OnlineWord word, int wordFoundTimeMs)
 	{
 		if (!IsSpectatingOrWaitingForNewGame)
 		{
@@ -2140,7 +2162,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	protected abstract Gsp CreateGameSettingsPayload(GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel);
 	protected abstract BestWordPayload CreateBestWordUpdatePayload(OnlineWord word, int wordFoundTimeMs);
 
-	public void AskCreateRoom(string roomName, GameSettings gameSettings, bool isJokerGame, TimeSettings timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, OnlineGameSettings settings, IEnumerable<OnlinePlayer> playerToInviteIds)
+	public virtual void AskCreateRoom(string roomName, GameSettings gameSettings, bool isJokerGame, TimeSettings timeSettings, ChronoOptions chronoOptions, int odsNum, VocLevel vocLevel, OnlineGameSettings settings, IEnumerable<OnlinePlayer> playerToInviteIds)
 	{
 		var message = new Message(MessageType.CREATE_ROOM, PlayerId, CreateCreateRoomPayload(roomName, gameSettings, isJokerGame, (Ts)timeSettings, chronoOptions, odsNum, vocLevel, (Ogs)settings, playerToInviteIds));
 		AddMessageToQueue(message);
@@ -2151,11 +2173,28 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	public abstract float GetScore(string playerId, int untilRoundNum = -1);
 	public abstract float GetTeamScore(string teamId);
 
-	public void JoinBackupGame(int matchId)
+	public void JoinBackupGame(int matchId, bool isDg = false)
 	{
-		var message = new Message(MessageType.JOIN_BACKUP_GAME, PlayerId, new MatchIdPayload(matchId));
+		var message = new Message(GetJoinBackupGameMessageType(isDg), PlayerId, new MatchIdPayload(matchId));
 		AddMessageToQueue(message);
 	}
+
+	protected virtual MessageType GetJoinBackupGameMessageType(bool isDg) => MessageType.JOIN_BACKUP_GAME;
+
+	public void SendTimeModified(int seconds)
+	{
+		// The clock buttons give only the seconds: the clock moved is this player's.
+		var message = new Message(MessageType.MODIFY_PLAYER_TIME, PlayerId, new ModifyPlayerTimePayload(GameRoomId, PlayerId, seconds));
+		AddMessageToQueue(message);
+	}
+
+	public bool IsRennetoServerInMaintenance { get; protected set; }
+
+	public virtual void RetrieveRanking(bool topRanking)
+	{
+	}
+
+	public virtual string WindowTitleMatchText => GameRoomName;
 
 	public string GetTeamName(string teamId)
 	{
@@ -2185,7 +2224,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 		return teamMembers;
 	}
 
-	public bool IsPlayerPlaying(string playerId)
+	public virtual bool IsPlayerPlaying(string playerId)
 	{
 		return PersistentGamePlayersInfos.ContainsKey(playerId) && PersistentGamePlayersInfos[playerId].IsPlaying;
 	}

@@ -213,8 +213,17 @@ namespace TalreLia.connection.clientserver
                     if (errorMessage != null)
                         SendRoomCreationFailureMessage(message.SenderId, errorMessage);
                     else
+                    {
                         foreach (var invitedPlayer in crp.PlayersToInvite ?? Enumerable.Empty<Op>())
                             InviteToPlay(message.SenderId, invitedPlayer);
+                        // A player's game against a bot: the bot logs in and joins the room named after it.
+                        if (crp.BotLevel > 0 && !OnlineBotHelper.IsBot(message.SenderId))
+                            TryMakeBotJoin(crp.BotLevel);
+                    }
+                    break;
+                case TchatMessagePayload tchatPayload when message.MessageType == MessageType.TCHAT_MESSAGE:
+                    if (GameRooms.TryGetValue(tchatPayload.GameRoomId, out Gr tchatRoom))
+                        tchatRoom.BroadcastTchatMessage(this, tchatPayload);
                     break;
                 case TryJoinRoomPayload joinPayload when message.MessageType == MessageType.TRY_JOIN_ROOM:
                     TryJoinRoom(message.SenderId, joinPayload.GameRoomId, joinPayload.AsSpectator);

@@ -43,7 +43,14 @@ public abstract class Connector
 
     protected virtual void InitLocalServer() { }
 
-    protected virtual bool InitLocalClient(string playerId) => LocalClient != null;
+    /// <summary>
+    /// The local client logs in to the local server, as the server's bots do (in memory).
+    /// </summary>
+    protected virtual bool InitLocalClient(string playerId)
+    {
+        LocalClient?.SendTryConnectAsPlayer(false);
+        return LocalClient != null;
+    }
 
     /// <summary>
     /// Starts the local server, then the local client for the stored account (or the local player).

@@ -119,7 +119,7 @@ namespace TalreLia.connection.clientserver
         {
             foreach (Color color in PlayerColors)
             {
-                if (!Players.Values.Any(player => player.Color.Equals(color)))
+                if (!Players.Values.Any(player => color.Equals(player.Color)))
                 {
                     return color;
                 }
@@ -163,7 +163,7 @@ namespace TalreLia.connection.clientserver
         {
             RoomPlayersPayload roomPlayersPayload =
                 new RoomPlayersPayload(RoomId, Players.Values.ToList());
-            MessageType messageType = teamsUpdated ? MessageType.PLAYER_TEAM_UPDATED : MessageType.PLAYER_STATE_UPDATED;
+            MessageType messageType = teamsUpdated ? MessageType.TEAMS_UPDATED : MessageType.PLAYERS_STATE;
             Message message =
                 new Message(messageType, server.Id, roomPlayersPayload);
             server.TrySendMessage(message, RoomPlayerIds);
@@ -1484,7 +1484,7 @@ namespace TalreLia.connection.clientserver
         {
             TchatTimestampMessagePayload tchatMessagePayload =
                 new TchatTimestampMessagePayload(payload.GameRoomId, payload.Player, payload.Text, DateTime.Now);
-            Message message = new Message(MessageType.BROADCAST_TCHAT_MESSAGE, server.Id, tchatMessagePayload);
+            Message message = new Message(MessageType.TCHAT_MESSAGE, server.Id, tchatMessagePayload);
             server.TrySendMessage(message, RoomPlayerIds);
         }
 

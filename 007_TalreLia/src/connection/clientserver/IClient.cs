@@ -184,4 +184,28 @@ DisconnectFromServer();
     /// </summary>
     public bool CanDisplayNewTchatMessage(string senderId);
 
+    /// <summary>
+    /// Members Classic's pages and views reach through the current client.
+    /// </summary>
+    public bool IsLocal { get; }
+    public bool IsAgainstBot { get; }
+    public bool IsRennetoServerInMaintenance { get; }
+    public string WindowTitleMatchText { get; }
+
+    /// <summary>
+    /// isDg: the match is a delayed game.
+    /// </summary>
+    public void JoinBackupGame(int matchId, bool isDg);
+
+    public void RetrieveRanking(bool topRanking);
+
+    public IOnlinePlayer GetGenericOnlinePlayerFromId(string playerId);
+
+    /// <summary>
+    /// Moves the player's clock by the given seconds (negative gives time back).
+    /// </summary>
+    public void SendTimeModified(int seconds);
+
+    public bool IsConnected(string playerId);
+
 }

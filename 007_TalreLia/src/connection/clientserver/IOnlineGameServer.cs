@@ -149,7 +149,7 @@ public enum MessageType
     /// <summary>
     /// Names Classic's client uses for the messages above (same values).
     /// </summary>
-    GoToNextRoundWhileSpecInDg = GO_TO_NEXT_ROUND_WHILE_SPEC_IN_DG, NewGameStartsSoon = NEW_GAME_STARTS_SOON,
+    GoToNextRoundWhileSpecInDg = GO_TO_NEXT_CLASSIC_ROUND, NewGameStartsSoon = NEW_GAME_STARTS_SOON,
     ClassicPlayerConnectionOk = PLAYER_CONNECTION_OK,
     BackupDgErrorMessage = BACKUP_PROBLEM,
     MatchId = CLASSIC_SENT_MATCH_ID,
@@ -174,7 +174,7 @@ public enum MessageType
     ChooseDgOpponentError = DELAYED_GAME_NOT_ALLOWED,
     JoinClassicDgRoom = CLASSIC_DG_JOIN_ROOM_SUCCESSFUL,
     MatchmakingGameFindingError = MATCHMAKING_GAME_SETTINGS_LIST_RETRIEVING_FAILED,
-    MatchmakingGameFound = MATCHMAKING_GAME_FOUND,
+    MatchmakingGameFound = DG_INFO,
     MatchmakingGameTypesFound = MATCHMAKING_GAME_SETTINGS_LIST,
     NoMatchmakingGameTypeFound = MATCHMAKING_GAME_SETTINGS_LIST_EMPTY,
     InvitationDg = DG_INVITATION,

@@ -8,5 +8,9 @@ namespace TalreLia.connection.clientserver
     public interface IPersistentPlayerInfo
     {
         string Id { get; }
+
+        PlayerGameState PlayerGameState { get; set; }
+
+        bool IsPlaying { get; }
     }
 }

@@ -39,10 +39,29 @@ public abstract class MessagesHandler
 
     protected abstract void MessageReceived(Socket srcSocket, Message message);
 
+    private Task LocalMessagesHandling { get; set; } = Task.CompletedTask;
+
     /// <summary>
-    /// A message handed over in-process (training game, bots), with no socket.
+    /// A message handed over in-process (training game, bots), with no socket. As a socket's, it is
+    /// handled after the ones before it and on another thread, never inside its sender's handling.
     /// </summary>
-    public void LocalMessageReceived(Message message) => MessageReceived(null, message);
+    public void LocalMessageReceived(Message message)
+    {
+        lock (this)
+        {
+            LocalMessagesHandling = LocalMessagesHandling.ContinueWith(_ =>
+            {
+                try
+                {
+                    MessageReceived(null, message);
+                }
+                catch (Exception e)
+                {
+                    Logger.Log(OnlineMode + " ERROR | Handle message error: " + e);
+                }
+            });
+        }
+    }
 
     protected MessagesHandler(PayloadHelper payloadHelper)
     {

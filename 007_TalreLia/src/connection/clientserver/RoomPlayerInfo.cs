@@ -10,7 +10,7 @@ namespace TalreLia.connection.clientserver;
 /// <summary>
 /// Player state within a room; the color is carried as a hex string so it can go through JSON.
 /// </summary>
-public class PersistentPlayerInfo
+public class PersistentPlayerInfo : IPersistentPlayerInfo
 {
     public PersistentPlayerInfo(OnlinePlayer player, PlayerGameState playerGameState, string teamId, Microsoft.Maui.Graphics.Color color, int? timeMsSpentInCurrentRound=null) 
     {
