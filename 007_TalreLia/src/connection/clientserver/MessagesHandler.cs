@@ -287,10 +287,12 @@ public abstract class MessagesHandler
 
     private string HandleMessage(Socket socket, string data)
     {
+        // A message whose handling fails is dropped, not the partly received one after it.
+        string dataAfterParsing = null;
         try
         {
             var messagesString = new List<string>();
-            var dataAfterParsing = ParseMessages(data, messagesString);
+            dataAfterParsing = ParseMessages(data, messagesString);
 
             // Handle messages
             if (messagesString.Any())
@@ -315,7 +317,7 @@ public abstract class MessagesHandler
             Logger.Log(OnlineMode + " ERROR | Handle message error: " + e);
         }
 
-        return null;
+        return dataAfterParsing;
     }
 
     private void LogMessageSent(string id, string dstId, string messageId, MessageType messageType, string messageStr)
