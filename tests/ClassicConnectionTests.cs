@@ -43,6 +43,27 @@ namespace TalreLia.Tests
         protected ClassicClient LogIn(ClassicConnector clientConnector, string playerId) => LogIn<ClassicClient>(clientConnector, playerId);
 
         /// <summary>
+        /// The page of the players outside a match, made the current one: it keeps the connected
+        /// players list, the last invitation and the last log-in refusal it is told.
+        /// </summary>
+        protected class LobbyPage : HostPage
+        {
+            public List<IRoomPlayerInfo> ConnectedPlayers = new();
+            public OnlinePlayer Inviter;
+            public string NotWhitelistedError;
+            public override void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos) => ConnectedPlayers = roomPlayerInfos.ToList();
+            public override void InvitationReceived(OnlinePlayer inviterPlayer) => Inviter = inviterPlayer;
+            public override void NotWhitelistedPlayerUiUpdate(string errorMessage) => NotWhitelistedError = errorMessage;
+        }
+
+        protected static LobbyPage ShowLobbyPage()
+        {
+            var page = MainThread.InvokeOnMainThreadAsync(() => new LobbyPage()).GetAwaiter().GetResult();
+            PlatformDependant.UpdateCurrentPage(page);
+            return page;
+        }
+
+        /// <summary>
         /// Two players log in, one creates a live match (no chrono: no match page counts the time), the
         /// other joins and both start it.
         /// </summary>
@@ -170,6 +191,73 @@ namespace TalreLia.Tests
 
             WaitFor(() => client.RoundsResults.Values.Any(result => result.PlayerId != client.PlayerId && result.HasWordBeenValidated));
             classicConnector.DisconnectFromLocalServer();
+        }
+
+        [Fact]
+        public void APlayerSeesTheOtherInTheConnectedPlayersAndInvitesHimToAMatch()
+        {
+            var page = ShowLobbyPage();
+            var first = LogIn((ClassicConnector)connector, "2001");
+            var second = LogIn(new ClassicConnector(), "2002");
+
+            // The connected players dialog subscribes to the list; inviting from it outside a match creates one.
+            first.SubscribeToRoomPlayerInfosListUpdate();
+            WaitFor(() => page.ConnectedPlayers.Any(info => info.GetPlayer.Id == second.PlayerId));
+            var invited = page.ConnectedPlayers.First(info => info.GetPlayer.Id == second.PlayerId).GetPlayer;
+            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, first.TimeSettings, first.ChronoOptions,
+                first.OdsNum, first.VocLevel, first.Settings, new List<IOnlinePlayer> { invited });
+
+            WaitFor(() => page.Inviter != null);
+            Assert.Equal(first.PlayerId, page.Inviter.Id);
+            second.AcceptInvitation(page.Inviter);
+            WaitFor(() => first.GameRoomId != null && second.GameRoomId == first.GameRoomId);
+        }
+
+        [Fact]
+        public void ASpectatorOfALiveMatchReceivesItsMoves()
+        {
+            var (first, second) = StartLiveMatch();
+            var spectator = LogIn(new ClassicConnector(), "1001");
+            spectator.TryJoinRoom(first.GameRoomId!, true);
+            WaitFor(() => spectator.GameRoomId == first.GameRoomId && spectator.IsSpectating);
+            var player = first.IsMyTurnToPlay ? first : second;
+
+            var word = FindWord(player);
+            player.ValidateWord(word, 3000);
+
+            WaitFor(() => spectator.RoundsResults.ContainsKey(1));
+            Assert.Equal(player.PlayerId, spectator.RoundsResults[1].PlayerId);
+            Assert.Equal(word.Points, spectator.RoundsResults[1].WordPoints);
+        }
+
+        [Fact]
+        public void WithTheWhitelistOnAPlayerNotListedIsRefusedWithTheServersMessage()
+        {
+            var page = ShowLobbyPage();
+            var whitelist = Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
+            var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
+            var isWhitelistEnabled = typeof(ClassicMenuPage).GetProperty(nameof(ClassicMenuPage.IsWhitelistEnabled))!;
+            Directory.CreateDirectory(BasePaths.AppDirectoryPath);
+            File.WriteAllText(whitelist, "//Le mode Classique est réservé aux testeurs.\n2001 # testeur\n");
+            // The admin's switch on the server's menu page.
+            isWhitelistEnabled.SetValue(null, true);
+            try
+            {
+                LogIn((ClassicConnector)connector, "2001");
+                var refusedConnector = new ClassicConnector();
+                refusedConnector.InitClient(refusedConnector.IpAddress, port, "2002");
+                refusedConnector.Client!.SendTryConnectAsPlayer(false);
+
+                WaitFor(() => page.NotWhitelistedError != null);
+                Assert.Equal("Le mode Classique est réservé aux testeurs.", page.NotWhitelistedError);
+                Assert.False(refusedConnector.Client.IsConnectedAsPlayer);
+            }
+            finally
+            {
+                isWhitelistEnabled.SetValue(null, false);
+                if (previous == null) File.Delete(whitelist);
+                else File.WriteAllText(whitelist, previous);
+            }
         }
     }
 }

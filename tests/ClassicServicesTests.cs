@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Classic.connection;
+using Classic.connection.serverbackup;
 using Classic.tools;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -263,6 +264,56 @@ namespace TalreLia.Tests
             Assert.Equal(ClassicSettings.DEFAULT_CONTEST_PENALTY_POINTS, player.RoundsResults[1].ComputeScore(opponent.PlayerId, player.Settings, false));
             WaitFor(() => backend.Recorded("match:contestation", ("id_match", player.MatchId.ToString())).Any());
             Assert.Equal("", (string)backend.Recorded("match:contestation", ("id_match", player.MatchId.ToString())).Single()["chevalet"]);
+        }
+
+        [Fact]
+        public void CancellingThePreviousRoundPutsTheWordBackInTheHand()
+        {
+            var (first, second) = StartLiveMatch(Ranked());
+            var player = first.IsMyTurnToPlay ? first : second;
+            var opponent = player == first ? second : first;
+            var hand = player.CurrentPersonalHandLetters.ToString();
+            player.ValidateWord(FindWord(player), 3000);
+            NextRound(first, second, 1);
+            var matchId = player.MatchId!.Value;
+
+            // Asked from the match page's menu ("Annuler le coup précédent")
+            player.CancelPreviousRound();
+
+            WaitFor(() => first.CurrentPlayedRoundNum == 1 && second.CurrentPlayedRoundNum == 1 && opponent.RoundsResults.IsEmpty);
+            Assert.True(player.IsMyTurnToPlay);
+            Assert.Equal(hand, player.CurrentPersonalHandLetters.ToString());
+            Assert.Equal(0, opponent.GetScore(player.PlayerId));
+            WaitFor(() => backend.Recorded("match:annuler_coup_precedent", ("id_match", matchId.ToString())).Any());
+            var backup = ServerBackupTool.GetMatch<MatchSettingsBackupJson, ClassicSettings>(matchId, false, true).GetAwaiter().GetResult();
+            Assert.All(backup.second.Scores, score => Assert.Equal(0, score));
+        }
+
+        [Fact]
+        public void AnEndedMatchIsListedAndOpenedForViewing()
+        {
+            var (first, second) = StartLiveMatch(Ranked());
+            var player = first.IsMyTurnToPlay ? first : second;
+            var opponent = player == first ? second : first;
+            var word = FindWord(player);
+            player.ValidateWord(word, 3000);
+            NextRound(first, second, 1);
+            var matchId = player.MatchId!.Value;
+            opponent.TryAbandonGame(opponent.PlayerId, 1000, false);
+            WaitFor(() => player.RoundsResults.ContainsKey(2));
+            player.PlayerReadyForNextRound();
+            WaitFor(() => backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Any());
+            player.LeaveGameRoom();
+            WaitFor(() => player.GameRoomId == null);
+
+            // The menu's saved matches: the list, then the chosen match opened
+            var matchs = new List<IRetrievedBaseClassicMatchInfo>();
+            Assert.Null(ServerBackupTool.GetMatchsList<MatchSettingsBackupJson, ClassicSettings>(matchs, player.PlayerId, null, 0, false, true).GetAwaiter().GetResult());
+            Assert.Equal(MatchState.ENDED, matchs.Single(match => match.MatchId == matchId).State);
+            MainThread.InvokeOnMainThreadAsync(() => BasePage.RetrieveMatch(Page, player, matchId)).GetAwaiter().GetResult();
+
+            WaitFor(() => player.GameRoomId != null && player.MatchId == matchId && player.RoundsResults.ContainsKey(1));
+            Assert.Equal(word.Word, player.RoundsResults[1].Word.Word);
         }
     }
 }

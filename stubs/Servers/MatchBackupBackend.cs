@@ -133,7 +133,8 @@ public partial class FederationServer
 				context["temps"] = 0;
 				break;
 			case "annuler_coup_precedent":
-				var round = Text("numero_coup");
+				// numero_coup is the round in play when the undo was asked: the round before it is undone
+				var round = (int.Parse(Text("numero_coup")) - 1).ToString();
 				if (match["coups"]![round] is JsonObject cancelled)
 					context["index_joueur"] = Int(cancelled["index_joueur"]);
 				match["coups"]!.AsObject().Remove(round);

@@ -192,7 +192,7 @@ namespace Classic.dialogs
         /// The base asks whether maintenance stands in the way; BasePage's check answers whether
         /// the action may go on.
         /// </summary>
-        protected override bool TryDisplayMaintenanceMessage(bool displayDialog) => !TalreLia.pages.BasePage.TryDisplayMaintenanceMessage(CurrentIsRanked, TalreLia.pages.BasePage.GlobalMatchAction.NextMatch, IsDelayedGame, displayDialog);
+        protected override bool TryDisplayMaintenanceMessage(bool displayDialog) => TalreLia.pages.BasePage.TryDisplayMaintenanceMessage(CurrentIsRanked, TalreLia.pages.BasePage.GlobalMatchAction.NextMatch, IsDelayedGame, displayDialog);
 
         protected override void NegativeButtonAction()
         {

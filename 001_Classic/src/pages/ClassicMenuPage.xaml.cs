@@ -13,6 +13,7 @@ using TalreLia.tools;
 using TalreLia.utils;
 using TalreLia.uiutils;
 using TalreLia.connection.clientserver.serverbackup;
+using TalreLia.connection.serverbackup;
 using Classic.uiutils.delayedgames;
 using Classic.connection.serverbackup;
 using Classic.utils;
@@ -636,6 +637,30 @@ namespace Classic.pages
                 UpdatePlayerStateChangeUi();
                 ShowToast("Vous avez été déconnecté·e de votre compte");
             }
+        }
+
+        /// <summary>
+        /// The account task is done: a login closes the login dialog and the menu shows the
+        /// player's new state.
+        /// </summary>
+        public override void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber)
+        {
+            base.AccountServerTaskSucceeded(taskType, email, identifier, password, firstName, lastName, storeInfo, freeGamesPlayedNumber);
+            FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
+            UpdatePlayerStateChangeUi();
+        }
+
+        /// <summary>
+        /// The server's refusal is shown (the free games' counter tasks run quietly); the login
+        /// dialog stays open with its password cleared.
+        /// </summary>
+        public override void AccountServerTaskFailed(string errorMessage, string identifier, AccountServerTask.AccountTaskType taskType, bool forceDisconnection)
+        {
+            base.AccountServerTaskFailed(errorMessage, identifier, taskType, forceDisconnection);
+            if (taskType == AccountServerTask.AccountTaskType.NEW_FREE_GAME_STARTED || taskType == AccountServerTask.AccountTaskType.GET_FREE_GAMES_PLAYED_NUMBER)
+                return;
+            ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "account_server_task_error_dialog"));
+            (FindDialogById(MobileAccountLoginDialog.DIALOG_ID) as MobileAccountLoginDialog)?.ResetPasswordField();
         }
 
         /// <summary>

@@ -106,6 +106,9 @@ namespace TalreLia.dialogs
             var buttonsNumber = GetButtonsNumber();
             InitButtonsGridRowsAndColumns(buttonsNumber);
             CreateAndAddButtons();
+            // The subclass's label exists only once its own InitializeComponent has run.
+            if (MessageLabel != null && Message != null)
+                MessageLabel.FormattedText = Message;
             base.Show(mainLayout);
         }
 

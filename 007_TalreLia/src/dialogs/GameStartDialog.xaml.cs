@@ -861,14 +861,14 @@ namespace TalreLia.dialogs
         protected virtual bool ShouldShowOdsHint() => CurrentSelectedOdsNum < 9;
 
         /// <summary>
-        /// True when a maintenance message stands in the way (shown if displayDialog); none by
-        /// default.
+        /// True when no maintenance message stands in the way (one is shown if displayDialog); none
+        /// by default.
         /// </summary>
-        protected virtual bool TryDisplayMaintenanceMessage(bool displayDialog) => false;
+        protected virtual bool TryDisplayMaintenanceMessage(bool displayDialog) => true;
 
         protected virtual void PositiveButtonAction()
         {
-            if (TryDisplayMaintenanceMessage(true)) return;
+            if (!TryDisplayMaintenanceMessage(true)) return;
             if (IsCreatingRoom)
             {
                 if(ShouldShowOdsHint())

@@ -423,7 +423,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual Payload CreateOnlinePlayerPayload(Op player) => new OnlinePlayerPayload<Op>(player);
 
-	protected override Payload CreateOnlinePlayerPayload(OnlinePlayer player) => CreateOnlinePlayerPayload((Op)player);
+	// The connected players list holds plain players: those are sent as such, the server reads their id alike.
+	protected override Payload CreateOnlinePlayerPayload(OnlinePlayer player) => player is Op op ? CreateOnlinePlayerPayload(op) : base.CreateOnlinePlayerPayload(player);
 
 	protected override Payload CreateConnectPayload(string playerId, bool forceConnection)
 	{

@@ -228,6 +228,18 @@ namespace TalreLia.connection.clientserver
                 case TryJoinRoomPayload joinPayload when message.MessageType == MessageType.TRY_JOIN_ROOM:
                     TryJoinRoom(message.SenderId, joinPayload.GameRoomId, joinPayload.AsSpectator);
                     break;
+                // An invitation sent from inside a match, and the invited player's answer.
+                case OnlinePlayerPayload invitePayload when message.MessageType == MessageType.INVITE_TO_PLAY:
+                    if (IsPlayerConnectedToServer(invitePayload.Player.Id, out ServerPlayerInfo<Op> invitedInfo))
+                        InviteToPlay(message.SenderId, invitedInfo.Player);
+                    break;
+                case OnlinePlayerPayload acceptPayload when message.MessageType == MessageType.ACCEPT_INVITATION:
+                    AcceptInvitation(message.SenderId, acceptPayload.Player.Id);
+                    break;
+                case PlayerIdPayload declinePayload when message.MessageType == MessageType.DECLINE_INVITATION:
+                    if (IsInRoom(declinePayload.PlayerId) && IsPlayerConnectedToServer(message.SenderId, out ServerPlayerInfo<Op> declinerInfo))
+                        SendInvitationDeclinedMessage(declinerInfo.Player, declinePayload.PlayerId);
+                    break;
                 case GameRoomIdPayload leavePayload when message.MessageType == MessageType.LEAVE_GAME_ROOM:
                     if (IsPlayerConnectedToServer(message.SenderId, out ServerPlayerInfo<Op> leavingInfo) && leavePayload.GameRoomId.Equals(GetRoomId(message.SenderId)))
                     {
@@ -437,6 +449,25 @@ namespace TalreLia.connection.clientserver
         {
             Message message = new Message(MessageType.ROOM_CREATION_FAILED, Id, ErrorMessagePayload.Build(errorMessage));
             TrySendMessage(playerId, message);
+        }
+
+        /// <summary>
+        /// The invited player joins the inviter's room; a gone inviter leaves nothing to answer.
+        /// </summary>
+        private void AcceptInvitation(string srcPlayerId, string inviterPlayerId)
+        {
+            lock (ServerConnectedPlayers)
+            {
+                if (!IsPlayerConnectedToServer(inviterPlayerId, out ServerPlayerInfo<Op> inviterInfo) || !IsPlayerConnectedToServer(srcPlayerId, out ServerPlayerInfo<Op> srcInfo))
+                    return;
+                string roomId = GetRoomId(inviterPlayerId);
+                string errorMessage = roomId == null ? $"Le joueur dont vous avez reçu l'invitation n'est plus dans {(BasePage.Connector.IsRoomNameArena ? "aucune arène" : "aucun match")}."
+                    : GameRooms[roomId].TryAddPlayer(this, srcInfo.Player, JoiningRoomPlayerState.SECOND_PLAYER);
+                CheckRoomsValidity();
+                RoomPlayerInfosUpdated();
+                if (errorMessage != null)
+                    SendInvitationCantBeAcceptedMessage(inviterInfo.Player, srcPlayerId, errorMessage);
+            }
         }
 
         private void InviteToPlay(string inviterPlayerId, Op invitedPlayer)
