@@ -259,5 +259,47 @@ namespace TalreLia.Tests
                 else File.WriteAllText(whitelist, previous);
             }
         }
+
+        [Fact]
+        public void ALocalBotGameLeftAfterAMoveIsResumedFromItsBackupWithThePlayedRound()
+        {
+            var classicConnector = (ClassicConnector)connector;
+            Assert.Null(classicConnector.InitLocalClientServer());
+            var client = (ClassicClient)classicConnector.LocalClient!;
+            WaitFor(() => client.ConnectedPlayers.ContainsKey(client.PlayerId));
+            var settings = new ClassicSettings(true, false, false, 0, false, 0, false, false, true);
+            client.AskCreateRoom(null, client.GameSettings, client.IsJokerGame, client.TimeSettings, client.ChronoOptions,
+                client.OdsNum, client.VocLevel, settings, new List<IOnlinePlayer>(), botLevel: 3);
+            WaitFor(() => client.GameRoomId != null && client.GameRoomPlayers.Count == 2);
+            client.SendReadyToStartGame();
+            WaitFor(() => client.IsGameInProgress && (client.IsMyTurnToPlay || client.RoundsResults.ContainsKey(1)));
+            if (client.IsMyTurnToPlay && !client.RoundsResults.ContainsKey(1))
+            {
+                client.SkipRound(1000);
+                WaitFor(() => client.RoundsResults.ContainsKey(1));
+                client.PlayerReadyForNextRound();
+                WaitFor(() => client.RoundsResults.ContainsKey(2));
+            }
+            // The bot has moved: the player is ready for his own round, which the room writes into
+            // the bot_backup db on its backup queue; then the page is left and the local server goes.
+            var played = client.RoundsResults.Count;
+            var playerOfRound1 = client.RoundsResults[1].PlayerId;
+            client.PlayerReadyForNextRound();
+            Classic.connection.serverbackup.RetrievedClassicMatchInfo<TalreLia.connection.clientserver.serverbackup.GameWithRoundSettingsBackupJson> Backup() =>
+                (Classic.connection.serverbackup.RetrievedClassicMatchInfo<TalreLia.connection.clientserver.serverbackup.GameWithRoundSettingsBackupJson>)Classic.connection.serverbackup.LocalServerBackup.TryLoadMatch(3).second;
+            WaitFor(() => Backup() is { } backup && backup.GameContext.RoundNum == played + 1 && backup.GameSettingsBackup.Rounds.Count == played);
+            classicConnector.DisconnectFromLocalServer();
+
+            // The menu's resume path: the training mode opens again and the bot of level 3 is chosen.
+            Assert.Null(classicConnector.InitLocalClientServer());
+            client = (ClassicClient)classicConnector.LocalClient!;
+            WaitFor(() => client.ConnectedPlayers.ContainsKey(client.PlayerId));
+            ((ClassicServer)classicConnector.LocalServer!).LocalMatchRetrieved(Backup(), 3, client.PlayerId);
+
+            WaitFor(() => client.IsGameInProgress && client.RoundsResults.Count == played);
+            Assert.Equal(playerOfRound1, client.RoundsResults[1].PlayerId);
+            Assert.Equal(played + 1, client.CurrentPlayedRoundNum);
+            classicConnector.DisconnectFromLocalServer();
+        }
     }
 }

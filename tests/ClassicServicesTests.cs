@@ -315,5 +315,40 @@ namespace TalreLia.Tests
             WaitFor(() => player.GameRoomId != null && player.MatchId == matchId && player.RoundsResults.ContainsKey(1));
             Assert.Equal(word.Word, player.RoundsResults[1].Word.Word);
         }
+
+        /// <summary>
+        /// The page, keeping who declined the invitation its player sent.
+        /// </summary>
+        private class DeclinedPage : ServicesPage
+        {
+            public string DeclinerName;
+            public override void InvitationDgDeclinedMessageReceived(bool isInMatch, string opponentName, bool toInviter)
+            {
+                if (toInviter)
+                    DeclinerName = opponentName;
+            }
+        }
+
+        [Fact]
+        public void ADeclinedDelayedGameInvitationIsToldToTheInviterAndSaved()
+        {
+            var first = LogIn((ClassicConnector)connector, "2001");
+            var second = LogIn(new ClassicConnector(), "2002");
+            var page = MainThread.InvokeOnMainThreadAsync(() => new DeclinedPage()).GetAwaiter().GetResult();
+            tools.PlatformDependant.UpdateCurrentPage(page);
+            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, null, null, first.OdsNum, first.VocLevel,
+                new ClassicDgSettings(false, true, false), new List<IOnlinePlayer> { first.GetOnlinePlayerFromId("2002") }, 0, true);
+            WaitFor(() => first.GameRoomId != null);
+            first.SendReadyToStartGame();
+            WaitFor(() => second.DelayedGamesInfo.Count == 1);
+            var matchId = second.DelayedGamesInfo.Keys.Single();
+            WaitFor(() => first.DelayedGamesInfo.ContainsKey(matchId));
+
+            // The invitation's "Décliner" button
+            second.DeclineDgInvitation(matchId, "2001");
+
+            WaitFor(() => page.DeclinerName != null && !first.DelayedGamesInfo.ContainsKey(matchId) && second.DelayedGamesInfo.IsEmpty);
+            Assert.Single(backend.Recorded("match:refuser_differe", ("id_match", matchId.ToString())));
+        }
     }
 }

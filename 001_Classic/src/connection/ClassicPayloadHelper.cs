@@ -32,7 +32,6 @@ namespace Classic.connection
                     return new JoinClassicRoomPayload(payloadJson);
                 case MessageType.CLASSIC_DG_JOIN_ROOM_SUCCESSFUL:
                     return new JoinClassicDgRoomPayload(payloadJson);
-                case MessageType.DECLINE_DG_INVITATION:
                 case MessageType.DG_INVITATION_DECLINED:
                     return new InvitationDgDeclinedPayload(payloadJson);
                 case MessageType.NEW_CLASSIC_PLAYER_AND_DG_INVITATION:
@@ -63,6 +62,7 @@ namespace Classic.connection
                 case MessageType.OLD_PLAYER_IS_STILL_MISSING:
                 case MessageType.PLAYERS_CANCEL_NEW_GAME_AFTER_ABANDON:
                 case MessageType.ACCEPT_DG_INVITATION:
+                case MessageType.DECLINE_DG_INVITATION:
                 case MessageType.CLASSIC_ASK_CANCEL_GAME:
                 case MessageType.CLASSIC_DECLINE_CANCEL_GAME:
                     // The four types above carry a match id and a player id. A missing player id

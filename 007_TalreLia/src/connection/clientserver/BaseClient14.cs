@@ -106,6 +106,12 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			case MessageType.CLASSIC_GAME_ENDED_READY_TO_NEW_GAME:
 				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.GAME_ENDED, message.SenderId, message.Payload));
 				break;
+			case MessageType.CONTINUE_BACKUP_MATCH:
+				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.JOIN_BACKUP_GAME_SUCCESS, message.SenderId, message.Payload));
+				break;
+			case MessageType.RETRIEVING_MATCH_FAILED:
+				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.JOIN_BACKUP_GAME_FAILED, message.SenderId, message.Payload));
+				break;
 			case MessageType.UPDATE_PERSISTENT_PLAYERS_INFOS:
 			{
 				if (message.Payload is PersistentGamePlayersInfosPayload<Op> payload)

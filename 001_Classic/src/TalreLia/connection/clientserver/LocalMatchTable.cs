@@ -128,7 +128,7 @@ namespace TalreLia.connection.clientserver
 			{
 				if (!string.IsNullOrWhiteSpace(PlayersInfoInJson))
 				{
-					return JsonConvert.DeserializeObject<List<PlayerInfoInBackupJson>>(PlayersInfoInJson);
+					return JsonConvert.DeserializeObject<List<PlayerInfoBackupJson>>(PlayersInfoInJson, new PlayerInfoBackupJsonConverter()).Cast<PlayerInfoInBackupJson>().ToList();
 				}
 
 				return null;
