@@ -166,10 +166,12 @@ namespace TalreLia.Tests
             Assert.Equal(0, player.RoundsResults[1].ComputeScore(player.PlayerId, player.Settings, false));
         }
 
-        [Fact]
-        public void TheBotAnswersWithAMoveInALocalTrainingGame()
+        /// <summary>
+        /// A local training game against the bot of level 3, started: the local server and client, the
+        /// room with the bot, the player ready.
+        /// </summary>
+        private ClassicClient StartLocalBotGame(ClassicConnector classicConnector)
         {
-            var classicConnector = (ClassicConnector)connector;
             Assert.Null(classicConnector.InitLocalClientServer());
             var client = (ClassicClient)classicConnector.LocalClient!;
             // Logged in once the local server's answer lists the player.
@@ -182,6 +184,14 @@ namespace TalreLia.Tests
             WaitFor(() => client.GameRoomId != null && client.GameRoomPlayers.Count == 2);
             client.SendReadyToStartGame();
             WaitFor(() => client.IsGameInProgress);
+            return client;
+        }
+
+        [Fact]
+        public void TheBotAnswersWithAMoveInALocalTrainingGame()
+        {
+            var classicConnector = (ClassicConnector)connector;
+            var client = StartLocalBotGame(classicConnector);
             if (client.IsMyTurnToPlay)
             {
                 client.SkipRound(1000);
@@ -264,15 +274,8 @@ namespace TalreLia.Tests
         public void ALocalBotGameLeftAfterAMoveIsResumedFromItsBackupWithThePlayedRound()
         {
             var classicConnector = (ClassicConnector)connector;
-            Assert.Null(classicConnector.InitLocalClientServer());
-            var client = (ClassicClient)classicConnector.LocalClient!;
-            WaitFor(() => client.ConnectedPlayers.ContainsKey(client.PlayerId));
-            var settings = new ClassicSettings(true, false, false, 0, false, 0, false, false, true);
-            client.AskCreateRoom(null, client.GameSettings, client.IsJokerGame, client.TimeSettings, client.ChronoOptions,
-                client.OdsNum, client.VocLevel, settings, new List<IOnlinePlayer>(), botLevel: 3);
-            WaitFor(() => client.GameRoomId != null && client.GameRoomPlayers.Count == 2);
-            client.SendReadyToStartGame();
-            WaitFor(() => client.IsGameInProgress && (client.IsMyTurnToPlay || client.RoundsResults.ContainsKey(1)));
+            var client = StartLocalBotGame(classicConnector);
+            WaitFor(() => client.IsMyTurnToPlay || client.RoundsResults.ContainsKey(1));
             if (client.IsMyTurnToPlay && !client.RoundsResults.ContainsKey(1))
             {
                 client.SkipRound(1000);

@@ -122,7 +122,7 @@ namespace TalreLia.Tests
         /// <summary>
         /// A word list of every two-letter word: any hand has a move, no longer word is valid.
         /// </summary>
-        protected static void LoadTwoLetterWords()
+        internal static void LoadTwoLetterWords()
         {
             var builder = new DawgBuilder();
             for (var a = 'A'; a <= 'Z'; a++)

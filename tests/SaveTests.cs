@@ -54,26 +54,6 @@ namespace TalreLia.Tests
 
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 
-        /// <summary>
-        /// A word list of every two-letter word, so that any draw has a move.
-        /// </summary>
-        private static void LoadTwoLetterWords()
-        {
-            var builder = new DawgBuilder();
-            for (var a = 'A'; a <= 'Z'; a++)
-                for (var b = 'A'; b <= 'Z'; b++)
-                    builder.Add("" + a + b);
-            var dir = Directory.CreateTempSubdirectory().FullName;
-            string Store(bool reverse)
-            {
-                var path = Path.Combine(dir, reverse ? "reverse" : "front");
-                builder.Build(reverse).Store(path);
-                return path;
-            }
-            string front = Store(false), reverse = Store(true);
-            WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
-        }
-
         // Header {"alg":"RS256","typ":"JWT"}, a licensed player's claims, and a signature that was
         // not made with the program's key.
         private const string FORGED_TOKEN = "eyJhbGciOiJSUzI1NiIsInR5cCI6IkpXVCJ9" +
@@ -123,7 +103,7 @@ namespace TalreLia.Tests
         [Fact]
         public void SavedFreeTrainingGameLoadsBackTheSame()
         {
-            LoadTwoLetterWords();
+            LoopbackTests.LoadTwoLetterWords();
             var page = OnLoop(() =>
             {
                 if (Application.Current is not IApp)
@@ -150,7 +130,7 @@ namespace TalreLia.Tests
         [Fact]
         public void TournamentConfigWrittenByTheGeneratorIsReadBack()
         {
-            LoadTwoLetterWords();
+            LoopbackTests.LoadTwoLetterWords();
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "online_game.db");
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
                 VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 1, 15);

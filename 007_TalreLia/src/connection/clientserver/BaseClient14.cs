@@ -44,6 +44,15 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	// Chat is kept between licenced players: a bot is no player to chat with either way.
 	public bool IsAgainstNotLicencie => GameRoomPlayers.Keys.Any(playerId => !playerId.Equals(PlayerId) && !OnlinePlayer.IsPlayerLicencie(playerId) && !OnlineBotHelper.IsBot(playerId));
 
+	// Classic's names for messages the base handles (round, game end, resumed match).
+	private static readonly Dictionary<MessageType, MessageType> BaseNames = new()
+	{
+		{ MessageType.CLASSIC_GO_TO_NEXT_ROUND, MessageType.GO_TO_NEXT_ROUND },
+		{ MessageType.CLASSIC_GAME_ENDED_READY_TO_NEW_GAME, MessageType.GAME_ENDED },
+		{ MessageType.CONTINUE_BACKUP_MATCH, MessageType.JOIN_BACKUP_GAME_SUCCESS },
+		{ MessageType.RETRIEVING_MATCH_FAILED, MessageType.JOIN_BACKUP_GAME_FAILED },
+	};
+
 	protected override void MessageReceived(Socket srcSocket, Message message)
 	{
 		switch (message.MessageType)
@@ -99,19 +108,6 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 				break;
 			}
-			// Classic's names for the base's round and game-end messages.
-			case MessageType.CLASSIC_GO_TO_NEXT_ROUND:
-				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.GO_TO_NEXT_ROUND, message.SenderId, message.Payload));
-				break;
-			case MessageType.CLASSIC_GAME_ENDED_READY_TO_NEW_GAME:
-				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.GAME_ENDED, message.SenderId, message.Payload));
-				break;
-			case MessageType.CONTINUE_BACKUP_MATCH:
-				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.JOIN_BACKUP_GAME_SUCCESS, message.SenderId, message.Payload));
-				break;
-			case MessageType.RETRIEVING_MATCH_FAILED:
-				base.MessageReceived(srcSocket, new Message(message.MessageId, message.MessageTimestamp, MessageType.JOIN_BACKUP_GAME_FAILED, message.SenderId, message.Payload));
-				break;
 			case MessageType.UPDATE_PERSISTENT_PLAYERS_INFOS:
 			{
 				if (message.Payload is PersistentGamePlayersInfosPayload<Op> payload)
@@ -126,7 +122,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 				break;
 			}
 			default:
-				base.MessageReceived(srcSocket, message);
+				base.MessageReceived(srcSocket, BaseNames.TryGetValue(message.MessageType, out var baseName)
+					? new Message(message.MessageId, message.MessageTimestamp, baseName, message.SenderId, message.Payload) : message);
 				break;
 		}
 	}
