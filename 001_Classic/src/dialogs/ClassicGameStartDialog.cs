@@ -212,6 +212,15 @@ namespace Classic.dialogs
             BasePage.RemoveFocus();
         }
 
+        /// <summary>
+        /// The room is asked for with the chosen bot and as a delayed game or not.
+        /// </summary>
+        protected override void AskCreateRoom()
+        {
+            ClassicClient.AskCreateRoom(null, CurrentSelectedGameSettings, CurrentSelectedIsJokerGame, CurrentSelectedTimeSettings, CurrentChronoOptions,
+                CurrentSelectedOdsNum, CurrentSelectedVocLevel, CurrentSelectedSettings, PlayersToInvite, BotLevel, IsDelayedGame);
+        }
+
         protected override void StoreOnlineModeSettings()
         {
             base.StoreOnlineModeSettings();

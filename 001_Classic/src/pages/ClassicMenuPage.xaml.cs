@@ -834,6 +834,17 @@ namespace Classic.pages
             }
         }
 
+        /// <summary>
+        /// The room is entered: its game opens on a ClassicPage, which reads it from the client (as
+        /// BattleMenuPage opens its own game page; 007's LoadTrainingGamePage knows no Classic page).
+        /// </summary>
+        public override void GameLoaded(IGameStorage gameStorage, TrainingMode mode)
+        {
+            base.GameLoaded(gameStorage, mode);
+            if (mode == TrainingMode.CLASSIC)
+                LoadPage(new ClassicPage());
+        }
+
         public override void JoinBackupGameFailedMessageReceived(string errorMessage)
         {
             base.JoinBackupGameFailedMessageReceived(errorMessage);

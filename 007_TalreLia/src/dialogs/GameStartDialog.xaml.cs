@@ -78,13 +78,17 @@ namespace TalreLia.dialogs
 
         /// <summary>
         /// The online form (Classic's rooms, shown from the menu): no page, no driven game. A
-        /// delayed game is played turn by turn. The client in use is BasePage's Client.
+        /// delayed game is played turn by turn. The client given is BasePage's Client (the local one
+        /// in a training game); the room is asked for against the bot of botLevel (0: none).
         /// </summary>
         protected GameStartDialog(string title, string message, string dialogId, int botLevel, IClient client, bool isDelayedGame, params IOnlinePlayer[] playersToInvite) :
             this(null, title, null, dialogId, playersToInvite.Cast<OnlinePlayer>().ToArray())
         {
             IsDelayedGame = isDelayedGame;
+            BotLevel = botLevel;
         }
+
+        protected int BotLevel { get; }
 
         protected virtual void NegativeButtonAction()
         {
@@ -118,7 +122,7 @@ namespace TalreLia.dialogs
 
         protected GameSettings CurrentSelectedGameSettings => GameSettingsPickerLayout.CurrentSelectedGameSettings ?? TemporaryCustomGameSettings;
         protected TimeSettings CurrentSelectedTimeSettings => TimeSettingsPickerLayout?.CurrentSelectedTimeSettings ?? TemporaryCustomTimeSettings;
-        private ChronoOptions CurrentChronoOptions => TimeSettingsPickerLayout?.IsCustomTimeSettingsButtonChecked == true
+        protected ChronoOptions CurrentChronoOptions => TimeSettingsPickerLayout?.IsCustomTimeSettingsButtonChecked == true
             ? TemporaryCustomChronoOptions
             : ChronoOptions.BuildDefaultFromTimeSettings(CurrentSelectedTimeSettings);
 

@@ -40,7 +40,11 @@ public abstract class BasePage : ContentPage
     }
 
     public static Connector Connector => ((IApp) Application.Current!).Connector;
-    public static IClient? Client => Connector.Client;
+    /// <summary>
+    /// The client of the game and its dialogs: Classic's local one during a training game against a
+    /// bot (see CurrentClient), the online one otherwise.
+    /// </summary>
+    public static IClient? Client => CurrentClient;
     public static IServer? Server => Connector.Server;
     public static IClient? OnlineClient => Connector.OnlineClient;
     public static IClient? LocalClient => Connector.LocalClient;
@@ -54,7 +58,7 @@ public abstract class BasePage : ContentPage
     public static bool IsOnlineClientConnected => Connector.IsOnlineClientConnected;
     public static bool IsOnlineServerConnected => Connector.IsOnlineServerConnected;
     public static bool IsLocalClientConnected => LocalClient?.IsConnectedAsPlayer ?? false;
-    public static bool IsInOnlineMode => Connector.IsInOnlineMode;
+    public static bool IsInOnlineMode => Client != null;
     public static bool IsClientConnected => Connector.IsClientConnected;
     public static bool IsServerConnected => Connector.IsServerConnected;
     public static void ResetClient() => Connector.ResetClient();

@@ -317,7 +317,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	protected virtual void PlayerEnteredInGameRoomUiUpdate(string gameRoomName, bool movedToCloneRoom = false)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.PlayerEnteredInGameRoom(gameRoomName));
+			BasePage.PlayerEnteredInGameRoom(gameRoomName, movedToCloneRoom));
 	}
 
 	protected virtual void PersistentGamePlayersInfosMessageReceivedUiUpdate(string? forfeitedPlayerId, bool resetScores)
