@@ -640,13 +640,17 @@ namespace Classic.pages
         }
 
         /// <summary>
-        /// The account task is done: a login closes the login dialog and the menu shows the
-        /// player's new state.
+        /// The account task is done: a login closes the login (or licensed player's password)
+        /// dialog and keeps whether the account is a licensed one; the menu shows the player's new
+        /// state.
         /// </summary>
         public override void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber)
         {
             base.AccountServerTaskSucceeded(taskType, email, identifier, password, firstName, lastName, storeInfo, freeGamesPlayedNumber);
+            if (taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE || taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE)
+                AccountInfo.StoredIsNotLicencie = taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE;
             FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
+            FindDialogById("enter_player_password_dialog")?.Dismiss();
             UpdatePlayerStateChangeUi();
         }
 
@@ -661,6 +665,7 @@ namespace Classic.pages
                 return;
             ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "account_server_task_error_dialog"));
             (FindDialogById(MobileAccountLoginDialog.DIALOG_ID) as MobileAccountLoginDialog)?.ResetPasswordField();
+            (FindDialogById("enter_player_password_dialog") as PlayerPasswordDialog)?.ResetPasswordField();
         }
 
         /// <summary>
@@ -682,8 +687,8 @@ namespace Classic.pages
         /// <summary>
         /// For CLASSIC, mobile licensees and subscribed non-licensees log in straight away with the
         /// stored credentials. Activation-key licensees use the base flow. A server checker does
-        /// nothing, and any other state triggers the assertion. Identification types other than
-        /// these two are ignored.
+        /// nothing, and any other state triggers the assertion. The licensed player's log-in
+        /// (MyLicencie) and the server checker's guest log-in choose the player as the base does.
         /// </summary>
         protected override void IdentifyPlayer(IdentificationType identificationType, bool trySkipPasswordStep = false)
         {
@@ -703,7 +708,7 @@ namespace Classic.pages
                     AssertTool.ShouldNotBeCalled();
                 }
             }
-            else if (identificationType == IdentificationType.GUEST_SERVER_CHECKER)
+            else if (identificationType == IdentificationType.MyLicencie || identificationType == IdentificationType.GUEST_SERVER_CHECKER)
             {
                 base.IdentifyPlayer(identificationType, trySkipPasswordStep);
             }
@@ -774,9 +779,16 @@ namespace Classic.pages
             // Called on every successful connection, local or remote, whatever dialogs were shown.
             ServerCheckerLoginSuccessed();
         }
+        /// <summary>
+        /// The licensed player's account log-in ("Je suis licencié(e)"); any other identification
+        /// logs in to the game server.
+        /// </summary>
         public override void PasswordRetrieved(PlayerPasswordDialog dialog, TournamentPlayer player, string password, IdentificationType identificationType, TournamentsListDialog tournamentsListDialog = null, DownloadedTournamentInfo tournamentToOpenInfo = null)
         {
-            TryLogInToGameServer(dialog, player.LicenseNumber, password);
+            if (identificationType == IdentificationType.MyLicencie)
+                AccountServerTask.RunLogInAsLicencieTask(player.LicenseNumber, password, false);
+            else
+                TryLogInToGameServer(dialog, player.LicenseNumber, password);
         }
 
         protected override bool ShouldCheckForNewAppVersion => true;
