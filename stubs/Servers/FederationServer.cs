@@ -5,7 +5,7 @@
 // always refused; the password checks accept only the made-up players and accounts it holds.
 //
 // Data folder: players.txt ("licence;password[;first name;last name]" a line), accounts.txt ("login;password;first name;
-// last name;civility;email"), games/<id>.db + <id>.json (an online game file, <id> its public id, made by the
+// last name;civility;email", the accounts created through it added), games/<id>.db + <id>.json (an online game file, <id> its public id, made by the
 // program's generator and its list entry: id_interne, numero, date yyyy-MM-dd, joker, niveau_voc,
 // nb_tirees, nb_jouees, optional mode_jeu, rythme1, nb_coups_tronque, synchronise, role,
 // heure_debut), tournaments/<id>.zip (or .db) + <id>.json (<id> the public id; nom_detaille, id_interne, heure_ouverture_TL,
@@ -401,7 +401,19 @@ public partial class FederationServer : IDisposable
 				Record(action, fields);
 				return Ok();
 			case "creer_compte":
-				return Refuse("La création de compte n'est pas ouverte sur ce serveur.");
+			{
+				// The identifier is made from the names; the mail that gives it is the journal's entry.
+				var login = (Field(fields, "prenom") + "." + Field(fields, "nom")).ToLowerInvariant().Replace(' ', '-');
+				if (Lines("accounts.txt").Any(a => a[0] == login))
+					return Refuse("L'identifiant " + login + " est déjà pris.");
+				if (AccountOf("email", 5) != null)
+					return Refuse("Un compte existe déjà avec cette adresse e-mail.");
+				System.IO.File.AppendAllText(Path.Combine(DataFolder, "accounts.txt"), string.Join(';', login, Field(fields, "mdp"),
+					Field(fields, "prenom"), Field(fields, "nom"), Field(fields, "civilite"), Field(fields, "email")) + "\n");
+				fields["login"] = login;
+				Record(action, fields);
+				return Ok();
+			}
 			case "renvoyer_automail_creation_compte":
 			case "reinitialiser_mdp_compte":
 				if (AccountOf("email", 5) == null)

@@ -34,6 +34,11 @@ namespace Classic.MacOS
         /// </summary>
         private string ClassicVersionStr => "-test" + (BasePage.Connector.IsServer ? "_server": "") + "_" + OnlineModeVersion;
 
+        /// <summary>
+        /// The subscription is bought from the store (the Mac App Store's in-app purchase).
+        /// </summary>
+        public override void AskPurchaseAnnualSubscription(BasePage basePage) => Classic.tools.StoreBillingTool.Purchase(basePage);
+
         protected override string AppNameOfApp => ClassicOptions.AppName;
 
         public override Color PrimaryColor => ClassicColors.primaryColor;

@@ -640,17 +640,36 @@ namespace Classic.pages
         }
 
         /// <summary>
-        /// The account task is done: a login closes the login (or licensed player's password)
-        /// dialog and keeps whether the account is a licensed one; the menu shows the player's new
-        /// state.
+        /// The account task is done. A login closes the login (or licensed player's password)
+        /// dialog, keeps whether the account is a licensed one and ends the free trial; a created
+        /// account leads to the login dialog telling of the mail sent; a sent mail is told. The
+        /// menu shows the player's new state.
         /// </summary>
         public override void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber)
         {
             base.AccountServerTaskSucceeded(taskType, email, identifier, password, firstName, lastName, storeInfo, freeGamesPlayedNumber);
-            if (taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE || taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE)
-                AccountInfo.StoredIsNotLicencie = taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE;
-            FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
-            FindDialogById("enter_player_password_dialog")?.Dismiss();
+            switch (taskType)
+            {
+                case AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE:
+                case AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE:
+                    AccountInfo.StoredIsNotLicencie = taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE;
+                    FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
+                    FindDialogById("enter_player_password_dialog")?.Dismiss();
+                    // An account identifies the player: the free trial ends, as a key ends it.
+                    ToggleSpecificState();
+                    return;
+                case AccountServerTask.AccountTaskType.CREATE_ACCOUNT:
+                    FindDialogById(MobileCreateAccountDialog.DIALOG_ID)?.Dismiss();
+                    ShowDialog(MobileAccountLoginDialog.NewInstance(email));
+                    break;
+                case AccountServerTask.AccountTaskType.SEND_RESET_PASSWORD_EMAIL:
+                    FindDialogById(MobileAccountPasswordResetDialog.DIALOG_ID)?.Dismiss();
+                    ShowDialog(BaseOkDialog.NewInstance(this, "Un email vient d'être envoyé à l'adresse //" + email + "//.", "account_email_sent_dialog"));
+                    break;
+                case AccountServerTask.AccountTaskType.SEND_VERIFICATION_EMAIL:
+                    ShowDialog(BaseOkDialog.NewInstance(this, "L'email a été renvoyé à l'adresse //" + email + "//.", "account_email_sent_dialog"));
+                    break;
+            }
             UpdatePlayerStateChangeUi();
         }
 
