@@ -84,6 +84,9 @@ namespace UIKit
 			var window = mauiApplication.CreateWindow(new ActivationState(mauiContext));
 			if (window is Microsoft.Maui.Controls.Window controlsWindow && controlsWindow.Handler == null)
 				controlsWindow.Handler = new PlatformHost(Loop, mauiContext);
+			// A new window opens at the Mac's default size.
+			if (window is Microsoft.Maui.Controls.Window sizedWindow)
+				(sizedWindow.Width, sizedWindow.Height) = (1200, 800);
 			window.Created();
 			window.Activated();
 			if ((window as Microsoft.Maui.Controls.Window)?.Page is Shell shell)
@@ -110,6 +113,9 @@ namespace UIKit
 
 		private static void InstallPlatformServices(MainLoop loop)
 		{
+			// A Mac user always has these folders.
+			foreach (var folder in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.ApplicationData })
+				Directory.CreateDirectory(Environment.GetFolderPath(folder, Environment.SpecialFolderOption.DoNotVerify));
 			DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop));
 			SetPlatformImplementation(typeof(MainThread), "SetCustomImplementation",
 				new Func<bool>(() => loop.IsLoopThread), new Action<Action>(action => loop.Dispatch(action)));

@@ -166,7 +166,9 @@ public abstract class BasePage : ContentPage
     {
         base.OnAppearing();
         PlatformDependant.UpdateCurrentPage(this);
-        if (!IsInitDone && Navigation.NavigationStack.Count <= 1)
+        if (Window != null) ScreenTool.InitScreenTool(Window, this);
+        // A page pushed on a shell has the shell section as its parent and no stack of its own.
+        if (!IsInitDone && Navigation.NavigationStack.Count <= 1 && Parent is not ShellSection)
         {
             Init(true);
             PageIsLoaded();
@@ -221,6 +223,7 @@ public abstract class BasePage : ContentPage
 
     private void OnPageSizeChanged(object? sender, EventArgs e)
     {
+        if (Window != null) ScreenTool.UpdateScreenTool(Window, this);
         SizeChangeCancellationToken?.Cancel();
         if (NeedToDelaySizeChange)
         {

@@ -592,7 +592,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
     }
     
-    protected void CheckEndGame(string stackTrace, bool endedJustNow = false, bool forceEndGame = false)
+    protected void CheckEndGame(string stackTrace, bool endedJustNow = true, bool forceEndGame = false)
     {
         // The game ends when the manager says so, when the last move ended it, when a driven game
         // has played all its rounds, or when the end is forced.
