@@ -78,8 +78,6 @@ namespace TalreLia.Tests
             // or queue: enough threads at once, or a room's backup callbacks start seconds late.
             ThreadPool.SetMinThreads(64, 64);
             UIKit.MacHost.StartInBackground();
-            if (Application.Current is not LoopbackApp)
-                Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
             DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
@@ -95,6 +93,9 @@ namespace TalreLia.Tests
         protected LoopbackTests(Connector connector)
         {
             this.connector = connector;
+            // Another collection's tests may have started an app of their own since.
+            if (Application.Current is not LoopbackApp)
+                Application.Current = new LoopbackApp();
             ((LoopbackApp)Application.Current!).Connector = connector;
             PlatformDependant.UpdateCurrentPage(hostPage);
             port = FreePort();
