@@ -476,15 +476,15 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     // ROUND ////
 
     /// <summary>
-    /// A page that lets the player choose the first hand (Classic) takes it here; the game begins
-    /// as BeginGame does.
+    /// The game begins through the form a page that lets the player choose the first hand
+    /// (Classic) overrides, so that a start from the dialog reaches it too.
     /// </summary>
-    public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer, bool quietly, HandLetters? chosenHandLetters)
+    public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer = null, bool quietly = false)
     {
-        BeginGame(drivenGame, gameContainer, quietly);
+        BeginGame(drivenGame, gameContainer, quietly, null);
     }
 
-    public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer = null, bool quietly = false)
+    public virtual void BeginGame(DrivenGame? drivenGame, IGameContainer? gameContainer, bool quietly, HandLetters? chosenHandLetters)
     {
         // If game hasn't been started through start dialog, it hasn't a reference game container
         if (gameContainer != null)
