@@ -468,7 +468,8 @@ namespace Classic.pages
 
         /// <summary>
         /// Ends our round without a word: a pass, or a swap of the given letters (SwitchHandLettersDialog).
-        /// The letters placed on the board go back to the hand first.
+        /// The letters placed on the board go back to the hand first; our play stops, as when a word
+        /// is played (the next round starts it again).
         /// </summary>
         public void SkipRound(IEnumerable<char> lettersToSwitch)
         {
@@ -479,6 +480,7 @@ namespace Classic.pages
             else
                 ClassicClient.SwitchLetters(lettersToSwitch, roundTimeMs);
             UpdateActionsButtons(false);
+            GoToNextStep();
         }
 
         private void ContestButton_OnClicked(object sender, EventArgs e)

@@ -41,8 +41,9 @@ namespace Classic.pages
         }
 
         /// <summary>
-        /// Plays the word placed on the board. Placement, jokers and length are checked here; a word
-        /// not in the list is sent too, with the list of such words, for the opponent to contest.
+        /// Plays the word placed on the board. Placement, jokers and length are checked here; with the
+        /// manual contest a word not in the list is sent too, with the list of such words, for the
+        /// opponent to contest; with the automatic one it is refused.
         /// Once the game has ended the button proposes a new game.
         /// </summary>
         protected override bool ClickOnMainButton(bool fromEnterKey, bool isCtrlKeyPressed = false)
@@ -66,11 +67,16 @@ namespace Classic.pages
                     ShowToast("La lettre d'au moins un joker n'est pas spécifiée", false);
                 else if (TrainingManager.IsLettersNumberInvalid(StoredGameSettings.MaxPlayedLettersNumber, TrainingManager.CurrentWord))
                     ShowToast("Mots de plus de " + StoredMaxPlayedLettersNumber + " lettres interdits en partie " + StoredGameSettings.GetDisplayName(false, false), false);
+                // With the automatic contest no invalid word can be played (the start dialog's help).
+                else if (!ClassicClient.IsContestManual && TrainingManager.NotExistingWords.Any())
+                    ShowToast(GetInvalidWordsText(TrainingManager.NotExistingWords), false);
                 else
                 {
                     var roundTimeMs = (int)(TimeUtils.CurrentTickTimeMillis() - RoundStartTimeMs);
                     ClassicClient.ValidateWord(TrainingManager.CurrentWord, roundTimeMs, TrainingManager.NotExistingWords.ToList());
                     UpdateActionsButtons(false);
+                    // Our play stops (the word is validated); the next round starts it again.
+                    GoToNextStep();
                     handled = true;
                 }
             }

@@ -267,7 +267,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.StartNextRoundReceived(-1);
+		// The three-argument form, the one Classic's page overrides.
+		BasePage.StartNextRoundReceived(-1, false, true);
 	}
 	
 	protected virtual void GameEndedMessageReceivedUiUpdate(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
