@@ -484,9 +484,9 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
             {
                 bool showDialog = true;
                 DrivenGame? drivenGame = null;
-                // Unsubscribed players always get the free driven game, taking priority over
-                // tournament and online mode.
-                if (SecurityTool.IsUnsubscribedPlayer)
+                // Unsubscribed players get the free driven game, taking priority over tournament;
+                // not in online mode, where Classic's free games are played against its bots.
+                if (SecurityTool.IsUnsubscribedPlayer && !IsInOnlineMode)
                 {
                     drivenGame = FreeDrivenGameToPlay;
                 }

@@ -1227,12 +1227,12 @@ namespace TalreLia.connection.clientserver
         /// <summary>
         /// Moves the round start forward by the length of the pause. For example, a start of 10000,
         /// a pause at 15000 and a resume at 18000 give a start of 13000, so the 5000 ms already
-        /// played are kept. A pause must have been recorded first: with RoundStartPauseTimeMs null,
-        /// the lifted nullable arithmetic leaves StartRoundTimeMs null.
+        /// played are kept. With no pause recorded (a match loaded from its backup, whose clock the
+        /// first player back has just set) the start stays as it is.
         /// </summary>
         protected virtual void ResumeGame(long currentTickTimeMs)
         {
-            StartRoundTimeMs += currentTickTimeMs - RoundStartPauseTimeMs;
+            StartRoundTimeMs += currentTickTimeMs - (RoundStartPauseTimeMs ?? currentTickTimeMs);
             RoundStartPauseTimeMs = null;
         }
 
