@@ -113,6 +113,7 @@ namespace UIKit
 
 		private static void InstallPlatformServices(MainLoop loop)
 		{
+			MacSystem.Install();
 			// A Mac user always has these folders.
 			foreach (var folder in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.ApplicationData })
 				Directory.CreateDirectory(Environment.GetFolderPath(folder, Environment.SpecialFolderOption.DoNotVerify));

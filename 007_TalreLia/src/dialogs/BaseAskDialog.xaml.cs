@@ -50,7 +50,7 @@ namespace TalreLia.dialogs
         protected virtual CustomSpannableLabel MessageLabel => null;
         private static double ButtonFontSize => PlatformTool.IsPhone ? 18 : 20;
         /// <summary>
-        /// Message is kept as plain text, while the label shows the bold version.
+        /// Message holds the bold version the label shows; its plain text is the debug text.
         /// </summary>
         protected override string DebugText => Message?.ToString() ?? "";
         
@@ -62,7 +62,7 @@ namespace TalreLia.dialogs
         
         protected void UpdateMessage(string newMessage)
         {
-            Message = newMessage;
+            Message = newMessage.MakeBold(GetMessageFontSize());
             // While the label is null, only Message changes.
             if (MessageLabel != null)
             {

@@ -57,9 +57,10 @@ public abstract class FileTool
     private static string BattleGamesFolder => Path.Combine(BaseAppDataSystemFolder, "battle");
 
     /// <summary>
-    /// Ended games are stored by month: "2024-03".
+    /// Ended games are stored by month: "mars 2024", the name the game file picker and the start
+    /// dialog read back.
     /// </summary>
-    public static string CurrentMonthGameFolderName => DateTools.DateToString(DateTime.Now, "yyyy-MM");
+    public static string CurrentMonthGameFolderName => DateTools.CurrentMonthName + " " + DateTools.CurrentYear;
 
     public static string CurrentMonthGameFolderPath => Path.Combine(BasePaths.TalreLiaGamesDirectoryPath, CurrentMonthGameFolderName);
 
