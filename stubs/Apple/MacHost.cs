@@ -415,11 +415,13 @@ namespace UIKit
 	}
 
 	/// <summary>
-	/// No voice here: no locale, and speaking ends at once.
+	/// No sound here: a Mac's French voices are listed, and speaking ends at once.
 	/// </summary>
 	internal sealed class SilentTextToSpeech : ITextToSpeech
 	{
-		public Task<IEnumerable<Locale>> GetLocalesAsync() => Task.FromResult(Enumerable.Empty<Locale>());
+		public Task<IEnumerable<Locale>> GetLocalesAsync() => Task.FromResult(new[] { ("FR", "Thomas"), ("CA", "Amélie") }.Select(voice =>
+			(Locale)Activator.CreateInstance(typeof(Locale), BindingFlags.Instance | BindingFlags.NonPublic, null,
+				["fr", voice.Item1, voice.Item2, "com.apple.voice.compact.fr-" + voice.Item1 + "." + voice.Item2], null)!));
 
 		public Task SpeakAsync(string text, SpeechOptions options = null, CancellationToken cancelToken = default) => Task.CompletedTask;
 	}
