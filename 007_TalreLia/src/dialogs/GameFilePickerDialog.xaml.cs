@@ -289,12 +289,12 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
 
             // Reached only when no case above returned, meaning a share/save and file type
             // combination with no handler.
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Type d'export non pris en charge."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Type d'export non pris en charge.", "game_file_export_error_dialog"));
         }
         catch (Exception e)
         {
             Logger.Log("ShareOrSaveGameFile error: " + e);
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Un problème est survenu pendant l'export."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Un problème est survenu pendant l'export.", "game_file_export_error_dialog"));
         }
     }
 
@@ -316,7 +316,7 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
         catch (Exception e)
         {
             Logger.Log("SaveTextGameFileAsync error: " + e);
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Le fichier texte n'a pas pu être enregistré."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Le fichier texte n'a pas pu être enregistré.", "game_file_export_error_dialog"));
         }
     }
 
@@ -353,7 +353,7 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
         catch (Exception e)
         {
             Logger.Log("ShareTextGameFileAsync error: " + e);
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "La partie texte n'a pas pu être partagée."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "La partie texte n'a pas pu être partagée.", "game_file_export_error_dialog"));
         }
     }
 
@@ -368,7 +368,7 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
         // when there is one.
         if (pdfResult == null || !string.IsNullOrWhiteSpace(pdfResult.ErrorMessage))
         {
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", pdfResult?.ErrorMessage ?? "Le PDF n'a pas pu être généré."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", pdfResult?.ErrorMessage ?? "Le PDF n'a pas pu être généré.", "game_file_export_error_dialog"));
             return;
         }
 
@@ -398,7 +398,7 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
 
         if (pdfResult == null || !string.IsNullOrWhiteSpace(pdfResult.ErrorMessage))
         {
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", pdfResult?.ErrorMessage ?? "Le PDF n'a pas pu être généré."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", pdfResult?.ErrorMessage ?? "Le PDF n'a pas pu être généré.", "game_file_export_error_dialog"));
             return;
         }
 
@@ -415,7 +415,7 @@ public partial class GameFilePickerDialog : BaseDialogWithTitle
         catch (Exception e)
         {
             Logger.Log("SharePdfGameFileAsync error: " + e);
-            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Le PDF n'a pas pu être partagé."));
+            BasePage.ShowDialog(BaseOkDialog.NewInstance(BasePage, "Erreur", "Le PDF n'a pas pu être partagé.", "game_file_export_error_dialog"));
         }
     }
 
