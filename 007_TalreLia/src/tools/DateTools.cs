@@ -119,14 +119,13 @@ namespace TalreLia.tools
         }
 
         /// <summary>
-        /// ConvertToDateTime catches its own parse errors, so this catch rarely fires and a bad
-        /// string yields the current time rather than null.
+        /// A string that does not follow the pattern gives null.
         /// </summary>
         public static DateTime? GetDateFromString(string dateString, string pattern)
         {
             try
             {
-                return ConvertToDateTime(dateString, pattern);
+                return DateTime.ParseExact(dateString, pattern, CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {
@@ -183,9 +182,9 @@ namespace TalreLia.tools
         {
             try
             {
-                // The input uses underscores, e.g. "05_03_2024". An unparsable string becomes
-                // today and so is shown as "aujourd'hui".
-                var convertedDate = ConvertToDateTime(dateString, "dd_MM_yyyy");
+                // The input uses underscores, e.g. "05_03_2024". An unparsable string throws, and
+                // gives null below.
+                var convertedDate = DateTime.ParseExact(dateString, "dd_MM_yyyy", CultureInfo.InvariantCulture);
 
                 if (convertedDate.Date == DateTime.Today)
                     return new Pair<string, bool>("aujourd'hui", false);
