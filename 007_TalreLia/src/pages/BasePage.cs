@@ -300,7 +300,8 @@ public abstract class BasePage : ContentPage
     // KEYS ////
 
     /// <summary>
-    /// Enter and Escape go first to the dialog on top; returns whether the key was handled.
+    /// Enter and Escape, and Space and Backspace over a dialog, go first to the dialog on top;
+    /// returns whether the key was handled.
     /// </summary>
     public virtual bool KeyPressed(KeyPressedType key, bool isShiftKeyPressed, bool isCtrlKeyPressed)
     {
@@ -310,6 +311,12 @@ public abstract class BasePage : ContentPage
                 return EnterKeyPressed(isCtrlKeyPressed);
             case KeyPressedType.ESCAPE:
                 EscapeKeyPressed();
+                return true;
+            case KeyPressedType.SPACE when IsDialogDisplayed:
+                DisplayedDialogs.Peek().SpaceKeyPressed();
+                return true;
+            case KeyPressedType.BACKSPACE when IsDialogDisplayed:
+                DisplayedDialogs.Peek().BackspaceKeyPressed();
                 return true;
             default:
                 return false;
