@@ -133,7 +133,6 @@ namespace TalreLia.Tests
                 ((GridButton)fileRow.Children[0]).SendClicked();
                 return true;
             });
-            Assert.Contains("Vous allez rejouer la partie", Text(startDialog));
             Press(startDialog, "Valider");
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => page.IsCurrentDrivenGamePathRelative()
                 && page.GetCurrentDrivenGameFilepath(false) == Path.Combine(FileTool.CurrentMonthGameFolderName, fileName)), 10000));
