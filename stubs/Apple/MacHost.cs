@@ -120,6 +120,9 @@ namespace UIKit
 			SetPlatformImplementation(typeof(Connectivity), "SetCurrent", new MacConnectivity());
 			SetPlatformImplementation(typeof(AppInfo), "SetCurrent", new MacAppInfo());
 			SetPlatformImplementation(typeof(TextToSpeech), "SetDefault", new SilentTextToSpeech());
+			SetPlatformImplementation(typeof(Browser), "SetDefault", new MacBrowser());
+			SetPlatformImplementation(typeof(Microsoft.Maui.ApplicationModel.Communication.Email), "SetDefault", new MacEmail());
+			SetPlatformImplementation(typeof(Launcher), "SetDefault", new MacLauncher());
 		}
 
 		/// <summary>

@@ -225,11 +225,11 @@ public abstract partial class BaseDialog : Grid, IResizableModal
 
 	    var p = page ?? BasePage;
 
-	    // Rebuilding a stack from the list reverses its order, because enumerating a Stack yields
-	    // the top element first.
+	    // Enumerating a Stack yields the top element first and a new Stack pushes its list in
+	    // order, so the list is reversed to keep the top on top.
 	    if (p.DisplayedDialogs.Any())
 	    {
-		    var tempList = p.DisplayedDialogs.ToList();
+		    var tempList = p.DisplayedDialogs.Reverse().ToList();
 		    tempList.Remove(this);
 		    p.DisplayedDialogs = new Stack<BaseDialog>(tempList);
 	    }

@@ -410,7 +410,7 @@ public abstract class TextTool
         var formattedString = new FormattedString();
         for (int i = 0; i < word1.Length; i++)
         {
-            var letterColor = word.second.Contains(i) ? Colors.jokerTileTextColor : i == additionalLetterPosition ? Colors.justAddedTileTextColor : null;
+            var letterColor = word.second.Contains(i) ? Colors.jokerTileTextColor : i == additionalLetterPosition ? Colors.justAddedTileTextColor : Colors.defaultTextColor;
             formattedString.Spans.Add(MakeSpan(word1[i].ToString(), fontSize, false, false, letterColor));
         }
 
@@ -429,7 +429,7 @@ public abstract class TextTool
         for (int i = 0; i < word1.Length; i++)
         {
             bool isExtension = extensionLettersNumber >= 0 ? i < extensionLettersNumber : i >= word1.Length + extensionLettersNumber;
-            var letterColor = word.second.Contains(i) ? Colors.jokerTileTextColor : isExtension ? Colors.justAddedTileTextColor : null;
+            var letterColor = word.second.Contains(i) ? Colors.jokerTileTextColor : isExtension ? Colors.justAddedTileTextColor : Colors.defaultTextColor;
             formattedString.Spans.Add(MakeSpan(word1[i].ToString(), fontSize, false, false, letterColor));
         }
 
