@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Maui.Controls;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
@@ -33,6 +34,20 @@ namespace TalreLia.Tests
 
             Assert.Equal("valid_word_icon", ValidityIcon(CheckWordDialog.NewInstance(null, null, "CHIEN")));
             Assert.Equal("invalid_word_icon", ValidityIcon(CheckWordDialog.NewInstance(null, null, "CHIOT")));
+        }
+
+        [Fact]
+        public void ClosingADialogKeepsTheLastShownOnTop()
+        {
+            StartHost();
+            var page = new HostPage();
+            var dialogs = new[] { "first", "second", "third" }.Select(id => BaseOkDialog.NewInstance(page, id, id)).ToList();
+            dialogs.ForEach(page.ShowDialog);
+
+            dialogs[1].Dismiss(page);
+
+            // Enter and Escape go to the dialog on top.
+            Assert.Equal(new[] { dialogs[2], dialogs[0] }, page.DisplayedDialogs);
         }
 
         private static string ValidityIcon(CheckWordDialog dialog) =>

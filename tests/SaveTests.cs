@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
-using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
 using SQLite;
 using TalreLia.board;
 using TalreLia.Code;
-using TalreLia.connection.clientserver;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
 using TalreLia.game;
@@ -44,16 +43,6 @@ namespace TalreLia.Tests
             DependencyService.Register<MacOsTextTool>();
         }
 
-        /// <summary>
-        /// The application the pages reach their connector through, without App's window and shell.
-        /// </summary>
-        private class TestApp : Application, IApp
-        {
-            public Connector Connector { get; } = new BattleConnector();
-        }
-
-        private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
-
         // Header {"alg":"RS256","typ":"JWT"}, a licensed player's claims, and a signature that was
         // not made with the program's key.
         private const string FORGED_TOKEN = "eyJhbGciOiJSUzI1NiIsInR5cCI6IkpXVCJ9" +
@@ -86,48 +75,6 @@ namespace TalreLia.Tests
         }
 
         [Fact]
-        public void TrialPlayerGetsAtMostTenFreeGames()
-        {
-            // A player who has not played yet; as TrainingPage does, a free game is offered while
-            // StillFreeGamesToPlay and its end counts it.
-            PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
-            var played = 0;
-            while (SecurityTool.StillFreeGamesToPlay && played < 20)
-            {
-                played++;
-                SecurityTool.FreeGameToPlayNum += 1;
-            }
-            Assert.Equal(10, played);
-        }
-
-        [Fact]
-        public void SavedFreeTrainingGameLoadsBackTheSame()
-        {
-            LoopbackTests.LoadTwoLetterWords();
-            var page = OnLoop(() =>
-            {
-                if (Application.Current is not IApp)
-                    Application.Current = new TestApp();
-                var freeTrainingPage = new FreeTrainingPage();
-                // The page opened in a window, whose size the board is laid out from.
-                BasePage.ScreenTool.InitScreenTool(new Window(freeTrainingPage) { Width = 1280, Height = 800 }, freeTrainingPage);
-                PlatformDependant.UpdateCurrentPage(freeTrainingPage);
-                freeTrainingPage.Init(true);
-                freeTrainingPage.BaseHandLetters = new HandLetters("ARBRES", 7);
-                return freeTrainingPage;
-            });
-            new FreeTrainingGameStorer().RemoveStoredGame();
-
-            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
-            var loaded = new FreeTrainingGameStorer().LoadGame();
-
-            Assert.Equal(JsonConvert.SerializeObject(page.Board.BoardLetters), JsonConvert.SerializeObject(loaded.BoardLetters));
-            Assert.Equal(JsonConvert.SerializeObject(page.BaseHandLetters), JsonConvert.SerializeObject(loaded.HandLetters));
-            Assert.Equal(JsonConvert.SerializeObject(page.StoredMovesHistory), JsonConvert.SerializeObject(loaded.FreeTrainingMovesHistory));
-            Assert.Equal((page.UserScore, page.MaxScore, page.Board.MovesNumber, 3), (loaded.UserScore, loaded.MaxScore, loaded.MovesNumber, loaded.UserWordIndex));
-        }
-
-        [Fact]
         public void TournamentConfigWrittenByTheGeneratorIsReadBack()
         {
             LoopbackTests.LoadTwoLetterWords();
@@ -151,6 +98,59 @@ namespace TalreLia.Tests
             Assert.All(divisions, d => Assert.Equal((90, 15), (d.RoundTime, d.OvertimePenaltySec)));
             var game = Assert.Single(games).Value;
             Assert.Equal((TournamentGameMode.TOPPING, 1, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
+        }
+    }
+
+    /// <summary>
+    /// Trial games played and saved on the program's free-training page, as the start command
+    /// opens it.
+    /// </summary>
+    [Collection("MacHost")]
+    public class TrialGameTests
+    {
+        [Fact]
+        public void TrialPlayerGetsAtMostTenFreeGames()
+        {
+            // A player who has played nine trial games plays the tenth to its end.
+            var started = DateTime.Now.AddSeconds(-1);
+            var page = StartTests.OpenTrialGame(10);
+
+            StartTests.StartGame(page);
+            while (StartTests.StateOf(page) != State.GAME_ENDED)
+            {
+                StartTests.EndRound(page);
+                StartTests.NextRound(page);
+            }
+
+            // Its end counts it and saves it as text; Ctrl+Enter (the main button) on the ended game
+            // offers the licence, not an eleventh game.
+            Assert.Equal(11, SecurityTool.FreeGameToPlayNum);
+            Assert.Contains(Directory.GetFiles(BasePaths.TalreLiaGamesDirectoryPath, "*.txt", SearchOption.AllDirectories), file => File.GetLastWriteTime(file) >= started);
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter, "", UIKit.UIKeyModifierFlags.Control);
+                return StartTests.ClickIfShown(page, "Me licencier");
+            }, 10000));
+            StartTests.LeaveGame(page);
+        }
+
+        [Fact]
+        public void SavedFreeTrainingGameLoadsBackTheSame()
+        {
+            var page = StartTests.OpenTrialGame(1);
+            StartTests.StartGame(page);
+            StartTests.PlaceWord(page, 'H', 5, "ELLE");
+            StartTests.EndRound(page);
+            StartTests.NextRound(page);
+
+            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+            var loaded = new FreeTrainingGameStorer().LoadGame();
+
+            Assert.Equal(JsonConvert.SerializeObject(page.Board.BoardLetters), JsonConvert.SerializeObject(loaded.BoardLetters));
+            Assert.Equal(JsonConvert.SerializeObject(page.BaseHandLetters), JsonConvert.SerializeObject(loaded.HandLetters));
+            Assert.Equal(JsonConvert.SerializeObject(page.StoredMovesHistory), JsonConvert.SerializeObject(loaded.FreeTrainingMovesHistory));
+            Assert.Equal((page.UserScore, page.MaxScore, page.Board.MovesNumber, 3), (loaded.UserScore, loaded.MaxScore, loaded.MovesNumber, loaded.UserWordIndex));
+            StartTests.LeaveGame(page);
         }
     }
 }

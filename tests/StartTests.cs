@@ -1,13 +1,19 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using Foundation;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Graphics;
+using TalreLia.board;
 using TalreLia.dialogs;
 using TalreLia.pages;
+using TalreLia.save;
 using TalreLia.tools;
 using TalreLia.uiutils;
+using UIKit;
 using Xunit;
 
 namespace TalreLia.Tests
@@ -29,8 +35,9 @@ namespace TalreLia.Tests
     {
         private static readonly object StartLock = new();
         private static TalreLiaMenuPage menuPage;
+        private static AppDelegate appDelegate;
 
-        private static TalreLiaMenuPage Start()
+        internal static TalreLiaMenuPage Start()
         {
             lock (StartLock)
             {
@@ -39,14 +46,124 @@ namespace TalreLia.Tests
 
                 // No key is stored and the trial games have not been chosen yet.
                 SecurityTool.IsUnsubscribedPlayer = false;
-                OnLoop(() => new AppDelegate().FinishedLaunching(null, null));
+                appDelegate = new AppDelegate();
+                OnLoop(() => appDelegate.FinishedLaunching(null, null));
                 Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current?.CurrentPage) is TalreLiaMenuPage, 20000));
                 menuPage = (TalreLiaMenuPage)OnLoop(() => Shell.Current.CurrentPage);
                 return menuPage;
             }
         }
 
-        private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
+        internal static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
+
+        private static void OnLoop(Action action) => MainThread.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
+
+        /// <summary>
+        /// A key pressed on the keyboard, as the host hands it to the app delegate.
+        /// </summary>
+        internal static void Press(UIKeyboardHidUsage keyCode, string characters = "", UIKeyModifierFlags modifiers = 0) =>
+            OnLoop(() => appDelegate.PressesBegan(new NSSet<UIPress>(new UIPress { Key = new UIKey { KeyCode = keyCode, Characters = characters, ModifierFlags = modifiers } }), new UIPressesEvent()));
+
+        internal static void Click(View view, string text) =>
+            OnLoop(() => view.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == text).SendClicked());
+
+        /// <summary>
+        /// Presses the button of that text of the dialog on top if it shows one.
+        /// </summary>
+        internal static bool ClickIfShown(BasePage page, string text) => OnLoop(() =>
+        {
+            var button = page.IsDialogDisplayed ? page.DisplayedDialogs.Peek().GetVisualTreeDescendants().OfType<SimpleLabelButton>().FirstOrDefault(b => b.Text == text) : null;
+            button?.SendClicked();
+            return button != null;
+        });
+
+        internal static State StateOf(FreeTrainingPage page) => OnLoop(() => page.TrainingManager.State);
+
+        /// <summary>
+        /// "Entraînement" with no licence, then "Jouer gratuitement", for a player who has played
+        /// trialGame - 1 trial games and keeps none unfinished: the free-training page, with its
+        /// start dialog.
+        /// </summary>
+        internal static FreeTrainingPage OpenTrialGame(int trialGame)
+        {
+            var menu = Start();
+            SecurityTool.FreeGameToPlayNum = trialGame;
+            new FreeTrainingGameStorer().RemoveStoredGame();
+            SecurityTool.IsUnsubscribedPlayer = false;
+            OnLoop(() =>
+            {
+                PlatformDependant.UpdateCurrentPage(menu);
+                menu.FindByName<MainMenuButton>("FreePlayButton").SendClicked();
+            });
+            // The newest key dialog; a start-up message may show over it.
+            Click(OnLoop(() => menu.DisplayedDialogs.OfType<UserValidationKeyDialog>().First()), "Jouer gratuitement");
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => PlatformDependant.CurrentPage is FreeTrainingPage { IsDialogDisplayed: true }), 20000));
+            return (FreeTrainingPage)OnLoop(() => PlatformDependant.CurrentPage);
+        }
+
+        /// <summary>
+        /// The start dialog's "Valider" (and the tutorial skipped, when it is offered), then Enter
+        /// draws the first round's letters.
+        /// </summary>
+        internal static void StartGame(FreeTrainingPage page)
+        {
+            Click(OnLoop(() => page.DisplayedDialogs.Peek()), "Valider");
+            if (ClickIfShown(page, "Passer le tutoriel")) ClickIfShown(page, "Passer le tutoriel");
+            NextRound(page);
+        }
+
+        /// <summary>
+        /// Enter until the round's letters are drawn (or the game has ended).
+        /// </summary>
+        internal static void NextRound(FreeTrainingPage page) =>
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                if (StateOf(page) is State.SEARCHING_FOR_WORD or State.GAME_ENDED) return true;
+                Press(UIKeyboardHidUsage.KeyboardReturnOrEnter);
+                return false;
+            }, 10000));
+
+        /// <summary>
+        /// Enter ends the round with the word on the board (or none), confirmed in the dialogs it
+        /// opens.
+        /// </summary>
+        internal static void EndRound(FreeTrainingPage page) =>
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                if (StateOf(page) != State.SEARCHING_FOR_WORD) return true;
+                if (!ClickIfShown(page, "Terminer le tour") && !ClickIfShown(page, "Valider"))
+                    Press(UIKeyboardHidUsage.KeyboardReturnOrEnter);
+                return false;
+            }, 10000));
+
+        /// <summary>
+        /// Escape closes the dialogs, then asks to leave the game: "Oui" goes back to the menu.
+        /// </summary>
+        internal static void LeaveGame(FreeTrainingPage page) =>
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                if (OnLoop(() => PlatformDependant.CurrentPage) is TalreLiaMenuPage) return true;
+                if (!ClickIfShown(page, "Oui")) Press(UIKeyboardHidUsage.KeyboardEscape);
+                return false;
+            }, 10000));
+
+        /// <summary>
+        /// A click on a board square (row letter, column number, as the game names it), handed to
+        /// the board grid's gestures; then the word typed on the keyboard.
+        /// </summary>
+        internal static void PlaceWord(FreeTrainingPage page, char row, int column, string word)
+        {
+            OnLoop(() =>
+            {
+                var tileSide = LayoutTool.GetBoardSide() / 15;
+                var click = new CALVINEX.Gestures.DownUpEventArgs(new[] { new Point((column - 0.5) * tileSide, (row - 'A' + 0.5) * tileSide) }, new[] { CALVINEX.Gestures.TouchSource.Left });
+                var board = page.FindByName<BoardLettersGrid>("BoardLettersGridVar");
+                board.GestureHandler.OnDown(click);
+                board.GestureHandler.OnUp(click);
+            });
+            foreach (var letter in word)
+                Press(0, letter.ToString());
+        }
 
         [Fact]
         public void TheMenuPageShowsItsMenuButtons()
@@ -59,22 +176,73 @@ namespace TalreLia.Tests
         }
 
         [Fact]
-        public void FreeTrainingWithoutALicenceOffersTheTrialGames()
+        public void FreeTrainingWithoutALicencePlaysTheTrialGameOnItsBoard()
+        {
+            var page = OpenTrialGame(1);
+            Assert.Equal(15 * 15, OnLoop(() => page.FindByName<BoardLettersGrid>("BoardLettersGridVar").Children.Count));
+            var startDialog = OnLoop(() => page.DisplayedDialogs.Single());
+            Assert.IsType<FreeTrainingGameStartDialog>(startDialog);
+            Assert.Contains("partie d'essai n°1", OnLoop(() => startDialog.FindByName<Label>("FreeTrainingGameStartDialogMessageLabelVar").FormattedText.ToString()));
+
+            // Trial game 1 draws EOELLTU: ELLE from H5 across.
+            StartGame(page);
+            PlaceWord(page, 'H', 5, "ELLE");
+            EndRound(page);
+            Assert.Equal(8, OnLoop(() => page.UserScore));
+
+            // Next round: a word not in the list is refused and scores nothing.
+            NextRound(page);
+            PlaceWord(page, 'G', 4, "TOU");
+            EndRound(page);
+            Assert.NotNull(OnLoop(() => page.FindDialogById("not_existing_words_dialog")));
+            Assert.Equal(8, OnLoop(() => page.UserScore));
+
+            LeaveGame(page);
+        }
+
+        [Fact]
+        public void CheckWordShowsTheAnagramsOfAWord()
         {
             var page = Start();
-            int keyDialogsNumber = OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().Count());
-
             OnLoop(() =>
             {
-                page.FindByName<MainMenuButton>("FreePlayButton").SendClicked();
-                return true;
+                PlatformDependant.UpdateCurrentPage(page);
+                page.FindByName<CustomImageGridButton>("CheckWordButtonVar").SendClicked();
             });
+            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<CheckWordDialog>().First());
 
-            // The newest key dialog (a stack lists its top first); a start-up message may show over it.
-            Assert.Equal(keyDialogsNumber + 1, OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().Count()));
-            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<UserValidationKeyDialog>().First());
-            Assert.Contains(OnLoop(() => dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().Select(button => button.Text).ToList()),
-                text => text == "Jouer gratuitement");
+            OnLoop(() => dialog.FindByName<Entry>("CheckWordDialogMainEditTextVar").Text = "NICHE");
+            OnLoop(() => dialog.FindByName<GridButton>("AnagramsPlusOneButtonVar").SendClicked());
+
+            // The anagrams with one letter more, each added letter in a label of its own colour.
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => string.Concat(dialog.FindByName<Layout>("AnagramsPlusOneLinesLayoutVar")
+                .GetVisualTreeDescendants().OfType<Label>().Select(label => label.Text)).Contains("CHIENS")), 10000));
+            OnLoop(() => dialog.Dismiss());
+        }
+
+        [Fact]
+        public void AboutDialogsWebSiteLinkOpensItsAddress()
+        {
+            var page = Start();
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                OnLoop(() =>
+                {
+                    PlatformDependant.UpdateCurrentPage(page);
+                    page.FindByName<GridButton>("AboutButtonVar").SendClicked();
+                    ((GridButton)page.DisplayedDialogs.Peek().FindByName<Label>("WebsiteLabel").Parent).SendClicked();
+                    page.DisplayedDialogs.Peek().Dismiss();
+                });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("browser: https://www.club-site.example/logiciels.php", output.ToString());
         }
     }
 }
