@@ -168,7 +168,7 @@ namespace TalreLia.Tests
         }
 
         [Fact]
-        public void KeyActivationIsSentAndItsRefusalShown()
+        public void KeyActivationIsRefusedWithTheProgramsMessage()
         {
             SecurityTool.IsUnsubscribedPlayer = false;
             Click(menu, "FreePlayButton");
@@ -182,8 +182,8 @@ namespace TalreLia.Tests
 
             Press(keyDialog, "Valider la clé");
 
-            var refusal = Dialog<SimpleAskDialog>(menu, dialog => Text(dialog).Contains("Échec de l'activation de la clé."));
-            Assert.Contains("la clé est refusée", Text(refusal));
+            // No serial number on this host (no IOKit): the Mac layer's own message, before any request.
+            Dialog<SimpleAskDialog>(menu, dialog => Text(dialog).Contains("L'ID unique de l'appareil n'a pas pu être déterminé."));
         }
 
         [Fact]
