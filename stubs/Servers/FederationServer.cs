@@ -6,10 +6,11 @@
 //
 // Data folder: players.txt ("licence;password[;first name;last name]" a line), accounts.txt ("login;password;first name;
 // last name;civility;email"), games/<id>.db + <id>.json (an online game file, <id> its public id, made by the
-// program's generator and its list entry: id_interne, numero, date yyyy-MM-dd, joker, niveau_voc,
-// nb_tirees, nb_jouees, optional mode_jeu, rythme1, nb_coups_tronque, synchronise, role,
-// heure_debut), tournaments/<id>.zip (or .db) + <id>.json (<id> the public id; nom_detaille, id_interne, heure_ouverture_TL,
-// heure_fermeture_TL (yyyy-MM-dd HH:mm:ss), nb_parties, optional doit_inscrire, doit_payer,
+// program's generator and its list entry: numero, date yyyy-MM-dd, joker, niveau_voc,
+// nb_tirees, nb_jouees, optional id_interne (else the file's), mode_jeu, rythme1, nb_coups_tronque, synchronise, role,
+// heure_debut), tournaments/<id>.zip (as the generation page makes it, or a .db) + <id>.json (<id> the public id;
+// nom_detaille, heure_ouverture_TL, heure_fermeture_TL (yyyy-MM-dd HH:mm:ss), nb_parties, mot_de_passe (the
+// tournament's password, to open the zip), optional id_interne (else the file's), doit_inscrire, doit_payer,
 // lien_charte, warning), versions.json (the platforms' apps and their last version), licencies.db
 // (the licence list offered to the program), journal.jsonl (written by the server).
 using System.Globalization;
@@ -223,13 +224,67 @@ public partial class FederationServer : IDisposable
 		return System.IO.File.Exists(path) ? JsonNode.Parse(System.IO.File.ReadAllText(path))!.AsObject() : null;
 	}
 
+	/// <summary>
+	/// The list entries held, each without its password; an entry without id_interne takes the one
+	/// its file holds.
+	/// </summary>
 	private IEnumerable<(string Id, JsonObject Info)> AllHeld(string folder)
 	{
 		var dir = Path.Combine(DataFolder, folder);
 		if (!Directory.Exists(dir))
 			yield break;
 		foreach (var path in Directory.GetFiles(dir, "*.json").OrderBy(p => p, StringComparer.Ordinal))
-			yield return (Path.GetFileNameWithoutExtension(path), JsonNode.Parse(System.IO.File.ReadAllText(path))!.AsObject());
+		{
+			var id = Path.GetFileNameWithoutExtension(path);
+			var info = JsonNode.Parse(System.IO.File.ReadAllText(path))!.AsObject();
+			info.Remove("mot_de_passe");
+			info["id_interne"] ??= InternalId(HeldDatabase(folder, id));
+			yield return (id, info);
+		}
+	}
+
+	/// <summary>
+	/// The placeholder suffix the program adds to a tournament's password to make its zip password
+	/// (TournamentConfigFileGenerator, EnterPasswordDialog).
+	/// </summary>
+	private const string TOURNAMENT_PASSWORD_SUFFIX = "<TOURNAMENT_PASSWORD_SUFFIX>";
+
+	/// <summary>
+	/// The database of a held game or tournament: held as it is (<id>.db), or inside the zip the
+	/// program's generation page makes for a tournament (<id>.zip), opened with SharpZipLib as the
+	/// program opens it, with the password (mot_de_passe) of its list entry; null when none is held.
+	/// </summary>
+	private byte[]? HeldDatabase(string folder, string id)
+	{
+		var dbPath = Path.Combine(DataFolder, folder, id + ".db");
+		var zipPath = Path.Combine(DataFolder, folder, id + ".zip");
+		if (System.IO.File.Exists(dbPath) || !System.IO.File.Exists(zipPath))
+			return System.IO.File.Exists(dbPath) ? System.IO.File.ReadAllBytes(dbPath) : null;
+		var password = (string?)Held(folder, id)?["mot_de_passe"];
+		using var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipPath);
+		zip.Password = string.IsNullOrEmpty(password) ? null : password + TOURNAMENT_PASSWORD_SUFFIX;
+		using var stream = zip.GetInputStream(zip[0]);
+		using var bytes = new MemoryStream();
+		stream.CopyTo(bytes);
+		return bytes.ToArray();
+	}
+
+	/// <summary>The internal id the database's tournoi table holds.</summary>
+	private static string? InternalId(byte[]? database)
+	{
+		if (database == null)
+			return null;
+		var path = Path.GetTempFileName();
+		try
+		{
+			System.IO.File.WriteAllBytes(path, database);
+			using var connection = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadOnly);
+			return connection.ExecuteScalar<string>("select id_interne from tournoi");
+		}
+		finally
+		{
+			System.IO.File.Delete(path);
+		}
 	}
 
 	private Answer Parties(Dictionary<string, string> fields, bool hasToken)
@@ -306,7 +361,9 @@ public partial class FederationServer : IDisposable
 			case "partie":
 				return FileAnswer(Path.Combine(DataFolder, "games", Path.GetFileName(id) + ".db"));
 			case "fichier_tournoi":
-				return TournamentFile(Path.GetFileName(id));
+				return HeldDatabase("tournaments", Path.GetFileName(id)) is { } database
+					? new Answer(200, "application/octet-stream", database)
+					: FileAnswer(Path.Combine(DataFolder, "tournaments", Path.GetFileName(id) + ".db"));
 			case "fichier_tournoi_recu":
 			case "partie_tournoi_commencee":
 				if (Held("tournaments", id) == null)
@@ -321,22 +378,6 @@ public partial class FederationServer : IDisposable
 			default:
 				return Refuse("Action inconnue : " + action);
 		}
-	}
-
-	/// <summary>
-	/// The tournament database: held as it is, or inside the zip the program's generator makes
-	/// (without password) for a tournament.
-	/// </summary>
-	private Answer TournamentFile(string id)
-	{
-		var zipPath = Path.Combine(DataFolder, "tournaments", id + ".zip");
-		if (System.IO.File.Exists(Path.Combine(DataFolder, "tournaments", id + ".db")) || !System.IO.File.Exists(zipPath))
-			return FileAnswer(Path.Combine(DataFolder, "tournaments", id + ".db"));
-		using var zip = System.IO.Compression.ZipFile.OpenRead(zipPath);
-		using var stream = zip.Entries[0].Open();
-		using var bytes = new MemoryStream();
-		stream.CopyTo(bytes);
-		return new Answer(200, "application/octet-stream", bytes.ToArray());
 	}
 
 	// versions.php, duplimaj.php, talrelia.client.testeur.php

@@ -210,6 +210,7 @@ namespace TalreLia.dawg
                 // Both builds use the same builder; each compresses only its own tree.
                 var dawg = builder.Build(false);
                 var dawgReverse = builder.Build(true);
+                FileTool.CreateDirectory(BaseOutputPath);
                 dawg.Store(outputFilePath);
                 dawgReverse.Store(outputFileReversePath);
             }

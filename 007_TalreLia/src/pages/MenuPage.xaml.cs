@@ -129,6 +129,11 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     /// </summary>
     private async void LoadAsyncStuff ()
     {
+        if ( Options.CONVERT_WORDS_LIST_TO_DAWG_FILE )
+        {
+            WordsList.ConvertWordsListToDawgFile( 8 ) ;
+            WordsList.ConvertWordsListToDawgFile( 9 ) ;
+        }
         await LoadDawg();
         await LoadYoungVoc();
         await LoadAccentuatedWords();

@@ -369,7 +369,8 @@ public partial class TalreLiaMenuPage : MenuPage
         // Show needed dialog
         if(tournamentToOpenInfo is not null)
         {
-            RetrieveOnlineTournament(tournamentToOpenInfo.PublicId, player, password!);
+            // The refreshed list goes back to its dialog, which checks it before the download
+            tournamentsListDialog!.UpdateListAndTryOpen(tournamentsList, tournamentToOpenInfo);
         }
         else
         {

@@ -79,7 +79,7 @@ public partial class TournamentGamesGenerationPage
         String gameNameSuffix = isOnlineGame ? "_" + ToppingTournamentGameStartDialog.GetSimplifiedGameSettingsText(gameTypeInfos.First().GameSettings, gameTypeInfos.First().IsJokerGame, gameTypeInfos.First().VocLevel, tournamentGameMode, gameTypeInfos.First().TruncatedGameRoundsNumber, isSynchronizedGame).Replace(" ", "-") : "";
         String fileName = isOnlineGame ? "Partie-en-ligne" + gameNameSuffix : tournamentName;
         String extension = isOnlineGame ? "db" : "zip";
-        String? filePath = await PlatformDependant.ChooseFilePath(fileName + "." + extension, extension);
+        String? filePath = await PlatformDependant.ChooseFilePath(fileName, extension);
         if (filePath != null)
         {
             // Adds the extension when the chosen path does not already end with it, compared
@@ -141,7 +141,7 @@ public partial class TournamentGamesGenerationPage
         int weeksNumberToGenerate = batchesNumberToGenerate *  batchWeekGamesInfo.Count;
         String fileName = "Partie-en-ligne_" + DateTools.DateToString(currentWeekStartDate, "yyyy-MM-dd") + "_" + TextTool.HandlePlural(weeksNumberToGenerate, true, "semaine").Replace(" ", "-");
         String extension = "zip";
-        String? filePath = await PlatformDependant.ChooseFilePath(fileName + "." + extension, extension);
+        String? filePath = await PlatformDependant.ChooseFilePath(fileName, extension);
         if (filePath != null)
         {
             if (!filePath.Substring(filePath.Length - "db".Length - 1).ToLower().Equals(".db"))

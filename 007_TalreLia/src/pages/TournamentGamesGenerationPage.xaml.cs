@@ -24,9 +24,10 @@ public partial class TournamentGamesGenerationPage : BasePage
     {
         base.Init(isFirstInit);
 
+        // The buttons and fields come first: the games layouts read them.
+        InitButtons();
         InitGamesLayout();
         InitWeekGamesLayout();
-        InitButtons();
         InitTimeSettingsPicker();
         InitVocLevelPicker();
         UpdateSendResultsCheckBox();

@@ -358,7 +358,8 @@ public abstract class FileTool
     }
 
     /// <summary>
-    /// Extracts the single file of a password-protected zip into the temporary folder.
+    /// Extracts the single file of a password-protected zip into the import file the tournament
+    /// generation page reads.
     /// </summary>
     public UnzipResult TryUnzipFile(string zipFilePath, string password)
     {
@@ -370,8 +371,7 @@ public abstract class FileTool
             {
                 if (!zipEntry.IsFile)
                     continue;
-                Directory.CreateDirectory(BaseTmpFileStorageFolder);
-                var outputFilePath = Path.Combine(BaseTmpFileStorageFolder, Path.GetFileName(zipEntry.Name));
+                var outputFilePath = TournamentConfigImportFilePath;
                 try
                 {
                     using var inputStream = zipFile.GetInputStream(zipEntry);

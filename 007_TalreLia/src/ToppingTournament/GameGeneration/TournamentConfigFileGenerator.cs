@@ -169,7 +169,7 @@ public class TournamentConfigFileGenerator
         if (!isOnlineGame)
         {
             // An empty or null password yields a zip with no password.
-            var zipPassword = string.IsNullOrEmpty(TournamentPassword) ? null : $"{TournamentPassword}<ZIP_PASSWORD_SUFFIX>";
+            var zipPassword = string.IsNullOrEmpty(TournamentPassword) ? null : $"{TournamentPassword}<TOURNAMENT_PASSWORD_SUFFIX>";
 
             FileTool.ZipFile(databasePath, outputFilePath, zipPassword);
             FileTool.TryDeleteFile(databasePath);

@@ -78,8 +78,46 @@ public static class DefinitionsBuilder
     // PUBLIC
     //######################
 
+    /// <summary>
+    /// Runs the stage BUILD_DEF_TYPE names, on the ODS 9 master file. At _8_LOAD_FROM_ASSETS_FILES
+    /// nothing is built: the shipped files loaded at start-up are used.
+    /// </summary>
     public static void TryBuildDefinitions()
     {
+        const int odsNum = 9;
+        switch (BUILD_DEF_TYPE)
+        {
+            case BuildDefType._0_CLEAN_MASTER_FILE:
+                CleanMasterFile(odsNum);
+                break;
+            case BuildDefType._1_SAVE_ID_AND_DEF:
+                Build(odsNum);
+                break;
+            case BuildDefType._1_SAVE_ID_AND_DEF_WITH_WORDS_CHECK:
+                Build(odsNum);
+                LoadFullData();
+                DoesMapContainsAllDawgWords(null, odsNum);
+                break;
+            case BuildDefType._2_LOAD_AND_SIMPLIFY:
+                LoadFullData();
+                StoreSimplifiedDefinitions();
+                break;
+            case BuildDefType._3_SPLIT_KEY_ID_FILE:
+                SplitKeyIdFile();
+                break;
+            case BuildDefType._4_PREPARE_FIRST_LETTER_ID:
+                StoreFirstLettersAndLinesCorrespondenceFile();
+                break;
+            case BuildDefType._5_CHECK_ALL_DEF:
+                WordsDefinitions.CheckAllDef();
+                break;
+            case BuildDefType._6_LOAD_FROM_EXTERNAL_FILES:
+                WordsDefinitions.LoadFinalExternalFilesData();
+                break;
+            case BuildDefType._7_COMPRESS_FILES:
+                CompressFiles();
+                break;
+        }
     }
 
     //######################
