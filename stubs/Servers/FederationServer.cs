@@ -259,27 +259,37 @@ public partial class FederationServer : IDisposable
 		var dbPath = Path.Combine(DataFolder, folder, id + ".db");
 		var zipPath = Path.Combine(DataFolder, folder, id + ".zip");
 		if (System.IO.File.Exists(dbPath) || !System.IO.File.Exists(zipPath))
-			return System.IO.File.Exists(dbPath) ? System.IO.File.ReadAllBytes(dbPath) : null;
+			return System.IO.File.Exists(dbPath) ? WithPublicId(System.IO.File.ReadAllBytes(dbPath), id) : null;
 		var password = (string?)Held(folder, id)?["mot_de_passe"];
 		using var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipPath);
 		zip.Password = string.IsNullOrEmpty(password) ? null : password + TOURNAMENT_PASSWORD_SUFFIX;
 		using var stream = zip.GetInputStream(zip[0]);
 		using var bytes = new MemoryStream();
 		stream.CopyTo(bytes);
-		return bytes.ToArray();
+		return WithPublicId(bytes.ToArray(), id);
 	}
 
+	/// <summary>
+	/// The database with the public id it is held under when it has none (the generation page
+	/// leaves an online game's at 0: the site gives it when it publishes the game).
+	/// </summary>
+	private static byte[] WithPublicId(byte[] database, string id) =>
+		OnCopy(database, connection => connection.Execute("update tournoi set id = ? where id = 0", int.Parse(id)), true).Database;
+
 	/// <summary>The internal id the database's tournoi table holds.</summary>
-	private static string? InternalId(byte[]? database)
+	private static string? InternalId(byte[]? database) =>
+		database == null ? null : OnCopy(database, connection => connection.ExecuteScalar<string>("select id_interne from tournoi"), false).Result;
+
+	private static (T Result, byte[] Database) OnCopy<T>(byte[] database, Func<SQLite.SQLiteConnection, T> action, bool write)
 	{
-		if (database == null)
-			return null;
 		var path = Path.GetTempFileName();
 		try
 		{
 			System.IO.File.WriteAllBytes(path, database);
-			using var connection = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadOnly);
-			return connection.ExecuteScalar<string>("select id_interne from tournoi");
+			T result;
+			using (var connection = new SQLite.SQLiteConnection(path, write ? SQLite.SQLiteOpenFlags.ReadWrite : SQLite.SQLiteOpenFlags.ReadOnly))
+				result = action(connection);
+			return (result, System.IO.File.ReadAllBytes(path));
 		}
 		finally
 		{
@@ -359,7 +369,9 @@ public partial class FederationServer : IDisposable
 				return Ok(new JsonObject { ["liste"] = list });
 			}
 			case "partie":
-				return FileAnswer(Path.Combine(DataFolder, "games", Path.GetFileName(id) + ".db"));
+				return HeldDatabase("games", Path.GetFileName(id)) is { } game
+					? new Answer(200, "application/octet-stream", game)
+					: FileAnswer(Path.Combine(DataFolder, "games", Path.GetFileName(id) + ".db"));
 			case "fichier_tournoi":
 				return HeldDatabase("tournaments", Path.GetFileName(id)) is { } database
 					? new Answer(200, "application/octet-stream", database)
