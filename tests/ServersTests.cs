@@ -9,6 +9,7 @@ using Stubs.Servers;
 using TalreLia.Code;
 using TalreLia.connection;
 using TalreLia.dawg;
+using TalreLia.dialogs;
 using TalreLia.dawg.builder;
 using TalreLia.game;
 using TalreLia.pages;
@@ -29,14 +30,16 @@ namespace TalreLia.Tests
     [Collection("WordsList")]
     public class ServersTests : IDisposable
     {
-        private const string LICENCE = "100001", PASSWORD = "tuiles-alice";
+        internal const string LICENCE = "100001", PASSWORD = "tuiles-alice";
+        // Three words of the password list, as the generation page asks them.
+        private const string TOURNAMENT_PASSWORD = "MAISON-JARDIN-SOLEIL";
         private static readonly TournamentPlayer Player = new() { FirstName = "Alice", LastName = "MARTIN", LicenseNumber = LICENCE };
 
-        private static readonly string Plist = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library", "Preferences", "com.renneto.plist");
+        private static string Plist => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library", "Preferences", "com.renneto.plist");
         private static string BaseUrlFile => Path.Combine(tools.FileTool.BaseAppDataSystemFolder, "base_url.txt");
 
         private readonly string data = Directory.CreateTempSubdirectory().FullName;
-        private readonly FederationServer server;
+        internal readonly FederationServer server;
         private readonly byte[] keptPlist, keptBaseUrl;
 
         static ServersTests()
@@ -89,7 +92,7 @@ namespace TalreLia.Tests
         /// <summary>
         /// Generates with the program's generator a game or tournament file the server holds.
         /// </summary>
-        private void Hold(string folder, int id, bool isOnlineGame, string listEntry)
+        internal void Hold(string folder, int id, bool isOnlineGame, string listEntry, TournamentGameMode mode = TournamentGameMode.TOPPING, int roundTime = 90)
         {
             var builder = new DawgBuilder();
             for (var a = 'A'; a <= 'Z'; a++)
@@ -105,9 +108,9 @@ namespace TalreLia.Tests
             WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
             Directory.CreateDirectory(Path.Combine(data, folder));
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
-                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 1, 15);
+                VocLevel.ADULT, new DuplicateTimeSettings(roundTime, true), mode, false, 1, 15);
             var generator = new TournamentConfigFileGenerator("Tournoi de test", DateTime.Today, DateTime.Today.AddDays(1), id, isOnlineGame,
-                true, true, false, true, true, false, "", 9, new List<OnlineGameGenerationSettings> { settings }, Path.Combine(data, folder, id + (isOnlineGame ? ".db" : ".zip")));
+                true, true, false, true, true, false, TOURNAMENT_PASSWORD, 9, new List<OnlineGameGenerationSettings> { settings }, Path.Combine(data, folder, id + (isOnlineGame ? ".db" : ".zip")));
             var generated = 0;
             Assert.True(generator.GenerateGames(new Progress<double>(), CancellationToken.None, ref generated, 1));
             File.WriteAllText(Path.Combine(data, folder, id + ".json"), listEntry);
@@ -126,25 +129,70 @@ namespace TalreLia.Tests
 
         private static Dictionary<int, TournamentGameRoundResultJson> FirstRoundResult() => new() { { 1, new TournamentGameRoundResultJson() } };
 
-        [Fact]
-        public void OnlineGameIsListedPlayedAndItsResultSent()
+        private static void Press(Element root, string text) => OnLoop(() =>
         {
-            var today = DateTime.Today.ToString("yyyy-MM-dd");
-            Hold("games", 42, true, "{\"id_interne\":\"jeu42-" + Guid.NewGuid() + "\",\"numero\":1,\"date\":\"" + today +
-                "\",\"joker\":false,\"niveau_voc\":0,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":90}");
-            var games = new List<DownloadedGameInfo>();
-            Assert.Null(DownloadGameTool.GetGamesList(games, LICENCE, PASSWORD, DateTime.Today).GetAwaiter().GetResult());
-            var game = Assert.Single(games);
-            Assert.False(game.OnlineResultsStored);
+            ((IVisualTreeElement)root).GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(b => b.Text.Split('\n')[0] == text).SendClicked();
+            return true;
+        });
 
-            var downloaded = DownloadGameTool.GetGame(game.PublicId, Player, PASSWORD, SynchronizedGameRole.PLAYER).GetAwaiter().GetResult();
-            Assert.Null(downloaded.first);
-            OpenSession(downloaded.second, true);
-            Assert.Null(BasePage.SendRoundResult(FirstRoundResult()));
+        private static T Shown<T>(BasePage page, Func<T, bool> match = null) where T : BaseDialog
+        {
+            T dialog = null;
+            Assert.True(SpinWait.SpinUntil(() => (dialog = OnLoop(() => page.DisplayedDialogs.OfType<T>().FirstOrDefault(d => match == null || match(d)))) != null, 30000), typeof(T).Name);
+            return dialog;
+        }
 
-            games.Clear();
-            Assert.Null(DownloadGameTool.GetGamesList(games, LICENCE, PASSWORD, DateTime.Today).GetAwaiter().GetResult());
-            Assert.True(Assert.Single(games).OnlineResultsStored);
+        private static bool Says(BaseDialog dialog, string text) =>
+            ((IVisualTreeElement)dialog).GetVisualTreeDescendants().OfType<SimpleLabelButton>().Any(b => b.Text == text);
+
+        [Fact]
+        public void OnlineGamePlayedFromTheMenuHasItsRoundResultRecorded()
+        {
+            var menu = StartTests.Start();
+            // The start-up loading ends with the password words; the licensed players file is installed after it.
+            Assert.True(SpinWait.SpinUntil(() => OdsPasswordTool.AuthorizedWordsList != null, 30000));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
+            Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + DateTime.Today.ToString("yyyy-MM-dd") +
+                "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":3,\"mode_jeu\":1}", TournamentGameMode.DUPLICATE, 3);
+
+            OnLoop(() => { menu.FindByName<MainMenuButton>("OnlineGameButton").SendClicked(); return true; });
+            var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
+            OnLoop(() => players.FindByName<Entry>("LastNameEntryVar").Text = "MARTIN");
+            OnLoop(() =>
+            {
+                var list = players.FindByName<CollectionView>("PlayersListViewVar");
+                return list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First();
+            });
+            Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Confirmer")), "Confirmer");
+            var password = Shown<PlayerPasswordDialog>(menu);
+            OnLoop(() => password.FindByName<Entry>("PasswordEntryVar").Text = PASSWORD);
+            Press(password, "Valider");
+            Press(Shown<OnlineGamesListDialog>(menu), "Jouer");
+
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is ToppingTournamentMenuPage, 30000));
+            var gameMenu = (BasePage)OnLoop(() => Shell.Current.CurrentPage);
+            OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>().First().SendClicked(); return true; });
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is FreeTrainingPage, 30000));
+            var page = (FreeTrainingPage)OnLoop(() => Shell.Current.CurrentPage);
+            Press(Shown<ToppingTournamentGameStartDialog>(page), "Valider");
+            // The first round is drawn by the main action (Enter), and passed without a word.
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                // The top dialog first: the tutorial's, then the round's "pass without a word".
+                var shown = OnLoop(() => page.DisplayedDialogs.FirstOrDefault());
+                var text = shown == null ? null : OnLoop(() => new[] { "Passer le tutoriel", "Valider" }.FirstOrDefault(t => Says(shown, t)));
+                if (text != null) Press(shown, text);
+                if (OnLoop(() => page.StoredMovesHistory.Count) > 0) return true;
+                if (shown == null) OnLoop(() => { new AppDelegate().PressesBegan(new Foundation.NSSet<UIKit.UIPress>(new UIKit.UIPress { Key = new UIKit.UIKey { KeyCode = UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter } }), new UIKit.UIPressesEvent()); return true; });
+                Thread.Sleep(1000);
+                return false;
+            }, 120000));
+
+            var top = OnLoop(() => page.StoredMovesHistory.Cast<StoredMoveResult>().First().BestWord);
+            Assert.True(SpinWait.SpinUntil(() => server.Recorded("resultats_coups", ("id", "42")).Count > 0, 15000));
+            var round = Newtonsoft.Json.Linq.JObject.Parse((string)server.Recorded("resultats_coups", ("id", "42"))[0]["resultats"])["1"]!;
+            Assert.Equal((top.Word, top.Points), ((string)round["mot"], (int)round["top"]));
+            OnLoop(() => { page.ClosePage(); return true; });
         }
 
         [Fact]
@@ -152,7 +200,7 @@ namespace TalreLia.Tests
         {
             Hold("tournaments", 7, false, "{\"nom_detaille\":\"Tournoi de test\",\"id_interne\":\"tournoi7-" + Guid.NewGuid() +
                 "\",\"heure_ouverture_TL\":\"" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") +
-                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":1}");
+                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":1,\"mot_de_passe\":\"" + TOURNAMENT_PASSWORD + "\"}");
             var tournaments = new List<DownloadedTournamentInfo>();
             Assert.Null(DownloadGameTool.GetTournamentsList(tournaments, LICENCE, PASSWORD).GetAwaiter().GetResult());
             var tournament = Assert.Single(tournaments);

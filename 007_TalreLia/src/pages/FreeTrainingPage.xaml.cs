@@ -1718,7 +1718,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
         bool isTournamentRoundOrLastTournamentRoundWhilePlaying = isRoundEnd && IsTournamentSession && BasePage.TournamentDataHandler.ShouldSendResultsAtEachRound;
         // Ne pas envoyer les résultats de chaque coup pour un tournoi online synchronisé, sinon on va envoyer 3 fois le résultat final (ROUND_END + GAME_END + TOURNAMENT_GAME_RESULT_END_END)
         // et le serveur risque de recevoir un résultat plus tôt, fermer et traiter le jeu, provocant le crash final quand un ROUND_END s’apprête à être envoyé
-        if (isTournamentRoundOrLastTournamentRoundWhilePlaying && (!TrainingManager.IsGameEnded || IsSynchronizedOnlineGame))
+        if (isTournamentRoundOrLastTournamentRoundWhilePlaying && (!TrainingManager.IsGameEnded || !IsSynchronizedOnlineGame))
         {
             SendTournamentRoundResult();
         }
@@ -1726,7 +1726,8 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
 
     protected override void SendRoundResultSuccessedAction()
     {
-        if (!IsSynchronizedOnlineGame)
+        // The last round's result is sent once the game has ended: no next step follows it.
+        if (!IsSynchronizedOnlineGame && !TrainingManager.IsGameEnded)
         {
             base.SendRoundResultSuccessedAction();
         }
