@@ -158,11 +158,9 @@ namespace TalreLia.Tests
             OnLoop(() => { menu.FindByName<MainMenuButton>("OnlineGameButton").SendClicked(); return true; });
             var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
             OnLoop(() => players.FindByName<Entry>("LastNameEntryVar").Text = "MARTIN");
-            OnLoop(() =>
-            {
-                var list = players.FindByName<CollectionView>("PlayersListViewVar");
-                return list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First();
-            });
+            var list = OnLoop(() => players.FindByName<CollectionView>("PlayersListViewVar"));
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().Any()), 10000));
+            OnLoop(() => list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First());
             Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Confirmer")), "Confirmer");
             var password = Shown<PlayerPasswordDialog>(menu);
             OnLoop(() => password.FindByName<Entry>("PasswordEntryVar").Text = PASSWORD);
