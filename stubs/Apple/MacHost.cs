@@ -112,6 +112,7 @@ namespace UIKit
 
 		private static void InstallPlatformServices(MainLoop loop)
 		{
+			MacSystem.Install();
 			// A Mac user always has these folders.
 			foreach (var folder in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.ApplicationData })
 				Directory.CreateDirectory(Environment.GetFolderPath(folder, Environment.SpecialFolderOption.DoNotVerify));
@@ -125,6 +126,9 @@ namespace UIKit
 			SetPlatformImplementation(typeof(Connectivity), "SetCurrent", new MacConnectivity());
 			SetPlatformImplementation(typeof(AppInfo), "SetCurrent", new MacAppInfo());
 			SetPlatformImplementation(typeof(TextToSpeech), "SetDefault", new SilentTextToSpeech());
+			SetPlatformImplementation(typeof(Browser), "SetDefault", new MacBrowser());
+			SetPlatformImplementation(typeof(Microsoft.Maui.ApplicationModel.Communication.Email), "SetDefault", new MacEmail());
+			SetPlatformImplementation(typeof(Launcher), "SetDefault", new MacLauncher());
 		}
 
 		/// <summary>
@@ -413,11 +417,13 @@ namespace UIKit
 	}
 
 	/// <summary>
-	/// No voice here: no locale, and speaking ends at once.
+	/// No sound here: a Mac's French voices are listed, and speaking ends at once.
 	/// </summary>
 	internal sealed class SilentTextToSpeech : ITextToSpeech
 	{
-		public Task<IEnumerable<Locale>> GetLocalesAsync() => Task.FromResult(Enumerable.Empty<Locale>());
+		public Task<IEnumerable<Locale>> GetLocalesAsync() => Task.FromResult(new[] { ("FR", "Thomas"), ("CA", "Amélie") }.Select(voice =>
+			(Locale)Activator.CreateInstance(typeof(Locale), BindingFlags.Instance | BindingFlags.NonPublic, null,
+				["fr", voice.Item1, voice.Item2, "com.apple.voice.compact.fr-" + voice.Item1 + "." + voice.Item2], null)!));
 
 		public Task SpeakAsync(string text, SpeechOptions options = null, CancellationToken cancelToken = default) => Task.CompletedTask;
 	}

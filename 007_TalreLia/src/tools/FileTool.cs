@@ -57,9 +57,10 @@ public abstract class FileTool
     private static string BattleGamesFolder => Path.Combine(BaseAppDataSystemFolder, "battle");
 
     /// <summary>
-    /// Ended games are stored by month: "2024-03".
+    /// Ended games are stored by month: "mars 2024", the name the game file picker and the start
+    /// dialog read back.
     /// </summary>
-    public static string CurrentMonthGameFolderName => DateTools.DateToString(DateTime.Now, "yyyy-MM");
+    public static string CurrentMonthGameFolderName => DateTools.CurrentMonthName + " " + DateTools.CurrentYear;
 
     public static string CurrentMonthGameFolderPath => Path.Combine(BasePaths.TalreLiaGamesDirectoryPath, CurrentMonthGameFolderName);
 
@@ -358,7 +359,8 @@ public abstract class FileTool
     }
 
     /// <summary>
-    /// Extracts the single file of a password-protected zip into the temporary folder.
+    /// Extracts the single file of a password-protected zip into the import file the tournament
+    /// generation page reads.
     /// </summary>
     public UnzipResult TryUnzipFile(string zipFilePath, string password)
     {
@@ -370,8 +372,7 @@ public abstract class FileTool
             {
                 if (!zipEntry.IsFile)
                     continue;
-                Directory.CreateDirectory(BaseTmpFileStorageFolder);
-                var outputFilePath = Path.Combine(BaseTmpFileStorageFolder, Path.GetFileName(zipEntry.Name));
+                var outputFilePath = TournamentConfigImportFilePath;
                 try
                 {
                     using var inputStream = zipFile.GetInputStream(zipEntry);
