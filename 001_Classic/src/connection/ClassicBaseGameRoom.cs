@@ -649,8 +649,8 @@ namespace Classic.connection
                 TrySendServerBackupPlayerReconnected(server, playerId);
                 long currentTimeMillis = TimeUtils.CurrentTickTimeMillis();
                 // Sets the start only if unset: start = now - spent, e.g. now 50000 and spent
-                // 12000 give 38000.
-                StartRoundTimeMs ??= currentTimeMillis - persistentPlayerInfo.TimeMsSpentInCurrentRound;
+                // 12000 give 38000; no time spent (a round left as it began) gives now.
+                StartRoundTimeMs ??= currentTimeMillis - (persistentPlayerInfo.TimeMsSpentInCurrentRound ?? 0);
 
                 if (!IsDelayedGame)
                 {
