@@ -116,6 +116,9 @@ namespace UIKit
 			// A Mac user always has these folders.
 			foreach (var folder in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.ApplicationData })
 				Directory.CreateDirectory(Environment.GetFolderPath(folder, Environment.SpecialFolderOption.DoNotVerify));
+			// ... and its Library/Preferences, where the Mac layer keeps the sign-in's token (under
+			// the folder it reads as the user's, FileTool.MacOsLibraryFolder).
+			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "Library", "Preferences"));
 			DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop));
 			SetPlatformImplementation(typeof(MainThread), "SetCustomImplementation",
 				new Func<bool>(() => loop.IsLoopThread), new Action<Action>(action => loop.Dispatch(action)));
