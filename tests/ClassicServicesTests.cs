@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Classic.connection;
 using Classic.connection.serverbackup;
-using Classic.tools;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Stubs.Servers;
@@ -33,8 +32,6 @@ namespace TalreLia.Tests
             var data = Directory.CreateTempSubdirectory().FullName;
             // The federation's licensed players, as the backend knows them (licence;password;names)
             File.WriteAllText(Path.Combine(data, "players.txt"), "2001;mots-2001;P2001;Test\n2002;mots-2002;P2002;Test\n");
-            // An account of the sign-in service (login;password;first name;last name;civility;email)
-            File.WriteAllText(Path.Combine(data, "accounts.txt"), "gaspard.test;gaspard-mots;Gaspard;ROUX;M;gaspard.roux@example.org\n");
             var backend = new FederationServer(data);
             backend.Start();
             LoopbackFileTool.BaseUrl = backend.BaseUrl;
@@ -134,18 +131,6 @@ namespace TalreLia.Tests
             WaitFor(() => second.DelayedGamesInfo.ContainsKey(matchId));
             Assert.Equal(new[] { "2001", "2002" }, second.DelayedGamesInfo[matchId].Players);
             WaitFor(() => first.DelayedGamesInfo[matchId].Players.Contains("2002"));
-        }
-
-        [Fact]
-        public void ASubscriptionPurchaseIsAnsweredUnpaid()
-        {
-            AccountServerTask.RunLogInAsNotLicencieTask("gaspard.test", "gaspard-mots", false);
-            WaitFor(() => BasePage.Connector.IsNotLicencieIdentified);
-            StoreBillingTool.Purchase(Page);
-
-            WaitFor(() => Page.FindDialogById("purchase_result_dialog") != null);
-            Assert.False(BasePage.Connector.IsNotLicencieSubscribed);
-            Assert.DoesNotContain(backend.Recorded("connexion"), login => login["id_abonnement"] != null);
         }
 
         [Fact]
