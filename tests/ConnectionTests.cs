@@ -81,6 +81,7 @@ namespace TalreLia.Tests
             if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
+            DependencyService.Register<MacOsScreenTool>();
             DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
             db.CreateTable<LicensedPlayer>();
@@ -152,10 +153,9 @@ namespace TalreLia.Tests
 
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
-            clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
+            Assert.True(clientConnector.InitClient(clientConnector.IpAddress, port, playerId));
             var client = (T)clientConnector.Client!;
             clients.Add(client);
-            client.SendTryConnectAsPlayer(false);
             WaitFor(() => client.IsConnectedAsPlayer);
             return client;
         }
@@ -198,6 +198,39 @@ namespace TalreLia.Tests
             WaitFor(() => first.RoundsResults.ContainsKey(1) && second.RoundsResults.ContainsKey(1));
             Assert.False(second.RoundsResults[1].HasTopBeenFound);
             Assert.Equal(first.GameRoomId, second.GameRoomId);
+        }
+
+        [Fact]
+        public void AFailedConnectionLeavesNoClient()
+        {
+            var failing = new BattleConnector();
+            Assert.False(failing.InitClient(failing.IpAddress, FreePort(), "1001"));
+            Assert.True(failing.IsClientNull);
+        }
+
+        [Fact]
+        public void WithTheMenusWhitelistBoxCheckedAPlayerNotListedIsRefused()
+        {
+            var whitelistBox = MainThread.InvokeOnMainThreadAsync(() => new TalreLiaMenuPage().FindByName<CheckBox>("WhitelistCheckBox")).GetAwaiter().GetResult();
+            var whitelist = Path.Combine(utils.BasePaths.AppDirectoryPath, "whitelist.txt");
+            var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
+            Directory.CreateDirectory(utils.BasePaths.AppDirectoryPath);
+            File.WriteAllText(whitelist, "1001 # testeur\n");
+            MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = true).GetAwaiter().GetResult();
+            try
+            {
+                LogIn(connector, "1001");
+                var refused = new BattleConnector();
+                Assert.True(refused.InitClient(refused.IpAddress, port, "1002"));
+                WaitFor(() => !refused.Client!.IsConnectedAsClient);
+                Assert.False(refused.Client!.IsConnectedAsPlayer);
+            }
+            finally
+            {
+                MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = false).GetAwaiter().GetResult();
+                if (previous == null) File.Delete(whitelist);
+                else File.WriteAllText(whitelist, previous);
+            }
         }
 
         [Fact]

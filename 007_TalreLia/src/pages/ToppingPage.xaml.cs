@@ -25,6 +25,8 @@ namespace TalreLia.pages;
 
 public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
 {
+    public ToppingPage() => InitializeComponent();
+
     protected override void DoOrCancelTutoPrefsUpdate()
     {
         base.DoOrCancelTutoPrefsUpdate();

@@ -151,11 +151,16 @@ public abstract class Connector
     public abstract void InitServer(int port);
 
     /// <summary>
-    /// The base version connects nothing; it only reports the current client state. Overrides are
-    /// expected to do the connecting.
+    /// The base version connects nothing: overrides create and connect the client first. A connected
+    /// client then logs in as the player (as the local client does); a connection that failed
+    /// leaves no client.
     /// </summary>
     public virtual bool InitClient(string ipAddress, int port, string playerId)
     {
+        if (IsConnectedAsClient)
+            Client!.SendTryConnectAsPlayer(false);
+        else
+            ResetClient();
         return IsConnectedAsClient;
     }
 }
