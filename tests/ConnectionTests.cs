@@ -78,8 +78,6 @@ namespace TalreLia.Tests
             // or queue: enough threads at once, or a room's backup callbacks start seconds late.
             ThreadPool.SetMinThreads(64, 64);
             UIKit.MacHost.StartInBackground();
-            if (Application.Current is not LoopbackApp)
-                Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
             DependencyService.Register<MacOsScreenTool>();
             DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
@@ -96,6 +94,9 @@ namespace TalreLia.Tests
         protected LoopbackTests(Connector connector)
         {
             this.connector = connector;
+            // A started program (the MacHost tests) may have taken the application over.
+            if (Application.Current is not LoopbackApp)
+                Application.Current = new LoopbackApp();
             ((LoopbackApp)Application.Current!).Connector = connector;
             PlatformDependant.UpdateCurrentPage(hostPage);
             port = FreePort();

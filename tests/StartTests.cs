@@ -30,7 +30,7 @@ namespace TalreLia.Tests
         private static readonly object StartLock = new();
         private static TalreLiaMenuPage menuPage;
 
-        private static TalreLiaMenuPage Start()
+        internal static TalreLiaMenuPage Start()
         {
             lock (StartLock)
             {
