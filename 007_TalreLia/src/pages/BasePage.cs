@@ -738,7 +738,14 @@ public abstract class BasePage : ContentPage
     protected virtual void SwitchedToWaitingForNewGame() { }
     public virtual void RoundEndedMessageReceived(int endedRoundNum) { }
     public virtual void PlayerCountdownUpdated(string playerId) { }
-    public virtual void GameRetrieved(params string[] progressDialogsToDismissId) { }
+    /// <summary>
+    /// The game is here: the dialogs that waited for it close.
+    /// </summary>
+    public virtual void GameRetrieved(params string[] progressDialogsToDismissId)
+    {
+        foreach (var dialogId in progressDialogsToDismissId)
+            FindDialogById(dialogId)?.Dismiss();
+    }
     public virtual void BattleGameIsOutdatedRetrieved() { }
     public virtual void ServerErrorWhileListeningIncomingConnections() { }
     /// <summary>

@@ -1073,6 +1073,15 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
         UpdateServerButton();
     }
 
+    /// <summary>
+    /// The server's whitelist refused the player: the wait for the connection ends with its message.
+    /// </summary>
+    public override void NotWhitelistedPlayerUiUpdate ( string errorMessage )
+    {
+        TryDismissConnectToServerProgressDialog();
+        ShowDialog( BaseOkDialog.NewInstance( this, errorMessage, "connect_to_server_error_dialog" ) ) ;
+    }
+
     public override void ServerErrorWhileListeningIncomingConnections ()
     {
         base.ServerErrorWhileListeningIncomingConnections();

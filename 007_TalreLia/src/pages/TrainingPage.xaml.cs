@@ -986,7 +986,8 @@ public abstract partial class TrainingPage : BoardPage
                 return true;
             }
 
-            if (IsInOnlineMode && BattleClient.HasGameBeenGenerated)
+            // A Battle game read before the server's game arrived is null, not a loading error.
+            if (IsInOnlineMode && drivenGame != null)
             {
                 TryDisplayBattleRetrievingGameError();
                 return true;
