@@ -94,7 +94,7 @@ namespace TalreLia.Tests
         protected LoopbackTests(Connector connector)
         {
             this.connector = connector;
-            // A started program (the MacHost tests) may have taken the application over.
+            // Another collection's tests may have started an app of their own since.
             if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             ((LoopbackApp)Application.Current!).Connector = connector;
@@ -223,8 +223,9 @@ namespace TalreLia.Tests
                 LogIn(connector, "1001");
                 var refused = new BattleConnector();
                 Assert.True(refused.InitClient(refused.IpAddress, port, "1002"));
-                WaitFor(() => !refused.Client!.IsConnectedAsClient);
-                Assert.False(refused.Client!.IsConnectedAsPlayer);
+                var client = refused.Client!;
+                WaitFor(() => !client.IsConnectedAsClient);
+                Assert.False(client.IsConnectedAsPlayer);
             }
             finally
             {
