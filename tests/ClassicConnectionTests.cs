@@ -256,7 +256,6 @@ namespace TalreLia.Tests
                 LogIn((ClassicConnector)connector, "2001");
                 var refusedConnector = new ClassicConnector();
                 refusedConnector.InitClient(refusedConnector.IpAddress, port, "2002");
-                refusedConnector.Client!.SendTryConnectAsPlayer(false);
 
                 WaitFor(() => page.NotWhitelistedError != null);
                 Assert.Equal("Le mode Classique est réservé aux testeurs.", page.NotWhitelistedError);
