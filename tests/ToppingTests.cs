@@ -4,10 +4,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using TalreLia.board;
-using TalreLia.dawg;
 using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.tools;
@@ -42,7 +42,11 @@ namespace TalreLia.Tests
             var menu = Start();
             // Another test's program (Classic, the loopback tests) may have taken the application over.
             OnLoop(() => Application.Current = (Application)menu.Window.Parent);
-            Assert.True(SpinWait.SpinUntil(() => WordsList.Initialized, 20000));
+            // The game begins on the menu: pages another test left open are closed.
+            MainThread.InvokeOnMainThreadAsync(() => menu.Navigation.PopToRootAsync()).GetAwaiter().GetResult();
+            Wait(() => Shell.Current.CurrentPage == menu && PlatformDependant.CurrentPage == menu);
+            // The shipped word list, loaded as the program starts (another test may have built its own since).
+            ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
             // A new player: no Topping game stored by an earlier run, the trial games chosen, none played yet.
             File.Delete(Path.Combine(FileTool.SaveFolder, "topping"));
             PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
