@@ -68,6 +68,7 @@ namespace TalreLia.Tests
 
         protected readonly HostPage hostPage = MainThread.InvokeOnMainThreadAsync(() => new HostPage()).GetAwaiter().GetResult();
 
+        private static readonly FileTool fileTool = new LoopbackFileTool();
         protected readonly Connector connector;
         protected readonly int port;
         private readonly List<IClient> clients = new();
@@ -80,7 +81,6 @@ namespace TalreLia.Tests
             UIKit.MacHost.StartInBackground();
             DependencyService.Register<MacOsDependant>();
             DependencyService.Register<MacOsScreenTool>();
-            DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
             db.CreateTable<LicensedPlayer>();
             foreach (var id in new[] { "1001", "1002", "2001", "2002" })
@@ -94,7 +94,8 @@ namespace TalreLia.Tests
         protected LoopbackTests(Connector connector)
         {
             this.connector = connector;
-            // Another collection's tests may have started an app of their own since.
+            // Another collection's tests may have started a program of their own since.
+            DependencyService.RegisterSingleton(fileTool);
             if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             ((LoopbackApp)Application.Current!).Connector = connector;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Foundation;
 using Microsoft.Maui;
@@ -8,6 +9,8 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 using TalreLia.board;
+using TalreLia.dawg;
+using TalreLia.Code;
 using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.save;
@@ -37,11 +40,38 @@ namespace TalreLia.Tests
         private static TalreLiaMenuPage menuPage;
         private static AppDelegate appDelegate;
 
+        private static Application app;
+        private static readonly PlatformDependant platformDependant = new MacOsDependant();
+        private static readonly FileTool fileTool = new MacOsFileTool();
+
+        /// <summary>
+        /// The program started once, then given back to each test on its menu: both programs run
+        /// in this one test process, where DependencyService keeps the platform tools of the first
+        /// one started, and other tests take the application over, leave pages or dialogs open or
+        /// load a word list of their own.
+        /// </summary>
         internal static TalreLiaMenuPage Start()
         {
             lock (StartLock)
             {
-                if (menuPage != null) return menuPage;
+                DependencyService.RegisterSingleton(platformDependant);
+                DependencyService.RegisterSingleton(fileTool);
+                if (menuPage != null)
+                {
+                    OnLoop(() => Application.Current = app);
+                    MainThread.InvokeOnMainThreadAsync(() => menuPage.Navigation.PopToRootAsync()).GetAwaiter().GetResult();
+                    OnLoop(() =>
+                    {
+                        foreach (var dialog in menuPage.DisplayedDialogs.ToList())
+                            dialog.Dismiss();
+                        PlatformDependant.UpdateCurrentPage(menuPage);
+                    });
+                    Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage == menuPage && !menuPage.IsDialogDisplayed), 10000));
+                    // The shipped word list (it knows ELLE), loaded as the program starts.
+                    if (!WordsList.DoesWordExist("ELLE", 9))
+                        ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
+                    return menuPage;
+                }
                 UIKit.MacHost.StartInBackground();
 
                 // No key is stored and the trial games have not been chosen yet.
@@ -50,6 +80,7 @@ namespace TalreLia.Tests
                 OnLoop(() => appDelegate.FinishedLaunching(null, null));
                 Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current?.CurrentPage) is TalreLiaMenuPage, 20000));
                 menuPage = (TalreLiaMenuPage)OnLoop(() => Shell.Current.CurrentPage);
+                app = OnLoop(() => Application.Current);
                 return menuPage;
             }
         }

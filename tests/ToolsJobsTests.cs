@@ -38,16 +38,6 @@ namespace TalreLia.Tests
             server.Start();
             keptBaseUrl = File.Exists(BaseUrlFile) ? File.ReadAllBytes(BaseUrlFile) : null;
             File.WriteAllText(BaseUrlFile, server.BaseUrl);
-            // Each test begins on the menu, with no dialog open.
-            OnLoop(() =>
-            {
-                if (Shell.Current.CurrentPage is BasePage page && page != menu)
-                    page.ClosePage();
-                foreach (var dialog in menu.DisplayedDialogs.ToList())
-                    dialog.Dismiss();
-                return true;
-            });
-            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage == menu && PlatformDependant.CurrentPage == menu), 10000));
         }
 
         public void Dispose()
@@ -98,6 +88,8 @@ namespace TalreLia.Tests
         {
             // Behind the licence check: what the menu's button does once the check lets a player through.
             SecurityTool.IsUnsubscribedPlayer = false;
+            SecurityTool.FreeGameToPlayNum = 1;
+            new TalreLia.save.FreeTrainingGameStorer().RemoveStoredGame();
             var fileName = DateTools.DateToString(DateTime.Now.AddMinutes(-1), DateTools.GameFileNamePattern) + ".txt";
             Directory.CreateDirectory(FileTool.CurrentMonthGameFolderPath);
             File.WriteAllText(Path.Combine(FileTool.CurrentMonthGameFolderPath, fileName), GameFileExport.GetGameTxtContent(
@@ -141,10 +133,7 @@ namespace TalreLia.Tests
         [Fact]
         public void InGameToolsOpenFromTheFreeTrainingPageMenu()
         {
-            SecurityTool.IsUnsubscribedPlayer = false;
-            Click(menu, "FreePlayButton");
-            Press(Dialog<UserValidationKeyDialog>(menu), "Jouer gratuitement");
-            var page = FreeTrainingPage();
+            var page = StartTests.OpenTrialGame(1);
             Press(Dialog<FreeTrainingGameStartDialog>(page), "Valider");
             if (OnLoop(() => page.DisplayedDialogs.Any(dialog => Text(dialog).Contains("Tutoriel"))))
             {

@@ -40,13 +40,6 @@ namespace TalreLia.Tests
         public void ANewToppingGameStartsAtZeroAndItsTopWordScores()
         {
             var menu = Start();
-            // Another test's program (Classic, the loopback tests) may have taken the application over.
-            OnLoop(() => Application.Current = (Application)menu.Window.Parent);
-            // The game begins on the menu: pages another test left open are closed.
-            MainThread.InvokeOnMainThreadAsync(() => menu.Navigation.PopToRootAsync()).GetAwaiter().GetResult();
-            Wait(() => Shell.Current.CurrentPage == menu && PlatformDependant.CurrentPage == menu);
-            // The shipped word list, loaded as the program starts (another test may have built its own since).
-            ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
             // A new player: no Topping game stored by an earlier run, the trial games chosen, none played yet.
             File.Delete(Path.Combine(FileTool.SaveFolder, "topping"));
             PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
