@@ -1,6 +1,6 @@
 // Stands for the push messaging service (Firebase Cloud Messaging) that delivers Classic's
 // delayed-game notifications to the players' devices, which cannot be had here: it records every
-// notification it is asked to send, in the order asked.
+// notification it is asked to send, in the order asked, and prints one line for each.
 namespace Stubs.Push;
 
 public record PushNotification(string Token, string Title, string Body, IReadOnlyDictionary<string, string> Data);
@@ -14,6 +14,7 @@ public static class PushMessaging
 	{
 		lock (sent)
 			sent.Add(new PushNotification(token, title, body, new Dictionary<string, string>(data ?? new Dictionary<string, string>())));
+		Console.WriteLine($"push: {token} \"{title}\" {body}");
 	}
 
 	/// <summary>The notifications asked so far.</summary>

@@ -391,7 +391,9 @@ public partial class FederationServer : IDisposable
 		{
 			case "connexion":
 				if (fields.ContainsKey("licence"))
-					return IsPlayer(fields) ? Ok() : Refuse("Le numéro de licence ou le mot de passe est incorrect.");
+					// The session token the sign-in gives a licensed player, which the password check then asks for.
+					return IsPlayer(fields) ? Ok(new JsonObject { ["jwt"] = "jeton-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(16)) })
+						: Refuse("Le numéro de licence ou le mot de passe est incorrect.");
 				var account = AccountOf("login", 0);
 				if (account == null || account[1] != Field(fields, "mdp"))
 					return Refuse("L'identifiant ou le mot de passe est incorrect.");

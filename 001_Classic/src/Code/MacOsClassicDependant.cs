@@ -1,6 +1,9 @@
 using Classic.pages;
 using Classic.utils;
+using Newtonsoft.Json;
 using TalreLia.Code;
+using TalreLia.connection;
+using TalreLia.connection.clientserver;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.utils;
@@ -70,5 +73,63 @@ namespace Classic.MacOS
         public override Color JokerTileBackgroundColor => ClassicColors.JokerTileBackgroundColor;
 
         public override Color ReliquateDialogStillNumberTextColor => ClassicColors.ReliquateDialogStillNumberTextColor;
+
+        /// <summary>
+        /// As the WPF layer: one notification for the match, sent to each device token in turn,
+        /// here through the push messaging stand-in.
+        /// </summary>
+        public override void SendDgNotificationPush(IServer server, DgNotificationType type, string playerId, IEnumerable<string> tokens,
+            int matchId, string opponentName, GlobalGameSettings? settings, GameResultType? result, bool? forfeit, bool? isMyTurn = null)
+        {
+            // Data payload values must be strings, hence ToString here and JSON for settings.
+            var data = new Dictionary<string, string>
+            {
+                {"matchId", matchId.ToString()},
+                {"opponentName", opponentName},
+                {"type", DgNotificationTypeHelper.GetKey(type)}
+            };
+
+            string title;
+            string body;
+            switch (type)
+            {
+                case DgNotificationType.INVITATION:
+                    title = "Invitation à une partie en différé";
+                    body = $"{opponentName} vous invite à jouer une partie en différé.";
+                    data.Add("settings", JsonConvert.SerializeObject(settings));
+                    break;
+                case DgNotificationType.OPPONENT_ASKED_CANCEL:
+                    title = "Demande d'annulation";
+                    body = $"{opponentName} demande l'annulation de votre partie en différé.";
+                    break;
+                case DgNotificationType.OPPONENT_PLAYED:
+                    title = "À vous de jouer";
+                    body = $"{opponentName} a joué : c'est à votre tour de jouer.";
+                    break;
+                case DgNotificationType.GAME_ENDED:
+                    title = "Partie terminée";
+                    body = result == GameResultType.DRAW ? $"Votre partie contre {opponentName} se termine par une égalité."
+                        : $"Vous avez {(result == GameResultType.WON ? "gagné" : "perdu")} votre partie contre {opponentName}{(forfeit.Value ? " par abandon" : "")}.";
+                    data.Add("result", GameResultTypeHelper.GetKey(result.Value));
+                    data.Add("forfeit", forfeit.ToString());
+                    break;
+                case DgNotificationType.REMIND_TO_PLAY:
+                    title = "N'oubliez pas de jouer";
+                    body = $"{opponentName} attend votre coup dans votre partie en différé.";
+                    break;
+                case DgNotificationType.CAN_MAKE_OPP_ABANDON:
+                    // Both texts depend on whose turn it is.
+                    AssertTool.AssertNotNull(isMyTurn);
+                    title = isMyTurn.Value ? "Partie bientôt perdue" : "Abandon possible";
+                    body = isMyTurn.Value ? $"{opponentName} peut maintenant vous faire abandonner : jouez votre coup."
+                        : $"{opponentName} n'a pas joué à temps : vous pouvez le faire abandonner.";
+                    break;
+                default:
+                    throw new System.ArgumentOutOfRangeException();
+            }
+
+            foreach (var token in tokens)
+                Stubs.Push.PushMessaging.Send(token, title, body, data);
+        }
     }
 }

@@ -101,7 +101,7 @@ namespace Classic.connection
 
         private CancellationTokenSource ScheduleTasksCancellationToken { get; set; }
 
-        public override void InitServer(int port) => InitServer(port, true, true, false);
+        public override void InitServer(int port) => InitServer(port, ClassicMenuPage.IsMatchEnabled, ClassicMenuPage.IsRankedMatchEnabled, ClassicMenuPage.IsRennetoServerInMaintenance);
 
         public override void InitServer(int port, bool isMatchEnabled, bool isRankedMatchEnabled, bool isRennetoServerInMaintenance)
         {

@@ -37,6 +37,7 @@ namespace Classic.pages
         private Grid NotIdentifiedNewDesignButtonsGridVar;
         private Grid NotConnectedNewDesignButtonsGridVar;
         private Grid ConnectedNewDesignButtonsGridVar;
+        private VerticalStackLayout ServerLayoutVar;
         private Grid DesktopDelayedGamesMainGridLayoutVar;
         private ScrollView DelayedGamesMainLayoutScrollViewVar;
         private CustomStackLayout DelayedGamesMainLayoutVar;
@@ -277,6 +278,24 @@ namespace Classic.pages
                 RowSpacing = 20
             };
             NewDesignButtonsLayoutVar.Children.Add(ConnectedNewDesignButtonsGridVar);
+
+            // The server's button and its admin switches (desktop only)
+            ServerLayoutVar = new VerticalStackLayout
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                IsVisible = !PlatformTool.IsMobile
+            };
+            ServerButton = CreateMenuButtonWithHelp("Créer un serveur", "server_icon", HandleClassicServerButton_OnClicked, null);
+            ServerLayoutVar.Children.Add(ServerButton);
+            ServerLayoutVar.Children.Add(new CustomCheckBox(MatchCheckBox_OnClicked, IsMatchEnabled, "Matchs", 17));
+            MaintenanceRankedMatchCheckBox = new CustomCheckBox(RankedMatchCheckBox_OnClicked, IsRankedMatchEnabled, "Matchs classés", 17);
+            ServerLayoutVar.Children.Add(MaintenanceRankedMatchCheckBox);
+            RennetoServerMaintenanceCheckBox = new CustomCheckBox(FfscServerMaintenanceCheckBox_OnClicked, false, "", 17);
+            ServerLayoutVar.Children.Add(RennetoServerMaintenanceCheckBox);
+            ServerLayoutVar.Children.Add(new CustomCheckBox(WhitelistCheckBox_OnClicked, IsWhitelistEnabled, "Liste blanche", 17));
+            UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsRennetoServerInMaintenance);
+            UpdateMaintenanceCheckBoxUi();
+            NewDesignButtonsLayoutVar.Children.Add(ServerLayoutVar);
 
             MainMenuContentLayoutVar.Children.Add(NewDesignButtonsLayoutVar);
 

@@ -103,7 +103,11 @@ namespace Classic.pages
 			NotIdentifiedNewDesignButtonsGridVar.Add(IamLicensedNewButton, 0, 1);
 			NotIdentifiedNewDesignButtonsGridVar.Add(IamNotLicensedNewButton, 0, 2);
 
-			NotConnectedNewDesignButtonsGridVar.Add(ConnectionNewButton, 0, 0);
+			// The connection button with its help, as MenuPage knows it.
+			var connectInfoButton = new CustomImageGridButton { ImageSourceName = "information_button_background", WidthRequest = 44, VerticalOptions = LayoutOptions.Center, ImagePadding = 10 };
+			connectInfoButton.Clicked += HandleConnectInfoButton_OnClicked;
+			ConnectionButton = new CustomStackLayout { Orientation = StackOrientation.Horizontal, Children = { ConnectionNewButton, connectInfoButton } };
+			NotConnectedNewDesignButtonsGridVar.Add(ConnectionButton, 0, 0);
 
 			ConnectedNewDesignButtonsGridVar.Add(CreateRoomNewButton, 0, 0);
 			ConnectedNewDesignButtonsGridVar.Add(JoinRoomNewButton, 1, 0);

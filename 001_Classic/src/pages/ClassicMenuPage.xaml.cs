@@ -541,7 +541,8 @@ namespace Classic.pages
                 if (IsOnlineServerConnected)
                 {
                     string? updateRanksCacheErrorMsg = ClassicServer.TryUpdateRanksCache();
-                    ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
+                    if (updateRanksCacheErrorMsg != null)
+                        ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
                 }
                 else
                 {

@@ -80,6 +80,8 @@ public class PayloadHelper
             // Server
             case MessageType.PLAYER_CONNECTION_OK:
                 return new OnlinePlayersPayload(payloadJson);
+            case MessageType.MAINTENANCE:
+                return new MaintenanceStateChangePayload(payloadJson);
             case MessageType.ALREADY_CONNECTED_PLAYER:
             case MessageType.PLAYER_CONNECTION_KO:
             case MessageType.INVITATION_SENT:
