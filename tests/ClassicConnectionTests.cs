@@ -11,6 +11,7 @@ using TalreLia.connection.clientserver;
 using TalreLia.dawg;
 using TalreLia.pages;
 using TalreLia.tools;
+using TalreLia.uiutils;
 using TalreLia.utils;
 using Xunit;
 
@@ -246,17 +247,19 @@ namespace TalreLia.Tests
             var page = ShowLobbyPage();
             var whitelist = Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
             var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
-            var isWhitelistEnabled = typeof(ClassicMenuPage).GetProperty(nameof(ClassicMenuPage.IsWhitelistEnabled))!;
             Directory.CreateDirectory(BasePaths.AppDirectoryPath);
             File.WriteAllText(whitelist, "//Le mode Classique est réservé aux testeurs.\n2001 # testeur\n");
             // The admin's switch on the server's menu page.
-            isWhitelistEnabled.SetValue(null, true);
+            var menu = MainThread.InvokeOnMainThreadAsync(() => new ClassicMenuPage()).GetAwaiter().GetResult();
+            void ClickWhitelistCheckBox() => MainThread.InvokeOnMainThreadAsync(() => menu.GetVisualTreeDescendants().OfType<CustomCheckBox>()
+                .First(box => box.GetVisualTreeDescendants().OfType<Label>().Any(label => label.Text == "Liste blanche")).SendClicked()).Wait();
+            ClickWhitelistCheckBox();
+            Assert.True(ClassicMenuPage.IsWhitelistEnabled);
             try
             {
                 LogIn((ClassicConnector)connector, "2001");
                 var refusedConnector = new ClassicConnector();
                 refusedConnector.InitClient(refusedConnector.IpAddress, port, "2002");
-                refusedConnector.Client!.SendTryConnectAsPlayer(false);
 
                 WaitFor(() => page.NotWhitelistedError != null);
                 Assert.Equal("Le mode Classique est réservé aux testeurs.", page.NotWhitelistedError);
@@ -264,7 +267,7 @@ namespace TalreLia.Tests
             }
             finally
             {
-                isWhitelistEnabled.SetValue(null, false);
+                ClickWhitelistCheckBox();
                 if (previous == null) File.Delete(whitelist);
                 else File.WriteAllText(whitelist, previous);
             }

@@ -81,6 +81,7 @@ namespace TalreLia.Tests
             if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             DependencyService.Register<MacOsDependant>();
+            DependencyService.Register<MacOsScreenTool>();
             DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
             db.CreateTable<LicensedPlayer>();
@@ -155,7 +156,9 @@ namespace TalreLia.Tests
             clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
             var client = (T)clientConnector.Client!;
             clients.Add(client);
-            client.SendTryConnectAsPlayer(false);
+            // Classic's connector logs the player in as it connects; Battle's leaves it to its caller.
+            if (clientConnector is not Classic.connection.ClassicConnector)
+                client.SendTryConnectAsPlayer(false);
             WaitFor(() => client.IsConnectedAsPlayer);
             return client;
         }

@@ -77,6 +77,8 @@ namespace UIKit
 			if (mauiApplication is Microsoft.Maui.Controls.Application application)
 			{
 				application.PageAppearing += (_, page) => Console.WriteLine("page: " + page.GetType().Name + " \"" + page.Title + "\"");
+				// A new window opens at the Mac's default size, before its page appears.
+				application.ChildAdded += (_, e) => { if (e.Element is Microsoft.Maui.Controls.Window sizedWindow) (sizedWindow.Width, sizedWindow.Height) = (1200, 800); };
 				if (application.Handler == null)
 					application.Handler = new PlatformHost(Loop, mauiContext);
 			}
@@ -84,9 +86,6 @@ namespace UIKit
 			var window = mauiApplication.CreateWindow(new ActivationState(mauiContext));
 			if (window is Microsoft.Maui.Controls.Window controlsWindow && controlsWindow.Handler == null)
 				controlsWindow.Handler = new PlatformHost(Loop, mauiContext);
-			// A new window opens at the Mac's default size.
-			if (window is Microsoft.Maui.Controls.Window sizedWindow)
-				(sizedWindow.Width, sizedWindow.Height) = (1200, 800);
 			window.Created();
 			window.Activated();
 			if ((window as Microsoft.Maui.Controls.Window)?.Page is Shell shell)
@@ -116,6 +115,8 @@ namespace UIKit
 			// A Mac user always has these folders.
 			foreach (var folder in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolder.ApplicationData })
 				Directory.CreateDirectory(Environment.GetFolderPath(folder, Environment.SpecialFolderOption.DoNotVerify));
+			// and the preferences folder of their Library (where the token's file is written).
+			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "Library", "Preferences"));
 			DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop));
 			SetPlatformImplementation(typeof(MainThread), "SetCustomImplementation",
 				new Func<bool>(() => loop.IsLoopThread), new Action<Action>(action => loop.Dispatch(action)));

@@ -126,6 +126,8 @@ namespace Classic.connection
 	        // it ready.
 	        OnlineClient = new ClassicClient(playerId, false);
 	        OnlineClient.Init(ipAddress, port);
+	        // Logs in as the player, as the local client does once created.
+	        OnlineClient.SendTryConnectAsPlayer(false);
             
 			return base.InitClient(ipAddress, port, playerId);
         }
