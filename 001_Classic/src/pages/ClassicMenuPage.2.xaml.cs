@@ -100,6 +100,13 @@ namespace Classic.pages
         /// has its own.
         /// </summary>
         private ClassicConnectedMenu ConnectedMenu { get; } = new ClassicConnectedMenu();
+
+        protected override void InitAudioPlayers()
+        {
+            base.InitAudioPlayers();
+
+            ConnectedMenu.InitAudioPlayers();
+        }
         private CustomStackLayout PlayDelayedGameButton { get; set; }
         private CustomStackLayout RetrieveMatchButton { get; set; }
         private CustomStackLayout TrainingButton { get; set; }

@@ -340,6 +340,15 @@ namespace Classic.pages
             ConnectedMenu.ShowGameStartDialog(client, botLevel, isDelayedGame, isMatchmakingGame, playersToInvite);
         }
 
+        /// <summary>
+        /// An invitation made outside a match (the connected players' list) creates one with the
+        /// invited players, through the same dialog.
+        /// </summary>
+        public override void CreateRoom(params OnlinePlayer[] playersToInvite)
+        {
+            CreateRoom(OnlineClient, 0, false, false, playersToInvite);
+        }
+
         public GameSettings StoredGameSettings => new GameSettings(CurrentClient.GameSettings.PulledLettersNumber, CurrentClient.GameSettings.MaxPlayedLettersNumber, CurrentClient.GameSettings.ScrabbleBonusValues);
         /// <summary>
         /// Casts CurrentClient to ClassicClient; any other client type throws InvalidCastException.
@@ -800,6 +809,7 @@ namespace Classic.pages
         public override void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos)
         {
             base.RoomPlayersInfosMessageReceived(roomPlayerInfos);
+            (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);
             ((ClassicDgPlayersDialog)FindDialogById("classic_dg_players_dialog"))?.UpdateConnectedPlayers(roomPlayerInfos);
         }
 
