@@ -265,9 +265,11 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			GoToNextRoundMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum));
 	}
 
+	// The round and game handlers in the form Classic's page overrides (the server is not waiting for
+	// this player, the game ends as the message comes).
 	protected virtual void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.StartNextRoundReceived(-1);
+		BasePage.StartNextRoundReceived(-1, false, true);
 	}
 	
 	protected virtual void GameEndedMessageReceivedUiUpdate(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
@@ -278,7 +280,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GameEndedMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.GameEndedReceived();
+		BasePage.GameEndedReceived(true);
 	}
 
 	protected override void WrongBattleVersionMessageReceivedUiUpdate(string clientVersion, string serverVersion) => WrongOnlineVersionMessageReceivedUiUpdate(clientVersion, serverVersion);
