@@ -2019,9 +2019,11 @@ namespace Classic.connection
 
         protected override void RoundEndedMessageReceivedUiUpdate(int currentRoundNum)
         {
+            // The turn of the ended round, read before the next round's message changes it.
+            bool wasMyTurnToPlay = IsMyTurnToPlay;
             PlatformDependant.RunOnUiThread(() =>
             {
-                MessagesHandler.BasePage.RoundEndedMessageReceived(IsMyTurnToPlay, currentRoundNum);
+                MessagesHandler.BasePage.RoundEndedMessageReceived(wasMyTurnToPlay, currentRoundNum);
             });
         }
 

@@ -649,7 +649,7 @@ namespace Classic.pages
 
 		protected bool CanMakeOpponentAbandonGame => ClassicClient.CanMakeOpponentAbandonGame;
 
-		protected bool CanCancelPreviousClassicRound => false;
+		protected bool CanCancelPreviousClassicRound => ClassicClient.CanCancelPreviousRound;
 
 		protected override string StartNewGameMenuText => !PlatformTool.IsMobile
 			                                                  ? ClassicClient.IsDelayedGame

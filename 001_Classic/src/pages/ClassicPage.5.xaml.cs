@@ -503,6 +503,9 @@ namespace Classic.pages
 					FindDialogById(SKIP_OR_VALIDATE_DIALOG_ID)?.Dismiss();
 					TemporarySavedWord = null;
 					addedClassicWordSquaresSet = new HashSet<Square>();
+					// This player's round has ended too: the next round's start begins the search
+					// again for both players.
+					GoToNextStep();
 				}
 
 				if (roundResult.HasWordBeenValidated)
@@ -590,10 +593,11 @@ namespace Classic.pages
 
 				ClassicRoundResult currentLastRoundResult = (ClassicRoundResult)cancelledRoundResult;
 				// A word that was rightly contested has already been removed when the contest
-				// result arrived, so it is only removed here otherwise.
+				// result arrived, so it is only removed here otherwise. Its letters are fixed on the
+				// board since the next round began, hence evenIfNotNewlyAdded.
 				if (currentLastRoundResult.HasWordBeenValidated && !currentLastRoundResult.HasBeenRightlyContested)
 				{
-					foreach (Square squareUpdated in Board.RemoveWord(currentLastRoundResult.BuildNewWord, StoredOdsNum))
+					foreach (Square squareUpdated in Board.RemoveWord(currentLastRoundResult.BuildNewWord, StoredOdsNum, true))
 					{
 						addedClassicWordSquaresSet.Add(squareUpdated);
 					}
@@ -655,7 +659,7 @@ namespace Classic.pages
 						HighlightWordTopView.Reset();
 						// A rightly contested word comes off the board. The contested player or a
 						// spectator then refills the hand.
-						ISet<Square> addedClassicWordSquaresSet = Board.RemoveWord(roundResult.BuildNewWord, ClassicClient.OdsNum);
+						ISet<Square> addedClassicWordSquaresSet = Board.RemoveWord(roundResult.BuildNewWord, ClassicClient.OdsNum, true);
 						if (roundResult.PlayerId.Equals(CurrentClient.PlayerId) || ClassicClient.IsSpectatingOrWaitingForNewGame)
 						{
 							FillHand();
