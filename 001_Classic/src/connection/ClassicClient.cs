@@ -1678,12 +1678,13 @@ namespace Classic.connection
 
 		protected override void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 		{
-			// In delayed games the round-ended notice is sent before the base next-round handling.
-			// The turn flag must therefore be set, as both overrides assert.
+			// In delayed games the round-ended notice is sent before the base next-round handling,
+			// for the round before the one now played. The turn flag must therefore be set, as both
+			// overrides assert.
 			if (IsDelayedGame)
 			{
 				AssertTool.AssertNotNull(wasMyTurnToPlay);
-				MessagesHandler.BasePage.RoundEndedMessageReceived(wasMyTurnToPlay.Value, currentPlayedRoundNum);
+				MessagesHandler.BasePage.RoundEndedMessageReceived(wasMyTurnToPlay.Value, currentPlayedRoundNum - 1);
 			}
 
 			base.GoToNextRoundMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum);
@@ -1702,7 +1703,7 @@ namespace Classic.connection
 			if (IsDelayedGame)
 			{
 				AssertTool.AssertNotNull(wasMyTurnToPlay);
-				MessagesHandler.BasePage.RoundEndedMessageReceived(wasMyTurnToPlay.Value, currentPlayedRoundNum);
+				MessagesHandler.BasePage.RoundEndedMessageReceived(wasMyTurnToPlay.Value, currentPlayedRoundNum - 1);
 			}
 
 			base.GameEndedMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum);

@@ -55,6 +55,8 @@ namespace Classic.connection
                 case MessageType.TCHAT_BACKUP:
                 case MessageType.CLASSIC_TCHAT_BACKUP:
                     return new TchatBackupPayload(payloadJson);
+                case MessageType.SET_NOTIFICATION_TOKEN:
+                    return new NotificationTokenPayload(payloadJson);
 
                 // MatchIdAndPlayerId:
                 case MessageType.GAME_ABANDONNED_BY_PLAYER:

@@ -83,7 +83,8 @@ namespace Classic.dialogs
 		/// throws InvalidCastException.
 		/// </summary>
 		protected override ClassicTimeSettingsPickerLayout ClassicTimeSettingsPickerLayout => (ClassicTimeSettingsPickerLayout)TimeSettingsPickerLayout;
-		protected override TimeSettingsPickerLayout TimeSettingsPickerLayout => TimeModePickerLayoutVar;
+		// A delayed game has no chrono: its time picker is left empty and hidden, so there is none to read.
+		protected override TimeSettingsPickerLayout TimeSettingsPickerLayout => UseChrono ? TimeModePickerLayoutVar : null;
 		protected override GameSettingsPickerLayout GameSettingsPickerLayout => GameModePickerLayoutVar;
 		protected override JokerGamePickerLayout JokerPickerLayout => JokerGamePickerLayoutVar;
 		protected override SpectatePickerLayout SpectatePickerLayout => SpectatePickerLayoutVar;

@@ -85,6 +85,7 @@ namespace Classic.pages
         public override void InvitationDgMessageReceived(int matchId, OnlinePlayer inviterPlayer, GlobalGameSettings settings)
         {
             base.InvitationDgMessageReceived(matchId, inviterPlayer, settings);
+            UpdateDelayedGamesLayout();
             ConnectedMenu.InvitationDgReceived();
         }
         private void ChooseMatchmakingForDelayedGame()

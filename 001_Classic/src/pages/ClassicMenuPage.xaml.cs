@@ -783,6 +783,7 @@ namespace Classic.pages
 
             UpdatePlayerStateChangeUi();
             UpdateMainMenuContentLayout();
+            UpdateDelayedGamesLayout();
 
             // The toast is shown only for a remote connection on a non-mobile platform that is not
             // a server checker.

@@ -73,7 +73,7 @@ namespace Classic.tools
 
         private static void SendNewTokenMessage(Socket socket, string deviceId, string playerId, string newToken)
         {
-            var message = new Message(MessageType.UPDATE_NOTIFICATION_TOKEN, playerId, 
+            var message = new Message(MessageType.SET_NOTIFICATION_TOKEN, playerId, 
                 new NotificationTokenPayload(deviceId, newToken));
                 
             try

@@ -691,7 +691,8 @@ public abstract class BasePage : ContentPage
     public virtual void AdjournGameMessageReceived() { }
     public virtual void NewGameStartsSoonMessageReceived() { }
     public virtual void PlayersListResponseMessageReceived(IEnumerable<SimpleEloPlayer> players) { }
-    public virtual void UpdateDgMessageReceived() { }
+    // The delayed games changed: the page's list of them shows them again.
+    public virtual void UpdateDgMessageReceived() => UpdateDelayedGamesLayout();
     public virtual void UpdateOutOfRoomNextRoundMessageReceived(int matchId, bool isWaitingForMyAcceptation, string opponentName, GameResultType? gameResult, bool forfeit) { }
     public virtual void RemindToPlayDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
     public virtual void CanMakeOpponentAbandonDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }

@@ -686,7 +686,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         
         // Pause time is counted from zero again at each round start.
         RoundStartPauseTimeMs = 0;
-        if (StoredTimeSettings!.IsChronoEnabled)
+        // A game without a chrono (Classic's delayed games) has no time settings.
+        if (StoredTimeSettings?.IsChronoEnabled == true)
         {
             ResetAlertsAtRoundStart();
             StartTimer();
