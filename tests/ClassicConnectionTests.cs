@@ -309,3 +309,132 @@ namespace TalreLia.Tests
         }
     }
 }
+
+namespace TalreLia.Tests
+{
+    using TalreLia.dialogs;
+
+    /// <summary>
+    /// A live match as Classic's menu and match page play it: the server created from the menu, the
+    /// licensed player connected from it, the match created from the start dialog and played on its
+    /// page; the other player is a client of its own.
+    /// </summary>
+    [Collection("MacHost")]
+    public class ClassicMenuLiveMatchTests : IDisposable
+    {
+        private readonly Stubs.Servers.FederationServer federation;
+        private readonly string baseUrlFile;
+        private ClassicConnector opponent;
+        private readonly bool wasNotLicencie = TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie;
+
+        public ClassicMenuLiveMatchTests()
+        {
+            // The licence register of the loopback tests (their made-up licensed players) and the servers' address.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(LoopbackTests).TypeHandle);
+            var data = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(data, "players.txt"), "2001;mots-2001;P2001;Test\n2002;mots-2002;P2002;Test\n");
+            federation = new Stubs.Servers.FederationServer(data);
+            federation.Start();
+            ClassicStartTests.Start();
+            baseUrlFile = Path.Combine(FileTool.BaseAppDataSystemFolder, "base_url.txt");
+            File.WriteAllText(baseUrlFile, federation.BaseUrl);
+        }
+
+        public void Dispose()
+        {
+            opponent?.DisconnectFromServer();
+            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); BasePage.DestroyServer(); return true; });
+            BasePage.Connector.AccountInfo = null;
+            TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = wasNotLicencie;
+            // Back to the menu before the next tests take the current page.
+            OnLoop(() => ((NavigationPage)Application.Current.MainPage).PopToRootAsync());
+            WaitFor(() => Page is ClassicMenuPage);
+            federation.Stop();
+            File.Delete(baseUrlFile);
+        }
+
+        private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
+
+        private static void WaitFor(Func<bool> condition, int ms = 15000) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), ms));
+
+        private static BasePage Page => PlatformDependant.CurrentPage;
+
+        /// <summary>The button (or menu button) of the current page or its top dialog showing the text.</summary>
+        private static void Click(string text) => OnLoop(() =>
+        {
+            var roots = Page.DisplayedDialogs.Cast<Microsoft.Maui.IVisualTreeElement>().Append(Page);
+            roots.SelectMany(root => root.GetVisualTreeDescendants().OfType<GridButton>())
+                .First(button => button.IsVisible && (button is SimpleLabelButton label ? label.Text == text
+                    : button.GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Label>().Any(l => l.Text == text))).SendClicked();
+            return true;
+        });
+
+        private static void Key(UIKit.UIKeyboardHidUsage code, string characters = "") => OnLoop(() =>
+        {
+            new Classic.Code.ClassicAppDelegate().PressesBegan(new Foundation.NSSet<UIKit.UIPress>(new UIKit.UIPress { Key = new UIKit.UIKey { KeyCode = code, Characters = characters } }), null);
+            return true;
+        });
+
+        [Fact]
+        public void ALiveMatchCreatedFromTheMenuOpensItsPageWhereTheWordPlayedReachesTheOpponent()
+        {
+            // The dialogs the start and the other tests left open are closed, but the key's.
+            OnLoop(() => { foreach (var dialog in Page.DisplayedDialogs.Where(d => d is not UserValidationKeyDialog).ToList()) dialog.Dismiss(); return true; });
+            Click("Créer un serveur");
+            Click("Créer le serveur");
+            WaitFor(() => BasePage.IsOnlineServerConnected);
+
+            // The licensed player's account and the sign-in's token, placed as the licensed log-in
+            // leaves them (and as ServersTests places the stored token); "Connexion" then logs in.
+            OnLoop(() =>
+            {
+                BasePage.FileTool.UpdateJwt("licensed-state-token");
+                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo("2001", "mots-2001", "P2001", "Test");
+                TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = false;
+                return true;
+            });
+            Click("Connexion");
+            WaitFor(() => BasePage.IsOnlineClientConnected);
+
+            Click("Jouer un match");
+            Click("Jouer en direct");
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
+            opponent = new ClassicConnector();
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, "2002");
+            var other = (ClassicClient)opponent.Client;
+            WaitFor(() => other.IsConnectedAsPlayer);
+            other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
+            WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
+            Click("Je suis prêt");
+            other.SendReadyToStartGame();
+            var player = (ClassicClient)BasePage.OnlineClient;
+            WaitFor(() => player.IsGameInProgress && other.IsGameInProgress);
+            if (!player.IsMyTurnToPlay)
+            {
+                other.SkipRound(1000);
+                // Ready for the next round, as its page would be.
+                WaitFor(() => other.RoundsResults.ContainsKey(1));
+                other.PlayerReadyForNextRound();
+                WaitFor(() => player.IsMyTurnToPlay);
+            }
+
+            // A word of the hand across the centre, placed with the keys as on the board: the arrows,
+            // the letters, then "Jouer".
+            var page = (ClassicPage)Page;
+            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
+            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
+                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
+                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
+            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
+                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            foreach (var letter in word.Word)
+                Key(default, letter.ToString());
+            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
+
+            WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
+            Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
+        }
+    }
+}

@@ -28,7 +28,7 @@ namespace TalreLia.Tests
         private static readonly object StartLock = new();
         private static ClassicMenuPage menuPage;
 
-        private static ClassicMenuPage Start()
+        internal static ClassicMenuPage Start()
         {
             lock (StartLock)
             {

@@ -126,8 +126,9 @@ namespace Classic.connection
 	        // it ready.
 	        OnlineClient = new ClassicClient(playerId, false);
 	        OnlineClient.Init(ipAddress, port);
-	        // Logs in as the player, as the local client does once created.
-	        OnlineClient.SendTryConnectAsPlayer(false);
+	        // Logs in as the player once connected, as the local client does once created.
+	        if (OnlineClient.IsConnectedAsClient)
+	            OnlineClient.SendTryConnectAsPlayer(false);
             
 			return base.InitClient(ipAddress, port, playerId);
         }
