@@ -154,12 +154,9 @@ namespace TalreLia.Tests
 
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
-            clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
+            Assert.True(clientConnector.InitClient(clientConnector.IpAddress, port, playerId));
             var client = (T)clientConnector.Client!;
             clients.Add(client);
-            // Classic's connector logs the player in as it connects; Battle's leaves it to its caller.
-            if (clientConnector is not Classic.connection.ClassicConnector)
-                client.SendTryConnectAsPlayer(false);
             WaitFor(() => client.IsConnectedAsPlayer);
             return client;
         }
@@ -202,6 +199,40 @@ namespace TalreLia.Tests
             WaitFor(() => first.RoundsResults.ContainsKey(1) && second.RoundsResults.ContainsKey(1));
             Assert.False(second.RoundsResults[1].HasTopBeenFound);
             Assert.Equal(first.GameRoomId, second.GameRoomId);
+        }
+
+        [Fact]
+        public void AFailedConnectionLeavesNoClient()
+        {
+            var failing = new BattleConnector();
+            Assert.False(failing.InitClient(failing.IpAddress, FreePort(), "1001"));
+            Assert.True(failing.IsClientNull);
+        }
+
+        [Fact]
+        public void WithTheMenusWhitelistBoxCheckedAPlayerNotListedIsRefused()
+        {
+            var whitelistBox = MainThread.InvokeOnMainThreadAsync(() => new TalreLiaMenuPage().FindByName<CheckBox>("WhitelistCheckBox")).GetAwaiter().GetResult();
+            var whitelist = Path.Combine(utils.BasePaths.AppDirectoryPath, "whitelist.txt");
+            var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
+            Directory.CreateDirectory(utils.BasePaths.AppDirectoryPath);
+            File.WriteAllText(whitelist, "1001 # testeur\n");
+            MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = true).GetAwaiter().GetResult();
+            try
+            {
+                LogIn(connector, "1001");
+                var refused = new BattleConnector();
+                Assert.True(refused.InitClient(refused.IpAddress, port, "1002"));
+                var client = refused.Client!;
+                WaitFor(() => !client.IsConnectedAsClient);
+                Assert.False(client.IsConnectedAsPlayer);
+            }
+            finally
+            {
+                MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = false).GetAwaiter().GetResult();
+                if (previous == null) File.Delete(whitelist);
+                else File.WriteAllText(whitelist, previous);
+            }
         }
 
         [Fact]

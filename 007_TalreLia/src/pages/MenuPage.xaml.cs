@@ -129,6 +129,11 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     /// </summary>
     private async void LoadAsyncStuff ()
     {
+        if ( Options.CONVERT_WORDS_LIST_TO_DAWG_FILE )
+        {
+            WordsList.ConvertWordsListToDawgFile( 8 ) ;
+            WordsList.ConvertWordsListToDawgFile( 9 ) ;
+        }
         await LoadDawg();
         await LoadYoungVoc();
         await LoadAccentuatedWords();
@@ -1071,6 +1076,15 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
         base.ConnectionToServerOkUiUpdate();
         TryDismissConnectToServerProgressDialog();
         UpdateServerButton();
+    }
+
+    /// <summary>
+    /// The server's whitelist refused the player: the wait for the connection ends with its message.
+    /// </summary>
+    public override void NotWhitelistedPlayerUiUpdate ( string errorMessage )
+    {
+        TryDismissConnectToServerProgressDialog();
+        ShowDialog( BaseOkDialog.NewInstance( this, errorMessage, "connect_to_server_error_dialog" ) ) ;
     }
 
     public override void ServerErrorWhileListeningIncomingConnections ()
