@@ -503,9 +503,6 @@ namespace Classic.pages
 					FindDialogById(SKIP_OR_VALIDATE_DIALOG_ID)?.Dismiss();
 					TemporarySavedWord = null;
 					addedClassicWordSquaresSet = new HashSet<Square>();
-					// This player's round has ended too: the next round's start begins the search
-					// again for both players.
-					GoToNextStep();
 				}
 
 				if (roundResult.HasWordBeenValidated)

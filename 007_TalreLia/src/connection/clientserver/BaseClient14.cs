@@ -265,10 +265,9 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 			GoToNextRoundMessageReceivedUiUpdateAction(wasMyTurnToPlay, currentPlayedRoundNum));
 	}
 
-	// The round and game handlers in the form Classic's page overrides (the server is not waiting for
-	// this player, the game ends as the message comes).
 	protected virtual void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
+		// The three-argument form, the one Classic's page overrides.
 		BasePage.StartNextRoundReceived(-1, false, true);
 	}
 	
@@ -280,6 +279,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GameEndedMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
+		// The form Classic's page overrides: the game ends as the message comes.
 		BasePage.GameEndedReceived(true);
 	}
 
