@@ -323,19 +323,19 @@ namespace TalreLia.Tests
     public class ClassicMenuLiveMatchTests : IDisposable
     {
         private readonly Stubs.Servers.FederationServer federation;
+        private readonly string data;
         private readonly string baseUrlFile;
         private ClassicConnector opponent;
-        private readonly bool wasNotLicencie = TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie;
+        private readonly bool wasNotLicencie;
 
         public ClassicMenuLiveMatchTests()
         {
-            // The licence register of the loopback tests (their made-up licensed players) and the servers' address.
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(LoopbackTests).TypeHandle);
-            var data = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(Path.Combine(data, "players.txt"), "2001;mots-2001;P2001;Test\n2002;mots-2002;P2002;Test\n");
+            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
+            data = Directory.CreateTempSubdirectory().FullName;
             federation = new Stubs.Servers.FederationServer(data);
             federation.Start();
             ClassicStartTests.Start();
+            wasNotLicencie = TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie;
             baseUrlFile = Path.Combine(FileTool.BaseAppDataSystemFolder, "base_url.txt");
             File.WriteAllText(baseUrlFile, federation.BaseUrl);
         }
@@ -384,12 +384,20 @@ namespace TalreLia.Tests
             Click("Créer le serveur");
             WaitFor(() => BasePage.IsOnlineServerConnected);
 
+            // Two players of the licence register the program installs after its start (the loopback
+            // tests' own register when they are loaded), known to the sign-in with a password.
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
+            List<string> licences;
+            using (var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
+                licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
+            File.WriteAllLines(Path.Combine(data, "players.txt"), licences.Select(licence => licence + ";mots-" + licence));
+
             // The licensed player's account and the sign-in's token, placed as the licensed log-in
             // leaves them (and as ServersTests places the stored token); "Connexion" then logs in.
             OnLoop(() =>
             {
                 BasePage.FileTool.UpdateJwt("licensed-state-token");
-                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo("2001", "mots-2001", "P2001", "Test");
+                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo(licences[0], "mots-" + licences[0], "Prénom", "Nom");
                 TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = false;
                 return true;
             });
@@ -401,7 +409,7 @@ namespace TalreLia.Tests
             Click("Créer le match");
             WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
             opponent = new ClassicConnector();
-            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, "2002");
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
             var other = (ClassicClient)opponent.Client;
             WaitFor(() => other.IsConnectedAsPlayer);
             other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);

@@ -625,6 +625,8 @@ namespace Classic.pages
 				UpdateButtonsState();
 				UpdateStartRoundActionButtons();
 				UpdateClassicPlayerAllLayoutsTimeAndHighlight();
+				// The cancelled move's points leave the players' scores.
+				UpdateOnlineModeScoresLayout();
 				ClearAndTryUpdateSpecTopWordsList();
 				ClearAndTryUpdateHistoryList();
 
