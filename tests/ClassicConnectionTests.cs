@@ -11,6 +11,7 @@ using TalreLia.connection.clientserver;
 using TalreLia.dawg;
 using TalreLia.pages;
 using TalreLia.tools;
+using TalreLia.uiutils;
 using TalreLia.utils;
 using Xunit;
 
@@ -246,11 +247,14 @@ namespace TalreLia.Tests
             var page = ShowLobbyPage();
             var whitelist = Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
             var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
-            var isWhitelistEnabled = typeof(ClassicMenuPage).GetProperty(nameof(ClassicMenuPage.IsWhitelistEnabled))!;
             Directory.CreateDirectory(BasePaths.AppDirectoryPath);
             File.WriteAllText(whitelist, "//Le mode Classique est réservé aux testeurs.\n2001 # testeur\n");
             // The admin's switch on the server's menu page.
-            isWhitelistEnabled.SetValue(null, true);
+            var menu = MainThread.InvokeOnMainThreadAsync(() => new ClassicMenuPage()).GetAwaiter().GetResult();
+            void ClickWhitelistCheckBox() => MainThread.InvokeOnMainThreadAsync(() => menu.GetVisualTreeDescendants().OfType<CustomCheckBox>()
+                .First(box => box.GetVisualTreeDescendants().OfType<Label>().Any(label => label.Text == "Liste blanche")).SendClicked()).Wait();
+            ClickWhitelistCheckBox();
+            Assert.True(ClassicMenuPage.IsWhitelistEnabled);
             try
             {
                 LogIn((ClassicConnector)connector, "2001");
@@ -263,7 +267,7 @@ namespace TalreLia.Tests
             }
             finally
             {
-                isWhitelistEnabled.SetValue(null, false);
+                ClickWhitelistCheckBox();
                 if (previous == null) File.Delete(whitelist);
                 else File.WriteAllText(whitelist, previous);
             }
@@ -302,6 +306,143 @@ namespace TalreLia.Tests
             Assert.Equal(playerOfRound1, client.RoundsResults[1].PlayerId);
             Assert.Equal(played + 1, client.CurrentPlayedRoundNum);
             classicConnector.DisconnectFromLocalServer();
+        }
+    }
+}
+
+namespace TalreLia.Tests
+{
+    using TalreLia.dialogs;
+
+    /// <summary>
+    /// A live match as Classic's menu and match page play it: the server created from the menu, the
+    /// licensed player connected from it, the match created from the start dialog and played on its
+    /// page; the other player is a client of its own.
+    /// </summary>
+    [Collection("MacHost")]
+    public class ClassicMenuLiveMatchTests : IDisposable
+    {
+        private readonly Stubs.Servers.FederationServer federation;
+        private readonly string data;
+        private readonly string baseUrlFile;
+        private ClassicConnector opponent;
+        private readonly bool wasNotLicencie;
+
+        public ClassicMenuLiveMatchTests()
+        {
+            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
+            data = Directory.CreateTempSubdirectory().FullName;
+            federation = new Stubs.Servers.FederationServer(data);
+            federation.Start();
+            ClassicStartTests.Start();
+            wasNotLicencie = TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie;
+            baseUrlFile = Path.Combine(FileTool.BaseAppDataSystemFolder, "base_url.txt");
+            File.WriteAllText(baseUrlFile, federation.BaseUrl);
+        }
+
+        public void Dispose()
+        {
+            opponent?.DisconnectFromServer();
+            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); BasePage.DestroyServer(); return true; });
+            BasePage.Connector.AccountInfo = null;
+            TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = wasNotLicencie;
+            // Back to the menu before the next tests take the current page.
+            OnLoop(() => ((NavigationPage)Application.Current.MainPage).PopToRootAsync());
+            WaitFor(() => Page is ClassicMenuPage);
+            federation.Stop();
+            File.Delete(baseUrlFile);
+        }
+
+        private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
+
+        private static void WaitFor(Func<bool> condition, int ms = 15000) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), ms));
+
+        private static BasePage Page => PlatformDependant.CurrentPage;
+
+        /// <summary>The button (or menu button) of the current page or its top dialog showing the text.</summary>
+        private static void Click(string text) => OnLoop(() =>
+        {
+            var roots = Page.DisplayedDialogs.Cast<Microsoft.Maui.IVisualTreeElement>().Append(Page);
+            roots.SelectMany(root => root.GetVisualTreeDescendants().OfType<GridButton>())
+                .First(button => button.IsVisible && (button is SimpleLabelButton label ? label.Text == text
+                    : button.GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Label>().Any(l => l.Text == text))).SendClicked();
+            return true;
+        });
+
+        private static void Key(UIKit.UIKeyboardHidUsage code, string characters = "") => OnLoop(() =>
+        {
+            new Classic.Code.ClassicAppDelegate().PressesBegan(new Foundation.NSSet<UIKit.UIPress>(new UIKit.UIPress { Key = new UIKit.UIKey { KeyCode = code, Characters = characters } }), null);
+            return true;
+        });
+
+        [Fact]
+        public void ALiveMatchCreatedFromTheMenuOpensItsPageWhereTheWordPlayedReachesTheOpponent()
+        {
+            // The dialogs the start and the other tests left open are closed, but the key's.
+            OnLoop(() => { foreach (var dialog in Page.DisplayedDialogs.Where(d => d is not UserValidationKeyDialog).ToList()) dialog.Dismiss(); return true; });
+            Click("Créer un serveur");
+            Click("Créer le serveur");
+            WaitFor(() => BasePage.IsOnlineServerConnected);
+
+            // Two players of the licence register the program installs after its start (the loopback
+            // tests' own register when they are loaded), known to the sign-in with a password.
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
+            List<string> licences;
+            using (var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
+                licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
+            File.WriteAllLines(Path.Combine(data, "players.txt"), licences.Select(licence => licence + ";mots-" + licence));
+
+            // The licensed player's account and the sign-in's token, placed as the licensed log-in
+            // leaves them (and as ServersTests places the stored token); "Connexion" then logs in.
+            OnLoop(() =>
+            {
+                BasePage.FileTool.UpdateJwt("licensed-state-token");
+                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo(licences[0], "mots-" + licences[0], "Prénom", "Nom");
+                TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = false;
+                return true;
+            });
+            Click("Connexion");
+            WaitFor(() => BasePage.IsOnlineClientConnected);
+
+            Click("Jouer un match");
+            Click("Jouer en direct");
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
+            opponent = new ClassicConnector();
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
+            var other = (ClassicClient)opponent.Client;
+            WaitFor(() => other.IsConnectedAsPlayer);
+            other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
+            WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
+            Click("Je suis prêt");
+            other.SendReadyToStartGame();
+            var player = (ClassicClient)BasePage.OnlineClient;
+            WaitFor(() => player.IsGameInProgress && other.IsGameInProgress);
+            if (!player.IsMyTurnToPlay)
+            {
+                other.SkipRound(1000);
+                // Ready for the next round, as its page would be.
+                WaitFor(() => other.RoundsResults.ContainsKey(1));
+                other.PlayerReadyForNextRound();
+                WaitFor(() => player.IsMyTurnToPlay);
+            }
+
+            // A word of the hand across the centre, placed with the keys as on the board: the arrows,
+            // the letters, then "Jouer".
+            var page = (ClassicPage)Page;
+            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
+            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
+                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
+                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
+            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
+                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            foreach (var letter in word.Word)
+                Key(default, letter.ToString());
+            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
+
+            WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
+            Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
         }
     }
 }

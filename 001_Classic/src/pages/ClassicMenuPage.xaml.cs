@@ -340,6 +340,15 @@ namespace Classic.pages
             ConnectedMenu.ShowGameStartDialog(client, botLevel, isDelayedGame, isMatchmakingGame, playersToInvite);
         }
 
+        /// <summary>
+        /// An invitation made outside a match (the connected players' list) creates one with the
+        /// invited players, through the same dialog.
+        /// </summary>
+        public override void CreateRoom(params OnlinePlayer[] playersToInvite)
+        {
+            CreateRoom(OnlineClient, 0, false, false, playersToInvite);
+        }
+
         public GameSettings StoredGameSettings => new GameSettings(CurrentClient.GameSettings.PulledLettersNumber, CurrentClient.GameSettings.MaxPlayedLettersNumber, CurrentClient.GameSettings.ScrabbleBonusValues);
         /// <summary>
         /// Casts CurrentClient to ClassicClient; any other client type throws InvalidCastException.
@@ -541,7 +550,8 @@ namespace Classic.pages
                 if (IsOnlineServerConnected)
                 {
                     string? updateRanksCacheErrorMsg = ClassicServer.TryUpdateRanksCache();
-                    ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
+                    if (updateRanksCacheErrorMsg != null)
+                        ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
                 }
                 else
                 {
@@ -640,13 +650,36 @@ namespace Classic.pages
         }
 
         /// <summary>
-        /// The account task is done: a login closes the login dialog and the menu shows the
-        /// player's new state.
+        /// The account task is done. A login closes the login (or licensed player's password)
+        /// dialog, keeps whether the account is a licensed one and ends the free trial; a created
+        /// account leads to the login dialog telling of the mail sent; a sent mail is told. The
+        /// menu shows the player's new state.
         /// </summary>
         public override void AccountServerTaskSucceeded(AccountServerTask.AccountTaskType taskType, string email, string identifier, string password, string firstName, string lastName, bool storeInfo, int freeGamesPlayedNumber)
         {
             base.AccountServerTaskSucceeded(taskType, email, identifier, password, firstName, lastName, storeInfo, freeGamesPlayedNumber);
-            FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
+            switch (taskType)
+            {
+                case AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE:
+                case AccountServerTask.AccountTaskType.LOG_IN_AS_LICENCIE:
+                    AccountInfo.StoredIsNotLicencie = taskType == AccountServerTask.AccountTaskType.LOG_IN_AS_NOT_LICENCIE;
+                    FindDialogById(MobileAccountLoginDialog.DIALOG_ID)?.Dismiss();
+                    FindDialogById("enter_player_password_dialog")?.Dismiss();
+                    // An account identifies the player: the free trial ends, as a key ends it.
+                    ToggleSpecificState();
+                    return;
+                case AccountServerTask.AccountTaskType.CREATE_ACCOUNT:
+                    FindDialogById(MobileCreateAccountDialog.DIALOG_ID)?.Dismiss();
+                    ShowDialog(MobileAccountLoginDialog.NewInstance(email));
+                    break;
+                case AccountServerTask.AccountTaskType.SEND_RESET_PASSWORD_EMAIL:
+                    FindDialogById(MobileAccountPasswordResetDialog.DIALOG_ID)?.Dismiss();
+                    ShowDialog(BaseOkDialog.NewInstance(this, "Un email vient d'être envoyé à l'adresse //" + email + "//.", "account_email_sent_dialog"));
+                    break;
+                case AccountServerTask.AccountTaskType.SEND_VERIFICATION_EMAIL:
+                    ShowDialog(BaseOkDialog.NewInstance(this, "L'email a été renvoyé à l'adresse //" + email + "//.", "account_email_sent_dialog"));
+                    break;
+            }
             UpdatePlayerStateChangeUi();
         }
 
@@ -661,6 +694,7 @@ namespace Classic.pages
                 return;
             ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "account_server_task_error_dialog"));
             (FindDialogById(MobileAccountLoginDialog.DIALOG_ID) as MobileAccountLoginDialog)?.ResetPasswordField();
+            (FindDialogById("enter_player_password_dialog") as PlayerPasswordDialog)?.ResetPasswordField();
         }
 
         /// <summary>
@@ -682,8 +716,8 @@ namespace Classic.pages
         /// <summary>
         /// For CLASSIC, mobile licensees and subscribed non-licensees log in straight away with the
         /// stored credentials. Activation-key licensees use the base flow. A server checker does
-        /// nothing, and any other state triggers the assertion. Identification types other than
-        /// these two are ignored.
+        /// nothing, and any other state triggers the assertion. The licensed player's log-in
+        /// (MyLicencie) and the server checker's guest log-in choose the player as the base does.
         /// </summary>
         protected override void IdentifyPlayer(IdentificationType identificationType, bool trySkipPasswordStep = false)
         {
@@ -703,7 +737,7 @@ namespace Classic.pages
                     AssertTool.ShouldNotBeCalled();
                 }
             }
-            else if (identificationType == IdentificationType.GUEST_SERVER_CHECKER)
+            else if (identificationType == IdentificationType.MyLicencie || identificationType == IdentificationType.GUEST_SERVER_CHECKER)
             {
                 base.IdentifyPlayer(identificationType, trySkipPasswordStep);
             }
@@ -749,6 +783,7 @@ namespace Classic.pages
 
             UpdatePlayerStateChangeUi();
             UpdateMainMenuContentLayout();
+            UpdateDelayedGamesLayout();
 
             // The toast is shown only for a remote connection on a non-mobile platform that is not
             // a server checker.
@@ -774,9 +809,16 @@ namespace Classic.pages
             // Called on every successful connection, local or remote, whatever dialogs were shown.
             ServerCheckerLoginSuccessed();
         }
+        /// <summary>
+        /// The licensed player's account log-in ("Je suis licencié(e)"); any other identification
+        /// logs in to the game server.
+        /// </summary>
         public override void PasswordRetrieved(PlayerPasswordDialog dialog, TournamentPlayer player, string password, IdentificationType identificationType, TournamentsListDialog tournamentsListDialog = null, DownloadedTournamentInfo tournamentToOpenInfo = null)
         {
-            TryLogInToGameServer(dialog, player.LicenseNumber, password);
+            if (identificationType == IdentificationType.MyLicencie)
+                AccountServerTask.RunLogInAsLicencieTask(player.LicenseNumber, password, false);
+            else
+                TryLogInToGameServer(dialog, player.LicenseNumber, password);
         }
 
         protected override bool ShouldCheckForNewAppVersion => true;
@@ -799,7 +841,16 @@ namespace Classic.pages
         public override void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos)
         {
             base.RoomPlayersInfosMessageReceived(roomPlayerInfos);
+            (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);
             ((ClassicDgPlayersDialog)FindDialogById("classic_dg_players_dialog"))?.UpdateConnectedPlayers(roomPlayerInfos);
+        }
+
+        /// <summary>
+        /// The rooms the server lists go to the join dialog, if it is open.
+        /// </summary>
+        public override void RoomsListMessageReceived(List<GameRoomTransfer> roomsList)
+        {
+            (FindDialogById(JoinRoomDialog.DIALOG_ID) as JoinRoomDialog)?.Update(roomsList);
         }
 
         public override void RoomCantBeJoinedMessageReceived(string errorMessage)
@@ -832,6 +883,17 @@ namespace Classic.pages
                 // whatever kind of room was entered.
                 GameLoaded(null, TrainingMode.CLASSIC);
             }
+        }
+
+        /// <summary>
+        /// The room is entered: its game opens on a ClassicPage, which reads it from the client (as
+        /// BattleMenuPage opens its own game page; 007's LoadTrainingGamePage knows no Classic page).
+        /// </summary>
+        public override void GameLoaded(IGameStorage gameStorage, TrainingMode mode)
+        {
+            base.GameLoaded(gameStorage, mode);
+            if (mode == TrainingMode.CLASSIC)
+                LoadPage(new ClassicPage());
         }
 
         public override void JoinBackupGameFailedMessageReceived(string errorMessage)

@@ -40,7 +40,11 @@ public abstract class BasePage : ContentPage
     }
 
     public static Connector Connector => ((IApp) Application.Current!).Connector;
-    public static IClient? Client => Connector.Client;
+    /// <summary>
+    /// The client of the game and its dialogs: Classic's local one during a training game against a
+    /// bot (see CurrentClient), the online one otherwise.
+    /// </summary>
+    public static IClient? Client => CurrentClient;
     public static IServer? Server => Connector.Server;
     public static IClient? OnlineClient => Connector.OnlineClient;
     public static IClient? LocalClient => Connector.LocalClient;
@@ -54,7 +58,7 @@ public abstract class BasePage : ContentPage
     public static bool IsOnlineClientConnected => Connector.IsOnlineClientConnected;
     public static bool IsOnlineServerConnected => Connector.IsOnlineServerConnected;
     public static bool IsLocalClientConnected => LocalClient?.IsConnectedAsPlayer ?? false;
-    public static bool IsInOnlineMode => Connector.IsInOnlineMode;
+    public static bool IsInOnlineMode => Client != null;
     public static bool IsClientConnected => Connector.IsClientConnected;
     public static bool IsServerConnected => Connector.IsServerConnected;
     public static void ResetClient() => Connector.ResetClient();
@@ -694,7 +698,8 @@ public abstract class BasePage : ContentPage
     public virtual void AdjournGameMessageReceived() { }
     public virtual void NewGameStartsSoonMessageReceived() { }
     public virtual void PlayersListResponseMessageReceived(IEnumerable<SimpleEloPlayer> players) { }
-    public virtual void UpdateDgMessageReceived() { }
+    // The delayed games changed: the page's list of them shows them again.
+    public virtual void UpdateDgMessageReceived() => UpdateDelayedGamesLayout();
     public virtual void UpdateOutOfRoomNextRoundMessageReceived(int matchId, bool isWaitingForMyAcceptation, string opponentName, GameResultType? gameResult, bool forfeit) { }
     public virtual void RemindToPlayDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
     public virtual void CanMakeOpponentAbandonDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
