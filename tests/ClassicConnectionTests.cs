@@ -346,8 +346,8 @@ namespace TalreLia.Tests
             OnLoop(() => { BasePage.Connector.DisconnectFromServer(); BasePage.DestroyServer(); return true; });
             BasePage.Connector.AccountInfo = null;
             TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = wasNotLicencie;
-            // Back to the menu before the next tests take the current page.
-            OnLoop(() => ((NavigationPage)Application.Current.MainPage).PopToRootAsync());
+            // Back to the menu, the match page closed as its own close does, before the next tests take the current page.
+            OnLoop(() => { if (Page is not ClassicMenuPage) Page.ClosePage(); return true; });
             WaitFor(() => Page is ClassicMenuPage);
             federation.Stop();
             File.Delete(baseUrlFile);

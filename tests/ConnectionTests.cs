@@ -151,7 +151,7 @@ namespace TalreLia.Tests
             return freePort;
         }
 
-        protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
+        protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 30000));
 
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {

@@ -59,7 +59,13 @@ namespace TalreLia.Tests
                 if (menuPage != null)
                 {
                     OnLoop(() => Application.Current = app);
-                    MainThread.InvokeOnMainThreadAsync(() => menuPage.Navigation.PopToRootAsync()).GetAwaiter().GetResult();
+                    // Pages left open are closed as their own close does.
+                    OnLoop(() =>
+                    {
+                        foreach (var page in menuPage.Navigation.NavigationStack.OfType<BasePage>().Where(page => page != menuPage).Reverse().ToList())
+                            page.ClosePage();
+                    });
+                    Assert.True(SpinWait.SpinUntil(() => OnLoop(() => menuPage.Navigation.NavigationStack.Count(page => page != null) <= 1), 10000));
                     OnLoop(() =>
                     {
                         foreach (var dialog in menuPage.DisplayedDialogs.ToList())

@@ -91,7 +91,10 @@ namespace TalreLia.Tests
             SecurityTool.FreeGameToPlayNum = 1;
             new TalreLia.save.FreeTrainingGameStorer().RemoveStoredGame();
             var fileName = DateTools.DateToString(DateTime.Now.AddMinutes(-1), DateTools.GameFileNamePattern) + ".txt";
+            // The month's only saved game (games other tests played this month are taken away).
             Directory.CreateDirectory(FileTool.CurrentMonthGameFolderPath);
+            foreach (var file in Directory.GetFiles(FileTool.CurrentMonthGameFolderPath))
+                File.Delete(file);
             File.WriteAllText(Path.Combine(FileTool.CurrentMonthGameFolderPath, fileName), GameFileExport.GetGameTxtContent(
                 " 1.\tAEINRST\n 2.\tEEILMNO\tRETSINA \tH 4   70\n\t\t\tMOLIN(E) \t5E   26\n", GameSettings.DefaultValue, true, 9, VocLevel.ADULT, 96));
             OnLoop(() =>

@@ -80,6 +80,8 @@ namespace TalreLia.uiutils.drawing
         public async void StartHighlightWord(IHighlightWordTopView baseView, IWord wordToHighlight, Color color)
         {
             Reset(baseView, wordToHighlight, color);
+            // This highlight's token: a reset during the fade-in cancels the fade-out below.
+            CancellationTokenSource cancellationTokenSource = HighlightWordCancellationToken;
 
             // asynchronous animation that fades in the clip
             if (StartFadeInHighlightTimeMs == 0)
@@ -92,7 +94,6 @@ namespace TalreLia.uiutils.drawing
             }
 
             // launches the fade out after the highlight time
-            CancellationTokenSource cancellationTokenSource = HighlightWordCancellationToken;
             if (!cancellationTokenSource.IsCancellationRequested)
             {
                 DelayTool.DelayUiThreadAction(TotalHighlightTimeMs, async () =>
