@@ -36,11 +36,41 @@ namespace TalreLia.Tests
         private static ClassicAppDelegate appDelegate;
         private static Application classicApp;
 
-        private static ClassicMenuPage Start()
+        private static readonly PlatformDependant platformDependant = new Classic.MacOS.MacOSClassicDependant();
+        private static readonly FileTool fileTool = new Classic.MacOS.tools.MacClassiJeuFileTool();
+
+        /// <summary>
+        /// Classic started once, then given back to each test on its menu, with the platform tools,
+        /// application and shipped word list its start gives (as StartTests.Start does for TalreLia).
+        /// </summary>
+        internal static ClassicMenuPage Start()
         {
             lock (StartLock)
             {
-                if (menuPage != null) return menuPage;
+                DependencyService.RegisterSingleton(platformDependant);
+                DependencyService.RegisterSingleton(fileTool);
+                if (menuPage != null)
+                {
+                    OnLoop(() =>
+                    {
+                        Application.Current = classicApp;
+                        // Pages left open are closed as their own close does.
+                        foreach (var page in menuPage.Navigation.NavigationStack.OfType<TalreLia.pages.BasePage>().Where(page => page != menuPage).Reverse().ToList())
+                            page.ClosePage();
+                        return true;
+                    });
+                    Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shown == menuPage), 10000));
+                    OnLoop(() =>
+                    {
+                        foreach (var dialog in menuPage.DisplayedDialogs.ToList())
+                            dialog.Dismiss();
+                        PlatformDependant.UpdateCurrentPage(menuPage);
+                        return true;
+                    });
+                    if (!TalreLia.dawg.WordsList.DoesWordExist("ELLE", 9))
+                        ((System.Threading.Tasks.Task)typeof(TalreLia.pages.MenuPage).GetMethod("LoadDawg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
+                    return menuPage;
+                }
                 UIKit.MacHost.StartInBackground();
 
                 // No key, no account, no subscription, and the free games not chosen yet.
@@ -72,29 +102,10 @@ namespace TalreLia.Tests
             server = new FederationServer(data);
             server.Start();
             Start();
-            // Another collection's tests may have made an app and services of their own since:
-            // Classic's are those of its delegate.
-            OnLoop(() =>
-            {
-                Application.Current = classicApp;
-                DependencyService.RegisterSingleton<PlatformDependant>(new Classic.MacOS.MacOSClassicDependant());
-                DependencyService.RegisterSingleton<FileTool>(new Classic.MacOS.tools.MacClassiJeuFileTool());
-                return true;
-            });
             Directory.CreateDirectory(FileTool.BaseAppDataSystemFolder);
             baseUrlFile = Path.Combine(FileTool.BaseAppDataSystemFolder, "base_url.txt");
             keptBaseUrl = File.Exists(baseUrlFile) ? File.ReadAllBytes(baseUrlFile) : null;
             File.WriteAllText(baseUrlFile, server.BaseUrl);
-            // Each test begins on the menu, no dialog open.
-            OnLoop(() =>
-            {
-                if (Shown is ClassicPage game)
-                    game.ClosePage();
-                foreach (var dialog in menuPage.DisplayedDialogs.ToList())
-                    dialog.Dismiss();
-                return true;
-            });
-            WaitFor(() => Shown == menuPage);
         }
 
         public void Dispose()

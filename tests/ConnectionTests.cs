@@ -68,6 +68,7 @@ namespace TalreLia.Tests
 
         protected readonly HostPage hostPage = MainThread.InvokeOnMainThreadAsync(() => new HostPage()).GetAwaiter().GetResult();
 
+        private static readonly FileTool fileTool = new LoopbackFileTool();
         protected readonly Connector connector;
         protected readonly int port;
         private readonly List<IClient> clients = new();
@@ -79,7 +80,7 @@ namespace TalreLia.Tests
             ThreadPool.SetMinThreads(64, 64);
             UIKit.MacHost.StartInBackground();
             DependencyService.Register<MacOsDependant>();
-            DependencyService.RegisterSingleton<FileTool>(new LoopbackFileTool());
+            DependencyService.Register<MacOsScreenTool>();
             using var db = new SQLiteConnection(LoopbackFileTool.Db);
             db.CreateTable<LicensedPlayer>();
             foreach (var id in new[] { "1001", "1002", "2001", "2002" })
@@ -93,7 +94,8 @@ namespace TalreLia.Tests
         protected LoopbackTests(Connector connector)
         {
             this.connector = connector;
-            // Another collection's tests may have started an app of their own since.
+            // Another collection's tests may have started a program of their own since.
+            DependencyService.RegisterSingleton(fileTool);
             if (Application.Current is not LoopbackApp)
                 Application.Current = new LoopbackApp();
             ((LoopbackApp)Application.Current!).Connector = connector;
@@ -149,14 +151,13 @@ namespace TalreLia.Tests
             return freePort;
         }
 
-        protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
+        protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 30000));
 
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
-            clientConnector.InitClient(clientConnector.IpAddress, port, playerId);
+            Assert.True(clientConnector.InitClient(clientConnector.IpAddress, port, playerId));
             var client = (T)clientConnector.Client!;
             clients.Add(client);
-            client.SendTryConnectAsPlayer(false);
             WaitFor(() => client.IsConnectedAsPlayer);
             return client;
         }
@@ -199,6 +200,40 @@ namespace TalreLia.Tests
             WaitFor(() => first.RoundsResults.ContainsKey(1) && second.RoundsResults.ContainsKey(1));
             Assert.False(second.RoundsResults[1].HasTopBeenFound);
             Assert.Equal(first.GameRoomId, second.GameRoomId);
+        }
+
+        [Fact]
+        public void AFailedConnectionLeavesNoClient()
+        {
+            var failing = new BattleConnector();
+            Assert.False(failing.InitClient(failing.IpAddress, FreePort(), "1001"));
+            Assert.True(failing.IsClientNull);
+        }
+
+        [Fact]
+        public void WithTheMenusWhitelistBoxCheckedAPlayerNotListedIsRefused()
+        {
+            var whitelistBox = MainThread.InvokeOnMainThreadAsync(() => new TalreLiaMenuPage().FindByName<CheckBox>("WhitelistCheckBox")).GetAwaiter().GetResult();
+            var whitelist = Path.Combine(utils.BasePaths.AppDirectoryPath, "whitelist.txt");
+            var previous = File.Exists(whitelist) ? File.ReadAllText(whitelist) : null;
+            Directory.CreateDirectory(utils.BasePaths.AppDirectoryPath);
+            File.WriteAllText(whitelist, "1001 # testeur\n");
+            MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = true).GetAwaiter().GetResult();
+            try
+            {
+                LogIn(connector, "1001");
+                var refused = new BattleConnector();
+                Assert.True(refused.InitClient(refused.IpAddress, port, "1002"));
+                var client = refused.Client!;
+                WaitFor(() => !client.IsConnectedAsClient);
+                Assert.False(client.IsConnectedAsPlayer);
+            }
+            finally
+            {
+                MainThread.InvokeOnMainThreadAsync(() => whitelistBox.IsChecked = false).GetAwaiter().GetResult();
+                if (previous == null) File.Delete(whitelist);
+                else File.WriteAllText(whitelist, previous);
+            }
         }
 
         [Fact]

@@ -38,16 +38,6 @@ namespace TalreLia.Tests
             server.Start();
             keptBaseUrl = File.Exists(BaseUrlFile) ? File.ReadAllBytes(BaseUrlFile) : null;
             File.WriteAllText(BaseUrlFile, server.BaseUrl);
-            // Each test begins on the menu, with no dialog open.
-            OnLoop(() =>
-            {
-                if (Shell.Current.CurrentPage is BasePage page && page != menu)
-                    page.ClosePage();
-                foreach (var dialog in menu.DisplayedDialogs.ToList())
-                    dialog.Dismiss();
-                return true;
-            });
-            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage == menu && PlatformDependant.CurrentPage == menu), 10000));
         }
 
         public void Dispose()
@@ -98,8 +88,13 @@ namespace TalreLia.Tests
         {
             // Behind the licence check: what the menu's button does once the check lets a player through.
             SecurityTool.IsUnsubscribedPlayer = false;
+            SecurityTool.FreeGameToPlayNum = 1;
+            new TalreLia.save.FreeTrainingGameStorer().RemoveStoredGame();
             var fileName = DateTools.DateToString(DateTime.Now.AddMinutes(-1), DateTools.GameFileNamePattern) + ".txt";
+            // The month's only saved game (games other tests played this month are taken away).
             Directory.CreateDirectory(FileTool.CurrentMonthGameFolderPath);
+            foreach (var file in Directory.GetFiles(FileTool.CurrentMonthGameFolderPath))
+                File.Delete(file);
             File.WriteAllText(Path.Combine(FileTool.CurrentMonthGameFolderPath, fileName), GameFileExport.GetGameTxtContent(
                 " 1.\tAEINRST\n 2.\tEEILMNO\tRETSINA \tH 4   70\n\t\t\tMOLIN(E) \t5E   26\n", GameSettings.DefaultValue, true, 9, VocLevel.ADULT, 96));
             OnLoop(() =>
@@ -141,10 +136,7 @@ namespace TalreLia.Tests
         [Fact]
         public void InGameToolsOpenFromTheFreeTrainingPageMenu()
         {
-            SecurityTool.IsUnsubscribedPlayer = false;
-            Click(menu, "FreePlayButton");
-            Press(Dialog<UserValidationKeyDialog>(menu), "Jouer gratuitement");
-            var page = FreeTrainingPage();
+            var page = StartTests.OpenTrialGame(1);
             Press(Dialog<FreeTrainingGameStartDialog>(page), "Valider");
             if (OnLoop(() => page.DisplayedDialogs.Any(dialog => Text(dialog).Contains("Tutoriel"))))
             {

@@ -85,6 +85,7 @@ namespace Classic.pages
         public override void InvitationDgMessageReceived(int matchId, OnlinePlayer inviterPlayer, GlobalGameSettings settings)
         {
             base.InvitationDgMessageReceived(matchId, inviterPlayer, settings);
+            UpdateDelayedGamesLayout();
             ConnectedMenu.InvitationDgReceived();
         }
         private void ChooseMatchmakingForDelayedGame()
@@ -100,6 +101,13 @@ namespace Classic.pages
         /// has its own.
         /// </summary>
         private ClassicConnectedMenu ConnectedMenu { get; } = new ClassicConnectedMenu();
+
+        protected override void InitAudioPlayers()
+        {
+            base.InitAudioPlayers();
+
+            ConnectedMenu.InitAudioPlayers();
+        }
         private CustomStackLayout PlayDelayedGameButton { get; set; }
         private CustomStackLayout RetrieveMatchButton { get; set; }
         private CustomStackLayout TrainingButton { get; set; }

@@ -340,6 +340,15 @@ namespace Classic.pages
             ConnectedMenu.ShowGameStartDialog(client, botLevel, isDelayedGame, isMatchmakingGame, playersToInvite);
         }
 
+        /// <summary>
+        /// An invitation made outside a match (the connected players' list) creates one with the
+        /// invited players, through the same dialog.
+        /// </summary>
+        public override void CreateRoom(params OnlinePlayer[] playersToInvite)
+        {
+            CreateRoom(OnlineClient, 0, false, false, playersToInvite);
+        }
+
         public GameSettings StoredGameSettings => new GameSettings(CurrentClient.GameSettings.PulledLettersNumber, CurrentClient.GameSettings.MaxPlayedLettersNumber, CurrentClient.GameSettings.ScrabbleBonusValues);
         /// <summary>
         /// Casts CurrentClient to ClassicClient; any other client type throws InvalidCastException.
@@ -541,7 +550,8 @@ namespace Classic.pages
                 if (IsOnlineServerConnected)
                 {
                     string? updateRanksCacheErrorMsg = ClassicServer.TryUpdateRanksCache();
-                    ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
+                    if (updateRanksCacheErrorMsg != null)
+                        ShowDialog(BaseOkDialog.NewInstance($"La mise à jour du classement ELO a échoué.\n\nErreur : {updateRanksCacheErrorMsg}", "ranks_update_error_dialog"));
                 }
                 else
                 {
@@ -773,6 +783,7 @@ namespace Classic.pages
 
             UpdatePlayerStateChangeUi();
             UpdateMainMenuContentLayout();
+            UpdateDelayedGamesLayout();
 
             // The toast is shown only for a remote connection on a non-mobile platform that is not
             // a server checker.
@@ -830,7 +841,16 @@ namespace Classic.pages
         public override void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos)
         {
             base.RoomPlayersInfosMessageReceived(roomPlayerInfos);
+            (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);
             ((ClassicDgPlayersDialog)FindDialogById("classic_dg_players_dialog"))?.UpdateConnectedPlayers(roomPlayerInfos);
+        }
+
+        /// <summary>
+        /// The rooms the server lists go to the join dialog, if it is open.
+        /// </summary>
+        public override void RoomsListMessageReceived(List<GameRoomTransfer> roomsList)
+        {
+            (FindDialogById(JoinRoomDialog.DIALOG_ID) as JoinRoomDialog)?.Update(roomsList);
         }
 
         public override void RoomCantBeJoinedMessageReceived(string errorMessage)

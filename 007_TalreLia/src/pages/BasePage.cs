@@ -698,7 +698,8 @@ public abstract class BasePage : ContentPage
     public virtual void AdjournGameMessageReceived() { }
     public virtual void NewGameStartsSoonMessageReceived() { }
     public virtual void PlayersListResponseMessageReceived(IEnumerable<SimpleEloPlayer> players) { }
-    public virtual void UpdateDgMessageReceived() { }
+    // The delayed games changed: the page's list of them shows them again.
+    public virtual void UpdateDgMessageReceived() => UpdateDelayedGamesLayout();
     public virtual void UpdateOutOfRoomNextRoundMessageReceived(int matchId, bool isWaitingForMyAcceptation, string opponentName, GameResultType? gameResult, bool forfeit) { }
     public virtual void RemindToPlayDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
     public virtual void CanMakeOpponentAbandonDgMessageReceived(int matchId, string opponentName, bool isMyTurn) { }
@@ -749,7 +750,14 @@ public abstract class BasePage : ContentPage
     protected virtual void SwitchedToWaitingForNewGame() { }
     public virtual void RoundEndedMessageReceived(int endedRoundNum) { }
     public virtual void PlayerCountdownUpdated(string playerId) { }
-    public virtual void GameRetrieved(params string[] progressDialogsToDismissId) { }
+    /// <summary>
+    /// The game is here: the dialogs that waited for it close.
+    /// </summary>
+    public virtual void GameRetrieved(params string[] progressDialogsToDismissId)
+    {
+        foreach (var dialogId in progressDialogsToDismissId)
+            FindDialogById(dialogId)?.Dismiss();
+    }
     public virtual void BattleGameIsOutdatedRetrieved() { }
     public virtual void ServerErrorWhileListeningIncomingConnections() { }
     /// <summary>

@@ -279,7 +279,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GameEndedMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.GameEndedReceived();
+		// The form Classic's page overrides: the game ends as the message comes.
+		BasePage.GameEndedReceived(true);
 	}
 
 	protected override void WrongBattleVersionMessageReceivedUiUpdate(string clientVersion, string serverVersion) => WrongOnlineVersionMessageReceivedUiUpdate(clientVersion, serverVersion);
