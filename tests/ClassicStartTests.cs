@@ -67,6 +67,10 @@ namespace TalreLia.Tests
                         PlatformDependant.UpdateCurrentPage(menuPage);
                         return true;
                     });
+                    // The licensed players list its start installs (while another program's tools
+                    // were in use, it went to that program's folder).
+                    if (!File.Exists(fileTool.LicensedPlayersEditableFilePath))
+                        TalreLia.pages.BasePage.InitLicenciesDatabaseFile().GetAwaiter().GetResult();
                     if (!TalreLia.dawg.WordsList.DoesWordExist("ELLE", 9))
                         ((System.Threading.Tasks.Task)typeof(TalreLia.pages.MenuPage).GetMethod("LoadDawg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
                     return menuPage;
