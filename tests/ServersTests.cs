@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Stubs.Servers;
 using TalreLia.Code;
 using TalreLia.connection;
-using TalreLia.dawg;
 using TalreLia.dialogs;
-using TalreLia.dawg.builder;
 using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.tools;
@@ -25,15 +24,15 @@ namespace TalreLia.Tests
     /// <summary>
     /// The program's federation API tasks against the replacement server on a free loopback port,
     /// pointed at through base_url.txt in the data folder. The tests begin past the licence check:
-    /// a licensed state's token is stored, as after a key activation.
+    /// a licensed state's token is stored, as after a key activation. Two tests start the program,
+    /// whose application is shared.
     /// </summary>
-    [Collection("WordsList")]
+    [Collection("MacHost")]
     public class ServersTests : IDisposable
     {
         internal const string LICENCE = "100001", PASSWORD = "tuiles-alice";
         // Three words of the password list, as the generation page asks them.
         private const string TOURNAMENT_PASSWORD = "MAISON-JARDIN-SOLEIL";
-        private static readonly TournamentPlayer Player = new() { FirstName = "Alice", LastName = "MARTIN", LicenseNumber = LICENCE };
 
         private static string Plist => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library", "Preferences", "com.renneto.plist");
         private static string BaseUrlFile => Path.Combine(tools.FileTool.BaseAppDataSystemFolder, "base_url.txt");
@@ -41,6 +40,7 @@ namespace TalreLia.Tests
         private readonly string data = Directory.CreateTempSubdirectory().FullName;
         internal readonly FederationServer server;
         private readonly byte[] keptPlist, keptBaseUrl;
+        private readonly tools.FileTool keptFileTool = BasePage.FileTool;
 
         static ServersTests()
         {
@@ -65,6 +65,8 @@ namespace TalreLia.Tests
 
         public ServersTests()
         {
+            // The program's own file tool (its licensed players), whatever another test registered.
+            DependencyService.RegisterSingleton<tools.FileTool>(new MacOsFileTool());
             File.WriteAllText(Path.Combine(data, "players.txt"), LICENCE + ";" + PASSWORD + "\n200001;cercle-david\n");
             server = new FederationServer(data);
             server.Start();
@@ -85,27 +87,32 @@ namespace TalreLia.Tests
             else File.Delete(Plist);
             BasePage.TournamentDataHandler = null;
             TournamentDataHandler.TryCloseDatabase();
+            DependencyService.RegisterSingleton(keptFileTool);
         }
 
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 
         /// <summary>
-        /// Generates with the program's generator a game or tournament file the server holds.
+        /// The started program, its own again whatever another test left: its application, its
+        /// page, its shipped word lists, its start-up loading done.
+        /// </summary>
+        private static TalreLiaMenuPage StartedProgram()
+        {
+            var menu = StartTests.Start();
+            OnLoop(() => { Application.Current = (Application)menu.Window.Parent; PlatformDependant.UpdateCurrentPage(menu); return true; });
+            ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
+            // The start-up loading ends with the password words; the licensed players file is installed after it.
+            Assert.True(SpinWait.SpinUntil(() => OdsPasswordTool.AuthorizedWordsList != null, 30000));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
+            return menu;
+        }
+
+        /// <summary>
+        /// Generates with the program's generator, from its word lists, a game or tournament file
+        /// the server holds.
         /// </summary>
         internal void Hold(string folder, int id, bool isOnlineGame, string listEntry, TournamentGameMode mode = TournamentGameMode.TOPPING, int roundTime = 90)
         {
-            var builder = new DawgBuilder();
-            for (var a = 'A'; a <= 'Z'; a++)
-                for (var b = 'A'; b <= 'Z'; b++)
-                    builder.Add("" + a + b);
-            string Store(bool reverse)
-            {
-                var path = Path.Combine(data, reverse ? "reverse" : "front");
-                builder.Build(reverse).Store(path);
-                return path;
-            }
-            string front = Store(false), reverse = Store(true);
-            WordsList.Build(File.OpenRead(front), File.OpenRead(front), File.OpenRead(reverse), File.OpenRead(reverse));
             Directory.CreateDirectory(Path.Combine(data, folder));
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
                 VocLevel.ADULT, new DuplicateTimeSettings(roundTime, true), mode, false, 1, 15);
@@ -115,19 +122,6 @@ namespace TalreLia.Tests
             Assert.True(generator.GenerateGames(new Progress<double>(), CancellationToken.None, ref generated, 1));
             File.WriteAllText(Path.Combine(data, folder, id + ".json"), listEntry);
         }
-
-        /// <summary>
-        /// Opens the downloaded session as the menu does before the game is played.
-        /// </summary>
-        private static void OpenSession(string internalId, bool isOnlineGame)
-        {
-            Assert.Null(TournamentDataHandler.InitDatabaseConnection(internalId, false, isOnlineGame));
-            BasePage.TournamentDataHandler = TournamentDataHandler.LoadFromDatabase(
-                TournamentDataHandler.TournamentSessionDatabase!.Table<SessionInfoDb>().FirstOrDefault(), isOnlineGame);
-            Assert.NotNull(BasePage.TournamentDataHandler);
-        }
-
-        private static Dictionary<int, TournamentGameRoundResultJson> FirstRoundResult() => new() { { 1, new TournamentGameRoundResultJson() } };
 
         private static void Press(Element root, string text) => OnLoop(() =>
         {
@@ -145,17 +139,15 @@ namespace TalreLia.Tests
         private static bool Says(BaseDialog dialog, string text) =>
             ((IVisualTreeElement)dialog).GetVisualTreeDescendants().OfType<SimpleLabelButton>().Any(b => b.Text == text);
 
-        [Fact]
-        public void OnlineGamePlayedFromTheMenuHasItsRoundResultRecorded()
+        /// <summary>
+        /// From the menu's button, the player identified (name, licence chosen, password), the game
+        /// or tournament chosen in the list the server gives, its menu's play button, the start
+        /// dialog, then the first round drawn (Enter) and passed without a word: the program's
+        /// result of that round is the one the server records.
+        /// </summary>
+        private void PlayFirstRoundFromTheMenu(TalreLiaMenuPage menu, string menuButton, Action choose, int id, Action<BasePage> atGameMenuAfter = null)
         {
-            var menu = StartTests.Start();
-            // The start-up loading ends with the password words; the licensed players file is installed after it.
-            Assert.True(SpinWait.SpinUntil(() => OdsPasswordTool.AuthorizedWordsList != null, 30000));
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
-            Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + DateTime.Today.ToString("yyyy-MM-dd") +
-                "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":3,\"mode_jeu\":1}", TournamentGameMode.DUPLICATE, 3);
-
-            OnLoop(() => { menu.FindByName<MainMenuButton>("OnlineGameButton").SendClicked(); return true; });
+            OnLoop(() => { menu.FindByName<MainMenuButton>(menuButton).SendClicked(); return true; });
             var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
             OnLoop(() => players.FindByName<Entry>("LastNameEntryVar").Text = "MARTIN");
             var list = OnLoop(() => players.FindByName<CollectionView>("PlayersListViewVar"));
@@ -165,15 +157,14 @@ namespace TalreLia.Tests
             var password = Shown<PlayerPasswordDialog>(menu);
             OnLoop(() => password.FindByName<Entry>("PasswordEntryVar").Text = PASSWORD);
             Press(password, "Valider");
-            Press(Shown<OnlineGamesListDialog>(menu), "Jouer");
+            choose();
 
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is ToppingTournamentMenuPage, 30000));
             var gameMenu = (BasePage)OnLoop(() => Shell.Current.CurrentPage);
             OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>().First().SendClicked(); return true; });
-            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is FreeTrainingPage, 30000));
-            var page = (FreeTrainingPage)OnLoop(() => Shell.Current.CurrentPage);
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is TrainingPage, 30000));
+            var page = (TrainingPage)OnLoop(() => Shell.Current.CurrentPage);
             Press(Shown<ToppingTournamentGameStartDialog>(page), "Valider");
-            // The first round is drawn by the main action (Enter), and passed without a word.
             Assert.True(SpinWait.SpinUntil(() =>
             {
                 // The top dialog first: the tutorial's, then the round's "pass without a word".
@@ -181,44 +172,54 @@ namespace TalreLia.Tests
                 var text = shown == null ? null : OnLoop(() => new[] { "Passer le tutoriel", "Valider" }.FirstOrDefault(t => Says(shown, t)));
                 if (text != null) Press(shown, text);
                 if (OnLoop(() => page.StoredMovesHistory.Count) > 0) return true;
-                if (shown == null) OnLoop(() => { new AppDelegate().PressesBegan(new Foundation.NSSet<UIKit.UIPress>(new UIKit.UIPress { Key = new UIKit.UIKey { KeyCode = UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter } }), new UIKit.UIPressesEvent()); return true; });
+                if (shown == null) StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter);
                 Thread.Sleep(1000);
                 return false;
             }, 120000));
 
             var top = OnLoop(() => page.StoredMovesHistory.Cast<StoredMoveResult>().First().BestWord);
-            Assert.True(SpinWait.SpinUntil(() => server.Recorded("resultats_coups", ("id", "42")).Count > 0, 15000));
-            var round = Newtonsoft.Json.Linq.JObject.Parse((string)server.Recorded("resultats_coups", ("id", "42"))[0]["resultats"])["1"]!;
+            Assert.True(SpinWait.SpinUntil(() => server.Recorded("resultats_coups", ("id", id.ToString())).Count > 0, 15000));
+            var round = Newtonsoft.Json.Linq.JObject.Parse((string)server.Recorded("resultats_coups", ("id", id.ToString()))[0]["resultats"])["1"]!;
             Assert.Equal((top.Word, top.Points), ((string)round["mot"], (int)round["top"]));
+            // Back to the program's menu.
             OnLoop(() => { page.ClosePage(); return true; });
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == gameMenu, 10000));
+            atGameMenuAfter?.Invoke(gameMenu);
+            OnLoop(() => { gameMenu.ClosePage(); return true; });
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == menu, 10000));
         }
 
         [Fact]
-        public void TournamentIsListedPlayedAndItsRoundResultsSentAndExported()
+        public void OnlineGamePlayedFromTheMenuHasItsRoundResultRecorded()
         {
-            Hold("tournaments", 7, false, "{\"nom_detaille\":\"Tournoi de test\",\"id_interne\":\"tournoi7-" + Guid.NewGuid() +
-                "\",\"heure_ouverture_TL\":\"" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") +
-                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":1,\"mot_de_passe\":\"" + TOURNAMENT_PASSWORD + "\"}");
-            var tournaments = new List<DownloadedTournamentInfo>();
-            Assert.Null(DownloadGameTool.GetTournamentsList(tournaments, LICENCE, PASSWORD).GetAwaiter().GetResult());
-            var tournament = Assert.Single(tournaments);
-            Assert.Equal(DownloadGameTool.CanPlayTournament.YES, tournament.CanPlayTournament);
+            var menu = StartedProgram();
+            Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + DateTime.Today.ToString("yyyy-MM-dd") +
+                "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":3,\"mode_jeu\":1}", TournamentGameMode.DUPLICATE, 3);
+            PlayFirstRoundFromTheMenu(menu, "OnlineGameButton", () => Press(Shown<OnlineGamesListDialog>(menu), "Jouer"), 42);
+        }
 
-            var downloaded = DownloadGameTool.GetTournament(tournament.PublicId, Player, PASSWORD).GetAwaiter().GetResult();
-            Assert.Null(downloaded.first);
-            Assert.Null(DownloadGameTool.AdviseTournamentDownloaded(tournament.PublicId, LICENCE));
-            OpenSession(downloaded.second, false);
-            Assert.Null(DownloadGameTool.AdviseTournamentGameStarted(tournament.PublicId, 1, LICENCE));
-            Assert.Null(BasePage.SendRoundResult(FirstRoundResult()));
-            var page = OnLoop(() => new CheckPage());
-            page.InitAppDirectories(false);
-            var exported = page.ExportTournamentGameResult();
-            Assert.True(exported.StartsWith("Les résultats ont été exportés"), exported);
-
-            tournaments.Clear();
-            Assert.Null(DownloadGameTool.GetTournamentsList(tournaments, LICENCE, PASSWORD).GetAwaiter().GetResult());
-            Assert.True(Assert.Single(tournaments).DownloadedYet);
-            Assert.True(tournaments[0].OnlineResultsStored);
+        [Fact]
+        public void TournamentPlayedFromTheMenuHasItsRoundResultRecordedAndItsGameCounted()
+        {
+            var started = DateTime.Now;
+            var menu = StartedProgram();
+            Hold("tournaments", 7, false, "{\"nom_detaille\":\"Tournoi de test\",\"heure_ouverture_TL\":\"" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") +
+                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":1,\"mot_de_passe\":\"" + TOURNAMENT_PASSWORD + "\"}", roundTime: 3);
+            // No tournament of an earlier run left unfinished to be offered first.
+            PreferencesHelper.RemoveKeys("current_tournament_session_internal_id_key");
+            PlayFirstRoundFromTheMenu(menu, "ToppingTournamentButton", () =>
+            {
+                Press(Shown<TournamentsListDialog>(menu), "Jouer");
+                Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Consulter la charte")), "Jouer");
+            }, 7, gameMenu =>
+            {
+                // Its one game, played to its end, is counted: exported, and shown in the results.
+                var export = Path.Combine(utils.BasePaths.AppDirectoryPath, "Resultats_MARTIN_Alice_Tournoi_de_test_7.zip");
+                Assert.True(File.Exists(export) && File.GetLastWriteTime(export) >= started);
+                OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>()
+                    .First(b => b.GetVisualTreeDescendants().OfType<Label>().Any(l => l.Text == "Voir les résultats")).SendClicked(); return true; });
+                Assert.False(OnLoop(() => Shown<TournamentGameResultsDialog>(gameMenu).FindByName<Label>("NoGamePlayedLabelVar").IsVisible));
+            });
         }
 
         [Fact]

@@ -1726,8 +1726,7 @@ public partial class FreeTrainingPage : TrainingPage, ILoadingGamePage
 
     protected override void SendRoundResultSuccessedAction()
     {
-        // The last round's result is sent once the game has ended: no next step follows it.
-        if (!IsSynchronizedOnlineGame && !TrainingManager.IsGameEnded)
+        if (!IsSynchronizedOnlineGame)
         {
             base.SendRoundResultSuccessedAction();
         }

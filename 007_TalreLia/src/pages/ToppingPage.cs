@@ -743,9 +743,10 @@ namespace TalreLia.pages
             {
                 Client.SetUiReadyForNextRound();
             }
-            // After the game ends nothing advances; tournaments with per-round sending wait for
-            // the result to be sent; online play waits for the server.
-            if (!TrainingManager.IsGameEnded)
+            // After the game ends nothing advances but the last round's result is sent;
+            // tournaments with per-round sending wait for the result to be sent; online play waits
+            // for the server.
+            if (!TrainingManager.IsGameEnded || IsTournamentSession & shouldSendTournamentSessionResults)
             {
                 if (IsTournamentSession & shouldSendTournamentSessionResults)
                 {

@@ -3574,7 +3574,11 @@ public abstract partial class TrainingPage : BoardPage
 
     protected virtual void SendRoundResultSuccessedAction()
     {
-        GoToNextStep(-1);
+        // The last round's result is sent once the game has ended: no next step follows it.
+        if (!TrainingManager.IsGameEnded)
+        {
+            GoToNextStep(-1);
+        }
     }
 
     /// <summary>
