@@ -80,6 +80,7 @@ namespace TalreLia.Tests
 
         public void Dispose()
         {
+            BackToTheMenu();
             server.Stop();
             if (keptBaseUrl != null) File.WriteAllBytes(BaseUrlFile, keptBaseUrl);
             else File.Delete(BaseUrlFile);
@@ -93,13 +94,27 @@ namespace TalreLia.Tests
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 
         /// <summary>
+        /// The started program back at its menu, each page left open closed as the program closes it.
+        /// </summary>
+        private static void BackToTheMenu()
+        {
+            for (var page = OnLoop(() => Shell.Current?.CurrentPage as BasePage); page is not null and not TalreLiaMenuPage; page = OnLoop(() => Shell.Current.CurrentPage as BasePage))
+            {
+                OnLoop(() => { page.ClosePage(); return true; });
+                Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) != page, 10000));
+            }
+        }
+
+        /// <summary>
         /// The started program, its own again whatever another test left: its application, its
         /// page, its shipped word lists, its start-up loading done.
         /// </summary>
         private static TalreLiaMenuPage StartedProgram()
         {
             var menu = StartTests.Start();
-            OnLoop(() => { Application.Current = (Application)menu.Window.Parent; PlatformDependant.UpdateCurrentPage(menu); return true; });
+            OnLoop(() => Application.Current = (Application)menu.Window.Parent);
+            BackToTheMenu();
+            OnLoop(() => { PlatformDependant.UpdateCurrentPage(menu); return true; });
             ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
             // The start-up loading ends with the password words; the licensed players file is installed after it.
             Assert.True(SpinWait.SpinUntil(() => OdsPasswordTool.AuthorizedWordsList != null, 30000));
@@ -181,12 +196,9 @@ namespace TalreLia.Tests
             Assert.True(SpinWait.SpinUntil(() => server.Recorded("resultats_coups", ("id", id.ToString())).Count > 0, 15000));
             var round = Newtonsoft.Json.Linq.JObject.Parse((string)server.Recorded("resultats_coups", ("id", id.ToString()))[0]["resultats"])["1"]!;
             Assert.Equal((top.Word, top.Points), ((string)round["mot"], (int)round["top"]));
-            // Back to the program's menu.
             OnLoop(() => { page.ClosePage(); return true; });
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == gameMenu, 10000));
             atGameMenuAfter?.Invoke(gameMenu);
-            OnLoop(() => { gameMenu.ClosePage(); return true; });
-            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == menu, 10000));
         }
 
         [Fact]

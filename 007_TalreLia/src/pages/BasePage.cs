@@ -426,8 +426,14 @@ public abstract class BasePage : ContentPage
     {
     }
 
+    /// <summary>
+    /// Set as the page closes: work that ends later (a save) leaves a closing page alone.
+    /// </summary>
+    public bool IsFinishing { get; private set; }
+
     public virtual void ClosePage()
     {
+        IsFinishing = true;
         DoBeforeFinish();
         PopPageAsync();
     }

@@ -16,9 +16,10 @@ public abstract class SaveTrainingGameTask<Tp, GStge, Mh, Smr>(
     // Override
     protected override void SavingDone(bool isRoundEnd)
     {
-        // Tells the page saving is done only if it is still alive.
+        // Tells the page saving is done only if it is still alive, not closing: a page closed
+        // meanwhile starts no next round (its timer would run on, into the next tournament opened).
         base.SavingDone(isRoundEnd);
-        if (PageRef.TryGetTarget(out var trainingPage))
+        if (PageRef.TryGetTarget(out var trainingPage) && !trainingPage.IsFinishing)
             trainingPage.SavingDone(isRoundEnd);
     }
 }
