@@ -267,7 +267,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GoToNextRoundMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.StartNextRoundReceived(-1);
+		// The three-argument form, the one Classic's page overrides.
+		BasePage.StartNextRoundReceived(-1, false, true);
 	}
 	
 	protected virtual void GameEndedMessageReceivedUiUpdate(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
@@ -278,7 +279,8 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 
 	protected virtual void GameEndedMessageReceivedUiUpdateAction(bool? wasMyTurnToPlay, int currentPlayedRoundNum)
 	{
-		BasePage.GameEndedReceived();
+		// The form Classic's page overrides: the game ends as the message comes.
+		BasePage.GameEndedReceived(true);
 	}
 
 	protected override void WrongBattleVersionMessageReceivedUiUpdate(string clientVersion, string serverVersion) => WrongOnlineVersionMessageReceivedUiUpdate(clientVersion, serverVersion);
@@ -317,7 +319,7 @@ public abstract class BaseClient<Ogs, Bsp, Jrp, Ts, Spi, Bwup, Rr, Tsp, Nrp, Sgp
 	protected virtual void PlayerEnteredInGameRoomUiUpdate(string gameRoomName, bool movedToCloneRoom = false)
 	{
 		PlatformDependant.RunOnUiThread(() =>
-			BasePage.PlayerEnteredInGameRoom(gameRoomName));
+			BasePage.PlayerEnteredInGameRoom(gameRoomName, movedToCloneRoom));
 	}
 
 	protected virtual void PersistentGamePlayersInfosMessageReceivedUiUpdate(string? forfeitedPlayerId, bool resetScores)
