@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -40,7 +39,6 @@ namespace TalreLia.Tests
         private readonly string data = Directory.CreateTempSubdirectory().FullName;
         internal readonly FederationServer server;
         private readonly byte[] keptPlist, keptBaseUrl;
-        private readonly tools.FileTool keptFileTool = BasePage.FileTool;
 
         static ServersTests()
         {
@@ -65,8 +63,6 @@ namespace TalreLia.Tests
 
         public ServersTests()
         {
-            // The program's own file tool (its licensed players), whatever another test registered.
-            DependencyService.RegisterSingleton<tools.FileTool>(new MacOsFileTool());
             File.WriteAllText(Path.Combine(data, "players.txt"), LICENCE + ";" + PASSWORD + "\n200001;cercle-david\n");
             server = new FederationServer(data);
             server.Start();
@@ -88,7 +84,6 @@ namespace TalreLia.Tests
             else File.Delete(Plist);
             BasePage.TournamentDataHandler = null;
             TournamentDataHandler.TryCloseDatabase();
-            DependencyService.RegisterSingleton(keptFileTool);
         }
 
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
@@ -106,16 +101,11 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
-        /// The started program, its own again whatever another test left: its application, its
-        /// page, its shipped word lists, its start-up loading done.
+        /// The started program on its menu, its start-up loading done.
         /// </summary>
         private static TalreLiaMenuPage StartedProgram()
         {
             var menu = StartTests.Start();
-            OnLoop(() => Application.Current = (Application)menu.Window.Parent);
-            BackToTheMenu();
-            OnLoop(() => { PlatformDependant.UpdateCurrentPage(menu); return true; });
-            ((System.Threading.Tasks.Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
             // The start-up loading ends with the password words; the licensed players file is installed after it.
             Assert.True(SpinWait.SpinUntil(() => OdsPasswordTool.AuthorizedWordsList != null, 30000));
             Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
