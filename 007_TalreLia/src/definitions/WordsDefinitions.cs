@@ -334,7 +334,7 @@ public static class WordsDefinitions
         if (!string.IsNullOrWhiteSpace(accentuatedWord))
             return accentuatedWord;
 
-        var definitions = await GetSimplifiedDefinitions(flatWord, true, false);
+        var definitions = await GetSimplifiedDefinitions(flatWord, DefinitionsBuilder.BUILD_DEF_TYPE != DefinitionsBuilder.BuildDefType._6_LOAD_FROM_EXTERNAL_FILES, false);
         if (definitions != null && definitions.Any())
         {
             var defToDefinedWords = new Dictionary<SimplifiedWordDefinition, HashSet<string>>();

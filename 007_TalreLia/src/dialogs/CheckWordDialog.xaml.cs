@@ -14,6 +14,7 @@
     using TalreLia.utils;
     using TalreLia.dawg;
 using TalreLia.definitions;
+using TalreLia.definitions.builder;
 using System.Threading.Tasks;
 using Colors = TalreLia.utils.Colors;
 using IButton = TalreLia.uiutils.IButton;
@@ -1205,7 +1206,7 @@ public partial class CheckWordDialog : EditTextDialog
         if (exists)
         {
             TimeUtils.CurrentTickTimeMillis();
-            List<SimplifiedWordDefinition>? definitions = await WordsDefinitions.GetSimplifiedDefinitions(baseWord, true, logRetrieveTime);
+            List<SimplifiedWordDefinition>? definitions = await WordsDefinitions.GetSimplifiedDefinitions(baseWord, DefinitionsBuilder.BUILD_DEF_TYPE != DefinitionsBuilder.BuildDefType._6_LOAD_FROM_EXTERNAL_FILES, logRetrieveTime);
             if (definitions != null)
             {
                 HandleIndices(definitions);

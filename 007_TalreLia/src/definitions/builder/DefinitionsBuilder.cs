@@ -532,9 +532,8 @@ public static class DefinitionsBuilder
     {
         AssertTool.AssertIsTrue(KeysIdMap != null);
         AssertTool.AssertIsTrue(DefsIdsMap != null);
-        // The Dictionary indexer throws for an unknown key, so the null branch below is never
-        // reached for a missing word.
-        var ids = KeysIdMap![normalizedWord];
+        // A missing word gives no ids (null), as the words check reports it.
+        var ids = KeysIdMap!.GetValueOrDefault(normalizedWord);
 
         if (ids != null)
         {
