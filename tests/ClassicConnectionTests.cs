@@ -316,8 +316,9 @@ namespace TalreLia.Tests
 
     /// <summary>
     /// A live match as Classic's menu and match page play it: the server created from the menu, the
-    /// licensed player connected from it, the match created from the start dialog and played on its
-    /// page; the other player is a client of its own.
+    /// licensed player connected from it, the match created from the start dialog, played on its
+    /// page and forfeited from it, the ranking then shown from the menu; the other player is a client
+    /// of its own.
     /// </summary>
     [Collection("MacHost")]
     public class ClassicMenuLiveMatchTests : IDisposable
@@ -414,6 +415,11 @@ namespace TalreLia.Tests
             WaitFor(() => other.IsConnectedAsPlayer);
             other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
             WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
+            // The room master's changes in the room's start dialog reach the other player: a quick, ranked match.
+            Click("Rapide");
+            if (!other.Settings.IsRanked)
+                Click("Partie classée");
+            WaitFor(() => other.TimeSettings.Time == 420 && other.Settings.IsRanked);
             Click("Je suis prêt");
             other.SendReadyToStartGame();
             var player = (ClassicClient)BasePage.OnlineClient;
@@ -443,6 +449,25 @@ namespace TalreLia.Tests
 
             WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
             Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
+
+            // The player forfeits from the page's menu; the other, ready for the next round as its page is, wins.
+            other.PlayerReadyForNextRound();
+            WaitFor(() => other.IsMyTurnToPlay && player.CurrentPlayedRoundNum == other.CurrentPlayedRoundNum);
+            var round = other.CurrentPlayedRoundNum;
+            OnLoop(() => { page.FindByName<GridButton>("MoreButtonVar").SendClicked(); return true; });
+            Click("Abandonner la partie");
+            Click("Abandonner");
+            WaitFor(() => other.RoundsResults.ContainsKey(round) && Page is ClassicMenuPage);
+            other.PlayerReadyForNextRound();
+            WaitFor(() => other.PlayersEloEvol.ContainsKey(other.PlayerId));
+
+            // The server's ranking updated from the menu, then the player's ranking shown: the winner first, with his new Elo.
+            Click("Mettre à jour le classement");
+            OnLoop(() => { ((IButtonController)Page.GetVisualTreeDescendants().OfType<CustomImageButton>().First(button => button.ImageSourceName == "mobile_ranking_icon")).SendClicked(); return true; });
+            WaitFor(() => Page.DisplayedDialogs.OfType<PlayersRankingDialog>().Any());
+            var ranking = OnLoop(() => Page.DisplayedDialogs.OfType<PlayersRankingDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Label>().Select(label => label.Text).ToList());
+            Assert.Equal((1500 + other.PlayersEloEvol[other.PlayerId]).ToString(), ranking[ranking.IndexOf("1") + 1]);
+            Assert.True(other.PlayersEloEvol[other.PlayerId] > 0);
         }
     }
 }

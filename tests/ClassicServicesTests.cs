@@ -39,12 +39,10 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
-        /// The clients' page, keeping what they tell it of the ranking and the opponent's requests.
+        /// The clients' page, keeping what they tell it of the opponent's requests.
         /// </summary>
         private class ServicesPage : HostPage
         {
-            public List<PlayerRank> Ranking;
-            public override void PlayersRankingMessageReceived(List<PlayerRank> playerRanks, bool isTopRanking, string askerPlayerId, string errorMessage) => Ranking = playerRanks;
             public string AdjournAsker;
             public override void AskAdjournGameMessageReceived(string playerId) => AdjournAsker = playerId;
             public string CancelAsker;
@@ -131,27 +129,6 @@ namespace TalreLia.Tests
             WaitFor(() => second.DelayedGamesInfo.ContainsKey(matchId));
             Assert.Equal(new[] { "2001", "2002" }, second.DelayedGamesInfo[matchId].Players);
             WaitFor(() => first.DelayedGamesInfo[matchId].Players.Contains("2002"));
-        }
-
-        [Fact]
-        public void AForfeitedRankedMatchRanksItsWinnerFirst()
-        {
-            var (first, second) = StartLiveMatch(Ranked());
-            var loser = first.IsMyTurnToPlay ? first : second;
-            var winner = loser == first ? second : first;
-            WaitFor(() => loser.MatchId != null);
-
-            loser.TryAbandonGame(loser.PlayerId, 1000, false);
-            WaitFor(() => winner.RoundsResults.ContainsKey(1));
-            winner.PlayerReadyForNextRound();
-            WaitFor(() => winner.PlayersEloEvol.ContainsKey(winner.PlayerId));
-            Assert.True(winner.PlayersEloEvol[winner.PlayerId] > 0);
-            Assert.Single(backend.Recorded("match:abandon", ("id_match", loser.MatchId.ToString())));
-            winner.RetrieveRanking(true);
-
-            WaitFor(() => Page.Ranking != null);
-            Assert.Equal(new[] { winner.PlayerId, loser.PlayerId }, Page.Ranking.Select(rank => rank.PlayerId));
-            Assert.True(Page.Ranking[0].Elo > Page.Ranking[1].Elo);
         }
 
         [Fact]

@@ -81,7 +81,7 @@ public partial class FederationServer
 		{
 			var scores = new JsonArray();
 			for (var i = 0; i < match["joueurs"]!.AsArray().Count; i++)
-				scores.Add(match["coups"]!.AsObject().Where(c => Int(c.Value!["index_joueur"]) == i).Sum(c => Int(c.Value!["score"])));
+				scores.Add(match["coups"]!.AsObject().Where(c => Int(c.Value!["index_joueur"]) == i && Int(c.Value!["conteste"]) != 2).Sum(c => Int(c.Value!["score"])));
 			match["cumuls"] = scores;
 		}
 		return matches;
@@ -145,10 +145,14 @@ public partial class FederationServer
 					players[i]!["chevalet"] = (string?)hands[i];
 				break;
 			case "contestation":
-				if (Text("chevalet") != "") Player()["chevalet"] = Text("chevalet");
+				// index_joueur is the contester; a rightly contested word (its hand sent back) goes
+				// back to the hand of the player who played it, and scores nothing
 				if (Text("sac") != "") context["sac"] = Text("sac");
 				if (match["coups"]![(Int(context["numero_coup"]) - 1).ToString()] is JsonObject contested)
-					contested["conteste"] = 2;
+				{
+					contested["conteste"] = Text("chevalet") != "" ? 2 : 3;
+					if (Text("chevalet") != "") players[Int(contested["index_joueur"])]!["chevalet"] = Text("chevalet");
+				}
 				break;
 			case "minute_additionnelle": context["minute_additionnelle"] = true; break;
 			case "ajourner": match["etat"] = ADJOURNED; match["ajournement"] = (string?)entry["heure"]; break;

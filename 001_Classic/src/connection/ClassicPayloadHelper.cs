@@ -78,10 +78,12 @@ namespace Classic.connection
                 case MessageType.CLASSIC_MATCHMAKING_DG_UPDATE:
                     return new ClassicMatchmakingDgUpdatePayload(payloadJson);
 
+                case MessageType.SETTINGS:
                 case MessageType.MODIFY_CLASSIC_SETTINGS:
                     return new ClassicSettingsPayload(payloadJson);
                 case MessageType.MODIFY_CLASSIC_DG_SETTINGS:
                     return new ClassicDgSettingsPayload(payloadJson);
+                case MessageType.TIME_SETTINGS:
                 case MessageType.MODIFY_CLASSIC_TIME_SETTINGS:
                     return new ClassicTimeSettingsPayload(payloadJson);
                 case MessageType.CHOOSE_STARTING_PLAYER:

@@ -279,7 +279,7 @@ namespace Classic.pages
             };
             NewDesignButtonsLayoutVar.Children.Add(ConnectedNewDesignButtonsGridVar);
 
-            // The server's button and its admin switches (desktop only)
+            // The server's button, its admin switches and the ranking's update (desktop only)
             ServerLayoutVar = new VerticalStackLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -293,6 +293,7 @@ namespace Classic.pages
             RennetoServerMaintenanceCheckBox = new CustomCheckBox(FfscServerMaintenanceCheckBox_OnClicked, false, "", 17);
             ServerLayoutVar.Children.Add(RennetoServerMaintenanceCheckBox);
             ServerLayoutVar.Children.Add(new CustomCheckBox(WhitelistCheckBox_OnClicked, IsWhitelistEnabled, "Liste blanche", 17));
+            ServerLayoutVar.Children.Add(CreateMenuButtonWithHelp("Mettre à jour le classement", "mobile_ranking_icon", RefreshRanksButton_OnClicked, null));
             UpdateRankedMatchCheckBoxUi(IsMatchEnabled && !IsRennetoServerInMaintenance);
             UpdateMaintenanceCheckBoxUi();
             NewDesignButtonsLayoutVar.Children.Add(ServerLayoutVar);

@@ -228,6 +228,17 @@ namespace TalreLia.connection.clientserver
                 case TryJoinRoomPayload joinPayload when message.MessageType == MessageType.TRY_JOIN_ROOM:
                     TryJoinRoom(message.SenderId, joinPayload.GameRoomId, joinPayload.AsSpectator);
                     break;
+                // The room master's changes in the start dialog of a room.
+                case Sp settingsPayload when message.MessageType == MessageType.SETTINGS:
+                    SettingsMessageReceived(message.SenderId, settingsPayload);
+                    break;
+                case Payload when message.MessageType == MessageType.TIME_SETTINGS:
+                    TimeSettingsReceived(message);
+                    break;
+                case Gsp gameSettingsPayload when message.MessageType == MessageType.GAME_SETTINGS:
+                    if (GameRooms.TryGetValue(gameSettingsPayload.GameRoomId, out Gr settingsRoom))
+                        settingsRoom.TryUpdateGameSettings(this, message.SenderId, gameSettingsPayload.GameSettings, gameSettingsPayload.IsJokerGame, gameSettingsPayload.OdsNum, GetVocLevel(gameSettingsPayload));
+                    break;
                 // An invitation sent from inside a match, and the invited player's answer.
                 case OnlinePlayerPayload invitePayload when message.MessageType == MessageType.INVITE_TO_PLAY:
                     if (IsPlayerConnectedToServer(invitePayload.Player.Id, out ServerPlayerInfo<Op> invitedInfo))
