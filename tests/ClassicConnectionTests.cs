@@ -452,7 +452,7 @@ namespace TalreLia.Tests
 
             // The player forfeits from the page's menu; the other, ready for the next round as its page is, wins.
             other.PlayerReadyForNextRound();
-            WaitFor(() => other.IsMyTurnToPlay && player.CurrentPlayedRoundNum == other.CurrentPlayedRoundNum);
+            WaitFor(() => other.IsMyTurnToPlay && player.CurrentPlayedRoundNum == other.CurrentPlayedRoundNum && player.MatchId != null);
             var round = other.CurrentPlayedRoundNum;
             OnLoop(() => { page.FindByName<GridButton>("MoreButtonVar").SendClicked(); return true; });
             Click("Abandonner la partie");
@@ -468,6 +468,12 @@ namespace TalreLia.Tests
             var ranking = OnLoop(() => Page.DisplayedDialogs.OfType<PlayersRankingDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Label>().Select(label => label.Text).ToList());
             Assert.Equal((1500 + other.PlayersEloEvol[other.PlayerId]).ToString(), ranking[ranking.IndexOf("1") + 1]);
             Assert.True(other.PlayersEloEvol[other.PlayerId] > 0);
+
+            // "Rejoindre un match" searched by the other's name lists his room only (the robots' players have no last name).
+            Click("Rejoindre un match");
+            OnLoop(() => Page.DisplayedDialogs.OfType<JoinRoomDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Entry>().First().Text = player.GetOnlinePlayerFromId(other.PlayerId).LastName);
+            WaitFor(() => Page.DisplayedDialogs.OfType<JoinRoomDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.CollectionView>().First().ItemsSource?
+                .Cast<OnlineRoomInfosListViewItemViewModel>().Select(room => room.GameRoomTransfer.Id).SequenceEqual(new[] { other.GameRoomId }) == true);
         }
     }
 }

@@ -95,9 +95,10 @@ public class GameRoomTransfer
             var onlinePlayer = BasePage.Client.GetOnlinePlayerFromId(player);
             if (onlinePlayer != null)
             {
+                // A robot has no last name.
                 if (TextTool.RemoveDiacritics(onlinePlayer.FirstName.ToLower())
                         .Contains(TextTool.RemoveDiacritics(searchString.ToLower())) ||
-                    TextTool.RemoveDiacritics(onlinePlayer.LastName.ToLower()).Contains(
+                    TextTool.RemoveDiacritics((onlinePlayer.LastName ?? "").ToLower()).Contains(
                         TextTool.RemoveDiacritics(searchString.ToLower())))
                 {
                     return true;
