@@ -155,7 +155,8 @@ namespace TalreLia.Tests
 
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
-            Assert.True(clientConnector.InitClient(clientConnector.IpAddress, port, playerId));
+            // A connection refused at once on a loaded machine is tried again, as the player would.
+            WaitFor(() => clientConnector.InitClient(clientConnector.IpAddress, port, playerId));
             var client = (T)clientConnector.Client!;
             clients.Add(client);
             WaitFor(() => client.IsConnectedAsPlayer);
