@@ -312,6 +312,7 @@ namespace TalreLia.Tests
 
 namespace TalreLia.Tests
 {
+    using TalreLia.connection;
     using TalreLia.dialogs;
 
     /// <summary>
@@ -378,6 +379,63 @@ namespace TalreLia.Tests
         [Fact]
         public void ALiveMatchCreatedFromTheMenuOpensItsPageWhereTheWordPlayedReachesTheOpponent()
         {
+            var licences = ServeAndConnect();
+
+            Click("Jouer un match");
+            Click("Jouer en direct");
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
+            opponent = new ClassicConnector();
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
+            var other = (ClassicClient)opponent.Client;
+            WaitFor(() => other.IsConnectedAsPlayer);
+            other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
+            WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
+            Click("Je suis prêt");
+            other.SendReadyToStartGame();
+            var player = (ClassicClient)BasePage.OnlineClient;
+            WaitFor(() => player.IsGameInProgress && other.IsGameInProgress);
+            if (!player.IsMyTurnToPlay)
+            {
+                other.SkipRound(1000);
+                // Ready for the next round, as its page would be.
+                WaitFor(() => other.RoundsResults.ContainsKey(1));
+                other.PlayerReadyForNextRound();
+                WaitFor(() => player.IsMyTurnToPlay);
+            }
+
+            var word = PlayAWordWithTheKeys(player);
+
+            WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
+            Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
+        }
+
+        /// <summary>
+        /// A word of the hand across the centre of the empty board, placed with the keys as on the board:
+        /// the arrows, the letters, then "Jouer".
+        /// </summary>
+        private static NewWord PlayAWordWithTheKeys(ClassicClient player)
+        {
+            var page = (ClassicPage)Page;
+            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
+            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
+                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
+                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
+            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
+                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            foreach (var letter in word.Word)
+                Key(default, letter.ToString());
+            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
+            return word;
+        }
+
+        /// <summary>
+        /// The server created from the menu and its licensed player connected from it ("Connexion");
+        /// gives the licences of the player and of another the sign-in knows.
+        /// </summary>
+        private List<string> ServeAndConnect()
+        {
             // The dialogs the start and the other tests left open are closed, but the key's.
             OnLoop(() => { foreach (var dialog in Page.DisplayedDialogs.Where(d => d is not UserValidationKeyDialog).ToList()) dialog.Dismiss(); return true; });
             Click("Créer un serveur");
@@ -403,46 +461,51 @@ namespace TalreLia.Tests
             });
             Click("Connexion");
             WaitFor(() => BasePage.IsOnlineClientConnected);
+            return licences;
+        }
 
-            Click("Jouer un match");
-            Click("Jouer en direct");
-            Click("Créer le match");
-            WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
+        [Fact]
+        public void ADelayedGameCreatedFromTheMenuAgainstAConnectedPlayerIsAcceptedAndATurnPlayedByEach()
+        {
+            var licences = ServeAndConnect();
             opponent = new ClassicConnector();
             opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
             var other = (ClassicClient)opponent.Client;
             WaitFor(() => other.IsConnectedAsPlayer);
-            other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
-            WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
-            Click("Je suis prêt");
-            other.SendReadyToStartGame();
+            // The other player's phone gives the server its push token, as the push service hands it to the app.
+            var token = "device-token-" + Guid.NewGuid();
+            Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licences[1], licences[1], token);
+
+            // The opponent chosen among the connected players, then the start dialog of the delayed game.
+            Click("Jouer un match");
+            Click("Jouer en différé");
+            Click("Joueur en particulier");
+            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
+            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == licences[1]);
+            WaitFor(() => Row() != null);
+            // His row tapped, then the invitation confirmed.
+            OnLoop(() => List().SelectedItem = Row());
+            Click("Confirmer");
+            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Jouer");
+
+            WaitFor(() => other.DelayedGamesInfo.Count == 1);
+            var matchId = other.DelayedGamesInfo.Keys.Single();
+            Assert.Contains(Stubs.Push.PushMessaging.Sent, push => push.Token == token && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.INVITATION));
+            other.AcceptDgInvitation(matchId, licences[0]);
             var player = (ClassicClient)BasePage.OnlineClient;
-            WaitFor(() => player.IsGameInProgress && other.IsGameInProgress);
-            if (!player.IsMyTurnToPlay)
-            {
-                other.SkipRound(1000);
-                // Ready for the next round, as its page would be.
-                WaitFor(() => other.RoundsResults.ContainsKey(1));
-                other.PlayerReadyForNextRound();
-                WaitFor(() => player.IsMyTurnToPlay);
-            }
+            WaitFor(() => other.MatchId == matchId && other.IsGameInProgress && player.IsMyTurnToPlay);
 
-            // A word of the hand across the centre, placed with the keys as on the board: the arrows,
-            // the letters, then "Jouer".
-            var page = (ClassicPage)Page;
-            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
-            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
-                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
-                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
-            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
-            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
-                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
-            foreach (var letter in word.Word)
-                Key(default, letter.ToString());
-            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
-
-            WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
-            Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
+            var word = PlayAWordWithTheKeys(player);
+            WaitFor(() => other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1));
+            Assert.Equal(word.Points, other.RoundsResults[1].WordPoints);
+            Assert.Contains(Stubs.Push.PushMessaging.Sent, push => push.Token == token && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.OPPONENT_PLAYED));
+            other.SkipRound(0);
+            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay);
+            Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
+            WaitFor(() => federation.Recorded("match:enreg_coup", ("id_match", matchId.ToString())).Count == 2);
         }
     }
 }

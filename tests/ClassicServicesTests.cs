@@ -102,18 +102,6 @@ namespace TalreLia.Tests
         }
 
         [Fact]
-        public void ADelayedGameIsCreatedAcceptedAndATurnPlayed()
-        {
-            var (first, second, matchId) = StartDelayedGame();
-
-            var word = FindWord(first);
-            first.ValidateWord(word, 0);
-            WaitFor(() => second.RoundsResults.ContainsKey(1));
-            Assert.Equal(word.Points, second.RoundsResults[1].ComputeScore("2001", second.Settings, false));
-            Assert.Single(backend.Recorded("match:enreg_coup", ("id_match", matchId.ToString())));
-        }
-
-        [Fact]
         public void MatchmakingFindsTheWaitingDelayedGame()
         {
             var first = LogIn((ClassicConnector)connector, "2001");

@@ -222,7 +222,10 @@ namespace TalreLia.connection.clientserver
                 lock (GameAndTimeSettingsLock)
                 {
                     Logger.TryLogLockInfo(RoomId + " GameAndTimeSettingsLock 1", false);
-                    GenerateAndBroadcastNewGame(newGameAsked, server);
+                    // The room's first generation leaves alone a game its players started before it ran
+                    // (a delayed game starts on its creator's ready alone).
+                    if (newGameAsked || !IsGameInProgress)
+                        GenerateAndBroadcastNewGame(newGameAsked, server);
                 }
                 Logger.TryLogLockInfo(RoomId + " GameAndTimeSettingsLock 1", Logger.LockState.RELEASE);
             });
