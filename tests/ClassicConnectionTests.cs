@@ -344,12 +344,18 @@ namespace TalreLia.Tests
         public void Dispose()
         {
             opponent?.DisconnectFromServer();
-            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); BasePage.DestroyServer(); return true; });
+            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); return true; });
             BasePage.Connector.AccountInfo = null;
             TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = wasNotLicencie;
             // Back to the menu, the match page closed as its own close does, before the next tests take the current page.
             OnLoop(() => { if (Page is not ClassicMenuPage) Page.ClosePage(); return true; });
             WaitFor(() => Page is ClassicMenuPage);
+            // The server destroyed from the menu, which then offers "Créer un serveur" again.
+            if (BasePage.IsServerConnected)
+            {
+                Click("Gérer le serveur");
+                Click("Détruire le serveur");
+            }
             federation.Stop();
             File.Delete(baseUrlFile);
         }
@@ -418,9 +424,11 @@ namespace TalreLia.Tests
         {
             var page = (ClassicPage)Page;
             WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
+            // A letter the hand lacks is typed on its joker.
+            var hand = player.CurrentPersonalHandLetters.ToString();
             var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
                     player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
-                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
+                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && w.JokerIndices.All(index => !hand.Contains(w.Word[index])));
             Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
             for (var column = 7; column > word.StartingSquare.ColIndex; column--)
                 Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
@@ -472,9 +480,12 @@ namespace TalreLia.Tests
             opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
             var other = (ClassicClient)opponent.Client;
             WaitFor(() => other.IsConnectedAsPlayer);
-            // The other player's phone gives the server its push token, as the push service hands it to the app.
-            var token = "device-token-" + Guid.NewGuid();
-            Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licences[1], licences[1], token);
+            // Each player's phone gives the server its push token, as the push service hands it to the app.
+            string Token(string licence) => "device-token-" + licence;
+            foreach (var licence in licences)
+                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, Token(licence));
+            bool Pushed(string licence, DgNotificationType type) =>
+                Stubs.Push.PushMessaging.Sent.Any(push => push.Token == Token(licence) && push.Data["type"] == DgNotificationTypeHelper.GetKey(type));
 
             // The opponent chosen among the connected players, then the start dialog of the delayed game.
             Click("Jouer un match");
@@ -491,19 +502,17 @@ namespace TalreLia.Tests
             WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
             Click("Jouer");
 
-            WaitFor(() => other.DelayedGamesInfo.Count == 1);
+            // The creator plays first, on the page, while his invitation waits; then it is accepted and the other passes.
+            WaitFor(() => other.DelayedGamesInfo.Count == 1 && Pushed(licences[1], DgNotificationType.INVITATION));
             var matchId = other.DelayedGamesInfo.Keys.Single();
-            Assert.Contains(Stubs.Push.PushMessaging.Sent, push => push.Token == token && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.INVITATION));
-            other.AcceptDgInvitation(matchId, licences[0]);
             var player = (ClassicClient)BasePage.OnlineClient;
-            WaitFor(() => other.MatchId == matchId && other.IsGameInProgress && player.IsMyTurnToPlay);
-
             var word = PlayAWordWithTheKeys(player);
-            WaitFor(() => other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1));
+            WaitFor(() => player.RoundsResults.ContainsKey(1));
+            other.AcceptDgInvitation(matchId, licences[0]);
+            WaitFor(() => other.MatchId == matchId && other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1));
             Assert.Equal(word.Points, other.RoundsResults[1].WordPoints);
-            Assert.Contains(Stubs.Push.PushMessaging.Sent, push => push.Token == token && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.OPPONENT_PLAYED));
             other.SkipRound(0);
-            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay);
+            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay && Pushed(licences[0], DgNotificationType.OPPONENT_PLAYED));
             Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
             WaitFor(() => federation.Recorded("match:enreg_coup", ("id_match", matchId.ToString())).Count == 2);
         }
