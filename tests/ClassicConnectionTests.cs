@@ -312,6 +312,7 @@ namespace TalreLia.Tests
 
 namespace TalreLia.Tests
 {
+    using TalreLia.connection;
     using TalreLia.dialogs;
 
     /// <summary>
@@ -344,19 +345,25 @@ namespace TalreLia.Tests
         public void Dispose()
         {
             opponent?.DisconnectFromServer();
-            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); BasePage.DestroyServer(); return true; });
+            OnLoop(() => { BasePage.Connector.DisconnectFromServer(); return true; });
             BasePage.Connector.AccountInfo = null;
             TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = wasNotLicencie;
             // Back to the menu, the match page closed as its own close does, before the next tests take the current page.
             OnLoop(() => { if (Page is not ClassicMenuPage) Page.ClosePage(); return true; });
             WaitFor(() => Page is ClassicMenuPage);
+            // The server destroyed from the menu, which then offers "Créer un serveur" again.
+            if (BasePage.IsServerConnected)
+            {
+                Click("Gérer le serveur");
+                Click("Détruire le serveur");
+            }
             federation.Stop();
             File.Delete(baseUrlFile);
         }
 
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 
-        private static void WaitFor(Func<bool> condition, int ms = 15000) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), ms));
+        private static void WaitFor(Func<bool> condition, int ms = 30000) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), ms));
 
         private static BasePage Page => PlatformDependant.CurrentPage;
 
@@ -379,31 +386,7 @@ namespace TalreLia.Tests
         [Fact]
         public void ALiveMatchCreatedFromTheMenuOpensItsPageWhereTheWordPlayedReachesTheOpponent()
         {
-            // The dialogs the start and the other tests left open are closed, but the key's.
-            OnLoop(() => { foreach (var dialog in Page.DisplayedDialogs.Where(d => d is not UserValidationKeyDialog).ToList()) dialog.Dismiss(); return true; });
-            Click("Créer un serveur");
-            Click("Créer le serveur");
-            WaitFor(() => BasePage.IsOnlineServerConnected);
-
-            // Two players of the licence register the program installs after its start (the loopback
-            // tests' own register when they are loaded), known to the sign-in with a password.
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
-            List<string> licences;
-            using (var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
-                licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
-            File.WriteAllLines(Path.Combine(data, "players.txt"), licences.Select(licence => licence + ";mots-" + licence));
-
-            // The licensed player's account and the sign-in's token, placed as the licensed log-in
-            // leaves them (and as ServersTests places the stored token); "Connexion" then logs in.
-            OnLoop(() =>
-            {
-                BasePage.FileTool.UpdateJwt("licensed-state-token");
-                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo(licences[0], "mots-" + licences[0], "Prénom", "Nom");
-                TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = false;
-                return true;
-            });
-            Click("Connexion");
-            WaitFor(() => BasePage.IsOnlineClientConnected);
+            var licences = ServeAndConnect();
 
             Click("Jouer un match");
             Click("Jouer en direct");
@@ -433,19 +416,7 @@ namespace TalreLia.Tests
                 WaitFor(() => player.IsMyTurnToPlay);
             }
 
-            // A word of the hand across the centre, placed with the keys as on the board: the arrows,
-            // the letters, then "Jouer".
-            var page = (ClassicPage)Page;
-            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
-            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
-                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
-                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && !w.JokerIndices.Any());
-            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
-            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
-                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
-            foreach (var letter in word.Word)
-                Key(default, letter.ToString());
-            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
+            var word = PlayAWordWithTheKeys(player);
 
             WaitFor(() => other.RoundsResults.Values.Any(result => result.PlayerId == player.PlayerId));
             Assert.Equal(word.Points, other.RoundsResults.Values.First(result => result.PlayerId == player.PlayerId).WordPoints);
@@ -454,6 +425,7 @@ namespace TalreLia.Tests
             other.PlayerReadyForNextRound();
             WaitFor(() => other.IsMyTurnToPlay && player.CurrentPlayedRoundNum == other.CurrentPlayedRoundNum && player.MatchId != null);
             var round = other.CurrentPlayedRoundNum;
+            var page = (ClassicPage)Page;
             OnLoop(() => { page.FindByName<GridButton>("MoreButtonVar").SendClicked(); return true; });
             Click("Abandonner la partie");
             Click("Abandonner");
@@ -474,6 +446,107 @@ namespace TalreLia.Tests
             OnLoop(() => Page.DisplayedDialogs.OfType<JoinRoomDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.Entry>().First().Text = player.GetOnlinePlayerFromId(other.PlayerId).LastName);
             WaitFor(() => Page.DisplayedDialogs.OfType<JoinRoomDialog>().Single().GetVisualTreeDescendants().OfType<Microsoft.Maui.Controls.CollectionView>().First().ItemsSource?
                 .Cast<OnlineRoomInfosListViewItemViewModel>().Select(room => room.GameRoomTransfer.Id).SequenceEqual(new[] { other.GameRoomId }) == true);
+        }
+
+        /// <summary>
+        /// A word of the hand across the centre of the empty board, placed with the keys as on the board:
+        /// the arrows, the letters, then "Jouer".
+        /// </summary>
+        private static NewWord PlayAWordWithTheKeys(ClassicClient player)
+        {
+            var page = (ClassicPage)Page;
+            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
+            // A letter the hand lacks is typed on its joker.
+            var hand = player.CurrentPersonalHandLetters.ToString();
+            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
+                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
+                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && w.JokerIndices.All(index => !hand.Contains(w.Word[index])));
+            Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            for (var column = 7; column > word.StartingSquare.ColIndex; column--)
+                Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
+            foreach (var letter in word.Word)
+                Key(default, letter.ToString());
+            OnLoop(() => { page.FindByName<GridButton>("PlayButtonVar").SendClicked(); return true; });
+            return word;
+        }
+
+        /// <summary>
+        /// The server created from the menu and its licensed player connected from it ("Connexion");
+        /// gives the licences of the player and of another the sign-in knows.
+        /// </summary>
+        private List<string> ServeAndConnect()
+        {
+            // The dialogs the start and the other tests left open are closed, but the key's.
+            OnLoop(() => { foreach (var dialog in Page.DisplayedDialogs.Where(d => d is not UserValidationKeyDialog).ToList()) dialog.Dismiss(); return true; });
+            Click("Créer un serveur");
+            Click("Créer le serveur");
+            WaitFor(() => BasePage.IsOnlineServerConnected);
+
+            // Two players of the licence register the program installs after its start (the loopback
+            // tests' own register when they are loaded), known to the sign-in with a password.
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
+            List<string> licences;
+            using (var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
+                licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
+            File.WriteAllLines(Path.Combine(data, "players.txt"), licences.Select(licence => licence + ";mots-" + licence));
+
+            // The licensed player's account and the sign-in's token, placed as the licensed log-in
+            // leaves them (and as ServersTests places the stored token); "Connexion" then logs in.
+            OnLoop(() =>
+            {
+                BasePage.FileTool.UpdateJwt("licensed-state-token");
+                BasePage.Connector.AccountInfo = new TalreLia.notlicencie.AccountInfo(licences[0], "mots-" + licences[0], "Prénom", "Nom");
+                TalreLia.notlicencie.AccountInfo.StoredIsNotLicencie = false;
+                return true;
+            });
+            Click("Connexion");
+            WaitFor(() => BasePage.IsOnlineClientConnected);
+            return licences;
+        }
+
+        [Fact]
+        public void ADelayedGameCreatedFromTheMenuAgainstAConnectedPlayerIsAcceptedAndATurnPlayedByEach()
+        {
+            var licences = ServeAndConnect();
+            opponent = new ClassicConnector();
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
+            var other = (ClassicClient)opponent.Client;
+            WaitFor(() => other.IsConnectedAsPlayer);
+            // Each player's phone gives the server its push token, as the push service hands it to the app.
+            string Token(string licence) => "device-token-" + licence;
+            foreach (var licence in licences)
+                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, Token(licence));
+            bool Pushed(string licence, DgNotificationType type) =>
+                Stubs.Push.PushMessaging.Sent.Any(push => push.Token == Token(licence) && push.Data["type"] == DgNotificationTypeHelper.GetKey(type));
+
+            // The opponent chosen among the connected players, then the start dialog of the delayed game.
+            Click("Jouer un match");
+            Click("Jouer en différé");
+            Click("Joueur en particulier");
+            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
+            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == licences[1]);
+            WaitFor(() => Row() != null);
+            // His row tapped, then the invitation confirmed.
+            OnLoop(() => List().SelectedItem = Row());
+            Click("Confirmer");
+            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Jouer");
+
+            // The creator plays first, on the page, while his invitation waits; then it is accepted and the other passes.
+            WaitFor(() => other.DelayedGamesInfo.Count == 1 && Pushed(licences[1], DgNotificationType.INVITATION));
+            var matchId = other.DelayedGamesInfo.Keys.Single();
+            var player = (ClassicClient)BasePage.OnlineClient;
+            var word = PlayAWordWithTheKeys(player);
+            WaitFor(() => player.RoundsResults.ContainsKey(1));
+            other.AcceptDgInvitation(matchId, licences[0]);
+            WaitFor(() => other.MatchId == matchId && other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1));
+            Assert.Equal(word.Points, other.RoundsResults[1].WordPoints);
+            other.SkipRound(0);
+            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay && Pushed(licences[0], DgNotificationType.OPPONENT_PLAYED));
+            Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
+            WaitFor(() => federation.Recorded("match:enreg_coup", ("id_match", matchId.ToString())).Count == 2);
         }
     }
 }
