@@ -84,6 +84,7 @@ namespace TalreLia.Tests
             else File.Delete(Plist);
             BasePage.TournamentDataHandler = null;
             TournamentDataHandler.TryCloseDatabase();
+            PreferencesHelper.RemoveKeys("player_license_number_key");
         }
 
         private static T OnLoop<T>(Func<T> func) => MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
@@ -114,13 +115,13 @@ namespace TalreLia.Tests
 
         /// <summary>
         /// Generates with the program's generator, from its word lists, a game or tournament file
-        /// the server holds.
+        /// the server holds, of the generation page's 12 rounds ("12 coups").
         /// </summary>
         internal void Hold(string folder, int id, bool isOnlineGame, string listEntry, TournamentGameMode mode = TournamentGameMode.TOPPING, int roundTime = 90)
         {
             Directory.CreateDirectory(Path.Combine(data, folder));
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
-                VocLevel.ADULT, new DuplicateTimeSettings(roundTime, true), mode, false, 1, 15);
+                VocLevel.ADULT, new DuplicateTimeSettings(roundTime, true), mode, false, 12, 15);
             var generator = new TournamentConfigFileGenerator("Tournoi de test", DateTime.Today, DateTime.Today.AddDays(1), id, isOnlineGame,
                 true, true, false, true, true, false, TOURNAMENT_PASSWORD, 9, new List<OnlineGameGenerationSettings> { settings }, Path.Combine(data, folder, id + (isOnlineGame ? ".db" : ".zip")));
             var generated = 0;
@@ -146,11 +147,12 @@ namespace TalreLia.Tests
 
         /// <summary>
         /// From the menu's button, the player identified (name, licence chosen, password), the game
-        /// or tournament chosen in the list the server gives, its menu's play button, the start
-        /// dialog, then the first round drawn (Enter) and passed without a word: the program's
-        /// result of that round is the one the server records.
+        /// or tournament chosen in the list the server gives, its menu's play button, then each of
+        /// its games played to its end from its start dialog (its rounds drawn with Enter and left to
+        /// their time), the next one asked for with the page's main button (Ctrl+Enter): the
+        /// program's result of each round is the one the server records. Back at the game's menu.
         /// </summary>
-        private void PlayFirstRoundFromTheMenu(TalreLiaMenuPage menu, string menuButton, Action choose, int id, Action<BasePage> atGameMenuAfter = null)
+        private BasePage PlayToTheEndFromTheMenu(TalreLiaMenuPage menu, string menuButton, Action choose, int id, int games = 1)
         {
             OnLoop(() => { menu.FindByName<MainMenuButton>(menuButton).SendClicked(); return true; });
             var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
@@ -169,59 +171,105 @@ namespace TalreLia.Tests
             OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>().First().SendClicked(); return true; });
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is TrainingPage, 30000));
             var page = (TrainingPage)OnLoop(() => Shell.Current.CurrentPage);
-            Press(Shown<ToppingTournamentGameStartDialog>(page), "Valider");
-            Assert.True(SpinWait.SpinUntil(() =>
+            for (var game = 1; game <= games; game++)
             {
-                // The top dialog first: the tutorial's, then the round's "pass without a word".
-                var shown = OnLoop(() => page.DisplayedDialogs.FirstOrDefault());
-                var text = shown == null ? null : OnLoop(() => new[] { "Passer le tutoriel", "Valider" }.FirstOrDefault(t => Says(shown, t)));
-                if (text != null) Press(shown, text);
-                if (OnLoop(() => page.StoredMovesHistory.Count) > 0) return true;
-                if (shown == null) StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter);
-                Thread.Sleep(1000);
-                return false;
-            }, 120000));
+                if (game > 1)
+                {
+                    StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter, "", UIKit.UIKeyModifierFlags.Control);
+                    Press(Shown<SimpleAskDialog>(page, d => Says(d, "Jouer")), "Jouer");
+                }
+                Press(Shown<ToppingTournamentGameStartDialog>(page), "Valider");
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    // The top dialog first: the tutorial's, a round's "pass without a word", the game's end.
+                    var shown = OnLoop(() => page.DisplayedDialogs.FirstOrDefault());
+                    var text = shown == null ? null : OnLoop(() => new[] { "Passer le tutoriel", "Valider", "OK" }.FirstOrDefault(t => Says(shown, t)));
+                    if (text != null) Press(shown, text);
+                    if (OnLoop(() => page.TrainingManager.IsGameEnded && !page.IsDialogDisplayed)) return true;
+                    if (shown == null) StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardReturnOrEnter);
+                    Thread.Sleep(500);
+                    return false;
+                }, 120000));
 
-            var top = OnLoop(() => page.StoredMovesHistory.Cast<StoredMoveResult>().First().BestWord);
-            Assert.True(SpinWait.SpinUntil(() => server.Recorded("resultats_coups", ("id", id.ToString())).Count > 0, 15000));
-            var round = Newtonsoft.Json.Linq.JObject.Parse((string)server.Recorded("resultats_coups", ("id", id.ToString()))[0]["resultats"])["1"]!;
-            Assert.Equal((top.Word, top.Points), ((string)round["mot"], (int)round["top"]));
+                var tops = OnLoop(() => page.StoredMovesHistory.Cast<StoredMoveResult>().Select(move => ((string)move.BestWord.Word, move.BestWord.Points)).ToList());
+                List<(string, int)> recorded = null;
+                Assert.True(SpinWait.SpinUntil(() => (recorded = server.Recorded("resultats_coups", ("id", id.ToString()), ("num_partie", game.ToString()))
+                    .SelectMany(entry => Newtonsoft.Json.Linq.JObject.Parse((string)entry["resultats"]).Properties())
+                    .OrderBy(round => int.Parse(round.Name)).Select(round => ((string)round.Value["mot"], (int)round.Value["top"])).ToList()).Count == tops.Count, 15000));
+                Assert.Equal(12, tops.Count);
+                Assert.Equal(tops, recorded);
+            }
             OnLoop(() => { page.ClosePage(); return true; });
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == gameMenu, 10000));
-            atGameMenuAfter?.Invoke(gameMenu);
+            return gameMenu;
         }
 
         [Fact]
-        public void OnlineGamePlayedFromTheMenuHasItsRoundResultRecorded()
+        public void OnlineGamePlayedToItsEndFromTheMenuHasAllItsRoundsRecordedAndItsCalendarOpens()
         {
             var menu = StartedProgram();
             Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + DateTime.Today.ToString("yyyy-MM-dd") +
-                "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":3,\"mode_jeu\":1}", TournamentGameMode.DUPLICATE, 3);
-            PlayFirstRoundFromTheMenu(menu, "OnlineGameButton", () => Press(Shown<OnlineGamesListDialog>(menu), "Jouer"), 42);
+                "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":1,\"mode_jeu\":0}", TournamentGameMode.TOPPING, 1);
+            PlayToTheEndFromTheMenu(menu, "OnlineGameButton", () =>
+            {
+                // The list, its calendar, today's games in it, one played.
+                Press(Shown<OnlineGamesListDialog>(menu), "Afficher le calendrier");
+                var day = DateTime.Today.DayOfWeek.ToString() + "ButtonVar";
+                var calendar = Shown<GamesCalendarDialog>(menu);
+                OnLoop(() => { calendar.FindByName<GridButton>(day).SendClicked(); return true; });
+                Press(Shown<OnlineGamesListDialog>(menu), "Jouer");
+            }, 42);
         }
 
         [Fact]
-        public void TournamentPlayedFromTheMenuHasItsRoundResultRecordedAndItsGameCounted()
+        public void TournamentMadeOnTheGenerationPageIsServedAndItsTwoGamesPlayedFromTheMenuAreRecordedCountedAndExported()
         {
             var started = DateTime.Now;
+            // A licence allowed to generate files, as the licence check stores it for a key of it; a
+            // player on the trial games ("Jouer gratuitement"), whose licence plays the tournament.
+            SecurityTool.CurrentPlayerLicenseNumber = Options.TournamentFileGenerationAllowedLicenses.First();
+            SecurityTool.IsUnsubscribedPlayer = true;
             var menu = StartedProgram();
-            Hold("tournaments", 7, false, "{\"nom_detaille\":\"Tournoi de test\",\"heure_ouverture_TL\":\"" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") +
-                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":1,\"mot_de_passe\":\"" + TOURNAMENT_PASSWORD + "\"}", roundTime: 3);
+            OnLoop(() => { menu.FindByName<GridButton>("GenerateGameButton").SendClicked(); return true; });
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is TournamentGamesGenerationPage, 30000));
+            var generation = (BasePage)OnLoop(() => Shell.Current.CurrentPage);
+            OnLoop(() =>
+            {
+                foreach (var (entry, text) in new[] { ("TournamentNameEntryVar", "Tournoi du club"), ("StartDateEntryVar", DateTime.Today.ToString("dd/MM/yyyy")),
+                    ("EndDateEntryVar", DateTime.Today.AddDays(1).ToString("dd/MM/yyyy")), ("PublicIDEntryVar", "7"), ("TournamentPasswordWord1EntryVar", TOURNAMENT_PASSWORD),
+                    ("RoundTimeEntryVar", "1"), ("OvertimePenaltyEntryVar", "0") })
+                    generation.FindByName<Entry>(entry).Text = text;
+                // Results sent at each round, its first game of 12 rounds, then a second one like it.
+                foreach (var box in new[] { "SendResultCheckBoxVar", "IsInternetConnectionRequiredCheckBoxVar" })
+                    generation.FindByName<GridButton>(box).SendClicked();
+                generation.FindByName<Layout>("GamesLayoutVar").Children.OfType<Element>().First().FindByName<GridButton>("TruncatedGameRoundsNumberCheckBoxVar").SendClicked();
+                return true;
+            });
+            Press(generation, "Ajouter une partie");
+            Press(generation, "Générer le fichier");
+            Press(Shown<SimpleAskDialog>(generation, d => Says(d, "Générer")), "Générer");
+            var made = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Tournoi du club.zip");
+            Shown<BaseOkDialog>(generation, d => File.Exists(made) && File.GetLastWriteTime(made) >= started);
+            // Put on the server as the README says: the page's zip, and its list entry written by hand.
+            Directory.CreateDirectory(Path.Combine(data, "tournaments"));
+            File.Copy(made, Path.Combine(data, "tournaments", "7.zip"));
+            File.WriteAllText(Path.Combine(data, "tournaments", "7.json"), "{\"nom_detaille\":\"Tournoi du club\",\"heure_ouverture_TL\":\"" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") +
+                "\",\"heure_fermeture_TL\":\"" + DateTime.Now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"nb_parties\":2,\"mot_de_passe\":\"" + TOURNAMENT_PASSWORD + "\"}");
+            BackToTheMenu();
             // No tournament of an earlier run left unfinished to be offered first.
             PreferencesHelper.RemoveKeys("current_tournament_session_internal_id_key");
-            PlayFirstRoundFromTheMenu(menu, "ToppingTournamentButton", () =>
+
+            var gameMenu = PlayToTheEndFromTheMenu(menu, "ToppingTournamentButton", () =>
             {
                 Press(Shown<TournamentsListDialog>(menu), "Jouer");
                 Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Consulter la charte")), "Jouer");
-            }, 7, gameMenu =>
-            {
-                // Its one game, played to its end, is counted: exported, and shown in the results.
-                var export = Path.Combine(utils.BasePaths.AppDirectoryPath, "Resultats_MARTIN_Alice_Tournoi_de_test_7.zip");
-                Assert.True(File.Exists(export) && File.GetLastWriteTime(export) >= started);
-                OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>()
-                    .First(b => b.GetVisualTreeDescendants().OfType<Label>().Any(l => l.Text == "Voir les résultats")).SendClicked(); return true; });
-                Assert.False(OnLoop(() => Shown<TournamentGameResultsDialog>(gameMenu).FindByName<Label>("NoGamePlayedLabelVar").IsVisible));
-            });
+            }, 7, 2);
+            // Its two games, played to their end, are counted: exported, and shown in the results.
+            var export = Path.Combine(utils.BasePaths.AppDirectoryPath, "Resultats_MARTIN_Alice_Tournoi_du_club_7.zip");
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(export) && File.GetLastWriteTime(export) >= started, 10000));
+            OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>()
+                .First(b => b.GetVisualTreeDescendants().OfType<Label>().Any(l => l.Text == "Voir les résultats")).SendClicked(); return true; });
+            Assert.False(OnLoop(() => Shown<TournamentGameResultsDialog>(gameMenu).FindByName<Label>("NoGamePlayedLabelVar").IsVisible));
         }
 
         [Fact]

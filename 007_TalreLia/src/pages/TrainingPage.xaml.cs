@@ -965,14 +965,14 @@ public abstract partial class TrainingPage : BoardPage
 
     /// <summary>
     /// Returns true only when it has shown a dialog for a null or invalid game: first for
-    /// free-trial players, then for a generated Battle game. Otherwise the caller shows its own
-    /// error.
+    /// free-trial players' trial games (a tournament session plays the tournament's games, never a
+    /// trial game), then for a generated Battle game. Otherwise the caller shows its own error.
     /// </summary>
     protected bool TryDisplayGameError(DrivenGame drivenGame, Action freeGameErrorAction)
     {
         if ((drivenGame == null) || !drivenGame.IsValid)
         {
-            if (SecurityTool.IsUnsubscribedPlayer)
+            if (SecurityTool.IsUnsubscribedPlayer && !IsTournamentSession)
             {
                 string message = "Un problème est survenu lors du chargement de la partie d'essai n°" + SecurityTool.FreeGameToPlayNum +
                                  ".\n\nSi le problème persiste, réinstallez TalreLia.";
