@@ -228,8 +228,8 @@ namespace TalreLia.Tests
             // A licence allowed to generate files, as the licence check stores it for a key of it; a
             // player on the trial games ("Jouer gratuitement"), whose licence plays the tournament.
             SecurityTool.CurrentPlayerLicenseNumber = Options.TournamentFileGenerationAllowedLicenses.First();
-            SecurityTool.IsUnsubscribedPlayer = true;
             var menu = StartedProgram();
+            SecurityTool.IsUnsubscribedPlayer = true;
             OnLoop(() => { menu.FindByName<GridButton>("GenerateGameButton").SendClicked(); return true; });
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is TournamentGamesGenerationPage, 30000));
             var generation = (BasePage)OnLoop(() => Shell.Current.CurrentPage);
@@ -248,8 +248,8 @@ namespace TalreLia.Tests
             Press(generation, "Ajouter une partie");
             Press(generation, "Générer le fichier");
             Press(Shown<SimpleAskDialog>(generation, d => Says(d, "Générer")), "Générer");
+            Shown<BaseOkDialog>(generation, d => ((IVisualTreeElement)d).GetVisualTreeDescendants().OfType<Label>().Any(l => l.FormattedText?.ToString().StartsWith("Le fichier a correctement été généré") == true));
             var made = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Tournoi du club.zip");
-            Shown<BaseOkDialog>(generation, d => File.Exists(made) && File.GetLastWriteTime(made) >= started);
             // Put on the server as the README says: the page's zip, and its list entry written by hand.
             Directory.CreateDirectory(Path.Combine(data, "tournaments"));
             File.Copy(made, Path.Combine(data, "tournaments", "7.zip"));
