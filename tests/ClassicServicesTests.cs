@@ -174,8 +174,10 @@ namespace TalreLia.Tests
             WaitFor(() => Page.CancelAsker != null);
             second.AcceptCancelGame();
 
-            WaitFor(() => second.PlayersEloEvol.Count == 2);
-            Assert.All(second.PlayersEloEvol.Values, evolution => Assert.Equal(0, evolution));
+            // Read as it arrives: the room's next game may follow it at once.
+            var evolutions = new Dictionary<string, int>();
+            WaitFor(() => { lock (second.PlayersEloEvol) evolutions = new(second.PlayersEloEvol); return evolutions.Count == 2; });
+            Assert.All(evolutions.Values, evolution => Assert.Equal(0, evolution));
             Assert.Equal("1", (string)backend.Recorded("match:fin_match", ("id_match", matchId)).Single()["annule"]);
         }
 
