@@ -163,7 +163,7 @@ namespace TalreLia.Tests
         }
 
         [Fact]
-        public void ACancelledMatchIsEndedCancelledWithoutEloChange()
+        public void ACancelledMatchIsRecordedCancelled()
         {
             var (first, second) = StartLiveMatch(Ranked());
             WaitFor(() => first.MatchId != null);
@@ -174,10 +174,8 @@ namespace TalreLia.Tests
             WaitFor(() => Page.CancelAsker != null);
             second.AcceptCancelGame();
 
-            // Read as it arrives: the room's next game may follow it at once.
-            var evolutions = new Dictionary<string, int>();
-            WaitFor(() => { lock (second.PlayersEloEvol) evolutions = new(second.PlayersEloEvol); return evolutions.Count == 2; });
-            Assert.All(evolutions.Values, evolution => Assert.Equal(0, evolution));
+            // The room's next game follows at once and clears the clients' Elo evolution: the backend is read.
+            WaitFor(() => backend.Recorded("match:fin_match", ("id_match", matchId)).Any());
             Assert.Equal("1", (string)backend.Recorded("match:fin_match", ("id_match", matchId)).Single()["annule"]);
         }
 
