@@ -845,14 +845,6 @@ namespace Classic.pages
             ((ClassicDgPlayersDialog)FindDialogById("classic_dg_players_dialog"))?.UpdateConnectedPlayers(roomPlayerInfos);
         }
 
-        /// <summary>
-        /// The rooms the server lists go to the join dialog, if it is open.
-        /// </summary>
-        public override void RoomsListMessageReceived(List<GameRoomTransfer> roomsList)
-        {
-            (FindDialogById(JoinRoomDialog.DIALOG_ID) as JoinRoomDialog)?.Update(roomsList);
-        }
-
         public override void RoomCantBeJoinedMessageReceived(string errorMessage)
         {
             base.RoomCantBeJoinedMessageReceived(errorMessage);

@@ -1,3 +1,4 @@
+using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.save;
 using TalreLia.tools;
@@ -32,6 +33,14 @@ public abstract partial class BaseMenuPage : BasePage, ILoadingGamePage
     {
         // This does nothing if no load dialog was ever shown.
         LoadGameProgressDialog?.Dismiss(page);
+    }
+
+    /// <summary>
+    /// The rooms the server lists go to the join dialog, if it is open.
+    /// </summary>
+    public override void RoomsListMessageReceived(List<GameRoomTransfer> roomsList)
+    {
+        (FindDialogById(JoinRoomDialog.DIALOG_ID) as JoinRoomDialog)?.Update(roomsList);
     }
 
     public virtual void GameLoaded(IGameStorage gameStorage, TrainingMode mode)

@@ -339,14 +339,6 @@ public partial class BattleMenuPage : BaseMenuPage, ILoadingGamePage, IConnected
 
     #region Networking
 
-    /// <summary>
-    /// The rooms the server lists go to the join dialog, if it is open.
-    /// </summary>
-    public override void RoomsListMessageReceived(List<GameRoomTransfer> roomsList)
-    {
-        (FindDialogById(JoinRoomDialog.DIALOG_ID) as JoinRoomDialog)?.Update(roomsList);
-    }
-
     public override void RoomCantBeJoinedMessageReceived(string errorMessage)
     {
         base.RoomCantBeJoinedMessageReceived(errorMessage);
