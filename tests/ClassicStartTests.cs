@@ -128,16 +128,27 @@ namespace TalreLia.Tests
             .Select(label => label.Text ?? label.FormattedText?.ToString()));
 
         /// <summary>
-        /// "Je ne suis pas licencié(e)", then the login dialog filled and validated.
+        /// "Je ne suis pas licencié(e)": the login dialog it opens.
         /// </summary>
-        private static MobileAccountLoginDialog LogIn(ClassicMenuPage page, string identifier, string password)
+        private static MobileAccountLoginDialog OpenLoginDialog(ClassicMenuPage page)
         {
             var button = MenuButton(page, "Je ne suis pas licencié(e)");
             return OnLoop(() =>
             {
                 PlatformDependant.UpdateCurrentPage(page);
                 button.SendClicked();
-                var dialog = page.DisplayedDialogs.OfType<MobileAccountLoginDialog>().First();
+                return page.DisplayedDialogs.OfType<MobileAccountLoginDialog>().First();
+            });
+        }
+
+        /// <summary>
+        /// "Je ne suis pas licencié(e)", then the login dialog filled and validated.
+        /// </summary>
+        private static MobileAccountLoginDialog LogIn(ClassicMenuPage page, string identifier, string password)
+        {
+            var dialog = OpenLoginDialog(page);
+            return OnLoop(() =>
+            {
                 var entries = dialog.GetVisualTreeDescendants().OfType<Entry>().ToList();
                 entries[0].Text = identifier;
                 entries[1].Text = password;
@@ -415,12 +426,10 @@ namespace TalreLia.Tests
         public void ACreatedAccountLogsInWithTheIdentifierItsMailGives()
         {
             var page = Start();
-            var button = MenuButton(page, "Je ne suis pas licencié(e)");
+            var login = OpenLoginDialog(page);
             OnLoop(() =>
             {
-                PlatformDependant.UpdateCurrentPage(page);
-                button.SendClicked();
-                Click(page.FindDialogById(MobileAccountLoginDialog.DIALOG_ID), "Je n'ai pas encore de compte");
+                Click(login, "Je n'ai pas encore de compte");
                 var form = page.FindDialogById(MobileCreateAccountDialog.DIALOG_ID);
                 var pickers = form.GetVisualTreeDescendants().OfType<Picker>().ToList();
                 pickers[0].SelectedItem = "Mme";
@@ -449,12 +458,10 @@ namespace TalreLia.Tests
         public void AForgottenPasswordTellsTheMailWent()
         {
             var page = Start();
-            var button = MenuButton(page, "Je ne suis pas licencié(e)");
+            var login = OpenLoginDialog(page);
             OnLoop(() =>
             {
-                PlatformDependant.UpdateCurrentPage(page);
-                button.SendClicked();
-                Click(page.FindDialogById(MobileAccountLoginDialog.DIALOG_ID), "Identifiant ou mot de passe oublié");
+                Click(login, "Identifiant ou mot de passe oublié");
                 var dialog = page.FindDialogById(MobileAccountPasswordResetDialog.DIALOG_ID);
                 dialog.GetVisualTreeDescendants().OfType<Entry>().First().Text = "ines.morel@example.org";
                 Click(dialog, "Envoyer l'email");
