@@ -455,12 +455,19 @@ namespace TalreLia.Tests
         private static NewWord PlayAWordWithTheKeys(ClassicClient player)
         {
             var page = (ClassicPage)Page;
-            WaitFor(() => page.CanManuallyAddWord && !page.IsDialogDisplayed);
-            // A letter the hand lacks is typed on its joker.
-            var hand = player.CurrentPersonalHandLetters.ToString();
-            var word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, OnLoop(() => page.Board), player.CurrentPersonalHandLetters.NewHandTable,
-                    player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
-                .First(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && w.JokerIndices.All(index => !hand.Contains(w.Word[index])));
+            // The word is searched in the hand as it stands once the page lets the player play (its
+            // letters may still be arriving); a letter the hand lacks is typed on its joker.
+            NewWord word = null;
+            WaitFor(() =>
+            {
+                if (!page.CanManuallyAddWord || page.IsDialogDisplayed)
+                    return false;
+                var hand = player.CurrentPersonalHandLetters.ToString();
+                word = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, page.Board, player.CurrentPersonalHandLetters.NewHandTable,
+                        player.GameSettings, false, player.OdsNum, player.VocLevel).Solutions.Select(solution => solution.NewWord)
+                    .FirstOrDefault(w => w.StartingSquare.Direction == TalreLia.board.DirectionHelper.Direction.HORIZONTAL && w.JokerIndices.All(index => !hand.Contains(w.Word[index])));
+                return word != null;
+            });
             Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
             for (var column = 7; column > word.StartingSquare.ColIndex; column--)
                 Key(UIKit.UIKeyboardHidUsage.KeyboardLeftArrow);
