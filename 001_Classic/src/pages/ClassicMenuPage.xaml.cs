@@ -841,7 +841,6 @@ namespace Classic.pages
         public override void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos)
         {
             base.RoomPlayersInfosMessageReceived(roomPlayerInfos);
-            (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);
             ((ClassicDgPlayersDialog)FindDialogById("classic_dg_players_dialog"))?.UpdateConnectedPlayers(roomPlayerInfos);
         }
 

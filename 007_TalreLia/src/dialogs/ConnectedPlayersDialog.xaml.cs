@@ -101,16 +101,16 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
 
         // Case-insensitive match on any field. Diacritics are stripped from both sides for names,
         // club, ranking and room name, so "eleonore" finds "Éléonore". The id is only lowercased,
-        // without that stripping. RoomName is the only field checked for null.
+        // without that stripping. A robot has no last name, club or ranking.
         bool RoomPlayerInfoMatchesString(OnlinePlayer onlinePlayer, IRoomPlayerInfo info, string forSearchString)
             => onlinePlayer.Id.ToLower().Contains(forSearchString.ToLower())
                || TextTool.RemoveDiacritics(onlinePlayer.FirstName.ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()))
-               || TextTool.RemoveDiacritics(onlinePlayer.LastName.ToLower())
+               || TextTool.RemoveDiacritics((onlinePlayer.LastName ?? "").ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()))
-               || TextTool.RemoveDiacritics(onlinePlayer.Club.ToLower())
+               || TextTool.RemoveDiacritics((onlinePlayer.Club ?? "").ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()))
-               || TextTool.RemoveDiacritics(onlinePlayer.Ranking.ToLower())
+               || TextTool.RemoveDiacritics((onlinePlayer.Ranking ?? "").ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()))
                || info.RoomName != null && TextTool.RemoveDiacritics(info.RoomName.ToLower())
                    .Contains(TextTool.RemoveDiacritics(forSearchString.ToLower()));

@@ -635,7 +635,8 @@ public abstract class BasePage : ContentPage
     public virtual void InvitationCantBeAcceptedMessageReceived(string inviterPlayerName, string errorMessage) { }
     public virtual void InvitationDeclinedMessageReceived(string invitedPlayerName) { }
     public virtual void RoomsListMessageReceived(List<GameRoomTransfer> roomsList) { }
-    public virtual void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos) { }
+    public virtual void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos) =>
+        (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);
     public virtual void RoomCantBeJoinedMessageReceived(string errorMessage) { }
     public virtual void StartNextRoundReceived(int fromTimeMs = -1, bool isServerWaitingForUsToBeReady = false) { }
     public virtual void GameEndedReceived() { }

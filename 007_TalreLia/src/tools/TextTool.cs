@@ -419,7 +419,7 @@ public abstract class TextTool
 
     /// <summary>
     /// An extension (its letters and the positions of its jokers): the extensionLettersNumber
-    /// letters added in front (a negative number: at the back) in the added-letter colour, jokers
+    /// letters added at the back (a negative number: in front) in the added-letter colour, jokers
     /// in the joker colour.
     /// </summary>
     public static FormattedString GetExtensionColored(Pair<string, List<int>> word, int extensionLettersNumber, double fontSize)
@@ -428,7 +428,7 @@ public abstract class TextTool
         var formattedString = new FormattedString();
         for (int i = 0; i < word1.Length; i++)
         {
-            bool isExtension = extensionLettersNumber >= 0 ? i < extensionLettersNumber : i >= word1.Length + extensionLettersNumber;
+            bool isExtension = extensionLettersNumber < 0 ? i < -extensionLettersNumber : i >= word1.Length - extensionLettersNumber;
             var letterColor = word.second.Contains(i) ? Colors.jokerTileTextColor : isExtension ? Colors.justAddedTileTextColor : Colors.defaultTextColor;
             formattedString.Spans.Add(MakeSpan(word1[i].ToString(), fontSize, false, false, letterColor));
         }
