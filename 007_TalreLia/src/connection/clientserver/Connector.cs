@@ -157,10 +157,12 @@ public abstract class Connector
     /// </summary>
     public virtual bool InitClient(string ipAddress, int port, string playerId)
     {
-        if (IsConnectedAsClient)
+        // Read once, before the server answers: the socket check can miss an answer being read.
+        bool isConnectedAsClient = IsConnectedAsClient;
+        if (isConnectedAsClient)
             Client!.SendTryConnectAsPlayer(false);
         else
             ResetClient();
-        return IsConnectedAsClient;
+        return isConnectedAsClient;
     }
 }
