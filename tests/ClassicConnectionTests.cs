@@ -392,10 +392,7 @@ namespace TalreLia.Tests
             Click("Jouer en direct");
             Click("Créer le match");
             WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
-            opponent = new ClassicConnector();
-            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
-            var other = (ClassicClient)opponent.Client;
-            WaitFor(() => other.IsConnectedAsPlayer);
+            var other = ConnectOpponent(licences[1]);
             other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
             WaitFor(() => BasePage.OnlineClient.GameRoomPlayers.Count == 2);
             // The room master's changes in the room's start dialog reach the other player: a quick, ranked match.
@@ -511,14 +508,42 @@ namespace TalreLia.Tests
             return licences;
         }
 
+        /// <summary>
+        /// The other player connected to the menu's server as a client of its own.
+        /// </summary>
+        private ClassicClient ConnectOpponent(string licence)
+        {
+            opponent = new ClassicConnector();
+            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licence);
+            var other = (ClassicClient)opponent.Client;
+            WaitFor(() => other.IsConnectedAsPlayer);
+            return other;
+        }
+
+        /// <summary>
+        /// "Joueurs connectés" opened from the menu beside the server's robots (no last name, club
+        /// or ranking): searched by the other player's last name, it lists him only.
+        /// </summary>
+        [Fact]
+        public void TheConnectedPlayersSearchedByAPlayersLastNameListHimOnly()
+        {
+            var other = ConnectOpponent(ServeAndConnect()[1]);
+
+            OnLoop(() => { ((IButtonController)Page.GetVisualTreeDescendants().OfType<CustomImageButton>().First(button => button.ImageSourceName == "connected_players_menu_icon")).SendClicked(); return true; });
+            ConnectedPlayersDialog Dialog() => Page.DisplayedDialogs.OfType<ConnectedPlayersDialog>().Single();
+            IEnumerable<string> Listed() => ((IEnumerable<OnlinePlayerInfosListViewItemViewModel>)Dialog().FindByName<CollectionView>("PlayersListViewVar").ItemsSource).Select(row => row.RoomPlayerInfo.GetPlayer.Id);
+            WaitFor(() => Listed().Contains(other.PlayerId) && Listed().Any(OnlineBotHelper.IsBot));
+            OnLoop(() => Dialog().FindByName<Microsoft.Maui.Controls.Entry>("SearchEntryVar").Text = BasePage.OnlineClient.GetOnlinePlayerFromId(other.PlayerId).LastName);
+            WaitFor(() => Listed().SequenceEqual(new[] { other.PlayerId }));
+            Key(UIKit.UIKeyboardHidUsage.KeyboardEscape);
+            WaitFor(() => !Page.DisplayedDialogs.OfType<ConnectedPlayersDialog>().Any());
+        }
+
         [Fact]
         public void ADelayedGameCreatedFromTheMenuAgainstAConnectedPlayerIsAcceptedAndATurnPlayedByEach()
         {
             var licences = ServeAndConnect();
-            opponent = new ClassicConnector();
-            opponent.InitClient("127.0.0.1", BasePage.Connector.Port, licences[1]);
-            var other = (ClassicClient)opponent.Client;
-            WaitFor(() => other.IsConnectedAsPlayer);
+            var other = ConnectOpponent(licences[1]);
             // Each player's phone gives the server its push token, as the push service hands it to the app.
             string Token(string licence) => "device-token-" + licence;
             foreach (var licence in licences)

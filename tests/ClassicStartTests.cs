@@ -173,27 +173,29 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
-        /// "Je teste gratuitement", "Entraînement", the weakest robot (the two strongest stay shut to
-        /// the trial), the robot's immediate play ticked and "Créer le match": its game opens on a
-        /// ClassicPage, a new one (the level's backup removed).
+        /// "Je teste gratuitement", "Entraînement", the robot of the level (the weakest by default; the
+        /// two strongest stay shut to the trial), the robot's immediate play ticked and "Créer le
+        /// match": its game opens on a ClassicPage, a new one (the level's backup removed).
         /// </summary>
-        private static ClassicPage OpenRobotGame(ClassicMenuPage page, bool newGame = true)
+        private static ClassicPage OpenRobotGame(ClassicMenuPage page, bool newGame = true, int level = 1)
         {
             OnLoop(() =>
             {
                 TalreLia.pages.BasePage.Connector.AccountInfo = null;
                 PreferencesHelper.RemoveKeys("free_game_to_play_num_key");
-                if (newGame) File.Delete(LocalServerBackup.GetBotBackupDbFilePath(1));
+                if (newGame) File.Delete(LocalServerBackup.GetBotBackupDbFilePath(level));
                 PlatformDependant.UpdateCurrentPage(page);
                 MenuButton(page, "Je teste gratuitement").SendClicked();
                 MenuButton(page, "Entraînement").SendClicked();
                 var bots = page.DisplayedDialogs.OfType<ChooseBotDialog>().First().GetVisualTreeDescendants().OfType<LocalBotButton>().ToList();
                 Assert.Equal(new[] { false, false, true, true }, bots.Select(bot => bot.IsButtonEnabled));
-                bots.Last().SendClicked();
+                bots[bots.Count - level].SendClicked();
                 if (newGame)
                 {
                     var dialog = page.DisplayedDialogs.OfType<ClassicLiveAndDelayedGameStartDialog>().First();
-                    ((TalreLia.uiutils.GridButton)dialog.GetVisualTreeDescendants().OfType<Classic.uiutils.gamestartdialog.InstantPlayPickerLayout>().First().ButtonView).SendClicked();
+                    var instantPlay = dialog.GetVisualTreeDescendants().OfType<Classic.uiutils.gamestartdialog.InstantPlayPickerLayout>().First();
+                    // Ticked once, the dialog keeps it for the next match.
+                    if (!instantPlay.IsOverallChecked) ((TalreLia.uiutils.GridButton)instantPlay.ButtonView).SendClicked();
                     Click(dialog, "Créer le match");
                 }
                 return true;
@@ -331,6 +333,34 @@ namespace TalreLia.Tests
             WaitFor(() => Client.RoundsResults.Count == played);
             WaitPlayersRound(resumed);
             LeaveRobotGame(resumed);
+        }
+
+        /// <summary>
+        /// The robots of levels 1 and 2 play the child and the teenager vocabulary: while the player
+        /// passes, each plays words of its level in most of its rounds (not a swap each time).
+        /// </summary>
+        [Fact]
+        public void TheTwoWeakestRobotsPlayWordsOfTheirVocabulary()
+        {
+            var page = Start();
+            foreach (var level in new[] { 1, 2 })
+            {
+                var game = OpenRobotGame(page, level: level);
+                WaitFor(() => Client.GameRoomPlayers.Count == 2);
+                OnLoop(() => { Click(game.DisplayedDialogs.OfType<ClassicLiveAndDelayedGameStartDialog>().First(), "Je suis prêt"); return true; });
+                for (int round = 0; round < 4; round++)
+                {
+                    WaitPlayersRound(game);
+                    var robotRounds = RobotRounds;
+                    OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+                    WaitFor(() => RobotRounds > robotRounds);
+                }
+                var words = OnLoop(() => Client.RoundsResults.Values.Where(result => result.PlayerId != Client.PlayerId && result.HasWordBeenValidated)
+                    .Select(result => result.BuildNewWord.Word).ToList());
+                Assert.True(words.Count * 2 > RobotRounds, string.Join(" ", words));
+                Assert.All(words, word => Assert.True(YoungVoc.IsIncludedInWordLevel(word, (VocLevel)level), word));
+                LeaveRobotGame(game);
+            }
         }
 
         [Fact]
