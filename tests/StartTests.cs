@@ -16,6 +16,8 @@ using TalreLia.pages;
 using TalreLia.save;
 using TalreLia.tools;
 using TalreLia.uiutils;
+using TalreLia.uiutils.GameStartDialog;
+using TalreLia.utils;
 using UIKit;
 using Xunit;
 
@@ -255,6 +257,73 @@ namespace TalreLia.Tests
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => string.Concat(dialog.FindByName<Layout>("AnagramsPlusOneLinesLayoutVar")
                 .GetVisualTreeDescendants().OfType<Label>().Select(label => label.Text)).Contains("CHIENS")), 10000));
             OnLoop(() => dialog.Dismiss());
+        }
+
+        [Fact]
+        public void CheckWordColoursTheExtensionsAddedLettersAndNamesTheVocabularyLevel()
+        {
+            var page = Start();
+            OnLoop(() =>
+            {
+                PlatformDependant.UpdateCurrentPage(page);
+                page.FindByName<CustomImageGridButton>("CheckWordButtonVar").SendClicked();
+            });
+            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<CheckWordDialog>().First());
+            void Shows(string word, string level)
+            {
+                OnLoop(() => dialog.FindByName<Entry>("CheckWordDialogMainEditTextVar").Text = word);
+                string shown = null;
+                Assert.True(SpinWait.SpinUntil(() => (shown = OnLoop(() => dialog.FindByName<Label>("VocLevelLabelVar").FormattedText?.ToString())) == "Niveau de vocabulaire : " + level, 20000), word + ": " + shown);
+            }
+
+            // CHAT's suffix CHATS and prefix BACHAT, each word's added letters in the added-letter colour.
+            Shows("CHAT", "Enfant");
+            OnLoop(() =>
+            {
+                dialog.FindByName<GridButton>("FrontExtensionsButtonVar").SendClicked();
+                dialog.FindByName<GridButton>("BackExtensionsButtonVar").SendClicked();
+            });
+            string Added(string layout, string word) => OnLoop(() => string.Concat(dialog.FindByName<Layout>(layout).GetVisualTreeDescendants().OfType<HorizontalStackLayout>()
+                .Select(button => button.Children.OfType<Label>().ToList()).FirstOrDefault(labels => string.Concat(labels.Select(label => label.Text)) == word)?
+                .Where(label => label.TextColor.Equals(TalreLia.utils.Colors.justAddedTileTextColor)).Select(label => label.Text) ?? new[] { "none" }));
+            Assert.True(SpinWait.SpinUntil(() => Added("BackExtensionsLinesLayoutVar", "CHATS") == "S" && Added("FrontExtensionsLinesLayoutVar", "BACHAT") == "BA", 20000),
+                Added("BackExtensionsLinesLayoutVar", "CHATS") + " " + Added("FrontExtensionsLinesLayoutVar", "BACHAT"));
+
+            Shows("CHATS", "Adolescent");
+            Shows("CHATOYA", "Adulte");
+            OnLoop(() => dialog.Dismiss());
+        }
+
+        [Fact]
+        public void FreeTrainingAtTheChildVocabularyLevelDrawsRoundsWhoseTopsAreChildWords()
+        {
+            var menu = Start();
+            // Behind the licence check: what the menu's button does once the check lets a player through.
+            SecurityTool.IsUnsubscribedPlayer = false;
+            new FreeTrainingGameStorer().RemoveStoredGame();
+            OnLoop(() =>
+            {
+                PlatformDependant.UpdateCurrentPage(menu);
+                new LoadNormalFreeTrainingGameTask(menu).DoInBackgroundAsync();
+            });
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => PlatformDependant.CurrentPage is FreeTrainingPage { IsDialogDisplayed: true }), 20000));
+            var page = (FreeTrainingPage)OnLoop(() => PlatformDependant.CurrentPage);
+            var startDialog = OnLoop(() => page.DisplayedDialogs.OfType<FreeTrainingGameStartDialog>().Single());
+            OnLoop(() => startDialog.FindByName<VocLevelPickerLayout>("VocLevelPickerLayoutVar").Children.OfType<CustomPickerButton>()
+                .Single(button => button.GetVisualTreeDescendants().OfType<Label>().Any(label => label.Text == "Enfant")).SendClicked());
+
+            StartGame(page);
+            for (int round = 1; round <= 3; round++)
+            {
+                EndRound(page);
+                Assert.True(SpinWait.SpinUntil(() => OnLoop(() => page.StoredMovesHistory.Count) == round, 20000));
+                var top = OnLoop(() => page.StoredMovesHistory.Cast<StoredMoveResult>().Last().BestWord.Word);
+                Assert.True(YoungVoc.IsIncludedInWordLevel(top, VocLevel.CHILD), top);
+                NextRound(page);
+            }
+            LeaveGame(page);
+            // The next free-training game at the default level again.
+            PreferencesHelper.RemoveKeys("free_training_voc_level_key");
         }
 
         [Fact]
