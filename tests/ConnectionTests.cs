@@ -15,6 +15,7 @@ using TalreLia.Code;
 using TalreLia.connection.clientserver;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
+using TalreLia.dialogs;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
@@ -153,6 +154,29 @@ namespace TalreLia.Tests
 
         protected static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 30000));
 
+        /// <summary>
+        /// One process runs every player's program: the player who acts has the application's
+        /// connector and the shown page until another acts, so the server's answers to him reach
+        /// his page.
+        /// </summary>
+        protected static void Hand(Connector instance, BasePage page)
+        {
+            ((LoopbackApp)Application.Current!).Connector = instance;
+            PlatformDependant.UpdateCurrentPage(page);
+        }
+
+        /// <summary>
+        /// A player's page in a window of its own, opened as the host opens one: at the Mac's
+        /// default size, then the page appears.
+        /// </summary>
+        protected static T Open<T>(Connector instance, T page) where T : BasePage => MainThread.InvokeOnMainThreadAsync(() =>
+        {
+            Hand(instance, page);
+            var window = new Window(new NavigationPage(page)) { Width = 1200, Height = 800, Parent = Application.Current };
+            window.Page!.SendAppearing();
+            return page;
+        }).GetAwaiter().GetResult();
+
         protected T LogIn<T>(Connector clientConnector, string playerId) where T : IClient
         {
             // A connection refused at once on a loaded machine is tried again, as the player would.
@@ -201,6 +225,67 @@ namespace TalreLia.Tests
             WaitFor(() => first.RoundsResults.ContainsKey(1) && second.RoundsResults.ContainsKey(1));
             Assert.False(second.RoundsResults[1].HasTopBeenFound);
             Assert.Equal(first.GameRoomId, second.GameRoomId);
+        }
+
+        private static void OnLoop(Action action) => MainThread.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
+
+        private static void Press(BasePage page, string text) => OnLoop(() => page.GetVisualTreeDescendants().OfType<MainMenuButton>()
+            .First(button => button.GetVisualTreeDescendants().OfType<Label>().Any(label => label.Text == text)).SendClicked());
+
+        private static void Click(BaseDialog dialog, string text) =>
+            dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == text).SendClicked();
+
+        /// <summary>
+        /// 'Inviter des joueurs' in the arena, the player tapped once listed, 'Inviter': the invited
+        /// player's program acts next.
+        /// </summary>
+        private static void Invite(BasePage arena, string playerId, Connector invited, BasePage invitedPage)
+        {
+            Press(arena, "Inviter des joueurs");
+            var list = StartTests.OnLoop(() => arena.DisplayedDialogs.OfType<ConnectedPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar"));
+            OnlinePlayerInfosListViewItemViewModel row = null;
+            WaitFor(() => (row = StartTests.OnLoop(() => list.ItemsSource.Cast<OnlinePlayerInfosListViewItemViewModel>().FirstOrDefault(item => item.RoomPlayerInfo.GetPlayer.Id == playerId))) != null);
+            OnLoop(() => list.SelectedItem = row);
+            OnLoop(() =>
+            {
+                Click(arena.DisplayedDialogs.Peek(), "Inviter");
+                Hand(invited, invitedPage);
+            });
+            WaitFor(() => StartTests.OnLoop(() => invitedPage.FindDialogById("invitation_received_dialog")) != null);
+        }
+
+        [Fact]
+        public void FromAnArenaAPlayerInvitesOneWhoAcceptsAndJoinsThenOneWhoDeclinesAndIsTold()
+        {
+            BattleConnector inviter = new(), invited = new(), declining = new();
+            var first = LogIn(inviter, "1001");
+            var second = LogIn(invited, "1002");
+            LogIn(declining, "2001");
+            var decliningMenu = Open(declining, new BattleMenuPage(new BattleConnectedMenu()));
+            var invitedMenu = Open(invited, new BattleMenuPage(new BattleConnectedMenu()));
+            var menu = Open(inviter, new BattleMenuPage(new BattleConnectedMenu()));
+            Press(menu, "Créer une arène");
+            OnLoop(() => Click(menu.DisplayedDialogs.Peek(), "Créer l'arène"));
+            WaitFor(() => StartTests.OnLoop(() => PlatformDependant.CurrentPage is ToppingPage page && page.DisplayedDialogs.OfType<ToppingGameStartDialog>().Any()));
+            var arena = StartTests.OnLoop(() => PlatformDependant.CurrentPage);
+            // The arena opens on its settings, under the game's generation when one is awaited
+            // (closed by a tap beside it).
+            OnLoop(() => (arena.DisplayedDialogs.Peek() as ProgressDialog)?.Children.OfType<GridButton>().First().SendClicked());
+            OnLoop(() => Click(arena.DisplayedDialogs.Peek(), "Fermer"));
+
+            Invite(arena, "1002", invited, invitedMenu);
+            OnLoop(() => Click(invitedMenu.FindDialogById("invitation_received_dialog")!, "Accepter"));
+            WaitFor(() => second.GameRoomId == first.GameRoomId && StartTests.OnLoop(() => PlatformDependant.CurrentPage) is ToppingPage page && page != arena);
+
+            OnLoop(() => Hand(inviter, arena));
+            Invite(arena, "2001", declining, decliningMenu);
+            OnLoop(() =>
+            {
+                Click(decliningMenu.FindDialogById("invitation_received_dialog")!, "Décliner");
+                Hand(inviter, arena);
+            });
+            WaitFor(() => StartTests.OnLoop(() => arena.FindDialogById("invitation_declined_dialog")) != null);
+            OnLoop(() => Hand(connector, hostPage));
         }
 
         [Fact]

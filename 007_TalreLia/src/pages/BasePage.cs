@@ -633,7 +633,8 @@ public abstract class BasePage : ContentPage
     public virtual void InvitationSentConfirmation(string invitedPlayerName) { }
     public virtual void InvitationFailedMessageReceived(string invitedPlayerName, string errorMessage) { }
     public virtual void InvitationCantBeAcceptedMessageReceived(string inviterPlayerName, string errorMessage) { }
-    public virtual void InvitationDeclinedMessageReceived(string invitedPlayerName) { }
+    public virtual void InvitationDeclinedMessageReceived(string invitedPlayerName) =>
+        ShowDialog(BaseOkDialog.NewInstance(this, invitedPlayerName + " a décliné votre invitation.", "invitation_declined_dialog"));
     public virtual void RoomsListMessageReceived(List<GameRoomTransfer> roomsList) { }
     public virtual void RoomPlayersInfosMessageReceived(IEnumerable<IRoomPlayerInfo> roomPlayerInfos) =>
         (FindDialogById(ConnectedPlayersDialog.DIALOG_ID) as ConnectedPlayersDialog)?.Update(roomPlayerInfos);

@@ -153,7 +153,8 @@ public abstract class Connector
     /// <summary>
     /// The base version connects nothing: overrides create and connect the client first. A connected
     /// client then logs in as the player (as the local client does); a connection that failed
-    /// leaves no client.
+    /// leaves no client. The socket is not asked again: the server's answer being read makes it
+    /// look closed for a moment.
     /// </summary>
     public virtual bool InitClient(string ipAddress, int port, string playerId)
     {
@@ -161,6 +162,6 @@ public abstract class Connector
             Client!.SendTryConnectAsPlayer(false);
         else
             ResetClient();
-        return IsConnectedAsClient;
+        return !IsClientNull;
     }
 }
