@@ -195,11 +195,14 @@ namespace TalreLia.Tests
     public class ConnectionTests : LoopbackTests
     {
         /// <summary>
-        /// The shipped word list, loaded as the program starts: the server draws whole games from it.
+        /// The shipped word list, loaded as the program starts: the server draws whole games from it;
+        /// and the app's folders, made as the program's menu makes them on start: the server writes
+        /// the games it draws in its Battle folder.
         /// </summary>
         public ConnectionTests() : base(new BattleConnector())
         {
             ((Task)typeof(MenuPage).GetMethod("LoadDawg", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
+            hostPage.InitAppDirectories(true);
         }
 
         private BattleClient LogIn(Connector clientConnector, string playerId) => LogIn<BattleClient>(clientConnector, playerId);
@@ -266,11 +269,9 @@ namespace TalreLia.Tests
             var menu = Open(inviter, new BattleMenuPage(new BattleConnectedMenu()));
             Press(menu, "Créer une arène");
             OnLoop(() => Click(menu.DisplayedDialogs.Peek(), "Créer l'arène"));
-            WaitFor(() => StartTests.OnLoop(() => PlatformDependant.CurrentPage is ToppingPage page && page.DisplayedDialogs.OfType<ToppingGameStartDialog>().Any()));
+            // The arena opens on its settings, under the game's generation until the server's game comes.
+            WaitFor(() => StartTests.OnLoop(() => PlatformDependant.CurrentPage is ToppingPage page && page.DisplayedDialogs.FirstOrDefault() is ToppingGameStartDialog));
             var arena = StartTests.OnLoop(() => PlatformDependant.CurrentPage);
-            // The arena opens on its settings, under the game's generation when one is awaited
-            // (closed by a tap beside it).
-            OnLoop(() => (arena.DisplayedDialogs.Peek() as ProgressDialog)?.Children.OfType<GridButton>().First().SendClicked());
             OnLoop(() => Click(arena.DisplayedDialogs.Peek(), "Fermer"));
 
             Invite(arena, "1002", invited, invitedMenu);
