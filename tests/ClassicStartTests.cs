@@ -308,7 +308,8 @@ namespace TalreLia.Tests
 
             var rounds = OnLoop(() => Client.RoundsResults.Count);
             PlayWord(game, NotAWord(Moves()));
-            Assert.Contains("Mot invalide", OnLoop(() => Texts(game)));
+            // "Mot invalide : ..." or, beside a word on the board, "Mots invalides : ... et ...".
+            Assert.Matches("Mots? invalides? :", OnLoop(() => Texts(game)));
             Assert.Equal(rounds, OnLoop(() => Client.RoundsResults.Count));
             OnLoop(() => { Key(UIKeyboardHidUsage.KeyboardEscape); return true; });
             var robotRounds = RobotRounds;
