@@ -208,13 +208,15 @@ namespace TalreLia.Tests
         public void OnlineGamePlayedToItsEndFromTheMenuHasAllItsRoundsRecordedAndItsCalendarOpens()
         {
             var menu = StartedProgram();
-            Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + DateTime.Today.ToString("yyyy-MM-dd") +
+            // The online games' day: Paris time, each day's games from 6:00.
+            var today = OnlineGamesListDialog.GetOnlineGameShiftedDateTime(DateTime.Now);
+            Hold("games", 42, true, "{\"numero\":1,\"date\":\"" + today.ToString("yyyy-MM-dd") +
                 "\",\"joker\":false,\"niveau_voc\":3,\"nb_tirees\":7,\"nb_jouees\":7,\"rythme1\":1,\"mode_jeu\":0}", TournamentGameMode.TOPPING, 1);
             PlayToTheEndFromTheMenu(menu, "OnlineGameButton", () =>
             {
                 // The list, its calendar, today's games in it, one played.
                 Press(Shown<OnlineGamesListDialog>(menu), "Afficher le calendrier");
-                var day = DateTime.Today.DayOfWeek.ToString() + "ButtonVar";
+                var day = today.DayOfWeek.ToString() + "ButtonVar";
                 var calendar = Shown<GamesCalendarDialog>(menu);
                 OnLoop(() => { calendar.FindByName<GridButton>(day).SendClicked(); return true; });
                 Press(Shown<OnlineGamesListDialog>(menu), "Jouer");

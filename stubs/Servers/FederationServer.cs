@@ -335,7 +335,9 @@ public partial class FederationServer : IDisposable
 		{
 			case "liste_parties_en_ligne":
 			{
-				var date = fields.TryGetValue("date", out var d) ? d : DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+				// The day's games without a date: Paris time, a day's games from 6:00, as the program counts it.
+				var date = fields.TryGetValue("date", out var d) ? d : TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.FindSystemTimeZoneById("Europe/Paris"))
+					.AddHours(-6).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 				var list = new JsonObject();
 				foreach (var (gameId, info) in AllHeld("games").Where(g => (string?)g.Info["date"] == date))
 				{
