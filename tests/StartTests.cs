@@ -239,16 +239,23 @@ namespace TalreLia.Tests
             LeaveGame(page);
         }
 
-        [Fact]
-        public void CheckWordShowsTheAnagramsOfAWord()
+        /// <summary>
+        /// The word check opened from the menu's button.
+        /// </summary>
+        private static CheckWordDialog OpenCheckWord(TalreLiaMenuPage page)
         {
-            var page = Start();
             OnLoop(() =>
             {
                 PlatformDependant.UpdateCurrentPage(page);
                 page.FindByName<CustomImageGridButton>("CheckWordButtonVar").SendClicked();
             });
-            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<CheckWordDialog>().First());
+            return OnLoop(() => page.DisplayedDialogs.OfType<CheckWordDialog>().First());
+        }
+
+        [Fact]
+        public void CheckWordShowsTheAnagramsOfAWord()
+        {
+            var dialog = OpenCheckWord(Start());
 
             OnLoop(() => dialog.FindByName<Entry>("CheckWordDialogMainEditTextVar").Text = "NICHE");
             OnLoop(() => dialog.FindByName<GridButton>("AnagramsPlusOneButtonVar").SendClicked());
@@ -262,13 +269,7 @@ namespace TalreLia.Tests
         [Fact]
         public void CheckWordColoursTheExtensionsAddedLettersAndNamesTheVocabularyLevel()
         {
-            var page = Start();
-            OnLoop(() =>
-            {
-                PlatformDependant.UpdateCurrentPage(page);
-                page.FindByName<CustomImageGridButton>("CheckWordButtonVar").SendClicked();
-            });
-            var dialog = OnLoop(() => page.DisplayedDialogs.OfType<CheckWordDialog>().First());
+            var dialog = OpenCheckWord(Start());
             void Shows(string word, string level)
             {
                 OnLoop(() => dialog.FindByName<Entry>("CheckWordDialogMainEditTextVar").Text = word);
