@@ -323,6 +323,23 @@ namespace TalreLia.Tests
             }
         }
 
+        /// <summary>
+        /// A licence the server's list lacks, the federation's list unchanged: the server answers
+        /// that it cannot retrieve the player, and the client disconnects.
+        /// </summary>
+        [Fact]
+        public void ALicenceNotInTheNewestListIsRefused()
+        {
+            using var federation = new Stubs.Servers.FederationServer(Directory.CreateTempSubdirectory().FullName);
+            federation.Start();
+            LoopbackFileTool.BaseUrl = federation.BaseUrl;
+            var unknown = new BattleConnector();
+            Assert.True(unknown.InitClient(unknown.IpAddress, port, "9999"));
+            var client = unknown.Client!;
+            WaitFor(() => !client.IsConnectedAsClient);
+            Assert.False(client.IsConnectedAsPlayer);
+        }
+
         [Fact]
         public void AClientOfAnotherVersionIsRefused()
         {

@@ -8,6 +8,7 @@ using Microsoft.Maui.Controls;
 using Stubs.Servers;
 using TalreLia.Code;
 using TalreLia.connection;
+using TalreLia.connection.clientserver;
 using TalreLia.dialogs;
 using TalreLia.game;
 using TalreLia.pages;
@@ -154,16 +155,7 @@ namespace TalreLia.Tests
         /// </summary>
         private BasePage PlayToTheEndFromTheMenu(TalreLiaMenuPage menu, string menuButton, Action choose, int id, int games = 1)
         {
-            OnLoop(() => { menu.FindByName<MainMenuButton>(menuButton).SendClicked(); return true; });
-            var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
-            OnLoop(() => players.FindByName<Entry>("LastNameEntryVar").Text = "MARTIN");
-            var list = OnLoop(() => players.FindByName<CollectionView>("PlayersListViewVar"));
-            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().Any()), 10000));
-            OnLoop(() => list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First());
-            Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Confirmer")), "Confirmer");
-            var password = Shown<PlayerPasswordDialog>(menu);
-            OnLoop(() => password.FindByName<Entry>("PasswordEntryVar").Text = PASSWORD);
-            Press(password, "Valider");
+            IdentifyFromTheMenu(menu, menuButton);
             choose();
 
             Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is ToppingTournamentMenuPage, 30000));
@@ -272,6 +264,65 @@ namespace TalreLia.Tests
             OnLoop(() => { ((IVisualTreeElement)gameMenu).GetVisualTreeDescendants().OfType<MainMenuButton>()
                 .First(b => b.GetVisualTreeDescendants().OfType<Label>().Any(l => l.Text == "Voir les résultats")).SendClicked(); return true; });
             Assert.False(OnLoop(() => Shown<TournamentGameResultsDialog>(gameMenu).FindByName<Label>("NoGamePlayedLabelVar").IsVisible));
+        }
+
+        /// <summary>
+        /// The menu's button, then the player identified: name, licence chosen, password.
+        /// </summary>
+        private static void IdentifyFromTheMenu(TalreLiaMenuPage menu, string menuButton)
+        {
+            OnLoop(() => { menu.FindByName<MainMenuButton>(menuButton).SendClicked(); return true; });
+            var players = Shown<TournamentChooseLicenciesPlayerDialog>(menu);
+            OnLoop(() => players.FindByName<Entry>("LastNameEntryVar").Text = "MARTIN");
+            var list = OnLoop(() => players.FindByName<CollectionView>("PlayersListViewVar"));
+            Assert.True(SpinWait.SpinUntil(() => OnLoop(() => ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().Any()), 10000));
+            OnLoop(() => list.SelectedItem = ((System.Collections.IEnumerable)list.ItemsSource).Cast<object>().First());
+            Press(Shown<SimpleAskDialog>(menu, d => Says(d, "Confirmer")), "Confirmer");
+            var password = Shown<PlayerPasswordDialog>(menu);
+            OnLoop(() => password.FindByName<Entry>("PasswordEntryVar").Text = PASSWORD);
+            Press(password, "Valider");
+        }
+
+        /// <summary>
+        /// The menu's Battle server made ("Créer le serveur"), the licence logged in to it from another
+        /// instance (its own page told): the menu's Battle log-in with the same licence ends its wait
+        /// on the refusal; once the other instance has left, it opens Battle's menu.
+        /// </summary>
+        [Fact]
+        public void ALicenceAlreadyConnectedToBattleIsRefusedAtTheMenusLogInUntilItsOtherInstanceLeaves()
+        {
+            Environment.SetEnvironmentVariable("TALRELIA_SERVER_IP", "127.0.0.1");
+            var menu = StartedProgram();
+            OnLoop(() => { tools.PlatformDependant.UpdateCurrentPage(menu); menu.FindByName<MainMenuButton>("HandleBattleServerButton").SendClicked(); return true; });
+            Press(Shown<HandleServerDialog>(menu), "Créer le serveur");
+            try
+            {
+                var other = new BattleConnector();
+                OnLoop(() => { tools.PlatformDependant.UpdateCurrentPage(new CheckPage()); return true; });
+                Assert.True(other.InitClient(other.IpAddress, other.Port, LICENCE));
+                Assert.True(SpinWait.SpinUntil(() => other.Client!.IsConnectedAsPlayer, 30000));
+                OnLoop(() => { tools.PlatformDependant.UpdateCurrentPage(menu); return true; });
+
+                IdentifyFromTheMenu(menu, "HandleBattleButton");
+                var refusal = Shown<BaseOkDialog>(menu, d => d.DialogId == "connect_to_server_error_dialog");
+                Assert.Contains(OnLoop(() => ((IVisualTreeElement)refusal).GetVisualTreeDescendants().OfType<Label>().ToList()), label => (label.Text ?? label.FormattedText?.ToString())?.Contains(LICENCE + " est déjà connecté") == true);
+                Assert.Null(OnLoop(() => menu.FindDialogById(ConnectToServerProgressDialog.DIALOG_ID)));
+                Press(refusal, "OK");
+
+                // The other instance leaves Battle as its menu's "Oui" does.
+                other.Client!.IsBeingManuallyDestructed = true;
+                other.Client.DisconnectFromServer();
+                IdentifyFromTheMenu(menu, "HandleBattleButton");
+                Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) is BattleMenuPage battleMenu && !battleMenu.IsDialogDisplayed, 30000));
+                // Battle left as the player leaves it: Escape, "Oui".
+                StartTests.Press(UIKit.UIKeyboardHidUsage.KeyboardEscape);
+                Press(Shown<BaseDialog>((BasePage)OnLoop(() => Shell.Current.CurrentPage), d => d.DialogId == "sure_to_quit_dialog"), "Oui");
+                Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage) == menu, 10000));
+            }
+            finally
+            {
+                BasePage.DestroyServer();
+            }
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace TalreLia.Tests
                     OnLoop(() =>
                     {
                         foreach (var dialog in menuPage.DisplayedDialogs.ToList())
-                            dialog.Dismiss();
+                            dialog.Dismiss(menuPage);
                         PlatformDependant.UpdateCurrentPage(menuPage);
                     });
                     Assert.True(SpinWait.SpinUntil(() => OnLoop(() => Shell.Current.CurrentPage == menuPage && !menuPage.IsDialogDisplayed), 10000));

@@ -631,8 +631,10 @@ public abstract class BasePage : ContentPage
     public virtual void GameSettingsRetrieved() { }
     public virtual void InvitationReceived(OnlinePlayer inviterPlayer) { }
     public virtual void InvitationSentConfirmation(string invitedPlayerName) { }
-    public virtual void InvitationFailedMessageReceived(string invitedPlayerName, string errorMessage) { }
-    public virtual void InvitationCantBeAcceptedMessageReceived(string inviterPlayerName, string errorMessage) { }
+    public virtual void InvitationFailedMessageReceived(string invitedPlayerName, string errorMessage) =>
+        ShowDialog(BaseOkDialog.NewInstance(this, "Votre invitation à " + invitedPlayerName + " a échoué.\n" + errorMessage, "invitation_failed_dialog"));
+    public virtual void InvitationCantBeAcceptedMessageReceived(string inviterPlayerName, string errorMessage) =>
+        ShowDialog(BaseOkDialog.NewInstance(this, errorMessage, "invitation_cant_be_accepted_dialog"));
     public virtual void InvitationDeclinedMessageReceived(string invitedPlayerName) =>
         ShowDialog(BaseOkDialog.NewInstance(this, invitedPlayerName + " a décliné votre invitation.", "invitation_declined_dialog"));
     public virtual void RoomsListMessageReceived(List<GameRoomTransfer> roomsList) { }

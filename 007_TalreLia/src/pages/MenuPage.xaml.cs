@@ -1079,13 +1079,23 @@ public abstract partial class MenuPage : BaseMenuPage, ILoadingGamePage, IChoose
     }
 
     /// <summary>
-    /// The server's whitelist refused the player: the wait for the connection ends with its message.
+    /// The server refused the player (its whitelist, the licence already connected, the player not
+    /// retrieved, another version): the wait for the connection ends with the refusal's message.
     /// </summary>
     public override void NotWhitelistedPlayerUiUpdate ( string errorMessage )
     {
         TryDismissConnectToServerProgressDialog();
         ShowDialog( BaseOkDialog.NewInstance( this, errorMessage, "connect_to_server_error_dialog" ) ) ;
     }
+
+    public override void AlreadyConnectedPlayerUiUpdate ( string playerId ) =>
+        NotWhitelistedPlayerUiUpdate( "Le joueur " + playerId + " est déjà connecté au serveur." ) ;
+
+    public override void PlayerConnectionKoUiUpdate ( string playerId ) =>
+        NotWhitelistedPlayerUiUpdate( "Le serveur n'a pas pu retrouver le joueur " + playerId + "." ) ;
+
+    public override void WrongBattleVersionUiUpdate ( string clientVersion, string serverVersion ) =>
+        NotWhitelistedPlayerUiUpdate( "La version de l'application (" + clientVersion + ") n'est pas celle du serveur (" + serverVersion + ")." ) ;
 
     public override void ServerErrorWhileListeningIncomingConnections ()
     {

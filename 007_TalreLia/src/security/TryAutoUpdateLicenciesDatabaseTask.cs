@@ -71,6 +71,8 @@ namespace TalreLia.security
                 // updated date = date now to avoid redundant checks for a while
                 PreferencesHelper.StoreStringInPrefs("last_licencies_db_check_date_key",
                     DateTools.DateToString(DateTime.Now, "yyyy-MM-dd HH:mm:ss"));
+                // The list is already the newest: a caller waiting for it goes on with it.
+                successCallback?.Invoke();
                 finallyCallback?.Invoke();
             }
         }
