@@ -124,7 +124,7 @@ namespace TalreLia.Tests
 
         private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), 15000));
 
-        private static string Texts(Element element) => string.Join(" | ", element.GetVisualTreeDescendants().OfType<Label>()
+        internal static string Texts(Element element) => string.Join(" | ", element.GetVisualTreeDescendants().OfType<Label>()
             .Select(label => label.Text ?? label.FormattedText?.ToString()));
 
         /// <summary>

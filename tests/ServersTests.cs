@@ -305,7 +305,7 @@ namespace TalreLia.Tests
 
                 IdentifyFromTheMenu(menu, "HandleBattleButton");
                 var refusal = Shown<BaseOkDialog>(menu, d => d.DialogId == "connect_to_server_error_dialog");
-                Assert.Contains(OnLoop(() => ((IVisualTreeElement)refusal).GetVisualTreeDescendants().OfType<Label>().ToList()), label => (label.Text ?? label.FormattedText?.ToString())?.Contains(LICENCE + " est déjà connecté") == true);
+                Assert.Contains(LICENCE + " est déjà connecté", OnLoop(() => ClassicStartTests.Texts(refusal)));
                 Assert.Null(OnLoop(() => menu.FindDialogById(ConnectToServerProgressDialog.DIALOG_ID)));
                 Press(refusal, "OK");
 
