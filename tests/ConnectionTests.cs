@@ -325,7 +325,8 @@ namespace TalreLia.Tests
 
         /// <summary>
         /// A licence the server's list lacks, the federation's list unchanged: the server answers
-        /// that it cannot retrieve the player, and the client disconnects.
+        /// that it cannot retrieve the player, and the client disconnects. The list's check date it
+        /// stores is put back: a program started later installs its list on its own first check.
         /// </summary>
         [Fact]
         public void ALicenceNotInTheNewestListIsRefused()
@@ -333,11 +334,20 @@ namespace TalreLia.Tests
             using var federation = new Stubs.Servers.FederationServer(Directory.CreateTempSubdirectory().FullName);
             federation.Start();
             LoopbackFileTool.BaseUrl = federation.BaseUrl;
-            var unknown = new BattleConnector();
-            Assert.True(unknown.InitClient(unknown.IpAddress, port, "9999"));
-            var client = unknown.Client!;
-            WaitFor(() => !client.IsConnectedAsClient);
-            Assert.False(client.IsConnectedAsPlayer);
+            var lastCheck = MenuPage.LastLicenciesDbUpdateStr;
+            try
+            {
+                var unknown = new BattleConnector();
+                Assert.True(unknown.InitClient(unknown.IpAddress, port, "9999"));
+                var client = unknown.Client!;
+                WaitFor(() => !client.IsConnectedAsClient);
+                Assert.False(client.IsConnectedAsPlayer);
+            }
+            finally
+            {
+                if (lastCheck == null) BasePage.PreferencesHelper.RemoveKeys("last_licencies_db_check_date_key");
+                else BasePage.PreferencesHelper.StoreStringInPrefs("last_licencies_db_check_date_key", lastCheck);
+            }
         }
 
         [Fact]
