@@ -1030,7 +1030,10 @@ namespace Classic.connection
 
         protected override void ResumeGameMessageReceivedUiUpdate()
         {
-            this.ResumeGame();
+            if (this.IsGameInPause)
+            {
+                this.ResumeGame();
+            }
         }
 
         protected override void EndContestTimeIfTimeExpired()
@@ -1109,12 +1112,12 @@ namespace Classic.connection
 
                 var wordWithReplacedJokers = wordToPlay;
 
-                // The copy is taken before the joker replacement, so the word returned is the
-                // copy, and the replacement is applied only to wordToPlay.
+                // The joker replacement is applied to a copy, which is the word returned, so
+                // wordToPlay itself is left untouched.
                 if (this.IsJokerGame)
                 {
                     wordWithReplacedJokers = new NewWord(wordToPlay);
-                    wordToPlay.TryReplaceJokerLetter(lBoard, playerHand);
+                    wordWithReplacedJokers.TryReplaceJokerLetter(lBoard, playerHand);
                 }
 
                 Logger.Log($"SEARCH TIME: {TimeUtils.CurrentTickTimeMillis() - startTimeMs} ms");
