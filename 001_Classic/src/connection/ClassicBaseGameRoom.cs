@@ -493,7 +493,7 @@ namespace Classic.connection
             // The player's most recent round gives the unused letters they kept; the letters new
             // in the current hand are the ones picked from the bag. Throws if that player has no
             // round yet.
-            var reliquateHandLetters = RoundsResults.Values.Last(roundResult => roundResult.PlayerId.Equals(playerId)).HandLettersUnused;
+            var reliquateHandLetters = RoundsResults.OrderBy(round => round.Key).Last(round => round.Value.PlayerId.Equals(playerId)).Value.HandLettersUnused;
             var newHandLetters = PlayersHandLetters[playerId];
             HandLetters pickedHandLetters = reliquateHandLetters.GetNewlyAddedLetters(newHandLetters);
             int matchId = MatchId;
@@ -1249,6 +1249,8 @@ namespace Classic.connection
 		{
             if (PersistentGamePlayerIds.Contains(playerId))
 			{
+                lock (Players)
+                {
                 Logger.TryLogLockInfo($"{RoomId} RoundNumLock 14", true);
                 lock (RoundNumLock)
                 {
@@ -1283,6 +1285,7 @@ namespace Classic.connection
                     }
                 }
                 Logger.TryLogLockInfo($"{RoomId} RoundNumLock 14-2", LockState.RELEASED);
+                }
             }
             else
             {
@@ -2068,7 +2071,7 @@ namespace Classic.connection
                         lock (RoundsResults)
                         {
                             Logger.TryLogLockInfo($"{RoomId} RoundsResults 6", false);
-                            var lastRoundResult = RoundsResults.Last().Value;
+                            var lastRoundResult = RoundsResults.OrderBy(round => round.Key).Last().Value;
                             AssertTool.AssertIsTrue(lastRoundResult.PlayerId.Equals(playerId));
                             lastRoundResult.TimeMs += ms;
                         }
