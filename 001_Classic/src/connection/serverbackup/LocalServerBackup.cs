@@ -140,7 +140,7 @@ namespace Classic.connection.serverbackup
 
         /// <summary>
         /// Returns null with localMatchTable still null when the file has no local_match table.
-        /// Callers that dereference the result then throw instead of getting an error string.
+        /// Callers check for it, LoadMatch through its catch, and return an error string.
         /// </summary>
         private static string LoadMatchTable(int botLevel, out LocalMatchTable localMatchTable)
         {
@@ -227,6 +227,8 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
+            if (localMatchTable == null)
+                return "La table local_match n'existe pas.";
             // The hand is set before the round is added, so the stored round and the player's
             // remaining letters match.
             localMatchTable.SetHandLetters(playerIndex, reliquateHandLetters);
@@ -251,6 +253,8 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
+            if (localMatchTable == null)
+                return "La table local_match n'existe pas.";
             localMatchTable.NextRound(newRoundPlayerIndex, playerIndex, pickedLetters, lettersPull);
             return SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
         }
@@ -271,6 +275,8 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
+            if (localMatchTable == null)
+                return "La table local_match n'existe pas.";
             localMatchTable.AdditionalMinute();
             return SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
         }
@@ -298,6 +304,8 @@ namespace Classic.connection.serverbackup
                 error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
                 if (error != null)
                     return error;
+                if (localMatchTable == null)
+                    return "La table local_match n'existe pas.";
                 localMatchTable.EndGame();
                 error = SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
             }
@@ -407,6 +415,8 @@ namespace Classic.connection.serverbackup
             string error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
+            if (localMatchTable == null)
+                return "La table local_match n'existe pas.";
             // A null time is stored as -1.
             int newRoundSpentTimeMs = roundSpentTimeMs ?? -1;
             localMatchTable.UpdateRemainingRoundTime(newRoundSpentTimeMs);
