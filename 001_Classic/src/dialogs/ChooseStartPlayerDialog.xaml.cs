@@ -83,7 +83,7 @@ namespace Classic.dialogs
             }
             // With no earlier choice the dialog opens in random mode, so the first player is
             // preselected in case the host unticks the box.
-            ManualPlayerChoicePickerVar.SelectedIndex = BaseStartingPlayerId == null ? 0 : potentialStartingPlayersList.IndexOf(BaseStartingPlayerId);
+            ManualPlayerChoicePickerVar.SelectedIndex = BaseStartingPlayerId == null ? 0 : Math.Max(0, potentialStartingPlayersList.IndexOf(BaseStartingPlayerId));
         }
         
         /// <summary>
