@@ -63,12 +63,14 @@ namespace Classic.dialogs
         protected override bool TryValidateTime(out int firstAlarmTime, out int time)
         {
             // An empty field reads as 0. Text that is not a plain integer, or that exceeds the
-            // range of int, makes int.Parse throw.
+            // range of int, also reads as 0.
             firstAlarmTime = FirstAlarmTimeEntryVar!.Text.Any()
-                ? int.Parse(FirstAlarmTimeEntryVar.Text)
+                && int.TryParse(FirstAlarmTimeEntryVar.Text, out int parsedFirstAlarmTime)
+                ? parsedFirstAlarmTime
                 : 0;
-            // An empty entry becomes 0 and goes through the same check as any typed value.
-            time = RoundTimeEntryVar!.Text.Any() ? int.Parse(RoundTimeEntryVar.Text) : 0;
+            // An empty or non-integer entry becomes 0 and goes through the same check as any
+            // typed value.
+            time = RoundTimeEntryVar!.Text.Any() && int.TryParse(RoundTimeEntryVar.Text, out int parsedTime) ? parsedTime : 0;
             string? roundTimeErrorMessage = ClassicGameStartDialog.GetEnteredTimeErrorMessage(time);
 
             if (roundTimeErrorMessage != null)
