@@ -161,7 +161,7 @@ namespace Classic.pages
         protected override void UpdateHideListButtonState()
         {
             var visibleButton = GetHideListButtonToDisplay(ShouldShowRightHideListButton);
-            visibleButton.IsVisible = false;
+            visibleButton.IsVisible = true;
             GetHideListButtonToHide(ShouldShowRightHideListButton).IsVisible = false;
         }
 
