@@ -72,7 +72,7 @@ namespace Classic.uiutils.gamestartdialog
 
             foreach (var gameMode in GetDisplayedGameModeValues())
             {
-                atLeastOneButtonWasChecked = UpdateButtonState((CustomPickerButton)Children[childIndex], baseSelectedGameType, gameMode, forceCheck: isLocked) || atLeastOneButtonWasChecked;
+                atLeastOneButtonWasChecked = UpdateButtonState((CustomPickerButton)Children[childIndex], baseSelectedGameType, gameMode, forceCheck: isLocked ? true : (bool?)null) || atLeastOneButtonWasChecked;
 
                 childIndex++;
             }
