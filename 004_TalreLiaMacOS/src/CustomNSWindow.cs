@@ -116,11 +116,11 @@ namespace TalreLia.MacOS
 				case 120: return KeyPressedType.InstructionDialog2;
 				case 99: return KeyPressedType.InstructionDialog3;
 				case 118: return KeyPressedType.InstructionDialog4;
-				case 97: return KeyPressedType.JokerDialog5;
-				case 98: return KeyPressedType.JokerDialog6;
-				case 100: return KeyPressedType.JokerDialog7;
-				case 101: return KeyPressedType.JokerDialog8;
-				case 102: return KeyPressedType.JokerDialog9;
+				case 96: return KeyPressedType.JokerDialog5;
+				case 97: return KeyPressedType.JokerDialog6;
+				case 98: return KeyPressedType.JokerDialog7;
+				case 100: return KeyPressedType.JokerDialog8;
+				case 101: return KeyPressedType.JokerDialog9;
 				case 123: return KeyPressedType.ArrowLeft;
 				case 124: return KeyPressedType.ArrowRight;
 				case 126: return KeyPressedType.ArrowUp;
