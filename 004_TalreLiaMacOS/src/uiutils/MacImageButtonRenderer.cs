@@ -44,6 +44,13 @@ namespace TalreLia.MacOS.uiutils
 			}
 		}
 
+		protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			base.OnElementPropertyChanged(sender, e);
+			if (e.PropertyName == VisualElement.WidthProperty.PropertyName || e.PropertyName == VisualElement.HeightProperty.PropertyName)
+				UpdateDrawing();
+		}
+
 		public override void UpdateTrackingAreas()
 		{
 			base.UpdateTrackingAreas();
@@ -83,6 +90,14 @@ namespace TalreLia.MacOS.uiutils
 					background.Layer.BorderColor = Color.Black.ToCGColor();
 				}
 
+				// Old subviews are cleared first, so a redraw never leaves a stale image
+				// beneath the new one.
+				if (background.Subviews != null)
+				{
+					foreach (var view in background.Subviews)
+						view.RemoveFromSuperview();
+				}
+
 				if (imageSourceName.Length > 0)
 				{
 					var image = NSImage.ImageNamed(imageSourceName);
@@ -109,13 +124,6 @@ namespace TalreLia.MacOS.uiutils
 						var bottom = (model.Height - targetHeight) * 0.5;
 
 						var imageView = new NSImageView(new CGRect(left, bottom, targetWidth, targetHeight)) {Image = image};
-						// Old subviews are cleared first, so a redraw never leaves a stale image
-						// beneath the new one.
-						if (background.Subviews != null)
-						{
-							foreach (var view in background.Subviews)
-								view.RemoveFromSuperview();
-						}
 						background.AddSubview(imageView);
 					}
 					catch (Exception e)
