@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using TalreLia.MacOS.uiutils;
 using TalreLia.uiutils;
 using Xamarin.Forms;
@@ -10,12 +11,14 @@ namespace TalreLia.MacOS.uiutils
 	/// </summary>
 	public class MacLabelRenderer : LabelRenderer
 	{
+		private static readonly ConditionalWeakTable<Label, object> shiftedLabels = new ConditionalWeakTable<Label, object>();
 		protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
 		{
 			base.OnElementChanged(e);
-			if (e.NewElement != null)
+			if (e.NewElement != null && !shiftedLabels.TryGetValue(e.NewElement, out object shifted))
 			{
-				// This runs once for each new element, so the shift adds to whatever margin the
+				shiftedLabels.Add(e.NewElement, null);
+				// The shift is applied once per label, and adds to whatever margin the
 				// element already had.
 				e.NewElement.Margin = new Thickness(
 					e.NewElement.Margin.Left, e.NewElement.Margin.Top - 3, e.NewElement.Margin.Right, e.NewElement.Margin.Bottom + 3);
