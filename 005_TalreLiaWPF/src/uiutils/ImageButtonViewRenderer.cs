@@ -28,6 +28,9 @@ namespace TalreLia.WPF.uiutils {
 
         protected override void OnElementChanged(ElementChangedEventArgs<CustomImageButton> e) {
             base.OnElementChanged(e);
+            if (e.NewElement == null) {
+                return;
+            }
             model = e.NewElement;
             canvas = new Canvas();
             SetNativeControl(canvas);
