@@ -108,8 +108,8 @@ namespace TalreLia.WPF.uiutils {
             var startColor = ToWpfColor(colorsGradient[0]);
             var endColor = ToWpfColor(colorsGradient[1]);
 
-            var wpfStartPoint = new System.Windows.Point(left > 0 ? startPoint.X / left : 0,
-                top > 0 ? startPoint.Y / top : 0);  // Convert start point to relative coordinates
+            var wpfStartPoint = new System.Windows.Point(width > 0 ? startPoint.X / width : 0,
+                height > 0 ? startPoint.Y / height : 0);  // Convert start point to relative coordinates
             // Brush points are relative to the rectangle, from 0 to 1. Example: endPoint (50, 20)
             // on a 100x40 rectangle gives (0.5, 0.5).
             var wpfEndPoint = new System.Windows.Point(endPoint.X / width, endPoint.Y / height);  // Convert end point to relative coordinates
@@ -230,6 +230,8 @@ namespace TalreLia.WPF.uiutils {
             // The bitmap is scaled to the requested width and height, so high-quality scaling
             // matters here.
             RenderOptions.SetBitmapScalingMode(image, BitmapScalingMode.HighQuality);  // Enable high-quality rendering
+            Canvas.SetLeft(image, x);
+            Canvas.SetTop(image, y);
             Canvas.Children.Add(image);
         }
     }
