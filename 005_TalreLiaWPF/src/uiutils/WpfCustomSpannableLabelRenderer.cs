@@ -156,19 +156,19 @@ namespace TalreLia.WPF.uiutils
 			foreach (Xamarin.Forms.Span span in formattedString.Spans)
 			{
 				// A span without its own font falls back to the label font, so fontName is null
-				// only if both are unset, and ToLower below would then throw.
+				// only if both are unset; the text block's font is then kept, and the name adds neither
+				// bold nor italic.
 				String fontName = span.FontFamily ?? Model.FontFamily;
 
-				var pair = WpfTextTool.GetWpfFontStyle(fontName);
-				var fontFamily = WpfTextTool.GetFontFamilyFromName(pair.first);
+				var fontFamily = fontName != null ? WpfTextTool.GetFontFamilyFromName(WpfTextTool.GetWpfFontStyle(fontName).first) : textBlock.FontFamily;
 
 				Color color = span.TextColor.IsDefault ? GetForegroundColor() : span.TextColor;
 				// Bold is on if the font name contains "bold" or either the span or the label asks
 				// for it; a span can add bold but never remove the label's bold.
-				bool bold = fontName.ToLower().Contains("bold") || (span.FontAttributes & FontAttributes.Bold) !=0 ||
+				bool bold = (fontName != null && fontName.ToLower().Contains("bold")) || (span.FontAttributes & FontAttributes.Bold) !=0 ||
 							(Model.FontAttributes & FontAttributes.Bold) != 0;
 
-				bool italic = fontName.ToLower().Contains("italic") || (span.FontAttributes & FontAttributes.Italic) != 0 ||
+				bool italic = (fontName != null && fontName.ToLower().Contains("italic")) || (span.FontAttributes & FontAttributes.Italic) != 0 ||
 							  (Model.FontAttributes & FontAttributes.Italic) != 0;
 
 				textBlock.Inlines.Add(new Run(span.Text)
