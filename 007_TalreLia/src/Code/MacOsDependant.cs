@@ -150,7 +150,7 @@ public class MacOsDependant : PlatformDependant
         if (string.IsNullOrEmpty(pathInstall))
             return IxroNixProcessState.D8NotInstalled;
 
-        var processInfo = new System.Diagnostics.ProcessStartInfo(Path.Combine(pathInstall, "Lanceur.app"));
+        var processInfo = new System.Diagnostics.ProcessStartInfo(Path.Combine(pathInstall, "Lanceur.app")) { UseShellExecute = true };
         try
         {
             System.Diagnostics.Process.Start(processInfo);
@@ -204,7 +204,7 @@ public class MacOsDependant : PlatformDependant
 
     private static IxroNixProcessState StartTeamViewerProcess(string executablePath)
     {
-        var processInfo = new System.Diagnostics.ProcessStartInfo(executablePath);
+        var processInfo = new System.Diagnostics.ProcessStartInfo(executablePath) { UseShellExecute = true };
         try
         {
             System.Diagnostics.Process.Start(processInfo);
