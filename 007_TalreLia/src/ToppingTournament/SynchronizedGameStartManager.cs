@@ -160,6 +160,11 @@ namespace TalreLia.ToppingTournament
 
                             lock (Locker)
                             {
+                                if (cancellationToken.IsCancellationRequested)
+                                {
+                                    break;
+                                }
+
                                 // The local target is recomputed only when the server's start time
                                 // first appears or changes; repeated identical answers keep the
                                 // existing target so it does not jump with each poll's latency.
@@ -247,6 +252,11 @@ namespace TalreLia.ToppingTournament
                             bool hadSchedule;
                             lock (Locker)
                             {
+                                if (cancellationToken.IsCancellationRequested)
+                                {
+                                    break;
+                                }
+
                                 hadSchedule = ScheduledStartTickMs.HasValue;
                                 ScheduledStartTickMs = null;
                                 LastScheduledStartDateTime = null;
