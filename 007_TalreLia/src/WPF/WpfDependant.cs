@@ -141,6 +141,11 @@ public abstract class WpfDependant : PlatformDependant
     /// </summary>
     public static string GetInstallFolder()
     {
+        return GetInstallFolder(AppType.TALRELIA);
+    }
+
+    private static string GetInstallFolder(AppType appType)
+    {
         foreach (var drive in DriveInfo.GetDrives())
         {
             string windowsAppFolder = Path.Combine(
@@ -156,7 +161,7 @@ public abstract class WpfDependant : PlatformDependant
                 foreach (var folder in Directory.GetDirectories(windowsAppFolder)
                              .ToList()
                              .Where(folderPath => new DirectoryInfo(folderPath).Name
-                                 .Contains(AppTypeHelper.GetPackageNameFromApp(AppType.TALRELIA))))
+                                 .Contains(AppTypeHelper.GetPackageNameFromApp(appType))))
                 {
                     return folder;
                 }
@@ -341,7 +346,7 @@ public abstract class WpfDependant : PlatformDependant
         {
             // Assumes the first MAUI window is backed by a MauiWinUIWindow. Any failure, including
             // no window, is ignored because blinking is cosmetic.
-            FlashWindow(((MauiWinUIWindow) Application.Current.Windows[0].Handler.PlatformView).WindowHandle, true);
+            FlashWindow(((MauiWinUIWindow) Microsoft.Maui.Controls.Application.Current.Windows[0].Handler.PlatformView).WindowHandle, true);
         }
         catch (Exception)
         {
@@ -596,7 +601,7 @@ public abstract class WpfDependant : PlatformDependant
     /// </summary>
     private bool AdjustPowershellScriptFile()
     {
-        var installFolder = GetInstallFolder();
+        var installFolder = GetInstallFolder(CurrentAppType);
         if (!string.IsNullOrWhiteSpace(installFolder))
         {
             var appId = GetAppId(installFolder);
