@@ -29,9 +29,9 @@ public abstract class WpfFileTool : FileTool
         string newInstallFolder = WpfDependant.GetInstallFolder();
         if (!string.IsNullOrWhiteSpace(newInstallFolder))
         {
-            // Backslashes are doubled before the path goes to reg.exe. The stored text keeps them
-            // doubled, and GetAppRepInstall returns it that way.
-            newInstallFolder = newInstallFolder.Replace(@"\", @"\\");
+            // Trailing backslashes are doubled before the path goes to reg.exe so they do not escape
+            // the closing quote. The stored text keeps the path as it is.
+            newInstallFolder += new string('\\', newInstallFolder.Length - newInstallFolder.TrimEnd('\\').Length);
             CmdUpdateRegistryValue("RepInstall", newInstallFolder, PlatformDependant.AppName + "MAUI");
         }
         else
