@@ -25,7 +25,7 @@ namespace TalreLia.board
         }
 
         public BoardLetter(BoardLetter boardLetter)
-           : this(boardLetter.Letter, boardLetter.IsJoker, boardLetter.IsFromSelectedWord, boardLetter.IsUserAdded)
+           : this(boardLetter.Letter, boardLetter.IsJoker, boardLetter.IsFromSelectedWord, boardLetter.IsUserAdded, boardLetter.IsTemporary)
         {
 
         }
