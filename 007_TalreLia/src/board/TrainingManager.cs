@@ -616,15 +616,25 @@ public sealed class TrainingManager
     }
 
     /// <summary>
-    /// Best score of the word on line 7 over every start column that still reaches column 7; e.g. a
+    /// Best score of the word on line 7 over every start column that still reaches column 7 and
+    /// keeps the word on the board; e.g. a
     /// 5-letter word tries columns 3 to 7. This gives -1 for an empty word.
     /// </summary>
     private static int GetOptimizeFirstRoundScore(NewWord enteredUserWord, GameSettings gameSettings)
     {
         int points = -1;
-        for (int index = 8 - enteredUserWord.Word.Length; index <= 7; index++)
+        for (int index = Math.Max(0, 8 - enteredUserWord.Word.Length); index <= 7; index++)
         {
             SquareMove s = new(7, index, DirectionHelper.Direction.HORIZONTAL);
+            SquareMove end = new(s);
+            for (int i = 1; i < enteredUserWord.Word.Length; i++)
+            {
+                _ = end.GoNext();
+            }
+            if (!end.IsValid)
+            {
+                break;
+            }
             int newMaxPoints = PointTools.ComputeFirstWordRoundPoints(enteredUserWord.Word, enteredUserWord.JokerIndices, s, gameSettings);
             points = Math.Max(points, newMaxPoints);
         }
@@ -713,8 +723,8 @@ public sealed class TrainingManager
 
     public void UpdateCurrentSquare(SquareMove currentSquare)
     {
-        CurrentSquare = currentSquare;
-        _ = UpdatedSquares.Add(currentSquare);
+        CurrentSquare = currentSquare == null ? null : new SquareMove(currentSquare);
+        _ = UpdatedSquares.Add(currentSquare == null ? null : new Square(currentSquare));
     }
 
     public void UpdateBaseHandLetters(HandLetters handLetters)
