@@ -325,7 +325,12 @@ namespace TalreLia.connection.clientserver
                             if (ServerConnectedPlayers.ContainsKey(inviterPlayer.Id))
                             {
                                 var roomId = GetRoomId(inviterPlayer.Id);
-                                if(roomId != null)
+                                if (roomId != null && GetRoomId(srcPlayerId) != null)
+                                {
+                                    errorMessage =
+                                        $"Veuillez quitter votre {(BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d'en rejoindre une nouvelle" : "match actuel avant d'en rejoindre un nouveau")}.";
+                                }
+                                else if(roomId != null)
                                 {
                                     var srcPlayerInfo = ServerConnectedPlayers[srcPlayerId];
                                     errorMessage =
