@@ -645,7 +645,7 @@ public class BattleClient : BaseClient<BattleSettings, BattleSettingsPayload, Jo
 
             // The round in progress has no result yet, so it is counted as a full round when
             // included.
-            if (untilRoundNum >= this.CurrentPlayedRoundNum && ! this.RoundsResults.ContainsKey(untilRoundNum))
+            if (untilRoundNum >= this.CurrentPlayedRoundNum && ! this.RoundsResults.ContainsKey(this.CurrentPlayedRoundNum))
                 cumulTime += this.TimeSettings!.RoundTime * 1000;
         }
 
