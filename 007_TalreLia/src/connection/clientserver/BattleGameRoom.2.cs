@@ -17,6 +17,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
 {
     private bool GeneratingNewGame { get; set; }
     private GameGenerator.Game CurrentGame { get; set; }
+    private bool ForcingRoundEnd { get; set; }
     
     protected override void UpdateSpecPlayerInfo(BattleSpecPlayerInfo specPlayerInfo,
         BestTimedWordPayload payload)
@@ -191,7 +192,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
         {
             // roundInfo.PenaltyState will be sent the next time player sends a word
             roundInfo.PenaltyState = BattlePenaltyState.None;
-            if (state.HasEnded)
+            if (state.HasEnded && !ForcingRoundEnd)
                 TryForceTriggerNextRound(server);
         }
     }
@@ -302,9 +303,17 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
         else
         {
             var playerStatesNotSentWord = PlayerStates.Where(x => x.PreviousRoundId != CurrentPlayerWithTurn.RoundId);
-            foreach (var player in playerStatesNotSentWord)
+            ForcingRoundEnd = true;
+            try
             {
-                TopNotFound(server, player.RoundPlayerInfo.PlayerId, player.RoundNum + 1, null, 0);
+                foreach (var player in playerStatesNotSentWord)
+                {
+                    TopNotFound(server, player.RoundPlayerInfo.PlayerId, player.RoundNum + 1, null, 0);
+                }
+            }
+            finally
+            {
+                ForcingRoundEnd = false;
             }
 
             if (noMorePlayersLeft || EveryoneHasBeenSentRoundEndInfo())
