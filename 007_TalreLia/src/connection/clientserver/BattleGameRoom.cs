@@ -454,7 +454,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
         Dictionary<string, float> currentTeamIdPoints = new();
         foreach (string playerId in RoundInfo.Keys)
         {
-            if (Players[playerId].IsPlaying)
+            if (Players.ContainsKey(playerId) && Players[playerId].IsPlaying)
             {
                 float roundPoints = bestPlayerIds.Contains(playerId) ? amountToGive : 0;
                 playerIdToRoundPoints.Add(playerId, roundPoints);
@@ -600,7 +600,7 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
         OnlineWord bestWord = null;
         foreach ((string playerId, BattleRoundPlayerInfo info) in RoundInfo)
         {
-            if (Players[playerId].IsPlaying && info.HasTopBeenFound)
+            if (Players.ContainsKey(playerId) && Players[playerId].IsPlaying && info.HasTopBeenFound)
             {
                 bestTime = Math.Min(bestTime, info.WordFoundTimeMs);
                 // Each top is the same word, so any finder's word stands for the round.
@@ -616,6 +616,8 @@ public class BattleGameRoom : GameRoom<BattleSettings, DuplicateTimeSettings, Ba
 
         foreach ((string playerId, BattleRoundPlayerInfo info) in RoundInfo)
         {
+            if (!Players.ContainsKey(playerId))
+                continue;
             GameRoomPlayer player = Players[playerId];
             if (player.IsPlaying && info.HasTopBeenFound && info.WordFoundTimeMs == bestTime)
                 bestPlayerIds.Add(player.PlayerId);
