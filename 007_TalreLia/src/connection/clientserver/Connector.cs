@@ -91,7 +91,7 @@ public abstract class Connector
     public bool IsServerConnected => !IsServerNull && Server!.IsOnline;
     public bool IsInOnlineMode => !IsClientNull;
     public bool IsServerNullOrOnline => IsServerNull || Server!.IsOnline;
-    public bool IsClientNullOrConnected => IsClientNull || !Client!.IsConnectedAsPlayer;
+    public bool IsClientNullOrConnected => IsClientNull || Client!.IsConnectedAsPlayer;
     public bool IsClientNull => Client == null;
     public bool IsServerNull => Server == null;
     public bool IsConnectedAsClient => !IsClientNull && Client!.IsConnectedAsClient;
