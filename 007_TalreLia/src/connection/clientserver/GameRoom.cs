@@ -148,7 +148,10 @@ public abstract class GameRoom<Ogs, Ts, Rpi, Rr, Spi, Bwup, Gsp>
                 }
             }
 
-            RefreshPlayersColor();
+            if (!Settings.PlayInTeam)
+            {
+                RefreshPlayersColor();
+            }
             TriggerNewGame(true, server);
         }
     }
@@ -157,9 +160,15 @@ public abstract class GameRoom<Ogs, Ts, Rpi, Rr, Spi, Bwup, Gsp>
     {
         Task.Run(() =>
         {
-            lock (GameAndTimeSettingsLock)
+            lock (Players)
             {
-                GenerateAndBroadcastNewGame(newGameAsked, server);
+                lock (RoundNumLock)
+                {
+                    lock (GameAndTimeSettingsLock)
+                    {
+                        GenerateAndBroadcastNewGame(newGameAsked, server);
+                    }
+                }
             }
         });
     }
