@@ -131,9 +131,9 @@ public abstract class MessagesHandler
             Logger.Log(OnlineMode + " ERROR | " + dstId + " exists yet in queue");
             MessagesSendingQueue.TryRemove(dstId, out _);
         }
-        if (MessagesSendingQueue.TryAdd(dstId,
-                new Pair<CancellationTokenSource, BlockingCollection<MessageToSend>>(
-                    sendingMessagesTokenSource, queue)))
+        var queueEntry = new Pair<CancellationTokenSource, BlockingCollection<MessageToSend>>(
+            sendingMessagesTokenSource, queue);
+        if (MessagesSendingQueue.TryAdd(dstId, queueEntry))
         {
             Task.Run(() =>
             {
@@ -157,7 +157,9 @@ public abstract class MessagesHandler
                 }
                 finally
                 {
-                    MessagesSendingQueue.TryRemove(dstId, out _);
+                    MessagesSendingQueue.TryRemove(
+                        new KeyValuePair<string, Pair<CancellationTokenSource, BlockingCollection<MessageToSend>>>(
+                            dstId, queueEntry));
                     Logger.Log(OnlineMode + " | Player's " + dstId + " queue removed");
                 }
             });
@@ -226,6 +228,8 @@ public abstract class MessagesHandler
             while (IsSocketConnected(socket))
             {
                 var buffer = new byte[1024];
+                var decoder = Encoding.UTF8.GetDecoder();
+                var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
                 string data = null;
 
                 try
@@ -234,7 +238,8 @@ public abstract class MessagesHandler
                     {
                         var bytesReceived = socket.Receive(buffer);
                         TotalBytesReceived += bytesReceived;
-                        data += Encoding.UTF8.GetString(buffer, 0, bytesReceived);
+                        var charCount = decoder.GetChars(buffer, 0, bytesReceived, chars, 0);
+                        data += new string(chars, 0, charCount);
                         data = HandleMessage(socket, data);
                     }
 
