@@ -67,7 +67,7 @@ public abstract class PlayerInfoInBackupJson : PlayerInfoBackupJson
     public string LastName { get; set; }
 
     [Newtonsoft.Json.JsonIgnore]
-    public string TruncatedName => FirstName[0] + ". " + LastName;
+    public string TruncatedName => string.IsNullOrEmpty(FirstName) ? LastName : FirstName[0] + ". " + LastName;
     
     [Newtonsoft.Json.JsonProperty("abandon_coup")] 
     public int ForfeitRoundNum  { get; set; }
