@@ -22,7 +22,8 @@ namespace TalreLia.dawg
         {
             get
             {
-                // Throws if Build has not run yet, because the dictionaries are still null.
+                // Reports false if Build has not run yet, because the dictionaries are still null.
+                if (Dawgs == null || ReverseDawgs == null) return false;
                 foreach (var b in Dawgs.Keys)
                 {
                     if (Dawgs[b] == null) return false;
@@ -165,6 +166,7 @@ namespace TalreLia.dawg
             {
                 char c = word[j];
                 int childrenNumber = GetChildrenNumber(node, odsNum);
+                if (childrenNumber == 0) return -1;
                 for (int i = 0; i < childrenNumber; i++)
                 {
                     int child = GetChildAt(node, i, odsNum);
@@ -173,12 +175,10 @@ namespace TalreLia.dawg
                         node = child;
                         break;
                     }
-                    // After a miss, node is -1 and the next letter would be looked up from -1, not
-                    // from a real node.
+                    // After a miss, no later letter can match, so -1 is returned at once.
                     if (i == childrenNumber - 1)
                     {
-                        node = -1;
-                        break;
+                        return -1;
                     }
                 }
             }
