@@ -55,7 +55,7 @@ public class RetrieveDefinitionTask
         }
     }
 
-    private async void RetrieveDefinitionAndPostExecute(string baseWord)
+    private async Task RetrieveDefinitionAndPostExecute(string baseWord)
     {
         var decoratedDefinition = await CheckWordDialog.GetDecoratedDefinition(true, baseWord, true);
 
