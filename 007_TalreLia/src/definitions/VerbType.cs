@@ -257,13 +257,13 @@ namespace TalreLia.definitions
                 return false;
             if (isDefective != that.isDefective)
                 return false;
-            if (verbConjugationIDs != null ? !verbConjugationIDs.Equals(that.verbConjugationIDs) : that.verbConjugationIDs != null)
+            if (verbConjugationIDs != null ? !(that.verbConjugationIDs != null && verbConjugationIDs.SequenceEqual(that.verbConjugationIDs)) : that.verbConjugationIDs != null)
                 return false;
             if (ppiButLinksTo != null ? !ppiButLinksTo.Equals(that.ppiButLinksTo) : that.ppiButLinksTo != null)
                 return false;
             if (DescribeIForm != null ? !DescribeIForm.Equals(that.DescribeIForm) : that.DescribeIForm != null)
                 return false;
-            return definedConjugations != null ? definedConjugations.Equals(that.definedConjugations) : that.definedConjugations == null;
+            return definedConjugations != null ? that.definedConjugations != null && definedConjugations.SequenceEqual(that.definedConjugations) : that.definedConjugations == null;
         }
 
         /// <summary>
@@ -271,12 +271,12 @@ namespace TalreLia.definitions
         /// </summary>
         public override int GetHashCode()
         {
-            var result = verbConjugationIDs != null ? verbConjugationIDs.GetHashCode() : 0;
+            var result = verbConjugationIDs != null ? verbConjugationIDs.Aggregate(0, (h, x) => unchecked(31 * h + x)) : 0;
             result = 31 * result + (isPastPartInvariable ? 1 : 0);
             result = 31 * result + (isDefective ? 1 : 0);
             result = 31 * result + (ppiButLinksTo != null ? ppiButLinksTo.GetHashCode() : 0);
             result = 31 * result + (DescribeIForm != null ? DescribeIForm.GetHashCode() : 0);
-            result = 31 * result + (definedConjugations != null ? definedConjugations.GetHashCode() : 0);
+            result = 31 * result + (definedConjugations != null ? definedConjugations.Aggregate(0, (h, x) => unchecked(31 * h + (x != null ? x.GetHashCode() : 0))) : 0);
             return result;
         }
 
