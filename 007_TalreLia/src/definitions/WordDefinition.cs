@@ -151,7 +151,7 @@ public class WordDefinition : BaseWordDefinition
 				currentTerminations.Add(new List<InvOrNotWord>());
 
 				charIndex = RetrieveAlternativeWords(baseDefinition, charIndex,
-					currentBaseWords, currentPrefixes, currentTerminations[currentTerminations[0].Any() ? 1 : 0], invariables_);
+					currentBaseWords, currentPrefixes, currentTerminations[1], invariables_);
 			}
 
 
@@ -720,7 +720,7 @@ public class WordDefinition : BaseWordDefinition
 		// An alternative may start with "S'" (2 characters) or "SE " (3 characters). It is stored
 		// as that word's prefix, so no null prefix is added for it later.
 		var se = SubstringCorrespondsTo(line, charIndex, "S'");
-        var ss = SubstringCorrespondsTo(line, charIndex, "SE");
+        var ss = SubstringCorrespondsTo(line, charIndex, "SE ");
 
         if (se || ss)
 		{
