@@ -1516,6 +1516,11 @@ public partial class CheckWordDialog : EditTextDialog
 						});
 				}
 
+				if (index < anagrams.Count)
+				{
+					CreateAnagramButton(uniqueLayout!, (int)(ResultsWidthRequest / columnsNumber), identifierContainer, anagrams[index]);
+				}
+
 				letterIndex++;
 			}
 		}
