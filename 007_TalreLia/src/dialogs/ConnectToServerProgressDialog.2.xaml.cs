@@ -13,7 +13,7 @@ namespace TalreLia.dialogs
     /// errors fail the build.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public class ConnectToServerProgressDialog : ProgressDialog
+    public partial class ConnectToServerProgressDialog : ProgressDialog
     {
     }
 }
