@@ -268,9 +268,10 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
                 return;
             }
 
-            // With a game in progress only spectating is possible, so having no spectator slots
-            // left blocks joining. AskJoin asserts that this case has been ruled out.
-            if (onlineInfo.IsPlayingGame 
+            // With a game in progress only spectating is possible unless reconnecting, so having no
+            // spectator slots left blocks joining. AskJoin asserts that this case has been ruled out.
+            if (!canReconnect
+                && onlineInfo.IsPlayingGame 
                 && onlineInfo.IsRoomFullOfSpecs)
             {
                 BaseDialog.BasePage.ShowDialog(
@@ -345,8 +346,8 @@ public partial class ConnectedPlayersDialog : BaseDialogWithTitle
     {
         // Preconditions ensured by the checks in PlayersListView_OnItemTapped; callers must keep
         // them, or the dialog could offer no usable button.
-        AssertTool.AssertIsTrue(!roomPlayerInfo.IsPlayingGame || !roomPlayerInfo.IsRoomFullOfSpecs);
-        AssertTool.AssertIsTrue(!roomPlayerInfo.IsRoomFull);
+        AssertTool.AssertIsTrue(canReconnect || !roomPlayerInfo.IsPlayingGame || !roomPlayerInfo.IsRoomFullOfSpecs);
+        AssertTool.AssertIsTrue(canReconnect || !roomPlayerInfo.IsRoomFull);
 
         // The two flags are never both true: canPlayOnly requires no game in progress, and given
         // the asserts, both rooms full of players and full of specs would mean a full room. When
