@@ -29,7 +29,7 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
 
     private void ClickOnCancelButton()
     {
-        Dismiss();
+        base.Dismiss();
     }
     #endregion
 
@@ -80,10 +80,10 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
 
     public override void Dismiss(BasePage? page = null)
     {
-        // Every dismiss, Cancel included, pushes the three checkbox states to the page.
+        // Every dismiss except Cancel pushes the three checkbox states to the page.
         Page()?.SetTimeSettings(ChronoEnablingCheckBoxVar.IsChecked, FirstAlarmCheckBoxVar.IsChecked, SecondAlarmCheckBoxVar.IsChecked);
         // Without a page argument only the settings are applied and base.Dismiss is skipped.
-        // Cancel calls Dismiss() with no page, so this is the path it takes.
+        // Cancel closes through base.Dismiss directly and does not take this path.
         if (page != null) { base.Dismiss(page); }
     }
 }
