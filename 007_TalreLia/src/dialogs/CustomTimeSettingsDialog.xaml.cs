@@ -67,11 +67,11 @@ public abstract partial class CustomTimeSettingsDialog : BaseAskDialog
         // An empty entry counts as 0; parsing runs only on non-empty text.
         firstAlarmTime =
             FirstAlarmTimeEntryVar.Text.Any()
-                ? int.Parse(FirstAlarmTimeEntryVar.Text)
+                ? (int.TryParse(FirstAlarmTimeEntryVar.Text, out var parsedFirstAlarmTime) ? parsedFirstAlarmTime : 0)
                 : 0;
         roundTime =
             RoundTimeEntryVar.Text.Any()
-                ? int.Parse(RoundTimeEntryVar.Text)
+                ? (int.TryParse(RoundTimeEntryVar.Text, out var parsedRoundTime) ? parsedRoundTime : 0)
                 : 0;
         var canValidate = false;
 
