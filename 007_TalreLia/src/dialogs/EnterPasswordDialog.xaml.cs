@@ -30,7 +30,7 @@ public partial class EnterPasswordDialog : BaseAskDialog
         // Neither button closes on touch, so OK can leave the dialog open after a failed try.
         dialog.SetButton(ButtonType.NEGATIVE, "Annuler", () => dialog.Dismiss());
         dialog.SetButton(ButtonType.POSITIVE, "OK", dialog.TryValidate);
-        dialog.Init();
+        dialog.Init(basePage);
         dialog.AdjustSize();
 
         return dialog;
