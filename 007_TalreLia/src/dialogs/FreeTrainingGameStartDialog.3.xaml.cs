@@ -33,6 +33,7 @@ public partial class FreeTrainingGameStartDialog : TrainingGameStartDialog
         // Same list as level 0 in UpdateTournamentChronoOptions.
         TournamentChronoComboBox.ItemsSource = new[] { 4, 6, 8, 10, 15, 20, 30 };
         TournamentChronoComboBox.SelectedItem = page.TournamentTimeChrono;
+        if (TournamentChronoComboBox.SelectedItem == null) TournamentChronoComboBox.SelectedIndex = 0;
 
         ChooseLettersComboBox.ItemsSource = GameConstants.ChooseLettersPool;
         // Saved letters outside the pool fall back to ChooseLettersSpecialAll.
