@@ -6,6 +6,6 @@ namespace TalreLia.dialogs;
 /// The XAML for this dialog is compiled at build time rather than parsed at runtime.
 /// </summary>
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public class GameEndDialog : SimpleAskDialog
+public partial class GameEndDialog : SimpleAskDialog
 {
 }
