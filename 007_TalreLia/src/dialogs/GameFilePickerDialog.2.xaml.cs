@@ -177,8 +177,18 @@ public partial class GameFilePickerDialog
             return;
         }
 
+        string previousFolderPath = CurrentFolderPath;
         CurrentFolderPath = parentFolder.FullName;
-        DisplayContent();
+        try
+        {
+            DisplayContent();
+        }
+        catch (UnauthorizedAccessException ex)
+        {
+            // The folder cannot be listed, so browsing stays in the folder shown before.
+            CurrentFolderPath = previousFolderPath;
+            PageCarrier.CurrentPage.PopUpManager.ShowError(ex);
+        }
     }
 
     public class FileSortComparer : IComparer<string>
