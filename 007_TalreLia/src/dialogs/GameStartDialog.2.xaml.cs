@@ -588,7 +588,7 @@ public abstract partial class GameStartDialog : BaseAskDialog
         OnlineModeLabel.ApplyFontSize(ForcedOnlineModeLabelFontSize);
 
         var clientOrServer = DrivenGame.IsPlayer ? XamlResources.StartAndCreateRoomButtonText : XamlResources.StartButtonText;
-        OnlineModeLabel.Text = clientOrServer;
+        StartButton.Text = clientOrServer;
 
         // The start button animation runs only in portrait mode.
         if (IsInPortraitMode())
