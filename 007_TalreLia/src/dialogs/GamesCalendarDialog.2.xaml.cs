@@ -29,7 +29,7 @@ public partial class GamesCalendarDialog : BaseDialogWithTitle
         InitDayButtons();
         UpdatePreviousNextWeekButtons();
         UpdateTextLabel();
-        TryShowGamesOfDay(0);
+        if (BasePage is GamesCalendarPage page) page.ShowGamesOfDayChoosen(0);
     }
 
     private void InitDayButtons()
@@ -46,25 +46,25 @@ public partial class GamesCalendarDialog : BaseDialogWithTitle
                 switch (day.DayOfWeek)
                 {
                     case DayOfWeek.Monday:
-                        MondayButtonLabelVar.Text += day.ToString("d");
+                        MondayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Tuesday:
-                        TuesdayButtonLabelVar.Text += day.ToString("d");
+                        TuesdayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Wednesday:
-                        WednesdayButtonLabelVar.Text += day.ToString("d");
+                        WednesdayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Thursday:
-                        ThursdayButtonLabelVar.Text += day.ToString("d");
+                        ThursdayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Friday:
-                        FridayButtonLabelVar.Text += day.ToString("d");
+                        FridayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Saturday:
-                        SaturdayButtonLabelVar.Text += day.ToString("d");
+                        SaturdayButtonLabelVar.Text = day.ToString("d");
                         break;
                     case DayOfWeek.Sunday:
-                        SundayButtonLabelVar.Text += day.ToString("d");
+                        SundayButtonLabelVar.Text = day.ToString("d");
                         break;
                     default:
                         break;
