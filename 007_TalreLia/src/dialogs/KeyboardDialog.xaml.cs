@@ -31,9 +31,9 @@ public abstract partial class KeyboardDialog
     {
         var availableWidth = MainLayout.MaximumWidthRequest;
 
-        // A positive width narrower than KeyboardTileLayout.MaxWidth is raised to it. A NaN,
+        // A positive width wider than KeyboardTileLayout.MaxWidth is capped to it. A NaN,
         // negative or zero width is passed on unchanged.
-        if (!availableWidth.IsNaNOrNegativeOrZero() && availableWidth < KeyboardTileLayout.MaxWidth)
+        if (!availableWidth.IsNaNOrNegativeOrZero() && availableWidth > KeyboardTileLayout.MaxWidth)
         {
             availableWidth = KeyboardTileLayout.MaxWidth;
         }
