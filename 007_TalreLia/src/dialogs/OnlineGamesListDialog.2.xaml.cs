@@ -45,8 +45,8 @@ public partial class OnlineGamesListDialog : BaseDialogWithTitle
 		// Update available space column sizes:
 		BottomButtonsGridVar.ColumnDefinitions[0].Width = width;
 		// The middle column takes the rest of the width; with a 1000 px width it is 1000 - 2 * 200
-		// = 600 px, and it goes negative below 400 px.
-		BottomButtonsGridVar.ColumnDefinitions[1].Width = GetPixellizedWidth() - width * 2;
+		// = 600 px, and it is held at 0 below 400 px.
+		BottomButtonsGridVar.ColumnDefinitions[1].Width = Math.Max(0, GetPixellizedWidth() - width * 2);
 		BottomButtonsGridVar.ColumnDefinitions[2].Width = width;
 	}
 
