@@ -16,16 +16,16 @@ public partial class ProgressDialog : BaseAskDialog
             {
                 SpinIconVar.StopRotation();
 
-                // The close runs only if the progress dialog is still the current modal dialog, so
-                // another dialog shown meanwhile is left open.
-                if (basePage.CurrentModalDialog is ProgressDialog)
+                // When a page is known, the close runs only if the progress dialog is still the current
+                // modal dialog, so another dialog shown meanwhile is left open.
+                if (basePage == null || basePage.CurrentModalDialog is ProgressDialog)
                 {
                     Close();
                 }
             }
             catch (Exception e)
             {
-                basePage.App.HandleException(e);
+                basePage?.App.HandleException(e);
             }
         }));
     }
