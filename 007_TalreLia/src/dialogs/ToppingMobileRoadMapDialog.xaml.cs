@@ -36,7 +36,7 @@ namespace TalreLia.dialogs
         {
             // Init then AdjustSize must run in this order so sizing sees the populated content.
             ToppingMobileRoadMapDialog toppingMobileRoadMapDialog = new ToppingMobileRoadMapDialog(storedMovesHistory);
-            toppingMobileRoadMapDialog.Init(null);
+            toppingMobileRoadMapDialog.Init(basePage);
             toppingMobileRoadMapDialog.AdjustSize();
             return toppingMobileRoadMapDialog;
         }
