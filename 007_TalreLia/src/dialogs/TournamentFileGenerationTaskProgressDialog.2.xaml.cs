@@ -26,6 +26,12 @@ public partial class TournamentFileGenerationTaskProgressDialog : BaseAskDialog,
   /// </summary>
   public async void Report(double value)
   {
+    if (!MainThread.IsMainThread)
+    {
+      MainThread.BeginInvokeOnMainThread(() => Report(value));
+      return;
+    }
+
     await ProgressLabelVar.TextTo(Math.Round(value * 100).ToString("F0") + " %", 15);
 
     // At 1 or more the dialog closes itself and then shows two messages in turn, the second with
@@ -145,7 +151,7 @@ public partial class TournamentFileGenerationTaskProgressDialog : BaseAskDialog,
 
         // A cancel made during the first request is honoured here. The flag is reset so the next
         // download does not stop at once.
-        if (DownloadTournamentTask.Instance.InterruptServerTasks)
+        if (DownloadTournamentTask.Instance?.InterruptServerTasks == true)
         {
           DownloadTournamentTask.Instance.InterruptServerTasks = false;
           CancelGeneration();
@@ -184,13 +190,13 @@ public partial class TournamentFileGenerationTaskProgressDialog : BaseAskDialog,
           }
 
           _tournamentInfo.FilePath = Path.Combine(_tournamentInfo.FilePath, _tournamentInfo.Title + ".zip");
-          // An existing file is appended to rather than replaced, and the start position is not
+          // An existing file is replaced, and the start position is not
           // used.
           var fileStreamFactory = (long startPosition) =>
           {
             return
               System.IO.File.Exists(_tournamentInfo.FilePath)
-            ? new FileStream(_tournamentInfo.FilePath, FileMode.Append)
+            ? new FileStream(_tournamentInfo.FilePath, FileMode.Create)
               : new FileStream(_tournamentInfo.FilePath, FileMode.CreateNew);
           };
 
