@@ -226,6 +226,7 @@ public partial class TournamentsListDialog : BaseAskDialog
     }
     else
     {
+      DialogUtils.HideDialog(tournamentsListDialog.ShownTopDialog.ServerCommunicationDialogVar);
       _ = ToppingBarActivity.Instance.ShowGeneralMessageDialog("Vous n'étes pas inscrit à ce tournoi.");
     }
   }
@@ -252,18 +253,21 @@ public partial class TournamentsListDialog : BaseAskDialog
           catch (Exception e)
           {
             MainFrame.IsEnabled = true;
+            DialogUtils.HideDialog(ShownTopDialog.ServerCommunicationDialogVar);
             ApiUtils.ApiFailureDialog(e.Message);
           }
         },
         (apiMessage) =>
         {
           MainFrame.IsEnabled = true;
+          DialogUtils.HideDialog(ShownTopDialog.ServerCommunicationDialogVar);
           ApiUtils.ApiFailureDialog(apiMessage);
         });
       }
       catch (Exception e)
       {
         MainFrame.IsEnabled = true;
+        DialogUtils.HideDialog(ShownTopDialog.ServerCommunicationDialogVar);
         ApiUtils.ApiFailureDialog(e.Message);
       }
     };
