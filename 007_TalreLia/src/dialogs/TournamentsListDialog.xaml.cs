@@ -249,7 +249,7 @@ public partial class TournamentsListDialog: BaseAskDialog
             return;
         }
 
-        TryOpenTournament(Player, Password, this, tournamentToOpenInfo, true);
+        TryOpenTournament(Player, Password, this, TournamentsList.First(tournamentInfo => tournamentInfo.InternalId == tournamentToOpenInfo.InternalId), true);
     }
 
     private void PlayTournamentButton_OnClicked(DownloadedTournamentInfo tournamentInfo)
