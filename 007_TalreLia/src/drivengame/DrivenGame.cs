@@ -33,8 +33,7 @@ namespace TalreLia.drivengame
         public bool IsJokerGame { get; }
         public VocLevel VocLevel { get; }
         /// <summary>
-        /// May stay null until AddScore is called; GetBestScoreItem only runs after the IsValid
-        /// check and iterates it directly.
+        /// May stay null until AddScore is called; GetBestScoreItem returns null while it is null.
         /// </summary>
         private List<GameFileHistoryItem> ScoresHistory { get; set; } // Nullable
         private string OdsVersion { get; }
@@ -116,6 +115,7 @@ namespace TalreLia.drivengame
 
         public DrivenGame(List<DrivenGameRound> rounds)
         {
+            Error = ErrorType.NONE;
             DrivenGameRounds = rounds;
         }
 
@@ -157,7 +157,7 @@ namespace TalreLia.drivengame
         private GameFileHistoryItem GetBestScoreItem(TrainingContainer trainingContainer, PreciseTrainingMode preciseTrainingMode, bool includeLastOne)
         {
             GameFileHistoryItem bestScoreItem = null;
-            if (!IsValid)
+            if (!IsValid || ScoresHistory == null)
             {
                 return null;
             }
