@@ -60,6 +60,10 @@ namespace TalreLia.pages
                 {
                     newAdapter.SelectedItemIndex = selectedItemIndex - 1;
                 }
+                else
+                {
+                    newAdapter.SelectedItemIndex = selectedItemIndex;
+                }
             }
             else
             {
