@@ -82,7 +82,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     {
         set;
         get;
-    }
+    } = new CancellationTokenSource();
 
     /// <summary>
     /// Wall-clock millisecond mark the round is timed against. The tick handler shows now minus
@@ -2415,8 +2415,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     private void UpdateMoreMenuItems(List<Pair<MoreMenuItem, string>> moreMenuItems)
     {
-        MoreMenuItems = moreMenuItems;
-        MoreMenuLayout.UpdateMoreMenuItems(moreMenuItems);
+        MoreMenuItems = new List<Pair<MoreMenuItem, string>>(moreMenuItems);
+        MoreMenuLayout.UpdateMoreMenuItems(MoreMenuItems);
     }
 
     /// <summary>
@@ -2580,7 +2580,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         EnabledOptions.Put(OptionsMenuItem.SPECIAL_CHARACTERS,
             !isGameOver);
 
-        optionMenuItems.RemoveAll(item => !(EnabledOptions[item] || item == OptionsMenuItem.DISPLAY_ODS_WORDS_ONLY));
+        optionMenuItems.RemoveAll(item => !(EnabledOptions.TryGetValue(item, out var isEnabled) && isEnabled ||
+                                            item == OptionsMenuItem.DISPLAY_ODS_WORDS_ONLY));
         TryAddAlwaysDisplayReliquateOption(optionMenuItems);
     }
 
@@ -2666,8 +2667,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     }
 
     /// <summary>
-    /// The blue button is found by being the first child of the team layout, so the label inserted
-    /// at index 0 would count as the first child. Each button is sized to half the page width.
+    /// The blue button is found as the second child of the team layout, since the label inserted
+    /// at index 0 is the first child. Each button is sized to half the page width.
     /// </summary>
     public override void UpdateLayout()
     {
@@ -2683,7 +2684,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
                 continue;
             }
 
-            var blueTeamButton = screenParam.Equals(ChooseTeamLayout.Children()[0]);
+            var blueTeamButton = screenParam.Equals(ChooseTeamLayout.Children()[1]);
             contentLayout.Background =
                 Pages.GetBackgroundFromPageType(
                     blueTeamButton ? PageType.START_DIALOG : PageType.SPEC_INFO_DIALOG);
@@ -2742,8 +2743,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         var bestWordLineIndex = bestWord.LineIndex;
         var isItInWrongLine = bestWordLineIndex != Board.BestWordSquare.VertIndex;
         // The square list is row-major, so a row times Board.SIZE plus a column gives the index.
-        // The row falls back to the best-word row's column value when the word lies in that row.
-        var posToUse = isItInWrongLine ? bestWordLineIndex : Board.BestWordSquare.HorizIndex;
+        // The row falls back to the best-word square's row when the word lies in that row.
+        var posToUse = isItInWrongLine ? bestWordLineIndex : Board.BestWordSquare.VertIndex;
 
         Board.LastSelectedSquare = Board.GetAllSquares()[posToUse * Board.SIZE + Board.BestWordSquare.HorizIndex];
 
@@ -3521,7 +3522,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
         }
         else if (!DidGameStart && RoundStartPauseTimeMs != 0)
         {
-            RoundStartTimeMs += currentTime - RoundStartPauseTimeMs;
+            RoundStartTimeMs += RoundStartPauseTimeMs;
             DidGameStart = true;
         }
         else if (Board.IsFutureTileTimeValueParametrized() && Board.LastWord?.IsDefaultNewWord() == false)
