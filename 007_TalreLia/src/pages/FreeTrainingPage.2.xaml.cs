@@ -428,7 +428,7 @@ public class FreeTrainingPage : TrainingPage, ILoadingGamePage
                 // The previous score task is captured before the new one is created, so each send
                 // waits for the one started before it and sends go out in start order.
                 Task? lastTask = SyncOnlineCode.LastAppUserScoreTask;
-                Task appUserScoreTask = Task.Factory.StartNew(async delegate
+                Task appUserScoreTask = Task.Run(async delegate
                                                                     {
                                                                         if (lastTask != null) {
                                                                             // Last task was to store an user score
@@ -445,8 +445,8 @@ public class FreeTrainingPage : TrainingPage, ILoadingGamePage
                                                                             fi.DrivenGame, fi.TournamentScore, tournamentId, fi.BaseHandLetters.GetStandardUserInputLetters(), fi.Seed, comment);
                                                                     });
                 // Stored as the tail of the chain so the next send waits on this one.
-                // Task.Factory.StartNew with an async delegate returns the outer task, which
-                // completes when the delegate reaches its first await, not when the send finishes.
+                // Task.Run with an async delegate returns a task that completes when the send
+                // finishes.
                 SyncOnlineCode.LastAppUserScoreTask = appUserScoreTask;
             }
         }
@@ -845,7 +845,7 @@ public class FreeTrainingPage : TrainingPage, ILoadingGamePage
                         // Sends are chained: each task waits for the previous one, then bails out
                         // if a newer task has been queued meanwhile, so only the latest score is
                         // sent when several rounds are drawn quickly.
-                        Task appUserScoreTask = Task.Factory.StartNew(async delegate
+                        Task appUserScoreTask = Task.Run(async delegate
                                                                       {
                                                                           // The id is incremented inside the task, so ordering
                                                                           // is by when each task starts running, not when it
