@@ -46,8 +46,8 @@ public abstract partial class HandLettersPage : BasePage
 	//-------------------------------------------------------------
 	public override void Init(bool isFirstInit)
 	{
-		CreateHandLettersLayout();
 		InitLeftAndRightTopLayouts();
+		CreateHandLettersLayout();
 	}
 	//-------------------------------------------------------------
 	protected void ClearHandLetters(int handSize)
@@ -160,7 +160,7 @@ public abstract partial class HandLettersPage : BasePage
 		// The layout is rebuilt only when the tile count differs. Otherwise existing tile layouts
 		// are reused and only redrawn.
 		if (HandLayout.TilesCount != HandLetters.HandSize)
-			CreateHandLettersLayout();
+			CreateHandLettersLayout(HandLetters.HandSize);
 
 		UpdateAllHandUi();
 	}
@@ -175,7 +175,7 @@ public abstract partial class HandLettersPage : BasePage
 	public void UpdateHandUi(IEnumerable<int> tilesToUpdateIndices)
 	{
 		if (HandLayout.TilesCount != HandLetters.HandSize)
-			CreateHandLettersLayout();
+			CreateHandLettersLayout(HandLetters.HandSize);
 
 		// Indices are redrawn in the given order, and a duplicate is simply redrawn again. An
 		// empty sequence only performs the size check.
