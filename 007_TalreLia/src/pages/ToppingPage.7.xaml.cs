@@ -1041,12 +1041,12 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
         else if (bestWordsRevealed)
         {
             // We keep the last line because beginning lines could be empty, which would misalign best words lines (5 instead of 6 rows)
-            TrainingPageMemory.SavedBestWordsSliced.Add(TrainingPageMemory.SavedBestWords[subWordsNumber-1].SubList((1, TrainingPageMemory.TrainingContainer.SolutionsList.Count)).GetWordsStringList());
+            TrainingPageMemory.SavedBestWordsSliced.Add(TrainingPageMemory.TrainingContainer.SolutionsList.SubList((1, TrainingPageMemory.TrainingContainer.SolutionsList.Count)).GetWordsStringList());
         }
         else
         {
             // Same as above
-            TrainingPageMemory.SavedBestWordsSliced.Add(TrainingPageMemory.SavedBestWords[subWordsNumber-1].SubList((0, TrainingPageMemory.TrainingContainer.SolutionsList.Count-1)).GetWordsStringList());
+            TrainingPageMemory.SavedBestWordsSliced.Add(TrainingPageMemory.TrainingContainer.SolutionsList.SubList((0, TrainingPageMemory.TrainingContainer.SolutionsList.Count-1)).GetWordsStringList());
         }
 
         TrainingPageMemory.SavedTimes.Add(spentTimeMs);
@@ -1223,6 +1223,11 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
     {
         HideHandControlButtonsKeepingSpace();
         
+        if (showClues)
+        {
+            ClueButtonsLayout.IsVisible = true;
+        }
+        
         ClueButtonsLayout.FadeTo(showClues ? 1.0f : 0.0f, HAND_LETTERS_CONTROL_BUTTONS_ANIMATION_L);
     }
 
@@ -1244,7 +1249,7 @@ public partial class ToppingPage : TrainingPage, IToppingAndClassicLayout
             ValidateClueBubble();
         }
         
-        SwitchClueButtonsView(!ClueButtonsLayout.IsVisible);
+        SwitchClueButtonsView(!ClueButtonsLayout.IsVisible || ClueButtonsLayout.Opacity < 0.5f);
     }
 
     public void HideClues()
