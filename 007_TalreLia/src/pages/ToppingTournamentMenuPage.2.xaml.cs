@@ -47,7 +47,8 @@ public partial class ToppingTournamentMenuPage : BaseMenuPage
         // still default or missing produce a message.
         ConfigManager.Instance.ItemsToFileNames!.AddMissingDefaultFileNames();
         UpdateConfigFileText();
-        UpdateChangeInfoLayoutVisibility();
+        if (ToppingTournamentProofListener.Instance.CurrentTournamentPlayer != null)
+            UpdateChangeInfoLayoutVisibility();
         const TrainingMode mode = TrainingMode.ToppingTournament;
         // The callback is empty, so nothing here waits for the new storage to finish.
         GameStorageManager.Instance.NewTrainingGameStorage(mode, $"{mode}_", _ => { });
@@ -111,7 +112,6 @@ public partial class ToppingTournamentMenuPage : BaseMenuPage
         LocalLanguageManager localLanguageManager = LocalLanguageManager.Instance;
         TournamentInfoLabel.FormattedText = GetCurrentPage().CurrentTournament
             .ToFormattedString(player.Level, player.Division, localLanguageManager.CurrentLanguage);
-        InitializeComponent();
     }
 
     private void InitPlayer()
