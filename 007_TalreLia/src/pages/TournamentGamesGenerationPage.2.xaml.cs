@@ -339,6 +339,11 @@ public partial class TournamentGamesGenerationPage
         else
         {
             List<OnlineGameGenerationSettings> gameTypeInfos = GetGameTypeInfos(GetVocLevel, timeSettings, penaltyTimeSec);
+            if (gameTypeInfos.Count == 0)
+            {
+                ShowError("Ajoutez des parties afin de générer des fichiers.");
+                return;
+            }
             bool hasSynchronizedGame = HasSynchronizedGame(gameTypeInfos);
             // A single file cannot mix Topping games with duplicate tournament games, so every
             // game must share the first game's mode.
