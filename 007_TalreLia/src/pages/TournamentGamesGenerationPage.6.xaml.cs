@@ -20,6 +20,7 @@ public partial class TournamentGamesGenerationPage : BasePage
     private Entry GenerationFilesStartDateEntryVar = new();
     private Grid GenerationFilesSecondLabelGridVar = new();
     private Entry GenerationFilesGameNumEntryVar = new();
+    private readonly Dictionary<int, Button> DayAddGameButtons = new();
 
     public TournamentGamesGenerationPage()
     {
@@ -592,10 +593,10 @@ public partial class TournamentGamesGenerationPage : BasePage
             addAlternativeGameButtonOverallLayout.Children.Add(addAlternativeGameButton);
         }
 
-        if(dayNum == 0)
+        if(dayNum == 0 && ConfigForTournament.Instance.CurrentAlternativeGameNumbers.Count <= gameNum)
         {
-            // These four lists grow by one each time a day-0 layout is built, so rebuilding all
-            // layouts appends again. They must stay the same length as each other.
+            // These four lists grow by one only when a day-0 layout is built for a game that has no
+            // entry yet, so rebuilding all layouts does not append again. They must stay the same length as each other.
             ConfigForTournament.Instance.CurrentIsJokerGames.Add(isJokerGame);
             ConfigForTournament.Instance.CurrentAlternativeGameNumbers.Add(0);
             ConfigForTournament.Instance.CurrentTournamentGameModes.Add(tournamentGameMode);
@@ -622,6 +623,7 @@ public partial class TournamentGamesGenerationPage : BasePage
         {
             AddGameLayout(i);
         }
+        AddGameButtonLayoutVar.Children.Clear();
         AddGameButton = new ColorLabelButton(this, Tr.Get(TransKey.ADD_GAME)!, Colors.ButtonAltBackground, false, false,
             AddGameButton_OnClicked, false, ButtonSize.EXTRA_SMALL, allowTextWrapping:false);
     }
@@ -694,6 +696,9 @@ public partial class TournamentGamesGenerationPage : BasePage
             // The add button goes into the day's parent layout, not the games part.
             // ClearMeetingLayoutPart therefore leaves it alone.
             var dayParentLayout = WeekCalToppingTournament.GetMeetingLayoutPart((DayOfWeek)dayNum).Parent as StackLayout;
+            if (DayAddGameButtons.TryGetValue(dayNum, out var previousAddGameButton))
+                dayParentLayout!.Children.Remove(previousAddGameButton);
+            DayAddGameButtons[dayNum] = addGameButton;
             dayParentLayout!.Children.Add(addGameButton);
         };
 
@@ -807,14 +812,6 @@ public partial class TournamentGamesGenerationPage : BasePage
     private void RemoveWeekGameLayout(int dayNum, int gameIndex)
     {
         var mainWeekDays = ConfigForTournament.Instance.CurrentWeekGameGenerationSettings!.DayGameGenerationSettings;
-        if (mainWeekDays[dayNum].Count == 1)
-        {
-            ConfigForTournament.Instance.CurrentTruncatedGameRoundsNumbers.Clear();
-        }
-        else
-        {
-            ConfigForTournament.Instance.CurrentTruncatedGameRoundsNumbers.RemoveAt(gameIndex - 1);
-        }
 
         var gameNum = mainWeekDays[dayNum][gameIndex].IsLinkedWithPreviousGame;
         // Same rule as for main games: an unlinked game takes the linked games after it with it.
@@ -1113,7 +1110,7 @@ public partial class TournamentGamesGenerationPage : BasePage
         var tournamentPublicId = PublicIDEntryVar.Text;
         // The leading "0" makes an empty entry parse as 0. Example: "12" becomes "012", which is
         // 12.
-        var publicIdNum = int.Parse("0" + tournamentPublicId);
+        int.TryParse("0" + tournamentPublicId, out var publicIdNum);
         if(ConfigForTournament.Instance.IsOnlineGame && publicIdNum < 1)
         {
             ShowError(Tr.Get(TransKey.ID_CANNOT_BE_EMPTY)!);
