@@ -1262,11 +1262,11 @@ public abstract partial class TrainingPage : BoardPage
 
         AddEndRoundNewWord(bestWords, false, userWordIndex, squaresToUpdate);
 
-        var words = bestWords!.WordAbstractScore.Words;
+        var words = bestWords?.WordAbstractScore.Words;
 
-        for (var i = 0; i < words.Count; i++)
+        for (var i = 0; i < (words?.Count ?? 0); i++)
         {
-            AddOneFoundWordInWordsList(words, i);
+            AddOneFoundWordInWordsList(words!, i);
         }
 
         ShowHideReplayFreeOverallHandLayout();
@@ -1336,7 +1336,7 @@ public abstract partial class TrainingPage : BoardPage
             {
                 // -1 when there is no best score container.
                 MaxScore = TrainingGame.BestScoreContainer?.Score ?? -1;
-                TrainingGame.SecondaryScoreContainer = new GameScoreContainer(MaxScore, TrainingGame.IsSecondaryPerspectiveRandomWordsScore ? TrainingGame.BestScoreContainer!.Score : MaxScore, TrainingGame.RoundNumber, bestWordIndex, bestWordIndex >= 0 ? bestWords.WordAbstractScore.Words[bestWordIndex] : null);
+                TrainingGame.SecondaryScoreContainer = new GameScoreContainer(MaxScore, TrainingGame.IsSecondaryPerspectiveRandomWordsScore ? TrainingGame.BestScoreContainer?.Score ?? -1 : MaxScore, TrainingGame.RoundNumber, bestWordIndex, bestWordIndex >= 0 ? bestWords.WordAbstractScore.Words[bestWordIndex] : null);
             }
         }
         else if (TrainingGame.OnlineGameContainer.GameEnded)
@@ -1373,7 +1373,7 @@ public abstract partial class TrainingPage : BoardPage
 
         //  Offer the use to check if the entered words exists or paint it in red if it doesn't
 
-        if (words.Count > 1)
+        if (words?.Count > 1)
         {
             // Round N reads board entry N - 1. Selection happens only for a real board that is not
             // already validated.
@@ -1612,7 +1612,7 @@ public abstract partial class TrainingPage : BoardPage
                     // When the user's last word appears in the best list, it is replaced by the
                     // list's version and marked validated if several best words exist; otherwise
                     // the top best word is added.
-                    if (userWordIndex != -1 && TrainingGame.UserWords.Count > 0 && userWordIndex == TrainingGame.UserWords.Count - 1 && (words = bestWords.FindWord(TrainingGame.UserWords.Last()).a?.Words).Count > 0)
+                    if (userWordIndex != -1 && TrainingGame.UserWords.Count > 0 && userWordIndex == TrainingGame.UserWords.Count - 1 && (words = bestWords.FindWord(TrainingGame.UserWords.Last()).a?.Words)?.Count > 0)
                     {
                         var newWord = words[0];
 
@@ -1652,7 +1652,7 @@ public abstract partial class TrainingPage : BoardPage
                     {
                         // squaresToUpdate must not be null whenever a validated letter is on the
                         // board.
-                        squaresToUpdate.Add(temporaryLetterV.CurrentSquare!);
+                        squaresToUpdate?.Add(temporaryLetterV.CurrentSquare!);
                     }
                     // Letters become clickable only when validation pictos are neither shown nor
                     // always on.
@@ -1959,7 +1959,8 @@ public abstract partial class TrainingPage : BoardPage
             // Stepping forward past round 50 leaves replay on the last round instead of moving on.
             if (TrainingGame.RoundNumber >= 50)
             {
-                QuitReplay(true);
+                if (!isLeavingReplay)
+                    QuitReplay(true);
                 return;
             }
 
@@ -1973,8 +1974,11 @@ public abstract partial class TrainingPage : BoardPage
 
             if (TrainingGame.RoundNumber <= 0)
             {
-                DismissLeftDialog();
-                QuitReplay(false);
+                if (!isLeavingReplay)
+                {
+                    DismissLeftDialog();
+                    QuitReplay(false);
+                }
                 
                 TrainingGame.RoundNumber = 1;
                 return;
