@@ -2820,7 +2820,7 @@ public abstract partial class TrainingPage : BoardPage
             MaxScore = trainingGameStorage.MaxScore;
         }
 
-        return true;
+        return success;
     }
 
     private void TryDisplayReplayHideListBubble(bool forceDisplay = false)
@@ -3685,7 +3685,7 @@ public abstract partial class TrainingPage : BoardPage
         bool alignRight = false;
         if (availableHeight < heightNeeded)
         {
-            buttonsWidth = (int)((availableHeight - paddings) / 3);
+            buttonsWidth = (int)((availableHeight - paddings) / actionButtonsNumber);
             buttonsMargin = 2;
             buttonsHeight = (int)(buttonsWidth * LayoutTool.GetControlButtonsScale());
         }
