@@ -144,9 +144,9 @@ public static class ConnectionTool
         {
             using var response = (HttpWebResponse)request.GetResponse();
             using var sourceStream = response.GetResponseStream();
-            // File.OpenWrite keeps any bytes already past the end of the new data when the target
-            // file is longer than the download.
-            using var targetStream = File.OpenWrite(filePath);
+            // File.Create truncates the target, so no bytes from a longer existing file remain
+            // past the end of the new data.
+            using var targetStream = File.Create(filePath);
             
             sourceStream.CopyTo(targetStream);
             return null;
@@ -186,9 +186,9 @@ public static class ConnectionTool
                  || result.Content.Headers.ContentType.MediaType.Contains("application/octet-stream"))
         {
             await using var sourceStream = await result.Content.ReadAsStreamAsync();
-            // File.OpenWrite does not truncate, so a download shorter than an existing file leaves
-            // that file's old trailing bytes in place.
-            await using var targetStream = File.OpenWrite(filePath);
+            // File.Create truncates the target, so a download shorter than an existing file
+            // leaves none of that file's old trailing bytes in place.
+            await using var targetStream = File.Create(filePath);
             await sourceStream.CopyToAsync(targetStream);
             return null;
         }
