@@ -190,7 +190,7 @@ namespace TalreLia.uiutils
         {
             var path = new SKPath
             {
-                FillType = SKPathFillType.Winding
+                FillType = SKPathFillType.EvenOdd
             };
             // The first subpath covers the whole layout area, from 0,0 to the full width and
             // height.
