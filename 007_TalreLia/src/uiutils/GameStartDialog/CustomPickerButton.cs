@@ -251,8 +251,8 @@ namespace TalreLia.uiutils.GameStartDialog
 		}
 
 		/// <summary>
-		/// Shrinks in 0.5 steps until the widest line fits, e.g. 17, 16.5, 16. There is no lower
-		/// bound, so the loop runs for as long as the text is still too wide.
+		/// Shrinks in 0.5 steps until the widest line fits, e.g. 17, 16.5, 16. The size never goes
+		/// below one step, so the loop ends even when the text can never fit.
 		/// </summary>
 		private static double AdaptFontSizeToFit(string text, double baseFontSize, bool isBold, int maxWidth)
 		{
@@ -263,7 +263,7 @@ namespace TalreLia.uiutils.GameStartDialog
 				newTextSize -= 0.5;
 				newTextWidth = TextTool.GetMultiLinesTextExtent(text, newTextSize, isBold);
 			}
-			while (newTextWidth > maxWidth);
+			while (newTextWidth > maxWidth && newTextSize > 0.5);
 
 			return newTextSize;
 		}
