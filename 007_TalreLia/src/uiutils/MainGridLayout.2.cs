@@ -4,5 +4,5 @@ using Microsoft.Maui.Controls;
 
 namespace TalreLia.uiutils;
 
-public class MainGridLayout : Grid {
+public partial class MainGridLayout : Grid {
 }
