@@ -76,6 +76,7 @@ public class MobileTouchHandler
 
 	private void TriggerLongClick()
 	{
+		Model.IsClicked = false;
 		Model.SendAlternativeClicked();
 	}
 }
