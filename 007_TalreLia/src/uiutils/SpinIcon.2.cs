@@ -1,4 +1,5 @@
 using System.Timers;
+using Microsoft.Maui.ApplicationModel;
 using SkiaSharp.Views.Maui;
 using TalreLia.pages;
 using TalreLia.utils;
@@ -25,12 +26,14 @@ public partial class SpinIcon : CustomStackLayout {
     public void Init() {
         new Thread(async () => {
             while (!cancellationToken.Token.IsCancellationRequested) {
-                if (!IsVisible) {
+                if (!await MainThread.InvokeOnMainThreadAsync(() => IsVisible)) {
                     continue;
                 }
-                await SpinIconImage.RotateTo(360, Constants.SpinDuration);
-                // Rotation goes back to 0 so the next RotateTo to 360 turns a full circle again.
-                SpinIconImage.Rotation = 0;
+                await MainThread.InvokeOnMainThreadAsync(async () => {
+                    await SpinIconImage.RotateTo(360, Constants.SpinDuration);
+                    // Rotation goes back to 0 so the next RotateTo to 360 turns a full circle again.
+                    SpinIconImage.Rotation = 0;
+                });
             }
         }).Start();
     }
