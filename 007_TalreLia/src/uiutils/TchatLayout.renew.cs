@@ -5,6 +5,7 @@ using System;
 using TalreLia.data;
 using TalreLia.pages;
 using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui.ApplicationModel;
 
 namespace TalreLia.uiutils;
 
@@ -152,13 +153,17 @@ public partial class TchatLayout : CustomStackLayout {
             WsActionWrapper wsActionWrapper = new WsActionWrapper(action, SingletonContext.Instance.CurrentPage, false);
             // The message is added locally only after the server accepts it.
             if (wsActionWrapper.ActionSucceeded) {
-                TchatMessage tchatMessage = new TchatMessage(AppGlobalData.Username, false, SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.MessageEntry.Text);
-                SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.AddTchatMessage(tchatMessage);
+                MainThread.BeginInvokeOnMainThread(() => {
+                    TchatMessage tchatMessage = new TchatMessage(AppGlobalData.Username, false, SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.MessageEntry.Text);
+                    SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.AddTchatMessage(tchatMessage);
+                });
             }
 
             // Sending stays locked for two seconds after every attempt, successful or not.
             Thread.Sleep(2000); // prevent messages spamming
-            SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.Waiting = false;
+            MainThread.BeginInvokeOnMainThread(() => {
+                SingletonContext.Instance.GameActivity.GameBoardView.TchatLayout.Waiting = false;
+            });
         }).Start();
     }
 
