@@ -216,6 +216,9 @@ namespace TalreLia.uiutils
         private void ResetVars()
         {
             baseTouchedTileSquare = null;
+            basePointTouched = null;
+            baseTileTouched = null;
+            currentTouchedPoint = null;
         }
 
         private bool FingerDidntMoveMuch(int lineIndex, int colIndex, double x, double y)
