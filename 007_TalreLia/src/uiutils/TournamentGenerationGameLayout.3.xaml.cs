@@ -232,7 +232,7 @@ public partial class TournamentGenerationGameLayout : CustomStackLayout
     private void GameModePicker_OnSelectedIndexChanged(object? sender, EventArgs e)
     {
         UpdateCustomGameSettingsLayout(false);
-        GameModePickerUpdatedAction();
+        GameModePickerUpdatedAction?.Invoke();
     }
 
     public void UpdateCustomGameSettingsLayout(bool changeOnlyOpacity)
@@ -259,10 +259,11 @@ public partial class TournamentGenerationGameLayout : CustomStackLayout
             if (pickerIndex >= 0 &&
                 (int)tournamentMode.ToScrabbleBonusValueMode() != pickerIndex)
             {
+                var keptItem = HeadToHeadGameModeWithScrabbleBonusPicker.Items.ElementAtOrDefault((int)tournamentMode.ToScrabbleBonusValueMode());
                 for (var i = 0; i < HeadToHeadGameModeWithScrabbleBonusPicker.Items.Count; i++)
                 {
                     var item = HeadToHeadGameModeWithScrabbleBonusPicker.Items[i];
-                    if (i == (int)tournamentMode.ToScrabbleBonusValueMode())
+                    if (item == keptItem)
                         continue;
 
                     var removed = HeadToHeadGameModeWithScrabbleBonusPicker.Items.Remove(item);
