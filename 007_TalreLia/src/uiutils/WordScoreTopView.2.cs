@@ -8,7 +8,7 @@ namespace TalreLia.uiutils;
 /// <summary>
 /// Each call updates the drawing and then redraws, so the view never shows a stale score.
 /// </summary>
-public sealed class WordScoreTopView : BoardTopView<WordScoreTopViewDrawing>, IWordScoreTopView
+public sealed partial class WordScoreTopView : BoardTopView<WordScoreTopViewDrawing>, IWordScoreTopView
 {
     public void DrawScore(int lineIndex, int colIndex, DirectionHelper.Direction direction,
                           [NotNull] int score)
