@@ -4,7 +4,7 @@ using System.ComponentModel;
 
 namespace TalreLia.uiutils.drawing;
 
-public class WhiteBorderedBackground : SKBaseCanvasView<WhiteBorderedBackgroundDrawing>
+public partial class WhiteBorderedBackground : SKBaseCanvasView<WhiteBorderedBackgroundDrawing>
 {
     /// <summary>
     /// Only the base colour is applied here; clickedColor is accepted but not stored.
