@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace TalreLia.uiutils.drawing;
 
-public class WhiteBorderedBackground : SKBaseCanvasView<WhiteBorderedBackgroundDrawing>
+public partial class WhiteBorderedBackground : SKBaseCanvasView<WhiteBorderedBackgroundDrawing>
 {
     /// <summary>
     /// Sets only the colors; repainting follows the drawing's property change notification.
