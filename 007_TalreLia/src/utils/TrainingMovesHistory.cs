@@ -15,7 +15,7 @@ public sealed class TrainingMovesHistory : MovesHistory<StoredMoveResult>
 	public void ReplacePreviousMove(NewWord bestWord, int wordIndex)
 	{
 		var prev = IsEmpty ? null : MoveResults[Count - 1];
-		MoveResults.RemoveAt(Count - 1);
+		if (prev != null) MoveResults.RemoveAt(Count - 1);
 		if (prev != null)
 		{
 			var newMove = new StoredMoveResult(prev, new NewWord(bestWord), wordIndex);
