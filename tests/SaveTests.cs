@@ -99,6 +99,27 @@ namespace TalreLia.Tests
             var game = Assert.Single(games).Value;
             Assert.Equal((TournamentGameMode.TOPPING, 1, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
         }
+
+        [Fact]
+        public void TournamentGameReadFromTheGeneratedFileIsAValidGameWithNoScoreYet()
+        {
+            LoopbackTests.LoadTwoLetterWords();
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "online_game.db");
+            var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
+                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 1, 15);
+            var generated = 0;
+            Assert.True(new TournamentConfigFileGenerator("", null, null, 42, true, false, true, false, false, false, false, "", 9,
+                new List<OnlineGameGenerationSettings> { settings }, path).GenerateGames(new Progress<double>(), CancellationToken.None, ref generated, 1));
+
+            // Read as TournamentDataHandler hands a game to TrainingPage.BeginGame: no loading error,
+            // and no best score before the first one is added.
+            var connection = new SQLiteConnection(path, SQLiteOpenFlags.ReadOnly);
+            var game = Assert.Single(DatabaseTool.LoadGames(connection, false)).Value.DrivenGame;
+            DatabaseTool.CloseReadOnlyDatabase(connection);
+            Assert.True(game.IsValid);
+            Assert.Null(game.ErrorText);
+            Assert.Null(game.GetBestScoreContainer(null, PreciseTrainingMode.TALRELIA_TOPPING));
+        }
     }
 
     /// <summary>
