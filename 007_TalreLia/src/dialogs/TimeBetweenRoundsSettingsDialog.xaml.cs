@@ -45,10 +45,10 @@ public partial class TimeBetweenRoundsSettingsDialog : BaseAskDialog
 
     private void ClickOnValidateButton()
     {
-        // int.Parse throws on non-numeric or overflowing text; the entry relies on
+        // Text too long for an int maps to -1, which is rejected below; the entry relies on
         // IntegerEntry_OnTextChanged to keep only digits. Empty text maps to 0 here but is
         // rejected below.
-        var roundTime = TimeBetweenRoundsTimeEntryVar.Text.Any() ? int.Parse(TimeBetweenRoundsTimeEntryVar.Text) : 0;
+        var roundTime = TimeBetweenRoundsTimeEntryVar.Text.Any() ? (int.TryParse(TimeBetweenRoundsTimeEntryVar.Text, out var parsedRoundTime) ? parsedRoundTime : -1) : 0;
         var isValueValid = false;
 
         if (!TimeBetweenRoundsTimeEntryVar.Text.Any())
