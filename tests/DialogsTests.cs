@@ -5,6 +5,7 @@ using Microsoft.Maui.Controls;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
 using TalreLia.dialogs;
+using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.tools;
 using TalreLia.uiutils;
@@ -23,6 +24,8 @@ namespace TalreLia.Tests
         {
             protected override MainLayout MainLayout => null;
             protected override Grid MainGrid { get; } = new Grid();
+
+            public string ToastText => MainGrid.Children.OfType<Toast>().LastOrDefault()?.GetVisualTreeDescendants().OfType<Label>().First().Text;
         }
 
         [Fact]
@@ -49,6 +52,24 @@ namespace TalreLia.Tests
             // Enter and Escape go to the dialog on top.
             Assert.Equal(new[] { dialogs[2], dialogs[0] }, page.DisplayedDialogs);
         }
+
+        [Fact]
+        public void ARoundTimeTooLongForAnIntIsRefusedWithAToast()
+        {
+            StartHost();
+            var page = new HostPage();
+            PlatformDependant.UpdateCurrentPage(page);
+            var dialog = CustomDuplicateTimeSettingsDialog.NewInstance(page, null, new DuplicateTimeSettings(60, true), new ChronoOptions(20, false, true), false);
+            page.ShowDialog(dialog);
+            dialog.FindByName<Entry>("RoundTimeEntryVar").Text = "99999999999";
+
+            Validate(dialog);
+
+            Assert.Equal("Le temps par tour n'est pas valide", page.ToastText);
+        }
+
+        private static void Validate(View dialog) =>
+            dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == "Valider").SendClicked();
 
         private static string ValidityIcon(CheckWordDialog dialog) =>
             dialog.FindByName<CustomImageGridButton>("ValidityOrInsertTirageImageButtonVar").ImageSourceName;
