@@ -68,6 +68,21 @@ namespace TalreLia.Tests
             Assert.Equal("Le temps par tour n'est pas valide", page.ToastText);
         }
 
+        [Fact]
+        public void ATimeBetweenRoundsTooLongForAnIntIsRefusedWithAToast()
+        {
+            StartHost();
+            var page = new HostPage();
+            PlatformDependant.UpdateCurrentPage(page);
+            var dialog = TimeBetweenRoundsSettingsDialog.NewInstance();
+            page.ShowDialog(dialog);
+            dialog.FindByName<Entry>("TimeBetweenRoundsTimeEntryVar").Text = "99999999999";
+
+            Validate(dialog);
+
+            Assert.Equal("Le temps entre deux tours doit être compris entre 0 et 60 secondes", page.ToastText);
+        }
+
         private static void Validate(View dialog) =>
             dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == "Valider").SendClicked();
 
