@@ -83,6 +83,25 @@ namespace TalreLia.Tests
             Assert.Equal("Le temps entre deux tours doit être compris entre 0 et 60 secondes", page.ToastText);
         }
 
+        [Fact]
+        public void OpeningATournamentAfterTheListIsRefreshedUsesTheRefreshedSubscription()
+        {
+            StartHost();
+            DependencyService.Register<TalreLia.Code.MacOsFileTool>();
+            var page = new HostPage();
+            PlatformDependant.UpdateCurrentPage(page);
+            DownloadedTournamentInfo Tournament(bool isSubscribed) => new(1, "Tournoi", "tournament_1", "", "", 5, true, isSubscribed, false, false,
+                false, false, false, true, "", "Le tournoi n'est pas encore ouvert.", DownloadGameTool.CanPlayTournament.SOON, false, false, false);
+            var shown = Tournament(false);
+            var dialog = TournamentsListDialog.NewInstance(page, new() { shown }, null, "");
+            page.ShowDialog(dialog);
+
+            // The player subscribed meanwhile; the refreshed list says so.
+            dialog.UpdateListAndTryOpen(new() { Tournament(true) }, shown);
+
+            Assert.Equal("tournament_warning_dialog", page.DisplayedDialogs.Peek().DialogId);
+        }
+
         private static void Validate(View dialog) =>
             dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == "Valider").SendClicked();
 
