@@ -239,6 +239,34 @@ namespace TalreLia.Tests
             LeaveGame(page);
         }
 
+        [Fact]
+        public void RemovingASavedWordBelowTheSelectedOneKeepsThatWordSelected()
+        {
+            var page = OpenTrialGame(1);
+            StartGame(page);
+            var list = OnLoop(() => page.FindByName<BestWordsListView>("BestWordsListViewVar"));
+            BestWordListViewItemViewModel Row(int index) => OnLoop(() => list.ItemsSource.Cast<BestWordListViewItemViewModel>().ElementAt(index));
+
+            // Three words of EOELLTU, each saved with its row's right button.
+            foreach (var word in new[] { "ELLE", "TOLE", "LUTE" })
+            {
+                PlaceWord(page, 'H', 5, word);
+                Assert.True(SpinWait.SpinUntil(() => OnLoop(() => list.ItemsSource.Count(row => row.NewWord.Word == word)) == 1, 10000), word);
+                OnLoop(() => Row(0).Command.Execute(0));
+            }
+            Assert.Equal(3, OnLoop(() => list.ItemsSource.Count));
+
+            // The middle word clicked, then the last one removed.
+            var selected = OnLoop(() => Row(1).NewWord.Word);
+            OnLoop(() => list.SelectedItem = Row(1));
+            Assert.Equal(1, OnLoop(() => list.ItemsSource.SelectedItemIndex));
+            OnLoop(() => Row(2).Command.Execute(2));
+
+            Assert.Equal(2, OnLoop(() => list.ItemsSource.Count));
+            Assert.Equal(selected, OnLoop(() => Row(list.ItemsSource.SelectedItemIndex).NewWord.Word));
+            LeaveGame(page);
+        }
+
         /// <summary>
         /// The word check opened from the menu's button.
         /// </summary>
