@@ -5,6 +5,7 @@ using Microsoft.Maui.Graphics;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using TalreLia.Code;
+using TalreLia.uiutils;
 using TalreLia.uiutils.tilelayout;
 using Xunit;
 
@@ -58,6 +59,17 @@ namespace TalreLia.Tests
             Assert.Equal(40 * 40 * 4, empty.Pixels?.Length);
             Assert.Equal(40 * 40 * 4, placed.Pixels?.Length);
             Assert.NotEqual(empty.Pixels, placed.Pixels);
+        }
+
+        [Fact]
+        public void TheDarkenedBackgroundLeavesTheWordUncovered()
+        {
+            using var bitmap = new SKBitmap(100, 100);
+            using (var canvas = new SKCanvas(bitmap))
+                new CustomSkCanvas(canvas).DrawHoledRectangle(20, 20, 60, 30, 100, 100, 4, 4);
+
+            Assert.NotEqual(0, bitmap.GetPixel(5, 5).Alpha);
+            Assert.Equal(0, bitmap.GetPixel(50, 35).Alpha);
         }
     }
 }
