@@ -6,6 +6,7 @@ using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using TalreLia.Code;
 using TalreLia.uiutils;
+using TalreLia.uiutils.GameStartDialog;
 using TalreLia.uiutils.tilelayout;
 using Xunit;
 
@@ -70,6 +71,17 @@ namespace TalreLia.Tests
 
             Assert.NotEqual(0, bitmap.GetPixel(5, 5).Alpha);
             Assert.Equal(0, bitmap.GetPixel(50, 35).Alpha);
+        }
+
+        [Fact]
+        public void APickerButtonNarrowerThanItsPaddingStillSizesItsTitle()
+        {
+            var button = new CustomPickerButton(null, "Joker");
+
+            // A width below the button's padding on both sides leaves no room for any text.
+            var sizing = System.Threading.Tasks.Task.Run(() => button.UpdateSize(10));
+
+            Assert.True(sizing.Wait(10000));
         }
     }
 }
