@@ -473,6 +473,7 @@ namespace TalreLia.connection.clientserver
                     return;
                 string roomId = GetRoomId(inviterPlayerId);
                 string errorMessage = roomId == null ? $"Le joueur dont vous avez reçu l'invitation n'est plus dans {(BasePage.Connector.IsRoomNameArena ? "aucune arène" : "aucun match")}."
+                    : GetRoomId(srcPlayerId) != null ? "Veuillez quitter votre " + (BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d\'en rejoindre une nouvelle" : "match actuel avant d\'en rejoindre un nouveau") + "."
                     : GameRooms[roomId].TryAddPlayer(this, srcInfo.Player, JoiningRoomPlayerState.SECOND_PLAYER);
                 CheckRoomsValidity();
                 RoomPlayerInfosUpdated();
