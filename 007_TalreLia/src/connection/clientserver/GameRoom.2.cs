@@ -204,8 +204,11 @@ namespace TalreLia.connection.clientserver
                         player.SetNotReadyToPlay();
                     }
                 }
-                // Assigns now free colors to players
-                RefreshPlayersColor(server);
+                // Assigns now free colors to players; in team mode the team colours stay
+                if (!Settings.PlayInTeam)
+                {
+                    RefreshPlayersColor(server);
+                }
                 TriggerNewGame(true, server);
             }
         }
