@@ -230,6 +230,28 @@ namespace TalreLia.Tests
             Assert.Equal(first.GameRoomId, second.GameRoomId);
         }
 
+        /// <summary>
+        /// A long tchat message of accented letters and euro signs: its bytes cross the 1024-byte
+        /// reads of the server and of the clients in the middle of a letter.
+        /// </summary>
+        [Fact]
+        public void ALongAccentedTchatMessageReachesTheOtherPlayerUnchanged()
+        {
+            var first = LogIn(connector, "1001");
+            var second = LogIn(new BattleConnector(), "1002");
+            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, first.TimeSettings, first.ChronoOptions,
+                first.OdsNum, first.VocLevel, first.Settings, new List<OnlinePlayer>());
+            WaitFor(() => first.GameRoomId != null);
+            second.TryJoinRoom(first.GameRoomId!, false);
+            WaitFor(() => second.IsInRoom && first.GameRoomPlayers.Count == 2);
+
+            var text = string.Concat(Enumerable.Repeat("é€a", 500));
+            first.TryBroadcastTchatMessage(text);
+
+            WaitFor(() => !second.TchatMessages.IsEmpty);
+            Assert.Equal(text, second.TchatMessages.Single().Message);
+        }
+
         private static void OnLoop(Action action) => MainThread.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
 
         private static void Press(BasePage page, string text) => OnLoop(() => page.GetVisualTreeDescendants().OfType<MainMenuButton>()
