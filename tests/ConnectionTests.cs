@@ -63,8 +63,9 @@ namespace TalreLia.Tests
         {
             protected override MainLayout MainLayout => null;
             protected override Grid MainGrid { get; } = new Grid();
-            public string RoomError;
+            public string RoomError, InvitationError;
             public override void RoomErrorMessageReceived(string errorMessage) => RoomError = errorMessage;
+            public override void InvitationCantBeAcceptedMessageReceived(string inviterPlayerName, string errorMessage) => InvitationError = errorMessage;
         }
 
         protected readonly HostPage hostPage = MainThread.InvokeOnMainThreadAsync(() => new HostPage()).GetAwaiter().GetResult();
@@ -250,6 +251,32 @@ namespace TalreLia.Tests
 
             WaitFor(() => !second.TchatMessages.IsEmpty);
             Assert.Equal(text, second.TchatMessages.Single().Message);
+        }
+
+        /// <summary>
+        /// Invited when the arena is made, the player makes an arena of his own, then accepts: he is
+        /// told to leave his arena first and stays in it alone, as when he joins one.
+        /// </summary>
+        [Fact]
+        public void APlayerInAnArenaWhoAcceptsAnInvitationIsToldToLeaveItFirst()
+        {
+            var first = LogIn(connector, "1001");
+            var second = LogIn(new BattleConnector(), "1002");
+            WaitFor(() => first.IsConnected(second.PlayerId) && second.IsConnected(first.PlayerId));
+            first.AskCreateRoom(null, first.GameSettings, first.IsJokerGame, first.TimeSettings, first.ChronoOptions,
+                first.OdsNum, first.VocLevel, first.Settings, new List<OnlinePlayer> { first.ConnectedPlayers[second.PlayerId] });
+            WaitFor(() => first.GameRoomId != null);
+            second.AskCreateRoom(null, second.GameSettings, second.IsJokerGame, second.TimeSettings, second.ChronoOptions,
+                second.OdsNum, second.VocLevel, second.Settings, new List<OnlinePlayer>());
+            WaitFor(() => second.GameRoomId != null && second.GameRoomId != first.GameRoomId);
+            var ownArena = second.GameRoomId;
+
+            second.AcceptInvitation(second.ConnectedPlayers[first.PlayerId]);
+
+            WaitFor(() => hostPage.InvitationError != null);
+            Assert.StartsWith("Veuillez quitter votre arène actuelle", hostPage.InvitationError);
+            Assert.Equal(ownArena, second.GameRoomId);
+            Assert.Single(first.GameRoomPlayers);
         }
 
         private static void OnLoop(Action action) => MainThread.InvokeOnMainThreadAsync(action).GetAwaiter().GetResult();
