@@ -805,7 +805,7 @@ namespace Classic.connection
                 lock (RoundsResults)
                 {
                     Logger.TryLogLockInfo("c - RoundsResults", false);
-                    var roundResult = RoundsResults.Last().Value;
+                    var roundResult = LastRoundResult;
                     AssertTool.AssertIsTrue(roundResult.PlayerId.Equals(playerId));
                     // Adding the offset to the round time, and subtracting the same offset from
                     // the remaining time, keeps the sum of round time and remaining time
