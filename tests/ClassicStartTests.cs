@@ -337,6 +337,28 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
+        /// Once a round of the robot game has ended on the page, its button to hide the words list
+        /// is shown.
+        /// </summary>
+        [Fact]
+        public void TheHideListButtonIsShownOnceARoundHasEnded()
+        {
+            var page = Start();
+            var game = OpenRobotGame(page);
+            WaitFor(() => Client.GameRoomPlayers.Count == 2);
+            OnLoop(() => { Click(game.DisplayedDialogs.OfType<ClassicLiveAndDelayedGameStartDialog>().First(), "Je suis prêt"); return true; });
+            WaitPlayersRound(game);
+            var robotRounds = RobotRounds;
+            OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+            WaitFor(() => RobotRounds > robotRounds);
+            WaitPlayersRound(game);
+
+            Assert.True(OnLoop(() => new[] { "HideWordsListLeftButtonVar", "HideWordsListRightButtonVar" }
+                .Any(name => game.FindByName<TalreLia.uiutils.CustomImageGridButton>(name).IsVisible)));
+            LeaveRobotGame(game);
+        }
+
+        /// <summary>
         /// The robots of levels 1 and 2 play the child and the teenager vocabulary: while the player
         /// passes, each plays words of its level in most of its rounds (not a swap each time).
         /// </summary>
