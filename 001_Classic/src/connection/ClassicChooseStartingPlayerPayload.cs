@@ -12,7 +12,7 @@ namespace Classic.connection
 		/// The starting player id comes before the room id here, opposite to the other payloads;
 		/// both are strings, so swapped arguments still compile.
 		/// </summary>
-		public ClassicChooseStartingPlayerPayload(string startingPlayerId, string gameRoomId) : base(gameRoomId)
+		public ClassicChooseStartingPlayerPayload(string startingPlayerId, string gameRoomId) : base(gameRoomId, false)
 		{
 			StartingPlayerId = startingPlayerId;
 		}
