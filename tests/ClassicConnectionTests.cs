@@ -446,6 +446,33 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
+        /// The room master of a live match picks the other player in the start dialog's "Premier
+        /// joueur" list, random unticked, and validates: both players are told the other starts.
+        /// </summary>
+        [Fact]
+        public void TheOtherPlayerChosenToStartInTheLiveMatchRoomIsToldToBoth()
+        {
+            var licences = ServeAndConnect();
+            Click("Jouer un match");
+            Click("Jouer en direct");
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && BasePage.OnlineClient.GameRoomId != null);
+            var other = ConnectOpponent(licences[1]);
+            other.TryJoinRoom(BasePage.OnlineClient.GameRoomId, false);
+            var player = (ClassicClient)BasePage.OnlineClient;
+            // Read under the lock the client posts the page's update in, so his arrival, which closes
+            // the choice dialog, is on the loop before the dialog is opened.
+            WaitFor(() => { lock (player.GameRoomPlayers) return player.GameRoomPlayers.Count == 2; });
+            Microsoft.Maui.Controls.Picker Picker() => Page.DisplayedDialogs.OfType<Classic.dialogs.ChooseStartPlayerDialog>().Single().FindByName<Microsoft.Maui.Controls.Picker>("ManualPlayerChoicePickerVar");
+
+            Click("Premier joueur");
+            Click("Choix aléatoire");
+            OnLoop(() => Picker().SelectedIndex = Picker().Items.IndexOf(player.GetOnlinePlayerFromId(other.PlayerId).TruncatedName));
+            Click("Valider");
+            WaitFor(() => player.StartingPlayerId == other.PlayerId && other.StartingPlayerId == other.PlayerId);
+        }
+
+        /// <summary>
         /// A word of the hand across the centre of the empty board, placed with the keys as on the board:
         /// the arrows, the letters, then "Jouer".
         /// </summary>
