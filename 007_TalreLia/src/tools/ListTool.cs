@@ -11,7 +11,7 @@ namespace TalreLia.tools
 			while (n > 1)
 			{
 				n--;
-				// Swaps position n with one of 0..n-1, assuming GetInt(n) returns below n.
+				// Swaps position n with one of 0..n (GetInt(n) includes n).
 				int k = utils.ThreadSafeRandom.GetInt(n);
 				T value = array[k];
 				array[k] = array[n];
