@@ -903,15 +903,15 @@ public class WordDefinition : BaseWordDefinition
         if (SubstringCorrespondsTo(line, charIndex, "v."))
             return true;
 
-        var lll = "";
+        var typeCandidate = "";
 		for (var i = charIndex; i < line.Length && i < charIndex + WordType.maxTypeLength(); ++i)
 		{
-			lll += line[i];
+			typeCandidate += line[i];
 			if (line[i] == '.')
 				break;
         }
 
-		return WordType.isType(lll);
+		return WordType.isType(typeCandidate);
 	}
 
 	private static int RetrieveInfo(string baseDefinition, int charIndex, List<WordInfo> infoList)
