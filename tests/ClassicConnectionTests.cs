@@ -516,9 +516,20 @@ namespace TalreLia.Tests
             // Two players of the licence register the program installs after its start (the loopback
             // tests' own register when they are loaded), known to the sign-in with a password.
             Assert.True(SpinWait.SpinUntil(() => File.Exists(BasePage.FileTool.LicensedPlayersEditableFilePath), 30000));
-            List<string> licences;
-            using (var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly))
-                licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
+            // The program creates the file before it copies the register into it: read once it holds both.
+            List<string> licences = new();
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                try
+                {
+                    using var register = new SQLite.SQLiteConnection(BasePage.FileTool.LicensedPlayersEditableFilePath, SQLite.SQLiteOpenFlags.ReadOnly);
+                    licences = register.Table<TalreLia.ToppingTournament.LicensedPlayer>().Take(2).ToList().Select(player => player.LicenseNumber).ToList();
+                }
+                catch (SQLite.SQLiteException)
+                {
+                }
+                return licences.Count == 2;
+            }, 30000));
             File.WriteAllLines(Path.Combine(data, "players.txt"), licences.Select(licence => licence + ";mots-" + licence));
 
             // The licensed player's account and the sign-in's token, placed as the licensed log-in
@@ -600,7 +611,7 @@ namespace TalreLia.Tests
             var word = PlayAWordWithTheKeys(player);
             WaitFor(() => player.RoundsResults.ContainsKey(1));
             other.AcceptDgInvitation(matchId, licences[0]);
-            WaitFor(() => other.MatchId == matchId && other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1));
+            WaitFor(() => other.MatchId == matchId && other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1) && other.GameRoomId != null);
             Assert.Equal(word.Points, other.RoundsResults[1].WordPoints);
             other.SkipRound(0);
             WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay && Pushed(licences[0], DgNotificationType.OPPONENT_PLAYED));
