@@ -139,8 +139,7 @@ namespace Classic.connection.serverbackup
         }
 
         /// <summary>
-        /// Returns null with localMatchTable still null when the file has no local_match table.
-        /// Callers check for it, LoadMatch through its catch, and return an error string.
+        /// Returns an error string, localMatchTable left null, when the file has no local_match table.
         /// </summary>
         private static string LoadMatchTable(int botLevel, out LocalMatchTable localMatchTable)
         {
@@ -160,7 +159,7 @@ namespace Classic.connection.serverbackup
                 localMatchTable = allLocalMatches.First();
             }
             DatabaseTool.CloseReadOnlyDatabase(db);
-            return null;
+            return localMatchTable == null ? "La table local_match n'existe pas." : null;
         }
 
         #endregion
@@ -227,8 +226,6 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
-            if (localMatchTable == null)
-                return "La table local_match n'existe pas.";
             // The hand is set before the round is added, so the stored round and the player's
             // remaining letters match.
             localMatchTable.SetHandLetters(playerIndex, reliquateHandLetters);
@@ -253,8 +250,6 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
-            if (localMatchTable == null)
-                return "La table local_match n'existe pas.";
             localMatchTable.NextRound(newRoundPlayerIndex, playerIndex, pickedLetters, lettersPull);
             return SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
         }
@@ -275,8 +270,6 @@ namespace Classic.connection.serverbackup
             var error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
-            if (localMatchTable == null)
-                return "La table local_match n'existe pas.";
             localMatchTable.AdditionalMinute();
             return SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
         }
@@ -304,8 +297,6 @@ namespace Classic.connection.serverbackup
                 error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
                 if (error != null)
                     return error;
-                if (localMatchTable == null)
-                    return "La table local_match n'existe pas.";
                 localMatchTable.EndGame();
                 error = SaveGame(GetBotBackupDbFilePath(botLevel), localMatchTable);
             }
@@ -415,8 +406,6 @@ namespace Classic.connection.serverbackup
             string error = LoadMatchTable(botLevel, out LocalMatchTable localMatchTable);
             if (error != null)
                 return error;
-            if (localMatchTable == null)
-                return "La table local_match n'existe pas.";
             // A null time is stored as -1.
             int newRoundSpentTimeMs = roundSpentTimeMs ?? -1;
             localMatchTable.UpdateRemainingRoundTime(newRoundSpentTimeMs);
