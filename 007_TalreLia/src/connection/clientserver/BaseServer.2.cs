@@ -302,7 +302,7 @@ namespace TalreLia.connection.clientserver
                 {
                     if (GetRoomId(playerId) != null)
                     {
-                        errorMessage = "Veuillez quitter votre " + (BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d\'en rejoindre une nouvelle" : "match actuel avant d\'en rejoindre un nouveau") + ".";
+                        errorMessage = LeaveCurrentRoomFirstMessage;
                     }
 
                     else
@@ -473,7 +473,7 @@ namespace TalreLia.connection.clientserver
                     return;
                 string roomId = GetRoomId(inviterPlayerId);
                 string errorMessage = roomId == null ? $"Le joueur dont vous avez reçu l'invitation n'est plus dans {(BasePage.Connector.IsRoomNameArena ? "aucune arène" : "aucun match")}."
-                    : GetRoomId(srcPlayerId) != null ? "Veuillez quitter votre " + (BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d\'en rejoindre une nouvelle" : "match actuel avant d\'en rejoindre un nouveau") + "."
+                    : GetRoomId(srcPlayerId) != null ? LeaveCurrentRoomFirstMessage
                     : GameRooms[roomId].TryAddPlayer(this, srcInfo.Player, JoiningRoomPlayerState.SECOND_PLAYER);
                 CheckRoomsValidity();
                 RoomPlayerInfosUpdated();
@@ -858,6 +858,11 @@ namespace TalreLia.connection.clientserver
         }
 
         private static string WhitelistFilePath => Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
+
+        /// <summary>
+        /// The refusal given to a player who asks to enter a room while still in another.
+        /// </summary>
+        private static string LeaveCurrentRoomFirstMessage => "Veuillez quitter votre " + (BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d\'en rejoindre une nouvelle" : "match actuel avant d\'en rejoindre un nouveau") + ".";
 
         private string GetWhitelistErrorMessage(string playerLicenseNumber)
         {

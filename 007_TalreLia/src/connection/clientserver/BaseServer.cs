@@ -328,7 +328,7 @@ namespace TalreLia.connection.clientserver
                                 if (roomId != null && GetRoomId(srcPlayerId) != null)
                                 {
                                     errorMessage =
-                                        $"Veuillez quitter votre {(BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d'en rejoindre une nouvelle" : "match actuel avant d'en rejoindre un nouveau")}.";
+                                        LeaveCurrentRoomFirstMessage;
                                 }
                                 else if(roomId != null)
                                 {
@@ -663,7 +663,7 @@ namespace TalreLia.connection.clientserver
                         else
                         {
                             errorMessage =
-                                $"Veuillez quitter votre {(BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d'en rejoindre une nouvelle" : "match actuel avant d'en rejoindre un nouveau")}.";
+                                LeaveCurrentRoomFirstMessage;
                         }
                     }
                 }
@@ -1066,6 +1066,12 @@ namespace TalreLia.connection.clientserver
 
         private static string WhitelistFilePath => 
             Path.Combine(BasePaths.AppDirectoryPath, "whitelist.txt");
+
+        /// <summary>
+        /// The refusal given to a player who asks to enter a room while still in another.
+        /// </summary>
+        private static string LeaveCurrentRoomFirstMessage =>
+            $"Veuillez quitter votre {(BasePage.Connector.IsRoomNameArena ? "arène actuelle avant d'en rejoindre une nouvelle" : "match actuel avant d'en rejoindre un nouveau")}.";
         
         
         
