@@ -119,7 +119,7 @@ namespace TalreLia.Tests
             else File.Delete(baseUrlFile);
         }
 
-        private static void Click(View view, string text) =>
+        internal static void Click(View view, string text) =>
             view.GetVisualTreeDescendants().OfType<TalreLia.uiutils.SimpleLabelButton>().First(button => button.Text == text).SendClicked();
 
         private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(() => OnLoop(condition), 15000));
@@ -226,6 +226,12 @@ namespace TalreLia.Tests
                           && game.TrainingManager.State == TalreLia.board.State.SEARCHING_FOR_WORD);
 
         /// <summary>
+        /// The player's round passed with the page's "Passer" button and its confirmation.
+        /// </summary>
+        private static void SkipRound(ClassicPage game) =>
+            OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+
+        /// <summary>
         /// The word's first square clicked (twice for a vertical word), its letters not yet on the
         /// board typed, "Jouer" pressed.
         /// </summary>
@@ -317,7 +323,7 @@ namespace TalreLia.Tests
             WaitFor(() => RobotRounds > robotRounds);
             WaitPlayersRound(game);
             robotRounds = RobotRounds;
-            OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+            SkipRound(game);
             WaitFor(() => RobotRounds > robotRounds);
             WaitPlayersRound(game);
 
@@ -349,7 +355,7 @@ namespace TalreLia.Tests
             OnLoop(() => { Click(game.DisplayedDialogs.OfType<ClassicLiveAndDelayedGameStartDialog>().First(), "Je suis prêt"); return true; });
             WaitPlayersRound(game);
             var robotRounds = RobotRounds;
-            OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+            SkipRound(game);
             WaitFor(() => RobotRounds > robotRounds);
             WaitPlayersRound(game);
 
@@ -375,7 +381,7 @@ namespace TalreLia.Tests
                 {
                     WaitPlayersRound(game);
                     var robotRounds = RobotRounds;
-                    OnLoop(() => { game.FindByName<ActionButton>("SkipRoundButtonVar").SendClicked(); Click(game.FindDialogById("ask_skip_round_dialog"), "Passer"); return true; });
+                    SkipRound(game);
                     WaitFor(() => RobotRounds > robotRounds);
                 }
                 var words = OnLoop(() => Client.RoundsResults.Values.Where(result => result.PlayerId != Client.PlayerId && result.HasWordBeenValidated)

@@ -63,7 +63,7 @@ namespace TalreLia.Tests
             page.ShowDialog(dialog);
             dialog.FindByName<Entry>("RoundTimeEntryVar").Text = "99999999999";
 
-            Validate(dialog);
+            ClassicStartTests.Click(dialog, "Valider");
 
             Assert.Equal("Le temps par tour n'est pas valide", page.ToastText);
         }
@@ -78,7 +78,7 @@ namespace TalreLia.Tests
             page.ShowDialog(dialog);
             dialog.FindByName<Entry>("TimeBetweenRoundsTimeEntryVar").Text = "99999999999";
 
-            Validate(dialog);
+            ClassicStartTests.Click(dialog, "Valider");
 
             Assert.Equal("Le temps entre deux tours doit être compris entre 0 et 60 secondes", page.ToastText);
         }
@@ -101,9 +101,6 @@ namespace TalreLia.Tests
 
             Assert.Equal("tournament_warning_dialog", page.DisplayedDialogs.Peek().DialogId);
         }
-
-        private static void Validate(View dialog) =>
-            dialog.GetVisualTreeDescendants().OfType<SimpleLabelButton>().First(button => button.Text == "Valider").SendClicked();
 
         private static string ValidityIcon(CheckWordDialog dialog) =>
             dialog.FindByName<CustomImageGridButton>("ValidityOrInsertTirageImageButtonVar").ImageSourceName;
