@@ -173,5 +173,29 @@ namespace TalreLia.Tests
             Assert.Equal((page.UserScore, page.MaxScore, page.Board.MovesNumber, 3), (loaded.UserScore, loaded.MaxScore, loaded.MovesNumber, loaded.UserWordIndex));
             StartTests.LeaveGame(page);
         }
+
+        [Fact]
+        public void GameIsSavedOverASaveFileCutOffMidWrite()
+        {
+            var page = StartTests.OpenTrialGame(1);
+            StartTests.StartGame(page);
+            StartTests.PlaceWord(page, 'H', 5, "ELLE");
+            StartTests.EndRound(page);
+            StartTests.NextRound(page);
+            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+
+            // The write was cut off: the file keeps an odd number of its characters.
+            var file = Path.Combine(FileTool.SaveFolder, "free_training");
+            var written = File.ReadAllText(file);
+            File.WriteAllText(file, written.Substring(0, written.Length / 2 | 1));
+
+            // The next save still writes the game, and it loads back.
+            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+            var loaded = new FreeTrainingGameStorer().LoadGame();
+
+            Assert.Equal(JsonConvert.SerializeObject(page.Board.BoardLetters), JsonConvert.SerializeObject(loaded.BoardLetters));
+            Assert.Equal((page.UserScore, page.Board.MovesNumber), (loaded.UserScore, loaded.MovesNumber));
+            StartTests.LeaveGame(page);
+        }
     }
 }

@@ -104,11 +104,11 @@ namespace TalreLia.save
                 string uncompressed = FileTool.ReadFile(StoringFilePath);
                 if (!string.IsNullOrWhiteSpace(uncompressed))
                 {
-                    var decompressString = ZipStrTool.UncompressString(uncompressed);
-                    // Only deserialization is guarded. A failure while decompressing is not caught
-                    // here.
+                    // Decompression and deserialization are both guarded, so a truncated or
+                    // corrupted file gives a new empty container too.
                     try
                     {
+                        var decompressString = ZipStrTool.UncompressString(uncompressed);
                         Gs gameMovesHistory = DeserializeContainer(decompressString);
                         return gameMovesHistory;
                     }
