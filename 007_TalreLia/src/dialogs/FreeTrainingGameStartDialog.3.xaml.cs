@@ -106,11 +106,11 @@ public partial class FreeTrainingGameStartDialog : TrainingGameStartDialog
 
             page.TournamentMode = tournamentMode;
 
-            TournamentChronoLayout.IsVisible = true;
+            TournamentChronoLayout.IsVisible = false;
         }
         else if (tournamentMode.IsElimTournamentMode())
         {
-            TournamentChronoLayout.IsVisible = false;
+            TournamentChronoLayout.IsVisible = true;
 
             page.TournamentMode = tournamentMode;
         }
