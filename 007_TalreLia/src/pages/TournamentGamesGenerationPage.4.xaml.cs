@@ -113,8 +113,8 @@ public partial class TournamentGamesGenerationPage : BasePage
     private void DateEntry_OnTextChanged(object? sender, TextChangedEventArgs e)
     {
         RefreshTournamentDateLayoutVisibility();
-        _dialogSettings.StartDate = new DateTime(2000, 1, 1);
-        _dialogSettings.EndDate = new DateTime(2000, 1, 1);
+        _dialogSettings.StartDate = DateTools.ConvertToDateTime(StartDateEntryVar.Text, "dd/MM/yyyy");
+        _dialogSettings.EndDate = DateTools.ConvertToDateTime(EndDateEntryVar.Text, "dd/MM/yyyy");
     }
 
     private void PublicIDEntryVar_OnTextChanged(object? sender, TextChangedEventArgs e)
