@@ -1355,11 +1355,10 @@ public partial class TournamentGamesGenerationPage : BasePage
 
     private void AddGameButton_OnClicked(object? sender, EventArgs e)
     {
-        KeepOnlyFirstGame();
         UpdateAllGameSettingsLayouts();
         UpdateAllWeekGameSettingsLayouts();
 
-        // After KeepOnlyFirstGame the count is at most 1, so the new layout gets index 0 or 1.
+        // The new layout gets the index after the games already configured.
         var numOfGames = ConfigForTournament.Instance.CurrentGamesSettings.Count;
 
         AddGameLayout(numOfGames);
