@@ -9,9 +9,10 @@ public class BattleSpecHistoryLayout : BaseSpecHistoryLayout<BattleRoundResult>
     {
         DoInMainThreadWait(() =>
         {
-            // The copy only replaces the local parameter; the caller's dictionary is not changed.
+            // With a pulled-letter count, the round's own scores are passed on instead of the given points.
             if (TournamentGameModeHelper.GameModeHasPulledLettersNumber(roundResult.TournamentGameMode))
                 roundPoints = new Dictionary<string, float>(roundResult.RoundScores);
+            base.Update(roundNum, roundResult, roundPoints);
         });
     }
 }
