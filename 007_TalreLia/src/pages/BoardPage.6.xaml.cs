@@ -4877,17 +4877,18 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
     /// <summary>
     /// The player with the top priority (int.MaxValue) is found first. Players matching its number
-    /// keep the top priority; all others get its priority plus one.
+    /// keep the top priority; all others get the priority just below it.
     /// </summary>
     protected virtual void UpdateLiveTimeInfo(long currentRoundTimeMs, bool includeDecS = false)
     {
         OnlinePlayer priorityPlayer =
             onlinePlayers.Players.Find(player => player.OnlineDisplayPriority == int.MaxValue);
+        var priorityPlayerNumber = OnlinePlayer.GetPlayerNumberForScore(priorityPlayer);
         foreach (var player in onlinePlayers.Players)
         {
-            player.OnlineDisplayPriority = OnlinePlayer.GetPlayerNumberForScore(player) == priorityPlayer.OnlineDisplayPriority
+            player.OnlineDisplayPriority = OnlinePlayer.GetPlayerNumberForScore(player) == priorityPlayerNumber
                 ? int.MaxValue
-                : priorityPlayer.OnlineDisplayPriority + 1;
+                : int.MaxValue - 1;
         }
 
         // The clock is stopped while the live info is rebuilt and restarted after.
