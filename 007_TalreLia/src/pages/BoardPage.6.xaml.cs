@@ -2903,8 +2903,8 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
     }
 
     /// <summary>
-    /// The base hand gets its own list with the same tile entries, and each hand is then filled
-    /// from its own letter source.
+    /// The base hand is a separate copy of the hand, and each hand is then filled from its own
+    /// letter source.
     /// </summary>
     protected void InitCurrentAndBaseHandLetters(HandLetters handLetters)
     {
@@ -2912,9 +2912,7 @@ public abstract partial class BoardPage : HandLettersPage, IGameStartDialogPage
 
         HandLetters = handLetters;
 
-        var copyOfHandLetters = new HandLetters();
-        copyOfHandLetters.Tiles.AddRange(handLetters.Tiles);
-        BaseHandLetters = copyOfHandLetters;
+        BaseHandLetters = new HandLetters(handLetters);
 
         HandLetters.Tiles.ForEach(tile => tile.Character = HandLetters.GiveNextLetter());
         BaseHandLetters.Tiles.ForEach(tile => tile.Character = BaseHandLetters.GiveNextLetter());
