@@ -95,10 +95,10 @@ public class BattleServer : BaseServer<BattleGameRoom, BattleSettings, TalreLia.
 
     protected override void TimeSettingsReceived(Message message)
     {
-        var payload = message.ParsePayload<BattleGameSettingsPayload>();
-        WithRoomOfPlayerId(payload.PlayerId, (server, angryGangRoom) =>
+        var payload = message.ParsePayload<BattleTimeSettingsPayload>();
+        WithRoomOfPlayerId(message.SenderId, (server, angryGangRoom) =>
         {
-            angryGangRoom.UpdateGameSettings(payload.PlayerId, payload);
+            angryGangRoom.TryUpdateTimeSettings(server, message.SenderId, payload.TimeSettings, payload.ChronoOptions);
         });
     }
 }
