@@ -74,8 +74,8 @@ namespace TalreLia.uiutils.drawing
         }
 
         /// <summary>
-        /// It is async void, so callers are not awaited. The token is captured after the fade-in so
-        /// that a Reset during the fade-in stops the fade-out.
+        /// It is async void, so callers are not awaited. The token is captured right after the Reset,
+        /// before the fade-in, so that a Reset during the fade-in stops this call's fade-out.
         /// </summary>
         public async void StartHighlightWord(IHighlightWordTopView baseView, IWord wordToHighlight, Color color)
         {
