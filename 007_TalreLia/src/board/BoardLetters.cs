@@ -66,8 +66,8 @@ namespace TalreLia.board
 
         public bool IsEmpty(SquareMove square)
         {
-            // Tests for a missing object only; an empty square holding a space gives false.
-            return BoardLettersDoubleArray[square.LineIndex, square.ColIndex] == null;
+            // A square not set yet, or holding an empty letter (see BoardLetter.IsEmpty), is empty.
+            return BoardLettersDoubleArray[square.LineIndex, square.ColIndex]?.IsEmpty ?? true;
         }
 
         public void CleanTemporaryLetters()
