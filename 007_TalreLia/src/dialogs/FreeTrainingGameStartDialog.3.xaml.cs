@@ -58,9 +58,9 @@ public partial class FreeTrainingGameStartDialog : TrainingGameStartDialog
         VocLevelLayoutVar.IsVisible = IsNotChoiceGame;
         TimeModeLayoutVar.IsVisible = IsNotChoiceGame;
         // Tournament options show only for non-choice games in tournament time mode, and the
-        // chrono only for elimination.
+        // chrono only for series, whose level sets the chrono list (UpdateTournamentChronoOptions).
         TournamentModePickerLayoutVar.IsVisible = IsNotChoiceGame && TimeModeComboBox.SelectedItem.IsTournamentTimeMode();
-        TournamentChronoLayout.IsVisible = IsNotChoiceGame && TimeModeComboBox.SelectedItem.IsTournamentTimeMode() && TournamentModeComboBox.SelectedItem.IsElimTournamentMode();
+        TournamentChronoLayout.IsVisible = IsNotChoiceGame && TimeModeComboBox.SelectedItem.IsTournamentTimeMode() && TournamentModeComboBox.SelectedItem.IsSeriesTournamentMode();
         // The separator shows for every non-choice game, and for choice games only when the number
         // is not 42.
         IsNumberTileSepVisible = IsNotChoiceGame || ChooseNumberComboBox.SelectedItem.IsNotNumber42();
@@ -106,11 +106,11 @@ public partial class FreeTrainingGameStartDialog : TrainingGameStartDialog
 
             page.TournamentMode = tournamentMode;
 
-            TournamentChronoLayout.IsVisible = false;
+            TournamentChronoLayout.IsVisible = true;
         }
         else if (tournamentMode.IsElimTournamentMode())
         {
-            TournamentChronoLayout.IsVisible = true;
+            TournamentChronoLayout.IsVisible = false;
 
             page.TournamentMode = tournamentMode;
         }
