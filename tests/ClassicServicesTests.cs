@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Classic.connection;
 using Classic.connection.serverbackup;
 using Microsoft.Maui.ApplicationModel;
@@ -97,6 +98,25 @@ namespace TalreLia.Tests
             second.AcceptDgInvitation(matchId, "2001");
             WaitFor(() => second.MatchId == matchId && second.IsGameInProgress && first.IsMyTurnToPlay);
             return (first, second, matchId);
+        }
+
+        /// <summary>
+        /// A connected player outside a delayed game asks to force one of its players to abandon:
+        /// nothing happens; the other player of the match then forces him and wins.
+        /// </summary>
+        [Fact]
+        public void OnlyTheOpponentInADelayedGameForcesAPlayerToAbandon()
+        {
+            var (first, second, matchId) = StartDelayedGame();
+            var outsider = LogIn(new ClassicConnector(), "1001");
+
+            outsider.MakeOpponentAbandonGame(matchId, "2001", 0);
+            Assert.False(SpinWait.SpinUntil(() => backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Any(), 3000));
+            Assert.True(first.IsGameInProgress);
+
+            second.MakeOpponentAbandonGame(matchId, "2001", 0);
+            WaitFor(() => backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Any());
+            Assert.Equal("0", (string)backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Single()["index_joueur"]);
         }
 
         [Fact]

@@ -659,7 +659,7 @@ namespace Classic.connection
                 case MessageType.FORCE_ABANDON_DG_GAME:
                     if (message.Payload is MatchIdPlayerIdAndIndexPayload forceAbandonDgGamePayload)
                     {
-                        MakePlayerAbandonDg(forceAbandonDgGamePayload.MatchId, forceAbandonDgGamePayload.PlayerId,
+                        MakePlayerAbandonDg(message.SenderId, forceAbandonDgGamePayload.MatchId, forceAbandonDgGamePayload.PlayerId,
                             forceAbandonDgGamePayload.PlayerIndex);
                     }
                     else
@@ -692,8 +692,18 @@ namespace Classic.connection
             TrySendMessage(senderId, message);
         }
 
-        private void MakePlayerAbandonDg(int matchId, string playerId, int playerIndex)
+        /// <summary>
+        /// Only the other player of the match, as its backup lists its players, may force a player to abandon.
+        /// </summary>
+        private void MakePlayerAbandonDg(string senderId, int matchId, string playerId, int playerIndex)
         {
+            List<string> playerIds = ServerBackupTool.GetMatch<MatchDgSettingsBackupJson, ClassicDgSettings>(matchId, true, false)
+                .GetAwaiter().GetResult().second?.Players.Select(player => player.Id).ToList();
+            if (playerIds == null || !playerIds.Contains(senderId) || senderId.Equals(playerId) || playerIds.IndexOf(playerId) != playerIndex)
+            {
+                throw new Exception("Sender should be the opponent of the forfeiting player in the match");
+            }
+
             IClassicBaseGameRoom foundGameRoom = GetDgRoomFromMatchId(matchId);
             if (foundGameRoom != null)
             {
