@@ -9,7 +9,7 @@ namespace Classic.connection
 	{
 		private const string PLAYER_ID_KEY = "player_id";
 
-		public DeclineCancelAdjournOrNewGamePayload(string gameRoomId, string playerId) : base(gameRoomId)
+		public DeclineCancelAdjournOrNewGamePayload(string gameRoomId, string playerId) : base(gameRoomId, false)
 		{
 			PlayerId = playerId;
 		}
