@@ -618,5 +618,53 @@ namespace TalreLia.Tests
             Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
             WaitFor(() => federation.Recorded("match:enreg_coup", ("id_match", matchId.ToString())).Count == 2);
         }
+
+        /// <summary>
+        /// In a delayed game the player proposes its cancellation from the page's menu and the other
+        /// declines it: only the request is pushed, to the other; the decline pushes no request.
+        /// </summary>
+        [Fact]
+        public void ADeclinedCancellationOfADelayedGamePushesNoCancellationRequest()
+        {
+            var licences = ServeAndConnect();
+            var other = ConnectOpponent(licences[1]);
+            string Token(string licence) => "device-token-" + licence;
+            foreach (var licence in licences)
+                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, Token(licence));
+            int AskCancelPushes(string licence) => Stubs.Push.PushMessaging.Sent.Count(push => push.Token == Token(licence)
+                && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.OPPONENT_ASKED_CANCEL));
+            var (askerPushes, otherPushes) = (AskCancelPushes(licences[0]), AskCancelPushes(licences[1]));
+
+            // The delayed game created from the menu against the other, who accepts it.
+            Click("Jouer un match");
+            Click("Jouer en différé");
+            Click("Joueur en particulier");
+            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
+            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == licences[1]);
+            WaitFor(() => Row() != null);
+            OnLoop(() => List().SelectedItem = Row());
+            Click("Confirmer");
+            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Jouer");
+            WaitFor(() => other.DelayedGamesInfo.Count == 1);
+            var matchId = other.DelayedGamesInfo.Keys.Single();
+            var player = (ClassicClient)BasePage.OnlineClient;
+            other.AcceptDgInvitation(matchId, licences[0]);
+            WaitFor(() => other.MatchId == matchId && other.GameRoomId != null && player.DelayedGamesInfo[matchId].State == Classic.connection.serverbackup.MatchState.IN_PROGRESS);
+
+            // "Proposer l'annulation de la partie" from the page's menu, then the other declines.
+            var page = (ClassicPage)Page;
+            OnLoop(() => { page.FindByName<GridButton>("MoreButtonVar").SendClicked(); return true; });
+            Click("Proposer l'annulation de la partie");
+            Click("Proposer");
+            WaitFor(() => federation.Recorded("match:demander_annulation", ("id_match", matchId.ToString())).Any());
+            other.DeclineCancelGame();
+            WaitFor(() => federation.Recorded("match:refuser_annulation", ("id_match", matchId.ToString())).Any());
+
+            Assert.Equal(askerPushes, AskCancelPushes(licences[0]));
+            Assert.Equal(otherPushes + 1, AskCancelPushes(licences[1]));
+        }
     }
 }

@@ -515,9 +515,6 @@ namespace Classic.connection
                 {
                     server.TrySendMessage(playerId, declineMessage);
                 }
-
-                // This sends the ask-cancel push type, unlike the decline message it follows.
-                TrySendAskCancelGamePushNotification((ClassicServer)server, playerId);
             }
         }
 
