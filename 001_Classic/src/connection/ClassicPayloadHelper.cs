@@ -264,8 +264,8 @@ namespace Classic.connection
                     // has the same shape: one classic player.
                     return new OnlinePlayerPayload<ClassicOnlinePlayer>(payloadJson);
                 case MessageType.PLAYER_CONNECTION_OK:
-                    // MATCH_ENABLED gets the connection-ok body. It adds the DG list and any live
-                    // match id to the base connection fields.
+                    // The classic connection-ok body: it adds the DG list and any live match id to
+                    // the base connection fields.
                     return new ClassicPlayerConnectionOkPayload(payloadJson);
 
                 case MessageType.NO_INTERNET:
