@@ -454,8 +454,8 @@ namespace Classic.pages
 			// EnableMaintenance(false) drops the start and the end together.
 			MaintenanceToken = new CancellationTokenSource();
 
-			DelayTool.DelayUiThreadAction((int) startSpan.TotalMilliseconds, TriggerMaintenanceStart, MaintenanceToken);
-			DelayTool.DelayUiThreadAction((int)endSpan.TotalMilliseconds, TriggerMaintenanceEnd, MaintenanceToken);
+			DelayUiThreadAction(startSpan, TriggerMaintenanceStart, MaintenanceToken);
+			DelayUiThreadAction(endSpan, TriggerMaintenanceEnd, MaintenanceToken);
 
 			// The start time is set before the checkbox refresh and the server notification, so
 			// both see the schedule.
@@ -465,6 +465,17 @@ namespace Classic.pages
 
 			ClassicServer?.MaintenanceStateChanged(IsMatchEnabled, IsRankedMatchEnabled, IsRennetoServerInMaintenance,
 					RennetoServerMaintenanceStartTime);
+		}
+
+		/// <summary>
+		/// DelayTool waits an int of milliseconds, at most about 24.8 days: a longer span (a start may
+		/// be up to 100 days ahead) is waited in steps of that length.
+		/// </summary>
+		static void DelayUiThreadAction(TimeSpan span, Action action, CancellationTokenSource token)
+		{
+			var stepMs = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
+			DelayTool.DelayUiThreadAction(stepMs, span.TotalMilliseconds > int.MaxValue
+				? () => DelayUiThreadAction(span - TimeSpan.FromMilliseconds(stepMs), action, token) : action, token);
 		}
 
 		void TriggerMaintenanceStart()
