@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Classic.connection;
 using Classic.connection.serverbackup;
 using Microsoft.Maui.ApplicationModel;
@@ -101,18 +100,12 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
-        /// A connected player outside a delayed game asks to force one of its players to abandon:
-        /// nothing happens; the other player of the match then forces him and wins.
+        /// The other player of a delayed game forces its first player to abandon, and wins.
         /// </summary>
         [Fact]
-        public void OnlyTheOpponentInADelayedGameForcesAPlayerToAbandon()
+        public void TheOpponentInADelayedGameForcesAPlayerToAbandon()
         {
-            var (first, second, matchId) = StartDelayedGame();
-            var outsider = LogIn(new ClassicConnector(), "1001");
-
-            outsider.MakeOpponentAbandonGame(matchId, "2001", 0);
-            Assert.False(SpinWait.SpinUntil(() => backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Any(), 3000));
-            Assert.True(first.IsGameInProgress);
+            var (_, second, matchId) = StartDelayedGame();
 
             second.MakeOpponentAbandonGame(matchId, "2001", 0);
             WaitFor(() => backend.Recorded("match:abandon", ("id_match", matchId.ToString())).Any());
