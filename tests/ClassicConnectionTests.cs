@@ -502,6 +502,41 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
+        /// Each player's phone gives the server its push token, as the push service hands it to the app.
+        /// </summary>
+        private static void SendPushTokens(List<string> licences)
+        {
+            foreach (var licence in licences)
+                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, PushToken(licence));
+        }
+
+        private static string PushToken(string licence) => "device-token-" + licence;
+
+        private static int Pushes(string licence, DgNotificationType type) =>
+            Stubs.Push.PushMessaging.Sent.Count(push => push.Token == PushToken(licence) && push.Data["type"] == DgNotificationTypeHelper.GetKey(type));
+
+        /// <summary>
+        /// The opponent chosen among the connected players, then the start dialog of the delayed game
+        /// and its "Jouer".
+        /// </summary>
+        private void CreateDelayedGameFromTheMenuAgainst(string opponentLicence)
+        {
+            Click("Jouer un match");
+            Click("Jouer en différé");
+            Click("Joueur en particulier");
+            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
+            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == opponentLicence);
+            WaitFor(() => Row() != null);
+            // His row tapped, then the invitation confirmed.
+            OnLoop(() => List().SelectedItem = Row());
+            Click("Confirmer");
+            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Créer le match");
+            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
+            Click("Jouer");
+        }
+
+        /// <summary>
         /// The server created from the menu and its licensed player connected from it ("Connexion");
         /// gives the licences of the player and of another the sign-in knows.
         /// </summary>
@@ -582,30 +617,11 @@ namespace TalreLia.Tests
         {
             var licences = ServeAndConnect();
             var other = ConnectOpponent(licences[1]);
-            // Each player's phone gives the server its push token, as the push service hands it to the app.
-            string Token(string licence) => "device-token-" + licence;
-            foreach (var licence in licences)
-                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, Token(licence));
-            bool Pushed(string licence, DgNotificationType type) =>
-                Stubs.Push.PushMessaging.Sent.Any(push => push.Token == Token(licence) && push.Data["type"] == DgNotificationTypeHelper.GetKey(type));
-
-            // The opponent chosen among the connected players, then the start dialog of the delayed game.
-            Click("Jouer un match");
-            Click("Jouer en différé");
-            Click("Joueur en particulier");
-            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
-            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == licences[1]);
-            WaitFor(() => Row() != null);
-            // His row tapped, then the invitation confirmed.
-            OnLoop(() => List().SelectedItem = Row());
-            Click("Confirmer");
-            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
-            Click("Créer le match");
-            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
-            Click("Jouer");
+            SendPushTokens(licences);
+            CreateDelayedGameFromTheMenuAgainst(licences[1]);
 
             // The creator plays first, on the page, while his invitation waits; then it is accepted and the other passes.
-            WaitFor(() => other.DelayedGamesInfo.Count == 1 && Pushed(licences[1], DgNotificationType.INVITATION));
+            WaitFor(() => other.DelayedGamesInfo.Count == 1 && Pushes(licences[1], DgNotificationType.INVITATION) > 0);
             var matchId = other.DelayedGamesInfo.Keys.Single();
             var player = (ClassicClient)BasePage.OnlineClient;
             var word = PlayAWordWithTheKeys(player);
@@ -614,7 +630,7 @@ namespace TalreLia.Tests
             WaitFor(() => other.MatchId == matchId && other.IsMyTurnToPlay && other.RoundsResults.ContainsKey(1) && other.GameRoomId != null);
             Assert.Equal(word.Points, other.RoundsResults[1].WordPoints);
             other.SkipRound(0);
-            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay && Pushed(licences[0], DgNotificationType.OPPONENT_PLAYED));
+            WaitFor(() => player.RoundsResults.ContainsKey(2) && player.IsMyTurnToPlay && Pushes(licences[0], DgNotificationType.OPPONENT_PLAYED) > 0);
             Assert.True(player.RoundsResults[2].HasRoundBeenSkipped);
             WaitFor(() => federation.Recorded("match:enreg_coup", ("id_match", matchId.ToString())).Count == 2);
         }
@@ -628,26 +644,12 @@ namespace TalreLia.Tests
         {
             var licences = ServeAndConnect();
             var other = ConnectOpponent(licences[1]);
-            string Token(string licence) => "device-token-" + licence;
-            foreach (var licence in licences)
-                Classic.tools.FirebaseMessagingTools.ConnectAndSendNewTokenMessage("phone-" + licence, licence, Token(licence));
-            int AskCancelPushes(string licence) => Stubs.Push.PushMessaging.Sent.Count(push => push.Token == Token(licence)
-                && push.Data["type"] == DgNotificationTypeHelper.GetKey(DgNotificationType.OPPONENT_ASKED_CANCEL));
+            SendPushTokens(licences);
+            int AskCancelPushes(string licence) => Pushes(licence, DgNotificationType.OPPONENT_ASKED_CANCEL);
             var (askerPushes, otherPushes) = (AskCancelPushes(licences[0]), AskCancelPushes(licences[1]));
 
             // The delayed game created from the menu against the other, who accepts it.
-            Click("Jouer un match");
-            Click("Jouer en différé");
-            Click("Joueur en particulier");
-            CollectionView List() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicDgPlayersDialog>().Single().FindByName<CollectionView>("PlayersListViewVar");
-            object Row() => ((IEnumerable<Classic.uiutils.ClassicDgPlayersListViewItemViewModel>)List().ItemsSource).FirstOrDefault(row => row.Player.Id == licences[1]);
-            WaitFor(() => Row() != null);
-            OnLoop(() => List().SelectedItem = Row());
-            Click("Confirmer");
-            WaitFor(() => Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
-            Click("Créer le match");
-            WaitFor(() => Page is ClassicPage && Page.DisplayedDialogs.OfType<Classic.dialogs.ClassicLiveAndDelayedGameStartDialog>().Any());
-            Click("Jouer");
+            CreateDelayedGameFromTheMenuAgainst(licences[1]);
             WaitFor(() => other.DelayedGamesInfo.Count == 1);
             var matchId = other.DelayedGamesInfo.Keys.Single();
             var player = (ClassicClient)BasePage.OnlineClient;

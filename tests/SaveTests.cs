@@ -155,16 +155,24 @@ namespace TalreLia.Tests
             StartTests.LeaveGame(page);
         }
 
-        [Fact]
-        public void SavedFreeTrainingGameLoadsBackTheSame()
+        /// <summary>
+        /// A trial game with a word played and its second round begun, saved by the program's own task.
+        /// </summary>
+        private static FreeTrainingPage SavedTrialGame()
         {
             var page = StartTests.OpenTrialGame(1);
             StartTests.StartGame(page);
             StartTests.PlaceWord(page, 'H', 5, "ELLE");
             StartTests.EndRound(page);
             StartTests.NextRound(page);
-
             new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+            return page;
+        }
+
+        [Fact]
+        public void SavedFreeTrainingGameLoadsBackTheSame()
+        {
+            var page = SavedTrialGame();
             var loaded = new FreeTrainingGameStorer().LoadGame();
 
             Assert.Equal(JsonConvert.SerializeObject(page.Board.BoardLetters), JsonConvert.SerializeObject(loaded.BoardLetters));
@@ -177,12 +185,7 @@ namespace TalreLia.Tests
         [Fact]
         public void GameIsSavedOverASaveFileCutOffMidWrite()
         {
-            var page = StartTests.OpenTrialGame(1);
-            StartTests.StartGame(page);
-            StartTests.PlaceWord(page, 'H', 5, "ELLE");
-            StartTests.EndRound(page);
-            StartTests.NextRound(page);
-            new SaveNormalFreeTrainingGameTask(page, WhatToStoreHelper.AllValues, false).Run(3);
+            var page = SavedTrialGame();
 
             // The write was cut off: the file keeps an odd number of its characters.
             var file = Path.Combine(FileTool.SaveFolder, "free_training");
