@@ -125,13 +125,14 @@ namespace TalreLia.Tests
         }
 
         /// <summary>
-        /// A word list of every two-letter word: any hand has a move, no longer word is valid.
+        /// A word list of every two-letter word (of the letters given): any hand has a move, no
+        /// longer word is valid.
         /// </summary>
-        internal static void LoadTwoLetterWords()
+        internal static void LoadTwoLetterWords(string letters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ")
         {
             var builder = new DawgBuilder();
-            for (var a = 'A'; a <= 'Z'; a++)
-                for (var b = 'A'; b <= 'Z'; b++)
+            foreach (var a in letters)
+                foreach (var b in letters)
                     builder.Add("" + a + b);
             var dir = Directory.CreateTempSubdirectory().FullName;
             string Store(bool reverse)

@@ -10,6 +10,7 @@ using TalreLia.board;
 using TalreLia.Code;
 using TalreLia.dawg;
 using TalreLia.dawg.builder;
+using TalreLia.drivengame;
 using TalreLia.game;
 using TalreLia.pages;
 using TalreLia.save;
@@ -100,25 +101,46 @@ namespace TalreLia.Tests
             Assert.Equal((TournamentGameMode.TOPPING, 1, 7), (game.TournamentGameMode, game.TruncatedGameRoundsNumber, game.GameSettings.PulledLettersNumber));
         }
 
-        [Fact]
-        public void TournamentGameReadFromTheGeneratedFileIsAValidGameWithNoScoreYet()
+        /// <summary>
+        /// One topping game generated into a tournament file, with the word list loaded, and read
+        /// back as TournamentDataHandler hands a game to TrainingPage.BeginGame.
+        /// </summary>
+        private static DrivenGame GenerateAndReadOneGame(int truncatedGameRoundsNumber)
         {
-            LoopbackTests.LoadTwoLetterWords();
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "online_game.db");
             var settings = new OnlineGameGenerationSettings(new GameSettings(7, 7, ScrabbleBonusValues.DefaultAllBonusValue), false,
-                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, 1, 15);
+                VocLevel.ADULT, new DuplicateTimeSettings(90, true), TournamentGameMode.TOPPING, false, truncatedGameRoundsNumber, 15);
             var generated = 0;
             Assert.True(new TournamentConfigFileGenerator("", null, null, 42, true, false, true, false, false, false, false, "", 9,
                 new List<OnlineGameGenerationSettings> { settings }, path).GenerateGames(new Progress<double>(), CancellationToken.None, ref generated, 1));
 
-            // Read as TournamentDataHandler hands a game to TrainingPage.BeginGame: no loading error,
-            // and no best score before the first one is added.
             var connection = new SQLiteConnection(path, SQLiteOpenFlags.ReadOnly);
             var game = Assert.Single(DatabaseTool.LoadGames(connection, false)).Value.DrivenGame;
             DatabaseTool.CloseReadOnlyDatabase(connection);
+            return game;
+        }
+
+        [Fact]
+        public void TournamentGameReadFromTheGeneratedFileIsAValidGameWithNoScoreYet()
+        {
+            LoopbackTests.LoadTwoLetterWords();
+            var game = GenerateAndReadOneGame(1);
+
+            // No loading error, and no best score before the first one is added.
             Assert.True(game.IsValid);
             Assert.Null(game.ErrorText);
             Assert.Null(game.GetBestScoreContainer(null, PreciseTrainingMode.TALRELIA_TOPPING));
+        }
+
+        /// <summary>
+        /// Vowel pairs alone: a rack comes that allows no word while letters are left. The game
+        /// ends there, as a training game does, instead of failing the generation.
+        /// </summary>
+        [Fact]
+        public void GeneratedGameEndsAtARackThatAllowsNoWord()
+        {
+            LoopbackTests.LoadTwoLetterWords("AEIOU");
+            Assert.True(GenerateAndReadOneGame(0).IsValid);
         }
     }
 

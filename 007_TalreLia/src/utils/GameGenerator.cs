@@ -15,8 +15,8 @@ namespace TalreLia.utils
     public static class GameGenerator
     {
         /// <summary>
-        /// Returns null if any round cannot be generated, never a partial game. A
-        /// truncatedGameRoundsNumber of 0 means no round limit.
+        /// Returns null if a round cannot be generated, never a partial game; a rack that allows no
+        /// word ends the game. A truncatedGameRoundsNumber of 0 means no round limit.
         /// </summary>
         public static Game GenerateGame(GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel,
             TournamentGameMode tournamentGameMode, int truncatedGameRoundsNumber = 0)
@@ -36,12 +36,14 @@ namespace TalreLia.utils
             {
                 roundNum = gameRounds.Count + 1;
 
-                round = CreateNewRound(roundNum, board, handLetters, gameSettings, isJokerGame, odsNum, vocLevel);
+                round = CreateNewRound(roundNum, board, handLetters, gameSettings, isJokerGame, odsNum, vocLevel, out var noWordPossible);
                 if (round != null)
                     gameRounds.Add(round);
 
-                roundsSuccessfullyGenerated = round != null;
-            } while (roundsSuccessfullyGenerated && !BoardPage.IsEndOfGame(
+                // A rack that allows no word ends the game, as in training; the rounds before it make
+                // the game.
+                roundsSuccessfullyGenerated = round != null || (noWordPossible && gameRounds.Count > 0);
+            } while (round != null && !BoardPage.IsEndOfGame(
                 board, handLetters, LettersPullMode.DUPLICATE, round.BestWord, isJokerGame
             ) && (truncatedGameRoundsNumber == 0 || roundNum < truncatedGameRoundsNumber));
 
@@ -57,11 +59,11 @@ namespace TalreLia.utils
 
         /// <summary>
         /// Plays one round: draws a new rack, finds and sorts moves, applies the best one to board
-        /// and rack. Returns null when no move exists or sorting reports a problem; board and rack
-        /// are then left as they were after the draw.
+        /// and rack. Returns null when no move exists (noWordPossible) or sorting reports a problem;
+        /// board and rack are then left as they were after the draw.
         /// </summary>
         private static GameRound CreateNewRound(int roundNum, Board board, HandLetters handLetters,
-            GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel)
+            GameSettings gameSettings, bool isJokerGame, int odsNum, VocLevel vocLevel, out bool noWordPossible)
         {
             // Copies the rack before drawing so the rack text can show what was kept and what was
             // newly drawn.
@@ -81,7 +83,8 @@ namespace TalreLia.utils
             var solutionsList = FindWordsHelper.FindBestMoves(BasePage.PlatformDependant, null, board, newHandTable,
                 gameSettings, false, odsNum, VocLevel.ADULT);
 
-            if (solutionsList.Empty)
+            noWordPossible = solutionsList.Empty;
+            if (noWordPossible)
             {
                 Logger.Log("Aucune solution trouvée avec ces lettres");
                 return null;
